@@ -1,0 +1,41 @@
+using evnerel.fusion.Utils;
+
+namespace evnerel.fusion
+{
+  public class ExprCondense : BaseExpression
+    {
+      Expression Expr;
+      public ExprCondense(Expression expr)
+        : base(expr.GetShape())
+      {
+        Expr = expr;
+      }
+      public override void    Eval(WorkStack rs, WorkStack ws, WorkStack xs)
+      {
+        Expr.Eval(rs, ws, xs);
+
+        WorkStack s = rs;
+        s.Peek_expr();
+        bool  hassp  = s.Hassp;
+        if (hassp)
+        {
+          int e = rs.Popi32();
+          rs.Popi32(e);
+          int nelem = rs.Popi32();
+          int nd    = rs.Popi32();
+          rs.Popi32();
+          rs.Popi64(nelem);
+          rs.Pushi32(0);
+          rs.Pushi32(nd);
+          rs.Pushi32(nelem);
+          rs.Pushi32(nelem);
+          rs.Pushi32(1);
+          rs.Peek_expr();
+        }
+      }
+      public override string ToString()
+      {
+        return (new StringBuffer()).A("ExprCondense(").A(Expr.ToString()).A(")").ToString();
+      }
+    }
+}
