@@ -151,7 +151,7 @@ namespace evnerel
         if (sw != null)
           sw.streamCB (Utils.UTF8_to_String (msg));
       }
-      catch (Exception)
+      catch (System.Exception)
       {
         /* Ignoring the exception. */
       }

@@ -3,19 +3,19 @@ using System;
 namespace evnerel {
 namespace fusion {
 
-public class UnimplementedError: Exception {
+public class UnimplementedError: System.Exception {
 
   public UnimplementedError(string msg) : base(msg) { }
 }
 
-public class FatalError: Exception {
+public class FatalError: System.Exception {
   public FatalError(string msg) : base(msg) { }
 }
 
 /// <summary>
 /// Wraps a checked FusionException as an unchecked failure, keeping its text as the message.
 /// </summary>
-public class UnexpectedError : Exception {
+public class UnexpectedError : System.Exception {
   public UnexpectedError(FusionException e) : base(e.ToString()) { }
   public UnexpectedError(string msg) : base(msg) { }
 }
@@ -199,7 +199,7 @@ public class IOError : FusionRuntimeException {
 /// Base of the runtime-side errors. ToString returns only the message, without the type name or
 /// stack trace.
 /// </summary>
-public class FusionRuntimeException : Exception {
+public class FusionRuntimeException : System.Exception {
   string Msg;
   public FusionRuntimeException(string msg_) : base(msg_) {
     Msg = msg_;
@@ -214,7 +214,7 @@ public class FusionRuntimeException : Exception {
 /// A separate base from FusionRuntimeException, so catching one hierarchy does not catch the other.
 /// SolutionError derives from this one.
 /// </summary>
-public class FusionException : Exception {
+public class FusionException : System.Exception {
   string Msg;
   public FusionException      (string msg_)
   : base             (msg_)   {

@@ -35,7 +35,7 @@ namespace evnerel {
     public virtual void Free(int bkey) {
       int first = Bfirst[bkey];
 
-      Ints.Free(first, Bsize[bkey]);
+      if (Bsize[bkey] > 0) Ints.Free(first, Bsize[bkey]);
       Bsize[bkey] = -1;
       Bfirst[bkey] = -1;
       Blocks.Free(bkey, 1);

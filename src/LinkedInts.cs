@@ -57,8 +57,8 @@ public class LinkedInts {
 
   /// <summary>
   /// The num-node chain starting at i is unlinked from the used list and pushed onto the front of
-  /// the free list. Its end is located by following Next. Last_free is left unchanged, since it is
-  /// only touched when the list grows at the back.
+  /// the free list. Its end is located by following Next. When the free list was empty, the end
+  /// of the chain becomes Last_free.
   /// </summary>
   public virtual void Free(int i, int num) {
     int start = i,
@@ -82,6 +82,8 @@ public class LinkedInts {
     Next[end] = First_free;
     if (First_free >= 0)
       Prev[First_free] = end;
+    else
+      Last_free = end;
     First_free = start;
     Nfree += num;
   }

@@ -1268,6 +1268,1731 @@ public enum feature
   pton,
 };
 
+  /// <summary>
+/// Integer information items.
+/// </summary>
+public enum iinfitem
+{
+  /// <summary>
+  /// Analyzer problem number of constraints.
+  /// </summary>
+  ana_pro_num_con,
+  /// <summary>
+  /// Analyzer problem number of constraints fixed.
+  /// </summary>
+  ana_pro_num_con_eq,
+  /// <summary>
+  /// Analyzer problem number of constraints free.
+  /// </summary>
+  ana_pro_num_con_fr,
+  /// <summary>
+  /// Analyzer problem number of constraints lower-bounded.
+  /// </summary>
+  ana_pro_num_con_lo,
+  /// <summary>
+  /// Analyzer problem number of constraints ranged.
+  /// </summary>
+  ana_pro_num_con_ra,
+  /// <summary>
+  /// Analyzer problem number of constraints upper-bounded.
+  /// </summary>
+  ana_pro_num_con_up,
+  /// <summary>
+  /// Analyzer problem number of variables.
+  /// </summary>
+  ana_pro_num_var,
+  /// <summary>
+  /// Analyzer problem number of variables binary.
+  /// </summary>
+  ana_pro_num_var_bin,
+  /// <summary>
+  /// Analyzer problem number of variables continuous.
+  /// </summary>
+  ana_pro_num_var_cont,
+  /// <summary>
+  /// Analyzer problem number of variables fixed.
+  /// </summary>
+  ana_pro_num_var_eq,
+  /// <summary>
+  /// Analyzer problem number of variables free.
+  /// </summary>
+  ana_pro_num_var_fr,
+  /// <summary>
+  /// Analyzer problem number of variables integer.
+  /// </summary>
+  ana_pro_num_var_int,
+  /// <summary>
+  /// Analyzer problem number of variables lower-bounded.
+  /// </summary>
+  ana_pro_num_var_lo,
+  /// <summary>
+  /// Analyzer problem number of variables ranged.
+  /// </summary>
+  ana_pro_num_var_ra,
+  /// <summary>
+  /// Analyzer problem number of variables upper-bounded.
+  /// </summary>
+  ana_pro_num_var_up,
+  /// <summary>
+  /// Interior-point factor dim dense.
+  /// </summary>
+  intpnt_factor_dim_dense,
+  /// <summary>
+  /// Number of interior-point iterations since the optimizer was invoked.
+  /// </summary>
+  intpnt_iter,
+  /// <summary>
+  /// Interior-point number of threads.
+  /// </summary>
+  intpnt_num_threads,
+  /// <summary>
+  /// Interior-point solve dual.
+  /// </summary>
+  intpnt_solve_dual,
+  /// <summary>
+  /// Mixed-integer optimizer absolute gap satisfied.
+  /// </summary>
+  mio_absgap_satisfied,
+  /// <summary>
+  /// Mixed-integer optimizer clique table size.
+  /// </summary>
+  mio_clique_table_size,
+  /// <summary>
+  /// Mixed-integer optimizer construct solution.
+  /// </summary>
+  mio_construct_solution,
+  /// <summary>
+  /// Mixed-integer optimizer initial feasible solution.
+  /// </summary>
+  mio_initial_feasible_solution,
+  /// <summary>
+  /// Mixed-integer optimizer node depth.
+  /// </summary>
+  mio_node_depth,
+  /// <summary>
+  /// Mixed-integer optimizer number of active nodes.
+  /// </summary>
+  mio_num_active_nodes,
+  /// <summary>
+  /// Number of branches performed by the mixed-integer optimizer.
+  /// </summary>
+  mio_num_branch,
+  /// <summary>
+  /// Mixed-integer optimizer number of clique cuts.
+  /// </summary>
+  mio_num_clique_cuts,
+  /// <summary>
+  /// Mixed-integer optimizer number of CMIR cuts.
+  /// </summary>
+  mio_num_cmir_cuts,
+  /// <summary>
+  /// Mixed-integer optimizer number of gomory cuts.
+  /// </summary>
+  mio_num_gomory_cuts,
+  /// <summary>
+  /// Mixed-integer optimizer number of implied bound cuts.
+  /// </summary>
+  mio_num_implied_bound_cuts,
+  /// <summary>
+  /// Number of integer feasible solutions found by the mixed-integer optimizer.
+  /// </summary>
+  mio_num_int_solutions,
+  /// <summary>
+  /// Mixed-integer optimizer number of knapsack cover cuts.
+  /// </summary>
+  mio_num_knapsack_cover_cuts,
+  /// <summary>
+  /// Mixed-integer optimizer number of lift-and-project cuts.
+  /// </summary>
+  mio_num_lipro_cuts,
+  /// <summary>
+  /// Number of relaxations solved by the mixed-integer optimizer.
+  /// </summary>
+  mio_num_relax,
+  /// <summary>
+  /// Mixed-integer optimizer number of repeated presolve.
+  /// </summary>
+  mio_num_repeated_presolve,
+  /// <summary>
+  /// Mixed-integer optimizer number of binary variables.
+  /// </summary>
+  mio_numbin,
+  /// <summary>
+  /// Mixed-integer optimizer number of binary cone variables.
+  /// </summary>
+  mio_numbinconevar,
+  /// <summary>
+  /// Mixed-integer optimizer number of constraints.
+  /// </summary>
+  mio_numcon,
+  /// <summary>
+  /// Mixed-integer optimizer number of cones.
+  /// </summary>
+  mio_numcone,
+  /// <summary>
+  /// Mixed-integer optimizer number of cone variables.
+  /// </summary>
+  mio_numconevar,
+  /// <summary>
+  /// Mixed-integer optimizer number of continuous variables.
+  /// </summary>
+  mio_numcont,
+  /// <summary>
+  /// Mixed-integer optimizer number of continuous cone variables.
+  /// </summary>
+  mio_numcontconevar,
+  /// <summary>
+  /// Mixed-integer optimizer number of dual exponential cones.
+  /// </summary>
+  mio_numdexpcones,
+  /// <summary>
+  /// Mixed-integer optimizer number of disjunctive constraints.
+  /// </summary>
+  mio_numdjc,
+  /// <summary>
+  /// Mixed-integer optimizer number of dual power cones.
+  /// </summary>
+  mio_numdpowcones,
+  /// <summary>
+  /// Mixed-integer optimizer number of integer variables.
+  /// </summary>
+  mio_numint,
+  /// <summary>
+  /// Mixed-integer optimizer number of integer cone variables.
+  /// </summary>
+  mio_numintconevar,
+  /// <summary>
+  /// Mixed-integer optimizer number of primal exponential cones.
+  /// </summary>
+  mio_numpexpcones,
+  /// <summary>
+  /// Mixed-integer optimizer number of primal power cones.
+  /// </summary>
+  mio_numppowcones,
+  /// <summary>
+  /// Mixed-integer optimizer number of quadratic cones.
+  /// </summary>
+  mio_numqcones,
+  /// <summary>
+  /// Mixed-integer optimizer number of rotated quadratic cones.
+  /// </summary>
+  mio_numrqcones,
+  /// <summary>
+  /// Mixed-integer optimizer number of variables.
+  /// </summary>
+  mio_numvar,
+  /// <summary>
+  /// Mixed-integer optimizer objective bound defined.
+  /// </summary>
+  mio_obj_bound_defined,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of binary variables.
+  /// </summary>
+  mio_presolved_numbin,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of binary cone variables.
+  /// </summary>
+  mio_presolved_numbinconevar,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of constraints.
+  /// </summary>
+  mio_presolved_numcon,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of cones.
+  /// </summary>
+  mio_presolved_numcone,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of cone variables.
+  /// </summary>
+  mio_presolved_numconevar,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of continuous variables.
+  /// </summary>
+  mio_presolved_numcont,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of continuous cone variables.
+  /// </summary>
+  mio_presolved_numcontconevar,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of dual exponential cones.
+  /// </summary>
+  mio_presolved_numdexpcones,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of disjunctive constraints.
+  /// </summary>
+  mio_presolved_numdjc,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of dual power cones.
+  /// </summary>
+  mio_presolved_numdpowcones,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of integer variables.
+  /// </summary>
+  mio_presolved_numint,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of integer cone variables.
+  /// </summary>
+  mio_presolved_numintconevar,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of primal exponential cones.
+  /// </summary>
+  mio_presolved_numpexpcones,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of primal power cones.
+  /// </summary>
+  mio_presolved_numppowcones,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of quadratic cones.
+  /// </summary>
+  mio_presolved_numqcones,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of rotated quadratic cones.
+  /// </summary>
+  mio_presolved_numrqcones,
+  /// <summary>
+  /// Mixed-integer optimizer presolved number of variables.
+  /// </summary>
+  mio_presolved_numvar,
+  /// <summary>
+  /// Mixed-integer optimizer relative gap satisfied.
+  /// </summary>
+  mio_relgap_satisfied,
+  /// <summary>
+  /// Mixed-integer optimizer total number of cuts.
+  /// </summary>
+  mio_total_num_cuts,
+  /// <summary>
+  /// Mixed-integer optimizer user objective cut.
+  /// </summary>
+  mio_user_obj_cut,
+  /// <summary>
+  /// Number of constraints in the problem solved by the optimizer.
+  /// </summary>
+  opt_numcon,
+  /// <summary>
+  /// Number of variables in the problem solved by the optimizer.
+  /// </summary>
+  opt_numvar,
+  /// <summary>
+  /// Response code returned by the last optimize call.
+  /// </summary>
+  optimize_response,
+  /// <summary>
+  /// Presolve number of primal perturbations.
+  /// </summary>
+  presolve_num_primal_perturbations,
+  /// <summary>
+  /// Purification dual success.
+  /// </summary>
+  purify_dual_success,
+  /// <summary>
+  /// Purification primal success.
+  /// </summary>
+  purify_primal_success,
+  /// <summary>
+  /// Read number of semidefinite variables.
+  /// </summary>
+  rd_numbarvar,
+  /// <summary>
+  /// Read number of constraints.
+  /// </summary>
+  rd_numcon,
+  /// <summary>
+  /// Read number of cones.
+  /// </summary>
+  rd_numcone,
+  /// <summary>
+  /// Read number of integer variables.
+  /// </summary>
+  rd_numintvar,
+  /// <summary>
+  /// Read number of quadratic terms.
+  /// </summary>
+  rd_numq,
+  /// <summary>
+  /// Read number of variables.
+  /// </summary>
+  rd_numvar,
+  /// <summary>
+  /// Read problem type.
+  /// </summary>
+  rd_protype,
+  /// <summary>
+  /// Simplex dual degenerate iterations.
+  /// </summary>
+  sim_dual_deg_iter,
+  /// <summary>
+  /// Simplex dual hot-start.
+  /// </summary>
+  sim_dual_hotstart,
+  /// <summary>
+  /// Simplex dual hot-start LU.
+  /// </summary>
+  sim_dual_hotstart_lu,
+  /// <summary>
+  /// Simplex dual infeasible iterations.
+  /// </summary>
+  sim_dual_inf_iter,
+  /// <summary>
+  /// Simplex dual iterations.
+  /// </summary>
+  sim_dual_iter,
+  /// <summary>
+  /// Simplex number of constraints.
+  /// </summary>
+  sim_numcon,
+  /// <summary>
+  /// Simplex number of variables.
+  /// </summary>
+  sim_numvar,
+  /// <summary>
+  /// Simplex primal degenerate iterations.
+  /// </summary>
+  sim_primal_deg_iter,
+  /// <summary>
+  /// Simplex primal hot-start.
+  /// </summary>
+  sim_primal_hotstart,
+  /// <summary>
+  /// Simplex primal hot-start LU.
+  /// </summary>
+  sim_primal_hotstart_lu,
+  /// <summary>
+  /// Simplex primal infeasible iterations.
+  /// </summary>
+  sim_primal_inf_iter,
+  /// <summary>
+  /// Simplex primal iterations.
+  /// </summary>
+  sim_primal_iter,
+  /// <summary>
+  /// Simplex solve dual.
+  /// </summary>
+  sim_solve_dual,
+  /// <summary>
+  /// Solution basic problem status.
+  /// </summary>
+  sol_bas_prosta,
+  /// <summary>
+  /// Solution basic solution status.
+  /// </summary>
+  sol_bas_solsta,
+  /// <summary>
+  /// Solution integer problem status.
+  /// </summary>
+  sol_itg_prosta,
+  /// <summary>
+  /// Solution integer solution status.
+  /// </summary>
+  sol_itg_solsta,
+  /// <summary>
+  /// Solution interior problem status.
+  /// </summary>
+  sol_itr_prosta,
+  /// <summary>
+  /// Solution interior solution status.
+  /// </summary>
+  sol_itr_solsta,
+  /// <summary>
+  /// Storage number of A reallocations.
+  /// </summary>
+  sto_num_a_realloc,
+};
+
+  /// <summary>
+/// Internal long integer information items.
+/// </summary>
+public enum internal_liinf_item
+{
+  /// <summary>
+  /// Interior-point factor graph partitioning order saved nzs.
+  /// </summary>
+  intpnt_factor_gp_order_saved_nzs,
+  /// <summary>
+  /// Interior-point factor number of non-zeros after.
+  /// </summary>
+  intpnt_factor_num_nz_after,
+  /// <summary>
+  /// Interior-point factor number of non-zeros before.
+  /// </summary>
+  intpnt_factor_num_nz_before,
+  /// <summary>
+  /// Interior-point lenbarvar.
+  /// </summary>
+  intpnt_lenbarvar,
+  /// <summary>
+  /// Presolve stack size.
+  /// </summary>
+  presolve_stack_size,
+  /// <summary>
+  /// Simplex dual iterations.
+  /// </summary>
+  simplex_dual_iter,
+  /// <summary>
+  /// Simplex dual number of ill-posed certificates.
+  /// </summary>
+  simplex_dual_num_illposed_cer,
+  /// <summary>
+  /// Simplex dual number of ticks.
+  /// </summary>
+  simplex_dual_num_ticks,
+  /// <summary>
+  /// Simplex primal iterations.
+  /// </summary>
+  simplex_primal_iter,
+  /// <summary>
+  /// Simplex primal number of ticks.
+  /// </summary>
+  simplex_primal_num_ticks,
+};
+
+  /// <summary>
+/// Integer parameters.
+/// </summary>
+public enum iparam
+{
+  /// <summary>
+  /// Controls the analyzer solution basis setting.
+  /// </summary>
+  ana_sol_basis,
+  /// <summary>
+  /// Controls the analyzer solution print violated setting.
+  /// </summary>
+  ana_sol_print_violated,
+  /// <summary>
+  /// Controls the auto sort A before optimizer setting.
+  /// </summary>
+  auto_sort_a_before_opt,
+  /// <summary>
+  /// Controls the auto update solution info setting.
+  /// </summary>
+  auto_update_sol_info,
+  /// <summary>
+  /// Controls the basis solve use plus one setting.
+  /// </summary>
+  basis_solve_use_plus_one,
+  /// <summary>
+  /// Controls the basis identification clean optimizer setting.
+  /// </summary>
+  bi_clean_optimizer,
+  /// <summary>
+  /// Controls the basis identification ignore maximum iterations setting.
+  /// </summary>
+  bi_ignore_max_iter,
+  /// <summary>
+  /// Controls whether basis identification ignores numerical errors.
+  /// </summary>
+  bi_ignore_num_error,
+  /// <summary>
+  /// Controls the basis identification maximum iterations setting.
+  /// </summary>
+  bi_max_iterations,
+  /// <summary>
+  /// Controls the cache license setting.
+  /// </summary>
+  cache_license,
+  /// <summary>
+  /// Controls the check convexity setting.
+  /// </summary>
+  check_convexity,
+  /// <summary>
+  /// Controls the compress statfile setting.
+  /// </summary>
+  compress_statfile,
+  /// <summary>
+  /// Controls the infeasibility generic names setting.
+  /// </summary>
+  infeas_generic_names,
+  /// <summary>
+  /// Controls the infeasibility prefer primal setting.
+  /// </summary>
+  infeas_prefer_primal,
+  /// <summary>
+  /// Controls the infeasibility report auto setting.
+  /// </summary>
+  infeas_report_auto,
+  /// <summary>
+  /// Controls the infeasibility report level setting.
+  /// </summary>
+  infeas_report_level,
+  /// <summary>
+  /// Controls the interior-point basis setting.
+  /// </summary>
+  intpnt_basis,
+  /// <summary>
+  /// Controls the interior-point different step setting.
+  /// </summary>
+  intpnt_diff_step,
+  /// <summary>
+  /// Controls the interior-point hot-start setting.
+  /// </summary>
+  intpnt_hotstart,
+  /// <summary>
+  /// Maximum number of iterations of the interior-point optimizer.
+  /// </summary>
+  intpnt_max_iterations,
+  /// <summary>
+  /// Controls the interior-point maximum number of correctors setting.
+  /// </summary>
+  intpnt_max_num_cor,
+  /// <summary>
+  /// Controls the interior-point maximum number of refinement steps setting.
+  /// </summary>
+  intpnt_max_num_refinement_steps,
+  /// <summary>
+  /// Controls the interior-point off col threshold setting.
+  /// </summary>
+  intpnt_off_col_trh,
+  /// <summary>
+  /// Controls the interior-point order graph partitioning number of seeds setting.
+  /// </summary>
+  intpnt_order_gp_num_seeds,
+  /// <summary>
+  /// Controls the interior-point order method setting.
+  /// </summary>
+  intpnt_order_method,
+  /// <summary>
+  /// Controls the interior-point purification setting.
+  /// </summary>
+  intpnt_purify,
+  /// <summary>
+  /// Controls the interior-point regularization use setting.
+  /// </summary>
+  intpnt_regularization_use,
+  /// <summary>
+  /// Controls the interior-point scaling setting.
+  /// </summary>
+  intpnt_scaling,
+  /// <summary>
+  /// Controls the interior-point solve form setting.
+  /// </summary>
+  intpnt_solve_form,
+  /// <summary>
+  /// Controls the interior-point starting point setting.
+  /// </summary>
+  intpnt_starting_point,
+  /// <summary>
+  /// Controls the license debug setting.
+  /// </summary>
+  license_debug,
+  /// <summary>
+  /// Controls the license pause time setting.
+  /// </summary>
+  license_pause_time,
+  /// <summary>
+  /// Controls the license suppress expire wrns setting.
+  /// </summary>
+  license_suppress_expire_wrns,
+  /// <summary>
+  /// Controls the license threshold expiry warning setting.
+  /// </summary>
+  license_trh_expiry_wrn,
+  /// <summary>
+  /// Controls the license wait setting.
+  /// </summary>
+  license_wait,
+  /// <summary>
+  /// Controls the amount of log output; 0 turns the log off.
+  /// </summary>
+  log,
+  /// <summary>
+  /// Controls the log analyzer problem setting.
+  /// </summary>
+  log_ana_pro,
+  /// <summary>
+  /// Controls the log basis identification setting.
+  /// </summary>
+  log_bi,
+  /// <summary>
+  /// Controls the log basis identification frequency setting.
+  /// </summary>
+  log_bi_freq,
+  /// <summary>
+  /// Controls the log check convexity setting.
+  /// </summary>
+  log_check_convexity,
+  /// <summary>
+  /// Controls the log cut second optimizer setting.
+  /// </summary>
+  log_cut_second_opt,
+  /// <summary>
+  /// Controls how much the log is expanded.
+  /// </summary>
+  log_expand,
+  /// <summary>
+  /// Controls the log feasibility repair setting.
+  /// </summary>
+  log_feas_repair,
+  /// <summary>
+  /// Controls the log file setting.
+  /// </summary>
+  log_file,
+  /// <summary>
+  /// Controls the log include summary setting.
+  /// </summary>
+  log_include_summary,
+  /// <summary>
+  /// Controls the log infeasibility analyzer setting.
+  /// </summary>
+  log_infeas_ana,
+  /// <summary>
+  /// Controls the log interior-point setting.
+  /// </summary>
+  log_intpnt,
+  /// <summary>
+  /// Controls the log local info setting.
+  /// </summary>
+  log_local_info,
+  /// <summary>
+  /// Controls the log mixed-integer optimizer setting.
+  /// </summary>
+  log_mio,
+  /// <summary>
+  /// Controls the log mixed-integer optimizer frequency setting.
+  /// </summary>
+  log_mio_freq,
+  /// <summary>
+  /// Controls the log order setting.
+  /// </summary>
+  log_order,
+  /// <summary>
+  /// Controls the log presolve setting.
+  /// </summary>
+  log_presolve,
+  /// <summary>
+  /// Controls the log response setting.
+  /// </summary>
+  log_response,
+  /// <summary>
+  /// Controls the log sensitivity setting.
+  /// </summary>
+  log_sensitivity,
+  /// <summary>
+  /// Controls the log sensitivity optimizer setting.
+  /// </summary>
+  log_sensitivity_opt,
+  /// <summary>
+  /// Controls the log simplex setting.
+  /// </summary>
+  log_sim,
+  /// <summary>
+  /// Controls the log simplex frequency setting.
+  /// </summary>
+  log_sim_freq,
+  /// <summary>
+  /// Controls the log simplex minor setting.
+  /// </summary>
+  log_sim_minor,
+  /// <summary>
+  /// Controls the log storage setting.
+  /// </summary>
+  log_storage,
+  /// <summary>
+  /// Controls the maximum number of warnings setting.
+  /// </summary>
+  max_num_warnings,
+  /// <summary>
+  /// Controls the mixed-integer optimizer branch direction setting.
+  /// </summary>
+  mio_branch_dir,
+  /// <summary>
+  /// Controls the mixed-integer optimizer conic outer approximation setting.
+  /// </summary>
+  mio_conic_outer_approximation,
+  /// <summary>
+  /// Controls the mixed-integer optimizer construct solution setting.
+  /// </summary>
+  mio_construct_sol,
+  /// <summary>
+  /// Controls the mixed-integer optimizer cut clique setting.
+  /// </summary>
+  mio_cut_clique,
+  /// <summary>
+  /// Controls the mixed-integer optimizer cut CMIR setting.
+  /// </summary>
+  mio_cut_cmir,
+  /// <summary>
+  /// Controls the mixed-integer optimizer cut GMI setting.
+  /// </summary>
+  mio_cut_gmi,
+  /// <summary>
+  /// Controls the mixed-integer optimizer cut implied bound setting.
+  /// </summary>
+  mio_cut_implied_bound,
+  /// <summary>
+  /// Controls the mixed-integer optimizer cut knapsack cover setting.
+  /// </summary>
+  mio_cut_knapsack_cover,
+  /// <summary>
+  /// Controls the mixed-integer optimizer cut lift-and-project setting.
+  /// </summary>
+  mio_cut_lipro,
+  /// <summary>
+  /// Controls the mixed-integer optimizer cut selection level setting.
+  /// </summary>
+  mio_cut_selection_level,
+  /// <summary>
+  /// Controls the mixed-integer optimizer data permutation method setting.
+  /// </summary>
+  mio_data_permutation_method,
+  /// <summary>
+  /// Controls the mixed-integer optimizer feasibility pump level setting.
+  /// </summary>
+  mio_feaspump_level,
+  /// <summary>
+  /// Controls the mixed-integer optimizer heuristic level setting.
+  /// </summary>
+  mio_heuristic_level,
+  /// <summary>
+  /// Maximum number of branches of the mixed-integer optimizer.
+  /// </summary>
+  mio_max_num_branches,
+  /// <summary>
+  /// Maximum number of relaxations solved by the mixed-integer optimizer.
+  /// </summary>
+  mio_max_num_relaxs,
+  /// <summary>
+  /// Controls the mixed-integer optimizer maximum number of root cut rounds setting.
+  /// </summary>
+  mio_max_num_root_cut_rounds,
+  /// <summary>
+  /// Controls the mixed-integer optimizer maximum number of solutions setting.
+  /// </summary>
+  mio_max_num_solutions,
+  /// <summary>
+  /// Controls the mixed-integer optimizer memory emphasis level setting.
+  /// </summary>
+  mio_memory_emphasis_level,
+  /// <summary>
+  /// Controls the mixed-integer optimizer mode setting.
+  /// </summary>
+  mio_mode,
+  /// <summary>
+  /// Controls the mixed-integer optimizer node optimizer setting.
+  /// </summary>
+  mio_node_optimizer,
+  /// <summary>
+  /// Controls the mixed-integer optimizer node selection setting.
+  /// </summary>
+  mio_node_selection,
+  /// <summary>
+  /// Controls the mixed-integer optimizer numerical emphasis level setting.
+  /// </summary>
+  mio_numerical_emphasis_level,
+  /// <summary>
+  /// Controls the mixed-integer optimizer perspective reformulate setting.
+  /// </summary>
+  mio_perspective_reformulate,
+  /// <summary>
+  /// Controls the mixed-integer optimizer presolve aggregator use setting.
+  /// </summary>
+  mio_presolve_aggregator_use,
+  /// <summary>
+  /// Controls the mixed-integer optimizer probing level setting.
+  /// </summary>
+  mio_probing_level,
+  /// <summary>
+  /// Controls the mixed-integer optimizer propagate objective constraint setting.
+  /// </summary>
+  mio_propagate_objective_constraint,
+  /// <summary>
+  /// Controls the mixed-integer optimizer QCQO reformulation method setting.
+  /// </summary>
+  mio_qcqo_reformulation_method,
+  /// <summary>
+  /// Controls the mixed-integer optimizer RINS maximum nodes setting.
+  /// </summary>
+  mio_rins_max_nodes,
+  /// <summary>
+  /// Controls the mixed-integer optimizer root optimizer setting.
+  /// </summary>
+  mio_root_optimizer,
+  /// <summary>
+  /// Controls the mixed-integer optimizer root repeat presolve level setting.
+  /// </summary>
+  mio_root_repeat_presolve_level,
+  /// <summary>
+  /// Controls the mixed-integer optimizer seed setting.
+  /// </summary>
+  mio_seed,
+  /// <summary>
+  /// Controls the mixed-integer optimizer symmetry level setting.
+  /// </summary>
+  mio_symmetry_level,
+  /// <summary>
+  /// Controls the mixed-integer optimizer variable bound detection level setting.
+  /// </summary>
+  mio_vb_detection_level,
+  /// <summary>
+  /// Controls the multi-thread spincount setting.
+  /// </summary>
+  mt_spincount,
+  /// <summary>
+  /// Controls the NG setting.
+  /// </summary>
+  ng,
+  /// <summary>
+  /// Maximum number of threads the optimizer may use.
+  /// </summary>
+  num_threads,
+  /// <summary>
+  /// Controls the OPF write header setting.
+  /// </summary>
+  opf_write_header,
+  /// <summary>
+  /// Controls the OPF write hints setting.
+  /// </summary>
+  opf_write_hints,
+  /// <summary>
+  /// Controls the OPF write line length setting.
+  /// </summary>
+  opf_write_line_length,
+  /// <summary>
+  /// Controls the OPF write parameters setting.
+  /// </summary>
+  opf_write_parameters,
+  /// <summary>
+  /// Controls the OPF write problem setting.
+  /// </summary>
+  opf_write_problem,
+  /// <summary>
+  /// Controls the OPF write solution basic setting.
+  /// </summary>
+  opf_write_sol_bas,
+  /// <summary>
+  /// Controls the OPF write solution integer setting.
+  /// </summary>
+  opf_write_sol_itg,
+  /// <summary>
+  /// Controls the OPF write solution interior setting.
+  /// </summary>
+  opf_write_sol_itr,
+  /// <summary>
+  /// Includes the solutions when a task is written to a file.
+  /// </summary>
+  opf_write_solutions,
+  /// <summary>
+  /// Selects the optimizer.
+  /// </summary>
+  optimizer,
+  /// <summary>
+  /// Controls the param read case name setting.
+  /// </summary>
+  param_read_case_name,
+  /// <summary>
+  /// Controls the param read ignore error setting.
+  /// </summary>
+  param_read_ign_error,
+  /// <summary>
+  /// Controls the presolve eliminator maximum fill setting.
+  /// </summary>
+  presolve_eliminator_max_fill,
+  /// <summary>
+  /// Controls the presolve eliminator maximum number of tries setting.
+  /// </summary>
+  presolve_eliminator_max_num_tries,
+  /// <summary>
+  /// Controls the presolve level setting.
+  /// </summary>
+  presolve_level,
+  /// <summary>
+  /// Controls the presolve linear dependency abs work threshold setting.
+  /// </summary>
+  presolve_lindep_abs_work_trh,
+  /// <summary>
+  /// Controls the presolve linear dependency rel work threshold setting.
+  /// </summary>
+  presolve_lindep_rel_work_trh,
+  /// <summary>
+  /// Controls the presolve linear dependency use setting.
+  /// </summary>
+  presolve_lindep_use,
+  /// <summary>
+  /// Controls the presolve maximum number of pass setting.
+  /// </summary>
+  presolve_max_num_pass,
+  /// <summary>
+  /// Controls the presolve maximum number of reductions setting.
+  /// </summary>
+  presolve_max_num_reductions,
+  /// <summary>
+  /// Controls the presolve use setting.
+  /// </summary>
+  presolve_use,
+  /// <summary>
+  /// Controls the primal repair optimizer setting.
+  /// </summary>
+  primal_repair_optimizer,
+  /// <summary>
+  /// Controls the PTF write parameters setting.
+  /// </summary>
+  ptf_write_parameters,
+  /// <summary>
+  /// Controls the PTF write solutions setting.
+  /// </summary>
+  ptf_write_solutions,
+  /// <summary>
+  /// Controls the PTF write transform setting.
+  /// </summary>
+  ptf_write_transform,
+  /// <summary>
+  /// Controls the read debug setting.
+  /// </summary>
+  read_debug,
+  /// <summary>
+  /// Controls the read keep free constraints setting.
+  /// </summary>
+  read_keep_free_con,
+  /// <summary>
+  /// Controls the read MPS format setting.
+  /// </summary>
+  read_mps_format,
+  /// <summary>
+  /// Controls the read MPS width setting.
+  /// </summary>
+  read_mps_width,
+  /// <summary>
+  /// Controls the read task ignore param setting.
+  /// </summary>
+  read_task_ignore_param,
+  /// <summary>
+  /// Controls the remote use compression setting.
+  /// </summary>
+  remote_use_compression,
+  /// <summary>
+  /// Removes the solutions the optimizer did not ask for when set to 1.
+  /// </summary>
+  remove_unused_solutions,
+  /// <summary>
+  /// Controls the sensitivity all setting.
+  /// </summary>
+  sensitivity_all,
+  /// <summary>
+  /// Controls the sensitivity optimizer setting.
+  /// </summary>
+  sensitivity_optimizer,
+  /// <summary>
+  /// Controls the sensitivity type setting.
+  /// </summary>
+  sensitivity_type,
+  /// <summary>
+  /// Controls the simplex basis factor use setting.
+  /// </summary>
+  sim_basis_factor_use,
+  /// <summary>
+  /// Controls the simplex degen setting.
+  /// </summary>
+  sim_degen,
+  /// <summary>
+  /// Controls the simplex detect piecewise-linear setting.
+  /// </summary>
+  sim_detect_pwl,
+  /// <summary>
+  /// Controls the simplex dual crash setting.
+  /// </summary>
+  sim_dual_crash,
+  /// <summary>
+  /// Controls the simplex dual phaseone method setting.
+  /// </summary>
+  sim_dual_phaseone_method,
+  /// <summary>
+  /// Controls the simplex dual restrict selection setting.
+  /// </summary>
+  sim_dual_restrict_selection,
+  /// <summary>
+  /// Controls the simplex dual selection setting.
+  /// </summary>
+  sim_dual_selection,
+  /// <summary>
+  /// Controls the simplex exploit duplicate vectors setting.
+  /// </summary>
+  sim_exploit_dupvec,
+  /// <summary>
+  /// Controls the simplex hot-start setting.
+  /// </summary>
+  sim_hotstart,
+  /// <summary>
+  /// Controls the simplex hot-start LU setting.
+  /// </summary>
+  sim_hotstart_lu,
+  /// <summary>
+  /// Controls the simplex maximum iterations setting.
+  /// </summary>
+  sim_max_iterations,
+  /// <summary>
+  /// Controls the simplex maximum number of setbacks setting.
+  /// </summary>
+  sim_max_num_setbacks,
+  /// <summary>
+  /// Controls the simplex non singular setting.
+  /// </summary>
+  sim_non_singular,
+  /// <summary>
+  /// Controls the simplex primal crash setting.
+  /// </summary>
+  sim_primal_crash,
+  /// <summary>
+  /// Controls the simplex primal phaseone method setting.
+  /// </summary>
+  sim_primal_phaseone_method,
+  /// <summary>
+  /// Controls the simplex primal restrict selection setting.
+  /// </summary>
+  sim_primal_restrict_selection,
+  /// <summary>
+  /// Controls the simplex primal selection setting.
+  /// </summary>
+  sim_primal_selection,
+  /// <summary>
+  /// Controls the simplex refactor frequency setting.
+  /// </summary>
+  sim_refactor_freq,
+  /// <summary>
+  /// Controls the simplex reformulation setting.
+  /// </summary>
+  sim_reformulation,
+  /// <summary>
+  /// Controls the simplex save LU setting.
+  /// </summary>
+  sim_save_lu,
+  /// <summary>
+  /// Controls the simplex scaling setting.
+  /// </summary>
+  sim_scaling,
+  /// <summary>
+  /// Controls the simplex scaling method setting.
+  /// </summary>
+  sim_scaling_method,
+  /// <summary>
+  /// Controls the simplex seed setting.
+  /// </summary>
+  sim_seed,
+  /// <summary>
+  /// Controls the simplex solve form setting.
+  /// </summary>
+  sim_solve_form,
+  /// <summary>
+  /// Controls the simplex stability priority setting.
+  /// </summary>
+  sim_stability_priority,
+  /// <summary>
+  /// Controls the simplex switch optimizer setting.
+  /// </summary>
+  sim_switch_optimizer,
+  /// <summary>
+  /// Controls the solution filter keep basic setting.
+  /// </summary>
+  sol_filter_keep_basic,
+  /// <summary>
+  /// Controls the solution filter keep ranged setting.
+  /// </summary>
+  sol_filter_keep_ranged,
+  /// <summary>
+  /// Controls the solution read name width setting.
+  /// </summary>
+  sol_read_name_width,
+  /// <summary>
+  /// Controls the solution read width setting.
+  /// </summary>
+  sol_read_width,
+  /// <summary>
+  /// Controls the solution callback setting.
+  /// </summary>
+  solution_callback,
+  /// <summary>
+  /// Controls the timing level setting.
+  /// </summary>
+  timing_level,
+  /// <summary>
+  /// Controls the write basic constraints setting.
+  /// </summary>
+  write_bas_constraints,
+  /// <summary>
+  /// Controls the write basic header setting.
+  /// </summary>
+  write_bas_head,
+  /// <summary>
+  /// Controls the write basic variables setting.
+  /// </summary>
+  write_bas_variables,
+  /// <summary>
+  /// Controls the write compression setting.
+  /// </summary>
+  write_compression,
+  /// <summary>
+  /// Controls the write data param setting.
+  /// </summary>
+  write_data_param,
+  /// <summary>
+  /// Controls the write free constraints setting.
+  /// </summary>
+  write_free_con,
+  /// <summary>
+  /// Controls the write generic names setting.
+  /// </summary>
+  write_generic_names,
+  /// <summary>
+  /// Controls the write generic names I/O setting.
+  /// </summary>
+  write_generic_names_io,
+  /// <summary>
+  /// Controls the write ignore incompatible items setting.
+  /// </summary>
+  write_ignore_incompatible_items,
+  /// <summary>
+  /// Controls the write integer constraints setting.
+  /// </summary>
+  write_int_constraints,
+  /// <summary>
+  /// Controls the write integer header setting.
+  /// </summary>
+  write_int_head,
+  /// <summary>
+  /// Controls the write integer variables setting.
+  /// </summary>
+  write_int_variables,
+  /// <summary>
+  /// Controls the write JSON indentation setting.
+  /// </summary>
+  write_json_indentation,
+  /// <summary>
+  /// Controls the write LP full objective setting.
+  /// </summary>
+  write_lp_full_obj,
+  /// <summary>
+  /// Controls the write LP line width setting.
+  /// </summary>
+  write_lp_line_width,
+  /// <summary>
+  /// Controls the write MPS format setting.
+  /// </summary>
+  write_mps_format,
+  /// <summary>
+  /// Controls the write MPS integer setting.
+  /// </summary>
+  write_mps_int,
+  /// <summary>
+  /// Controls the write solution barvariables setting.
+  /// </summary>
+  write_sol_barvariables,
+  /// <summary>
+  /// Controls the write solution constraints setting.
+  /// </summary>
+  write_sol_constraints,
+  /// <summary>
+  /// Controls the write solution header setting.
+  /// </summary>
+  write_sol_head,
+  /// <summary>
+  /// Controls the write solution ignore invalid names setting.
+  /// </summary>
+  write_sol_ignore_invalid_names,
+  /// <summary>
+  /// Controls the write solution variables setting.
+  /// </summary>
+  write_sol_variables,
+  /// <summary>
+  /// Controls the write task include solution setting.
+  /// </summary>
+  write_task_inc_sol,
+  /// <summary>
+  /// Controls the write XML mode setting.
+  /// </summary>
+  write_xml_mode,
+};
+
+  /// <summary>
+/// Long integer information items.
+/// </summary>
+public enum liinfitem
+{
+  /// <summary>
+  /// Analyzer problem scalarized constraint matrix number of columns.
+  /// </summary>
+  ana_pro_scalarized_constraint_matrix_num_columns,
+  /// <summary>
+  /// Analyzer problem scalarized constraint matrix number of non-zeros.
+  /// </summary>
+  ana_pro_scalarized_constraint_matrix_num_nz,
+  /// <summary>
+  /// Analyzer problem scalarized constraint matrix number of rows.
+  /// </summary>
+  ana_pro_scalarized_constraint_matrix_num_rows,
+  /// <summary>
+  /// Basis identification clean dual degenerate iterations.
+  /// </summary>
+  bi_clean_dual_deg_iter,
+  /// <summary>
+  /// Basis identification clean dual iterations.
+  /// </summary>
+  bi_clean_dual_iter,
+  /// <summary>
+  /// Basis identification clean primal degenerate iterations.
+  /// </summary>
+  bi_clean_primal_deg_iter,
+  /// <summary>
+  /// Basis identification clean primal iterations.
+  /// </summary>
+  bi_clean_primal_iter,
+  /// <summary>
+  /// Basis identification dual iterations.
+  /// </summary>
+  bi_dual_iter,
+  /// <summary>
+  /// Basis identification primal iterations.
+  /// </summary>
+  bi_primal_iter,
+  /// <summary>
+  /// Interior-point factor number of non-zeros.
+  /// </summary>
+  intpnt_factor_num_nz,
+  /// <summary>
+  /// Mixed-integer optimizer A non-zeros.
+  /// </summary>
+  mio_anz,
+  /// <summary>
+  /// Mixed-integer optimizer interior-point iterations.
+  /// </summary>
+  mio_intpnt_iter,
+  /// <summary>
+  /// Mixed-integer optimizer number of dual ill-posed certificates.
+  /// </summary>
+  mio_num_dual_illposed_cer,
+  /// <summary>
+  /// Mixed-integer optimizer number of prim ill-posed certificates.
+  /// </summary>
+  mio_num_prim_illposed_cer,
+  /// <summary>
+  /// Mixed-integer optimizer presolved A non-zeros.
+  /// </summary>
+  mio_presolved_anz,
+  /// <summary>
+  /// Mixed-integer optimizer simplex iterations.
+  /// </summary>
+  mio_simplex_iter,
+  /// <summary>
+  /// Read number of affine conic constraints.
+  /// </summary>
+  rd_numacc,
+  /// <summary>
+  /// Read number of A non-zeros.
+  /// </summary>
+  rd_numanz,
+  /// <summary>
+  /// Read number of disjunctive constraints.
+  /// </summary>
+  rd_numdjc,
+  /// <summary>
+  /// Read number of quadratic non-zeros.
+  /// </summary>
+  rd_numqnz,
+  /// <summary>
+  /// Simplex iterations.
+  /// </summary>
+  simplex_iter,
+};
+
+  /// <summary>
+/// Objective sense types.
+/// </summary>
+public enum objsense
+{
+  /// <summary>
+  /// The objective is minimized.
+  /// </summary>
+  minimize,
+  /// <summary>
+  /// The objective is maximized.
+  /// </summary>
+  maximize,
+};
+
+  /// <summary>
+/// Problem status keys.
+/// </summary>
+public enum prosta
+{
+  /// <summary>
+  /// Unknown problem status.
+  /// </summary>
+  unknown,
+  /// <summary>
+  /// The problem is primal and dual feasible.
+  /// </summary>
+  prim_and_dual_feas,
+  /// <summary>
+  /// The problem is primal feasible.
+  /// </summary>
+  prim_feas,
+  /// <summary>
+  /// The problem is dual feasible.
+  /// </summary>
+  dual_feas,
+  /// <summary>
+  /// The problem is primal infeasible.
+  /// </summary>
+  prim_infeas,
+  /// <summary>
+  /// The problem is dual infeasible.
+  /// </summary>
+  dual_infeas,
+  /// <summary>
+  /// The problem is primal and dual infeasible.
+  /// </summary>
+  prim_and_dual_infeas,
+  /// <summary>
+  /// The problem is ill-posed.
+  /// </summary>
+  ill_posed,
+  /// <summary>
+  /// The problem is either primal infeasible or unbounded.
+  /// </summary>
+  prim_infeas_or_unbounded,
+};
+
+  /// <summary>
+/// Response codes.
+/// </summary>
+public enum rescode
+{
+  /// <summary>
+  /// No error occurred.
+  /// </summary>
+  ok = 0,
+  /// <summary>
+  /// Unknown error.
+  /// </summary>
+  err_unknown = 1000,
+  /// <summary>
+  /// The task is a null pointer.
+  /// </summary>
+  err_null_task = 1001,
+  /// <summary>
+  /// An argument is a null pointer.
+  /// </summary>
+  err_null_pointer = 1002,
+  /// <summary>
+  /// An index is out of range.
+  /// </summary>
+  err_index = 1003,
+  /// <summary>
+  /// A variable index is out of range.
+  /// </summary>
+  err_index_var = 1010,
+  /// <summary>
+  /// A constraint index is out of range.
+  /// </summary>
+  err_index_con = 1011,
+  /// <summary>
+  /// A semidefinite variable index is out of range.
+  /// </summary>
+  err_index_barvar = 1012,
+  /// <summary>
+  /// An affine expression index is out of range.
+  /// </summary>
+  err_index_afe = 1013,
+  /// <summary>
+  /// An affine conic constraint index is out of range.
+  /// </summary>
+  err_index_acc = 1014,
+  /// <summary>
+  /// A disjunctive constraint index is out of range.
+  /// </summary>
+  err_index_djc = 1015,
+  /// <summary>
+  /// A domain index is out of range.
+  /// </summary>
+  err_index_domain = 1016,
+  /// <summary>
+  /// A symmetric matrix index is out of range.
+  /// </summary>
+  err_index_symmat = 1017,
+  /// <summary>
+  /// A parameter index is out of range.
+  /// </summary>
+  err_index_param = 1018,
+  /// <summary>
+  /// An information item index is out of range.
+  /// </summary>
+  err_index_inf = 1019,
+  /// <summary>
+  /// The solution type is invalid.
+  /// </summary>
+  err_index_soltype = 1020,
+  /// <summary>
+  /// An argument is invalid.
+  /// </summary>
+  err_argument = 1030,
+  /// <summary>
+  /// An array is too small.
+  /// </summary>
+  err_array_too_small = 1031,
+  /// <summary>
+  /// A dimension is invalid.
+  /// </summary>
+  err_dimension = 1032,
+  /// <summary>
+  /// A domain parameter is invalid.
+  /// </summary>
+  err_domain_param = 1033,
+  /// <summary>
+  /// A symmetric matrix entry is invalid.
+  /// </summary>
+  err_symmat_entry = 1034,
+  /// <summary>
+  /// A bound key is invalid.
+  /// </summary>
+  err_bound_key = 1035,
+  /// <summary>
+  /// The parameter name is not recognized.
+  /// </summary>
+  err_param_name = 1040,
+  /// <summary>
+  /// The parameter value is invalid.
+  /// </summary>
+  err_param_value = 1041,
+  /// <summary>
+  /// The parameter has another type.
+  /// </summary>
+  err_param_type = 1042,
+  /// <summary>
+  /// The solution is not defined.
+  /// </summary>
+  err_solution_undefined = 1050,
+  /// <summary>
+  /// A file could not be opened.
+  /// </summary>
+  err_file_open = 1060,
+  /// <summary>
+  /// A file could not be written.
+  /// </summary>
+  err_file_write = 1061,
+  /// <summary>
+  /// The write callback failed.
+  /// </summary>
+  err_write_callback = 1062,
+  /// <summary>
+  /// The data format is not supported.
+  /// </summary>
+  err_unsupported_format = 1063,
+  /// <summary>
+  /// The compression type is not supported.
+  /// </summary>
+  err_unsupported_compression = 1064,
+  /// <summary>
+  /// Remote optimization is not supported.
+  /// </summary>
+  err_remote_unsupported = 1070,
+  /// <summary>
+  /// A license could not be checked out.
+  /// </summary>
+  err_license = 1080,
+  /// <summary>
+  /// Out of memory.
+  /// </summary>
+  err_out_of_memory = 1090,
+  /// <summary>
+  /// The matrix is not positive definite.
+  /// </summary>
+  err_not_posdef = 1100,
+  /// <summary>
+  /// A numerical problem occurred.
+  /// </summary>
+  err_numerical = 1101,
+  /// <summary>
+  /// An internal error occurred.
+  /// </summary>
+  err_internal = 1999,
+  /// <summary>
+  /// The optimizer terminated at the maximum number of iterations.
+  /// </summary>
+  trm_max_iterations = 10000,
+  /// <summary>
+  /// The optimizer terminated at the time limit.
+  /// </summary>
+  trm_max_time = 10001,
+  /// <summary>
+  /// The optimizer terminated because the callback asked it to stop.
+  /// </summary>
+  trm_user_callback = 10002,
+  /// <summary>
+  /// The optimizer terminated because it made no progress.
+  /// </summary>
+  trm_stall = 10003,
+  /// <summary>
+  /// Another optimizer in a race finished first.
+  /// </summary>
+  trm_lost_race = 10004,
+  /// <summary>
+  /// The optimizer terminated after a numerical problem.
+  /// </summary>
+  trm_numerical_problem = 10005,
+  /// <summary>
+  /// The mixed-integer optimizer terminated at the maximum number of relaxations.
+  /// </summary>
+  trm_mio_num_relaxs = 10006,
+  /// <summary>
+  /// The mixed-integer optimizer terminated at the maximum number of branches.
+  /// </summary>
+  trm_mio_num_branches = 10007,
+};
+
+  /// <summary>
+/// Response code type.
+/// </summary>
+public enum rescodetype
+{
+  /// <summary>
+  /// The response code is OK.
+  /// </summary>
+  ok,
+  /// <summary>
+  /// The response code is a warning.
+  /// </summary>
+  wrn,
+  /// <summary>
+  /// The response code is an optimizer termination status.
+  /// </summary>
+  trm,
+  /// <summary>
+  /// The response code is an error.
+  /// </summary>
+  err,
+};
+
+  /// <summary>
+/// Solution status keys.
+/// </summary>
+public enum solsta
+{
+  /// <summary>
+  /// Status of the solution is unknown.
+  /// </summary>
+  unknown,
+  /// <summary>
+  /// The solution is optimal.
+  /// </summary>
+  optimal,
+  /// <summary>
+  /// The solution is primal feasible.
+  /// </summary>
+  prim_feas,
+  /// <summary>
+  /// The solution is dual feasible.
+  /// </summary>
+  dual_feas,
+  /// <summary>
+  /// The solution is both primal and dual feasible.
+  /// </summary>
+  prim_and_dual_feas,
+  /// <summary>
+  /// The solution is a certificate of primal infeasibility.
+  /// </summary>
+  prim_infeas_cer,
+  /// <summary>
+  /// The solution is a certificate of dual infeasibility.
+  /// </summary>
+  dual_infeas_cer,
+  /// <summary>
+  /// The solution is a certificate that the primal problem is ill-posed.
+  /// </summary>
+  prim_illposed_cer,
+  /// <summary>
+  /// The solution is a certificate that the dual problem is ill-posed.
+  /// </summary>
+  dual_illposed_cer,
+  /// <summary>
+  /// The primal solution is integer optimal.
+  /// </summary>
+  integer_optimal,
+};
+
+  /// <summary>
+/// Solution types.
+/// </summary>
+public enum soltype
+{
+  /// <summary>
+  /// The interior solution.
+  /// </summary>
+  itr,
+  /// <summary>
+  /// The basic solution.
+  /// </summary>
+  bas,
+  /// <summary>
+  /// The integer solution.
+  /// </summary>
+  itg,
+};
+
+  /// <summary>
+/// Stream types.
+/// </summary>
+public enum streamtype
+{
+  /// <summary>
+  /// Log stream.
+  /// </summary>
+  log,
+  /// <summary>
+  /// Message stream.
+  /// </summary>
+  msg,
+  /// <summary>
+  /// Error stream.
+  /// </summary>
+  err,
+  /// <summary>
+  /// Warning stream.
+  /// </summary>
+  wrn,
+};
+
+  /// <summary>
+/// Transposed matrix.
+/// </summary>
+public enum transpose
+{
+  /// <summary>
+  /// No transpose is applied.
+  /// </summary>
+  no,
+  /// <summary>
+  /// A transpose is applied.
+  /// </summary>
+  yes,
+};
+
+  /// <summary>
+/// Triangular part of a symmetric matrix.
+/// </summary>
+public enum uplo
+{
+  /// <summary>
+  /// Lower part.
+  /// </summary>
+  lo,
+  /// <summary>
+  /// Upper part.
+  /// </summary>
+  up,
+};
+
+  /// <summary>
+/// Variable types.
+/// </summary>
+public enum variabletype
+{
+  /// <summary>
+  /// Is a continuous variable.
+  /// </summary>
+  type_cont,
+  /// <summary>
+  /// Is an integer variable.
+  /// </summary>
+  type_int,
+};
 
 }
 namespace evnerel.fusion.Utils{
@@ -1864,7 +3589,7 @@ namespace evnerel.fusion.Utils{
 /// <summary>
 /// Carries only a message. ToString defers to the base exception, which includes the stack trace.
 /// </summary>
-public class FusionException : Exception {
+public class FusionException : System.Exception {
     public FusionException(string msg) : base(msg) { }
     public override string ToString() { return base.ToString(); }
 

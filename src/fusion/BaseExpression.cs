@@ -115,7 +115,7 @@ namespace evnerel.fusion
       {
         return new ExprSlice(this, new int[1] { first }, new int[1] { last });
       }
-      public virtual long      GetSize() { return evnerel.fusion.Utils.Set.Size(Shape); }
+      public virtual long      GetSize() { return Set.Size(Shape); }
       public virtual int       GetND() { return Shape.Length; }
       public virtual int       GetDim(int d) { return Shape[d]; }
       public virtual int[]     GetShape() { return Tools.Arraycopy(Shape); }

@@ -700,7 +700,7 @@ namespace evnerel.fusion
             }
             // An integer solution never has a dual side. When the problem is primal infeasible,
             // the primal side is also not sampled, so pobj stays 0.0.
-            if (st == soltype.itg)
+            if (st == evnerel.soltype.itg)
             {
                 dsolsta = fusion.SolutionStatus.Undefined;
                 sample_dual = false;
@@ -762,11 +762,11 @@ namespace evnerel.fusion
             fusion.SolutionType soltype;
             switch (st)
             {
-                case soltype.bas: soltype = fusion.SolutionType.Basic;
+                case evnerel.soltype.bas: soltype = fusion.SolutionType.Basic;
                     break;
-                case soltype.itr: soltype = fusion.SolutionType.Interior;
+                case evnerel.soltype.itr: soltype = fusion.SolutionType.Interior;
                     break;
-                case soltype.itg: soltype = fusion.SolutionType.Integer;
+                case evnerel.soltype.itg: soltype = fusion.SolutionType.Integer;
                     break;
                 // Any other task solution type is reported as Interior.
                 default: soltype = fusion.SolutionType.Interior;

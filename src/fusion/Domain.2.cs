@@ -253,6 +253,16 @@ namespace evnerel.fusion
         }
 
         /// <summary>
+        /// One copy of v for each element of the shape.
+        /// </summary>
+        private static double[] Filled(double v, int[] dims)
+        {
+            double[] r = new double[Prod(dims)];
+            for (long i = 0; i < r.LongLength; ++i) r[i] = v;
+            return r;
+        }
+
+        /// <summary>
         /// Validates the inputs before building the domain. For a scalable domain, the lengths of
         /// lb and ub may differ.
         /// </summary>
@@ -296,10 +306,10 @@ namespace evnerel.fusion
             return new ConeDomain(QConeKey.InDPowCone, alphas, _dims);
         }
         /// <summary>
-        /// The shape is m by 3: m separate cones of three members each.
+        /// The shape is m by alphas.Length + 1: m separate cones, each one member longer than alphas.
         /// </summary>
         public static ConeDomain InDPowerCone(double[] alphas, int m)
-        { return new ConeDomain(QConeKey.InDPowCone, alphas, new int[] { m, 3 }); }
+        { return new ConeDomain(QConeKey.InDPowCone, alphas, new int[] { m, alphas.Length + 1 }); }
         /// <summary>
         /// A null shape makes the domain scalable.
         /// </summary>
@@ -329,7 +339,7 @@ namespace evnerel.fusion
             return new ConeDomain(QConeKey.InPPowCone, alphas, _dims);
         }
         public static ConeDomain InPPowerCone(double[] alphas, int m)
-        { return new ConeDomain(QConeKey.InPPowCone, alphas, new int[] { m, 3 }); }
+        { return new ConeDomain(QConeKey.InPPowCone, alphas, new int[] { m, alphas.Length + 1 }); }
         public static ConeDomain InPPowerCone(double[] alphas)
         { return new ConeDomain(QConeKey.InPPowCone, alphas, null); }
 
@@ -411,8 +421,8 @@ namespace evnerel.fusion
         /// <summary>
         /// Create a rotated m x n quadratic cone domain
         /// </summary>
-        /// <param name="m">Number of rows for every element of the quadratic cone</param>
-        /// <param name="n">Repetitions of the quadratic cone</param>
+        /// <param name="m">Number of cones</param>
+        /// <param name="n">Number of elements of each cone</param>
         /// <returns>Domain object</returns>
         public static ConeDomain InRotatedQCone(int m, int n)
         { return new ConeDomain(QConeKey.InRotatedQCone, new int[] { m, n }); }
@@ -442,8 +452,8 @@ namespace evnerel.fusion
         /// <summary>
         /// Create an m x n quadratic cone domain
         /// </summary>
-        /// <param name="m">Number of rows for every element of the quadratic cone</param>
-        /// <param name="n">Repetitions of the quadratic cone</param>
+        /// <param name="m">Number of cones</param>
+        /// <param name="n">Number of elements of each cone</param>
         /// <returns>Domain object</returns>
         public static ConeDomain InQCone(int m, int n)
         { return new ConeDomain(QConeKey.InQCone, new int[] { m, n }); }
@@ -471,8 +481,8 @@ namespace evnerel.fusion
         /// <summary>
         /// Create a domain of d1 x d2 packed symmetric positive semidefinite matrices
         /// </summary>
-        /// <param name="d1">Number of rows for every element of the domain</param>
-        /// <param name="d2">Repetitions of the domain</param>
+        /// <param name="d1">Number of cones</param>
+        /// <param name="d2">Number of elements of each cone</param>
         /// <returns>Domain object</returns>
         public static ConeDomain InSVecPSDCone(int d1, int d2)
         { return new ConeDomain(QConeKey.InSVecPSDCone, new int[] { d1, d2 }); }
@@ -547,19 +557,19 @@ namespace evnerel.fusion
         /// <param name="dims">Dimensions of the domain.</param>
         /// <returns>Domain object</returns>
         public static RangeDomain Binary(int[] dims)
-        { return new RangeDomain(false, new double[] { 0.0 }, new double[] { 1.0 }, dims).Integral(); }
+        { return new RangeDomain(false, Filled(0.0, dims), Filled(1.0, dims), dims).Integral(); }
         /// <summary>
         /// Create a domain of m x n binary integer matrices
         /// </summary>
         /// <returns>Domain object</returns>
         public static RangeDomain Binary(int m, int n)
-        { return new RangeDomain(false, new double[] { 0.0 }, new double[] { 1.0 }, new int[] { m, n }).Integral(); }
+        { return Binary(new int[] { m, n }); }
         /// <summary>
         /// Create a domain of n binary integer elements
         /// </summary>
         /// <returns>Domain object</returns>
         public static RangeDomain Binary(int n)
-        { return new RangeDomain(false, new double[] { 0.0 }, new double[] { 1.0 }, new int[] { n }).Integral(); }
+        { return Binary(new int[] { n }); }
 
         public static RangeDomain InRange(Matrix lbm, Matrix ubm)
         { return MkRangedDomain(lbm, ubm); }
@@ -587,7 +597,7 @@ namespace evnerel.fusion
         /// One bound pair is given with a fixed shape and is not expanded to one pair per element.
         /// </summary>
         public static RangeDomain InRange(double lb, double ub, int[] dims)
-        { return new RangeDomain(false, new double[] { lb }, new double[] { ub }, dims); }
+        { return new RangeDomain(false, Filled(lb, dims), Filled(ub, dims), dims); }
 
         public static RangeDomain InRange(double[] lba, double[] uba)
         { return new RangeDomain(false, lba, uba, new int[] { lba.Length }); }
@@ -651,8 +661,7 @@ namespace evnerel.fusion
         { return GreaterThan(b, new int[] { m, n }); }
         public static LinearDomain GreaterThan(double b, int n)
         {
-            // Also expanded to n copies. The LessThan and EqualsTo counterparts store a single
-            // value instead.
+            // Also expanded to n copies.
             double[] tmp = new double[n]; for (long i = 0; i < n; ++i) tmp[i] = b;
             return new LinearDomain(RelationKey.GreaterThan, false, tmp, new int[] { n });
         }
@@ -688,11 +697,11 @@ namespace evnerel.fusion
         /// per element.
         /// </summary>
         public static LinearDomain LessThan(double b, int[] dims)
-        { return new LinearDomain(RelationKey.LessThan, false, new double[] { b }, dims); }
+        { return new LinearDomain(RelationKey.LessThan, false, Filled(b, dims), dims); }
         public static LinearDomain LessThan(double b, int m, int n)
-        { return new LinearDomain(RelationKey.LessThan, false, new double[] { b }, new int[] { m, n }); }
+        { return LessThan(b, new int[] { m, n }); }
         public static LinearDomain LessThan(double b, int n)
-        { return new LinearDomain(RelationKey.LessThan, false, new double[] { b }, new int[] { n }); }
+        { return LessThan(b, new int[] { n }); }
         public static LinearDomain LessThan(double b)
         { return new LinearDomain(RelationKey.LessThan, true, new double[] { b }, null); }
 
@@ -718,11 +727,11 @@ namespace evnerel.fusion
         public static LinearDomain EqualsTo(double[] a1)
         { return new LinearDomain(RelationKey.EqualsTo, false,Utils.Tools.Arraycopy(a1), new int[] { a1.Length }); }
         public static LinearDomain EqualsTo(double b, int[] dims)
-        { return new LinearDomain(RelationKey.EqualsTo, false, new double[] { b }, dims); }
+        { return new LinearDomain(RelationKey.EqualsTo, false, Filled(b, dims), dims); }
         public static LinearDomain EqualsTo(double b, int m, int n)
-        { return new LinearDomain(RelationKey.EqualsTo, false, new double[] { b }, new int[] { m, n }); }
+        { return EqualsTo(b, new int[] { m, n }); }
         public static LinearDomain EqualsTo(double b, int n)
-        { return new LinearDomain(RelationKey.EqualsTo, false, new double[] { b }, new int[] { n }); }
+        { return EqualsTo(b, new int[] { n }); }
         public static LinearDomain EqualsTo(double b)
         { return new LinearDomain(RelationKey.EqualsTo, true, new double[] { b }, null); }
 

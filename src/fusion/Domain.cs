@@ -214,15 +214,14 @@ namespace evnerel.fusion
             }
             else
             {
-                // A fixed domain keeps its own shape. If shp is null, Domsize stays 1 whatever
-                // that shape is, and the bound length check below compares against 1.
+                // A fixed domain keeps its own shape, and a given shp must match it.
                 if (shp != null)
                 {
                     if (shp.Length != Shape.Length) { throw new evnerel.fusion.DimensionError("Conflicting shape definitions"); }
                     for(var _i9 = 0; _i9 != shp.Length; ++_i9) { if (shp[_i9] != Shape[_i9]) { throw new evnerel.fusion.DimensionError("Conflicting shape definitions"); } }
                     for(var _i10 = 0; _i10 != Shape.Length; ++_i10) Domsize *= Shape[_i10];
                 }
-                else { }
+                else { for(var _i10 = 0; _i10 != Shape.Length; ++_i10) Domsize *= Shape[_i10]; }
 
 
             }

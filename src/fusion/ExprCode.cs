@@ -10,6 +10,9 @@ namespace evnerel.fusion
     /// </summary>
     public class ExprCode
     {
+        /// <summary>Atoms written to scale a coded term by a constant: push the constant (DIAG), then MUL.</summary>
+        public const int DIAG = (int)ExprOpCode.CONST, MUL = (int)ExprOpCode.MUL;
+
         /// <summary>
         /// Adds const_base to the argument of every CONST pair among the first num ints of code.
         /// The loop steps by 2, so num must be even for the pairs to stay aligned.

@@ -50,10 +50,9 @@ public sealed class ExprMulParamScalar: BaseExpression
     int  rs_d       = _ws_nd;
     int  rs_nelem   = _ws_nelem;   
     int  rs_nnz     = _ws_nnz;
-    bool compr_P = P.GetNumNonzero()<P.GetSize();
         // Each term takes 3 atoms without code, or 4 plus its share of E's code atoms.
         int  rs_codelen=_ws_ncodeatom==0 ? _ws_nnz * 3 : _ws_nnz * 4 + _ws_ncodeatom;
-    rs.Alloc_expr(rs_d,rs_nelem,rs_nnz,compr_P,rs_codelen);
+    rs.Alloc_expr(rs_d,rs_nelem,rs_nnz,_ws_hassp,rs_codelen);
 
     var  _rs_i64 = rs.I64;
     var  _rs_f64 = rs.F64;

@@ -780,34 +780,6 @@ namespace evnerel.fusion
           rsi[rshape_base + i] = xsi[shape_base + i];
         }
 
-        if (nops1 == 0)
-        {
-          for (int i = 0, e = nnz; i < e; ++i)
-          {
-            rsl[ridxs_base + i] = xsl[nidxs_base + i];
-          }
-
-          for (int i = 0, e = nnz; i < e; ++i)
-          {
-            rsf[rcof_base + i] = xsf[cof_base + i];
-          }
-
-          for (int i = 0, e = nelem + 1; i < e; ++i)
-          {
-            rsi[rptr_base + i] = rsi[ptr_base + i];
-          }
-
-          if (hassp)
-          {
-            for (int i = 0, e = nelem; i < e; ++i)
-            {
-              rsl[rsp_base + i] = rsl[sp_base + i];
-            }
-          }
-
-        }
-
-        else
         {
           int nopi = 0;
           int nnzi = 0;
@@ -868,7 +840,7 @@ namespace evnerel.fusion
               rsi[rptr_base + nelemi + 1] = nnzi;
               if (dosp)
               {
-                rsl[rsp_base + nelemi] = xsl[sp_base + i];
+                rsl[rsp_base + nelemi] = hassp ? xsl[sp_base + i] : i;
               }
 
               ++nelemi;

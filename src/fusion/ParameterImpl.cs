@@ -1,5 +1,4 @@
 using System;
-using IntArrayList = evnerel.fusion.Utils.IntArrayList;
 using StringBuffer = evnerel.fusion.Utils.StringBuffer;
 using evnerel.fusion;
 namespace evnerel.fusion

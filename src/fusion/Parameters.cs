@@ -1,7 +1,7 @@
 namespace evnerel.fusion
 {
 	/// <summary>Parameter handling.</summary>
-	public class Parameters
+	public partial class Parameters
 	{
 		/// <summary>
 		/// Set the value of a non-string parameter.

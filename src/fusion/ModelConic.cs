@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+
+namespace evnerel.fusion
+{
+    /// <summary>
+    /// Conic variables and constraints: affine rows (AFEs) grouped into affine conic constraints
+    /// (ACCs), one task domain per model item, one ACC per cone along the domain's axis.
+    /// </summary>
+    public partial class Model
+    {
+        /// <summary>The afe_blocks block id of each conic variable's identity rows, by varid.</summary>
+        private Dictionary<int, int> var_afe = new Dictionary<int, int>();
+
+        public ConicVariable Variable(string name, ConeDomain dom) { return Variable(name, (int[])null, dom); }
+        public ConicVariable Variable(string name, int size, ConeDomain dom) { return Variable(name, new int[] { size }, dom); }
+
+        public ConicVariable Variable(string name, int[] shape, ConeDomain dom0)
+        {
+            Check_name(name);
+            ConeDomain dom = dom0.Finalize_and_validate(shape);
+            int n = (int)dom.Domsize;
+            int[] nidxs = Alloc_vars(n, out int key);
+            Task_var_putboundlist_fr(nidxs);
+            int[] afes = Alloc_afes(n, out int afeid);
+            int[] ptr = new int[n + 1];
+            double[] ones = new double[n];
+            for (int i = 0; i < n; ++i) { ptr[i + 1] = i + 1; ones[i] = 1.0; }
+            Task_putafeflist(Array.ConvertAll(afes, a => (long)a), ptr, nidxs, ones, new double[n]);
+            afe_blocks.Clear_row_code(afes);
+            Append_accs(dom, afes);
+            ConicVariable v = (ConicVariable)New_var(name, key, nidxs, dom.Shape, null, dom.Indexnames, dom.Int_flag,
+                           varid => new ConicVariable(this, name, varid, dom.Shape, nidxs));
+            var_afe[vars.Count - 1] = afeid;
+            return v;
+        }
+
+        public ConicConstraint Constraint(Expression expr, ConeDomain dom) { return Constraint(null, expr, dom); }
+
+        public ConicConstraint Constraint(string name, Expression expr, ConeDomain dom0)
+        {
+            Check_name(name);
+            int[] shape = expr.GetShape();
+            ConeDomain dom = dom0.Finalize_and_validate(shape);
+            int[] afes = Alloc_afes((int)dom.Domsize, out int conid);
+            Put_afe_rows(afes, expr);
+            Append_accs(dom, afes);
+            ConicConstraint c = new ConicConstraint(this, name, dom, shape, conid, afes, dom.Indexnames);
+            acons[conid] = c;
+            Add_name(name, c);
+            return c;
+        }
+
+        /// <summary>
+        /// Allocates n affine rows in afe_blocks (growing the task and the afe_acc/afe_pos tables).
+        /// </summary>
+        private int[] Alloc_afes(int n, out int id)
+        {
+            int[] afes = new int[n];
+            id = afe_blocks.Allocate(afes);
+            if (n > 0)
+            {
+                int num = Task_numafe(), max = afe_blocks.Blocks.Maxidx(id);
+                if (max >= num) Task_append_afes(max + 1 - num);
+                int old = afe_acc.Length;
+                if (max >= old)
+                {
+                    Array.Resize(ref afe_acc, max + 1);
+                    Array.Resize(ref afe_pos, max + 1);
+                    for (int k = old; k <= max; ++k) afe_acc[k] = afe_pos[k] = -1;
+                }
+            }
+            return afes;
+        }
+
+        /// <summary>
+        /// Writes the expression into the affine rows (afes[i] gets element i of the full shape):
+        /// linear terms into F (the constant on column 0), semidefinite terms into barF, parameter
+        /// code into afe_blocks.
+        /// </summary>
+        private void Put_afe_rows(int[] afes, Expression expr)
+        {
+            Eval(expr);
+            int n = afes.Length;
+            int[] ptr = new int[n + 1];
+            List<int> subj = new List<int>();
+            List<double> cof = new List<double>();
+            int[] elm_of_pos = Element_of_position(n);
+            for (int p = 0; p < n; ++p)
+            {
+                int i = elm_of_pos[p];
+                if (i >= 0)
+                    for (int j = rs.I32[rs.Ptr_base + i]; j < rs.I32[rs.Ptr_base + i + 1]; ++j)
+                    {
+                        long nidx = rs.I64[rs.Nidxs_base + j];
+                        if (nidx >= 0) { subj.Add((int)nidx); cof.Add(rs.F64[rs.Cof_base + j]); }
+                    }
+                ptr[p + 1] = subj.Count;
+            }
+            Task_putafeflist(Array.ConvertAll(afes, a => (long)a), ptr, subj.ToArray(), cof.ToArray(), new double[n]);
+            if (Task_numbarvar() > 0)
+            {
+                Bar_terms(elm_of_pos, out int[] bptr, out int[] barsubj, out long[] matidx);
+                Task_putafebarfrowlist(afes, bptr, barsubj, matidx);
+            }
+            if (rs.Ncodeatom > 0)
+                afe_blocks.Replace_row_code(rs, Element_rows(afes), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
+            else
+                afe_blocks.Clear_row_code(afes);
+        }
+
+        /// <summary>
+        /// Appends one task domain for the cone kind and one ACC per cone. The members of a cone are
+        /// the elements along the domain's axis with all other indexes fixed; cones are numbered
+        /// row-major over the other indexes, and the AFE list is ordered cone by cone.
+        /// </summary>
+        private void Append_accs(ConeDomain dom, int[] afes)
+        {
+            int a = dom.Axisidx, n = a < 0 ? 1 : dom.Shape[a], inner = 1;
+            for (int d = a + 1; d < dom.Shape.Length; ++d) inner *= dom.Shape[d];
+            long domidx;
+            switch (dom.Key)
+            {
+                case QConeKey.InQCone: domidx = Task_append_domain_quad(n); break;
+                case QConeKey.InRotatedQCone: domidx = Task_append_domain_rquad(n); break;
+                case QConeKey.InPExpCone: domidx = Task_append_domain_pexp(); break;
+                case QConeKey.InDExpCone: domidx = Task_append_domain_dexp(); break;
+                case QConeKey.InPPowCone: domidx = Task_append_domain_ppow(n, dom.Alpha); break;
+                case QConeKey.InDPowCone: domidx = Task_append_domain_dpow(n, dom.Alpha); break;
+                case QConeKey.InPGeoMeanCone: domidx = Task_append_domain_pgeomean(n); break;
+                case QConeKey.InDGeoMeanCone: domidx = Task_append_domain_dgeomean(n); break;
+                default: domidx = Task_append_domain_svec_psd(n); break;
+            }
+            int acc0 = Task_numacc();
+            long[] list = new long[afes.Length];
+            for (int p = 0; p < afes.Length; ++p)
+            {
+                int k = p / inner % n, c = p / (inner * n) * inner + p % inner;
+                list[c * n + k] = afes[p];
+                afe_acc[afes[p]] = acc0 + c;
+                afe_pos[afes[p]] = k;
+            }
+            Task_append_accs(domidx, n == 0 ? 0 : afes.Length / n, list, new double[afes.Length]);
+        }
+
+        /// <summary>
+        /// A conic variable's dual is the dual of its own cone: each column gets the doty of its
+        /// identity row added to slx - sux.
+        /// </summary>
+        partial void Report_variable_duals(SolutionStruct sol)
+        {
+            foreach (KeyValuePair<int, int> e in var_afe)
+            {
+                int[] cols = new int[var_blocks.Blocksize(var_key[e.Key])], afes = new int[cols.Length];
+                var_blocks.Get(var_key[e.Key], cols, 0);
+                afe_blocks.Get(e.Value, afes, 0);
+                for (int i = 0; i < cols.Length; ++i)
+                    sol.Yx[cols[i]] += sol.Accy[sol.Accptr[afe_acc[afes[i]]] + afe_pos[afes[i]]];
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace evnerel.fusion
+{
+  /// <summary>
+  /// A variable, or a view of variables, belonging to a model.
+  /// </summary>
+  public interface Variable : Expression
+  {
+    Model GetModel();
+    Expression AsExpr();
+    int NumInst();
+    /// <summary>
+    /// Writes the sparsity from sparsity[spoffset] and the native indexes from
+    /// basevar_nativeidxs[nioffset]; returns the number of stored elements.
+    /// </summary>
+    int Inst(int spoffset, long[] sparsity, int nioffset, long[] basevar_nativeidxs);
+    void Inst(int offset, long[] nindex);
+    Variable Reshape(int[] shape);
+  }
+}

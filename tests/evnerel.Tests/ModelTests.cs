@@ -1,0 +1,121 @@
+using evnerel.fusion;
+using Xunit;
+
+namespace evnerel.Tests
+{
+    public class ModelTests
+    {
+        static void Near(double[] expected, double[] actual, double tol = 1e-4)
+        {
+            Assert.Equal(expected.Length, actual.Length);
+            for (int i = 0; i < expected.Length; ++i) Assert.InRange(actual[i], expected[i] - tol, expected[i] + tol);
+        }
+
+        [Fact]
+        public void LinearProgramGivesLevelsDualsAndObjective()
+        {
+            using (Model M = new Model("lp"))
+            {
+                Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0));
+                Constraint c = M.Constraint("c", Expr.Mul(new double[,] { { 1, 1 }, { 1, 3 } }, x), Domain.LessThan(new double[] { 4, 6 }));
+                M.Objective("obj", ObjectiveSense.Maximize, Expr.Dot(new double[] { 1, 2 }, x));
+                M.Solve();
+                Assert.Equal(ProblemStatus.PrimalAndDualFeasible, M.GetProblemStatus());
+                Assert.Equal(SolutionStatus.Optimal, M.GetPrimalSolutionStatus());
+                Assert.Equal(SolutionStatus.Optimal, M.GetDualSolutionStatus());
+                Near(new double[] { 3, 1 }, x.Level());
+                Near(new double[] { 4, 6 }, c.Level());
+                Near(new double[] { 0.5, 0.5 }, c.Dual());
+                Assert.InRange(M.PrimalObjValue(), 5 - 1e-4, 5 + 1e-4);
+                Assert.InRange(M.DualObjValue(), 5 - 1e-4, 5 + 1e-4);
+            }
+        }
+
+        [Fact]
+        public void MixedIntegerProgramGivesIntegerOptimum()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0).Integral());
+                M.Constraint(Expr.Mul(new double[,] { { 6, 4 }, { 1, 2 } }, x), Domain.LessThan(new double[] { 24, 6 }));
+                M.Objective(ObjectiveSense.Maximize, Expr.Dot(new double[] { 5, 4 }, x));
+                M.Solve();
+                Assert.Equal(SolutionStatus.Optimal, M.GetPrimalSolutionStatus());
+                Near(new double[] { 4, 0 }, x.Level());
+                Assert.InRange(M.PrimalObjValue(), 20 - 1e-4, 20 + 1e-4);
+            }
+        }
+
+        [Fact]
+        public void RangedItemsGiveBoundDuals()
+        {
+            using (Model M = new Model())
+            {
+                RangedVariable x = M.Variable("x", 2, Domain.InRange(1.0, 3.0));
+                RangedConstraint c = M.Constraint("c", Expr.Dot(new double[] { 1, 2 }, x), Domain.InRange(4.0, 10.0));
+                M.Objective(ObjectiveSense.Minimize, Expr.Sum(x));
+                M.Solve();
+                Near(new double[] { 1, 1.5 }, x.Level());
+                Near(new double[] { 0.5, 0 }, x.LowerBoundVar().Dual());
+                Near(new double[] { 0, 0 }, x.UpperBoundVar().Dual());
+                Near(new double[] { 0.5 }, c.LowerBoundCon().Dual());
+                Near(new double[] { 0 }, c.UpperBoundCon().Dual());
+            }
+        }
+
+        [Fact]
+        public void CompositeExpressionRowsFollowTheLevels()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 3, Domain.EqualsTo(new double[] { 1, 2, 3 }));
+                Matrix A = Matrix.Dense(new double[,] { { 1, 0, 2 }, { 0, 3, 0 } });
+                Matrix S = Matrix.Sparse(2, 3, new int[] { 0, 1 }, new int[] { 2, 0 }, 5.0);
+                Expression e = Expr.Vstack(new Expression[] {
+                    Expr.Add(Expr.Mul(A, x), Expr.Mul(S, x)),                              // [7+15, 6+5]
+                    Expr.Reshape(Expr.Sub(Expr.Sum(x.Slice(0, 2)), Expr.ConstTerm(1.0)), 1),       // 2
+                    Expr.Flatten(Expr.Transpose(Expr.Reshape(x.Pick(new int[] { 2, 0 }), 2, 1))),  // [3, 1]
+                    Expr.Flatten(Expr.Repeat(x.Index(1), 2, 0)) });                        // [2, 2]
+                Constraint c = M.Constraint("c", e, Domain.Unbounded());
+                M.Objective(ObjectiveSense.Minimize, Expr.Sum(x));
+                M.Solve();
+                Near(new double[] { 22, 11, 2, 3, 1, 2, 2 }, c.Level());
+            }
+        }
+
+        [Fact]
+        public void InfeasibleAndUnboundedModelsReportCertificates()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 1, Domain.GreaterThan(1.0));
+                M.Constraint(x, Domain.LessThan(0.0));
+                M.Objective(ObjectiveSense.Minimize, x);
+                M.Solve();
+                Assert.Equal(ProblemStatus.PrimalInfeasible, M.GetProblemStatus());
+                Assert.Equal(SolutionStatus.Certificate, M.GetDualSolutionStatus());
+                Assert.Throws<SolutionError>(() => x.Level());
+            }
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0));
+                M.Constraint(Expr.Sub(x.Index(0), x.Index(1)), Domain.LessThan(1.0));
+                M.Objective(ObjectiveSense.Maximize, Expr.Sum(x));
+                M.Solve();
+                Assert.Equal(ProblemStatus.DualInfeasible, M.GetProblemStatus());
+                Assert.Equal(SolutionStatus.Certificate, M.GetPrimalSolutionStatus());
+            }
+        }
+
+        [Fact]
+        public void LevelBeforeSolveAndDuplicateNamesAreRefused()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0));
+                Assert.Throws<SolutionError>(() => x.Level());
+                Assert.Throws<NameError>(() => M.Variable("x", 1, Domain.Unbounded()));
+            }
+        }
+    }
+}
