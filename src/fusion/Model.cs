@@ -515,6 +515,7 @@ namespace evnerel.fusion
                 sol.Accptr[numacc] = numaccelm;
             }
             if (hasdual) Report_variable_duals(sol);
+            Report_psd_values(sol, hasprimal, hasdual);
             switch (soltype)
             {
                 case SolutionType.Interior: sol_itr = sol; break;

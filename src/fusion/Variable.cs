@@ -15,5 +15,19 @@ namespace evnerel.fusion
     int Inst(int spoffset, long[] sparsity, int nioffset, long[] basevar_nativeidxs);
     void Inst(int offset, long[] nindex);
     Variable Reshape(int[] shape);
+    // What a model's user reaches through a variable.
+    double[] Level();
+    double[] Dual();
+    void SetLevel(double[] v);
+    void MakeInteger();
+    void MakeContinuous();
+    void Remove();
+    Variable Transpose();
+    new Variable Index(int index);
+    new Variable Index(int[] index);
+    new Variable Pick(int[] idxs);
+    new Variable Pick(int[,] midxs);
+    new Variable Slice(int first, int last);
+    new Variable Slice(int[] first, int[] last);
   }
 }
