@@ -93,15 +93,15 @@ namespace evnerel
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_putdjcname", CharSet = CharSet.Unicode)]
     private static extern rescode MSK_XX_putdjcname(IntPtr task, long djcidx, byte[] name);
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_generatevarnames", CharSet = CharSet.Unicode)]
-    private static extern rescode MSK_XX_generatevarnames(IntPtr task, int num, int[] subj, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPUTF8Str)] string[] names);
+    private static extern rescode MSK_XX_generatevarnames(IntPtr task, int num, int[] subj, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, IntPtr[] names);
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_generateconnames", CharSet = CharSet.Unicode)]
-    private static extern rescode MSK_XX_generateconnames(IntPtr task, int num, int[] subi, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPUTF8Str)] string[] names);
+    private static extern rescode MSK_XX_generateconnames(IntPtr task, int num, int[] subi, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, IntPtr[] names);
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_generatebarvarnames", CharSet = CharSet.Unicode)]
-    private static extern rescode MSK_XX_generatebarvarnames(IntPtr task, int num, int[] subj, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPUTF8Str)] string[] names);
+    private static extern rescode MSK_XX_generatebarvarnames(IntPtr task, int num, int[] subj, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, IntPtr[] names);
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_generateaccnames", CharSet = CharSet.Unicode)]
-    private static extern rescode MSK_XX_generateaccnames(IntPtr task, long num, long[] sub, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPUTF8Str)] string[] names);
+    private static extern rescode MSK_XX_generateaccnames(IntPtr task, long num, long[] sub, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, IntPtr[] names);
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_generatedjcnames", CharSet = CharSet.Unicode)]
-    private static extern rescode MSK_XX_generatedjcnames(IntPtr task, long num, long[] sub, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPUTF8Str)] string[] names);
+    private static extern rescode MSK_XX_generatedjcnames(IntPtr task, long num, long[] sub, byte[] fmt, int ndims, int[] dims, long[] sp, int numnamedaxis, int[] namedaxisidxs, long numnames, IntPtr[] names);
 
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_getnumvar", CharSet = CharSet.Unicode)]
     private static extern rescode MSK_XX_getnumvar(IntPtr task, out int num);
@@ -576,39 +576,57 @@ namespace evnerel
       if (names == null && namedaxisidxs != null) throw new ArrayLengthException(fn, "names");
     }
 
+    /// <summary>
+    /// Hands names to call as NUL-terminated UTF-8 strings (null stays null) and frees them after
+    /// the call.
+    /// </summary>
+    private static void withnames (string[] names, Func<IntPtr[], rescode> call)
+    {
+      IntPtr[] p = (names == null ? null : new IntPtr[names.Length]);
+      try
+      {
+        for (int i = 0; p != null && i < p.Length; ++i) p[i] = Marshal.StringToCoTaskMemUTF8(names[i]);
+        handle_res(call(p));
+      }
+      finally
+      {
+        for (int i = 0; p != null && i < p.Length; ++i) Marshal.FreeCoTaskMem(p[i]);
+      }
+    }
+
     public void generatevarnames (int[] subj, string fmt, int[] dims, long[] sp, int[] namedaxisidxs, string[] names)
     {
       chk("generatevarnames", "subj", subj, 0);
       chknames("generatevarnames", subj.Length, fmt, dims, sp, namedaxisidxs, names);
-      handle_res(MSK_XX_generatevarnames(native_task, subj.Length, subj, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, names));
+      withnames(names, p => MSK_XX_generatevarnames(native_task, subj.Length, subj, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, p));
     }
 
     public void generateconnames (int[] subi, string fmt, int[] dims, long[] sp, int[] namedaxisidxs, string[] names)
     {
       chk("generateconnames", "subi", subi, 0);
       chknames("generateconnames", subi.Length, fmt, dims, sp, namedaxisidxs, names);
-      handle_res(MSK_XX_generateconnames(native_task, subi.Length, subi, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, names));
+      withnames(names, p => MSK_XX_generateconnames(native_task, subi.Length, subi, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, p));
     }
 
     public void generatebarvarnames (int[] subj, string fmt, int[] dims, long[] sp, int[] namedaxisidxs, string[] names)
     {
       chk("generatebarvarnames", "subj", subj, 0);
       chknames("generatebarvarnames", subj.Length, fmt, dims, sp, namedaxisidxs, names);
-      handle_res(MSK_XX_generatebarvarnames(native_task, subj.Length, subj, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, names));
+      withnames(names, p => MSK_XX_generatebarvarnames(native_task, subj.Length, subj, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, p));
     }
 
     public void generateaccnames (long[] sub, string fmt, int[] dims, long[] sp, int[] namedaxisidxs, string[] names)
     {
       chk("generateaccnames", "sub", sub, 0);
       chknames("generateaccnames", sub.Length, fmt, dims, sp, namedaxisidxs, names);
-      handle_res(MSK_XX_generateaccnames(native_task, sub.Length, sub, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, names));
+      withnames(names, p => MSK_XX_generateaccnames(native_task, sub.Length, sub, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, p));
     }
 
     public void generatedjcnames (long[] sub, string fmt, int[] dims, long[] sp, int[] namedaxisidxs, string[] names)
     {
       chk("generatedjcnames", "sub", sub, 0);
       chknames("generatedjcnames", sub.Length, fmt, dims, sp, namedaxisidxs, names);
-      handle_res(MSK_XX_generatedjcnames(native_task, sub.Length, sub, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, names));
+      withnames(names, p => MSK_XX_generatedjcnames(native_task, sub.Length, sub, Utils.String_to_UTF8(fmt), dims.Length, dims, sp, namedaxisidxs == null ? 0 : namedaxisidxs.Length, namedaxisidxs, names == null ? 0 : names.Length, p));
     }
 
     public int getnumvar ()

@@ -118,7 +118,7 @@ namespace evnerel.fusion
                   T_1 = T2;
                   T_2 = T1 + (m << 1);
                   if (T_2 > len) T_2 = len;
-                  while (T1 < T_1 && T_1 < T_2)
+                  while (T1 < T2 && T_1 < T_2)
                   {
                     if (ws_i64[nidxs + wi32[T_1base + T1] + from] <= ws_i64[nidxs + wi32[T_1base + T_1] + from])
                     {
@@ -133,7 +133,7 @@ namespace evnerel.fusion
                       ++T_1;
                     }
                   }
-                  while (T1 < T_1)
+                  while (T1 < T2)
                   {
                     wi32[T_2base + T_end] = wi32[T_1base + T1];
                     ++T_end;

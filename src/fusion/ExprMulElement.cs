@@ -215,7 +215,7 @@ namespace evnerel.fusion{
         // When the result is dense, the temporary sparsity block allocated above is discarded. No
         // xs buffers are used here.
         if(!arg_sp) 
-          rs.Popi64(outelems);
+          rs.Popi64(hassp ? outelems : Msp.Length);
       }
     }
     /** 

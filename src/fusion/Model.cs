@@ -340,10 +340,9 @@ namespace evnerel.fusion
                 for (int i = 0; i < bptr.Length; ++i) lptr[i] = bptr[i];
                 Task_putbararowlist(rows, lptr, barsubj, matidx);
             }
+            con_blocks.Clear_row_code(rows);
             if (rs.Ncodeatom > 0 && n == allrows.Length)
                 con_blocks.Replace_row_code(rs, Element_rows(allrows), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
-            else
-                con_blocks.Clear_row_code(rows);
         }
 
         /// <summary>

@@ -143,6 +143,48 @@ namespace evnerel.fusion
             Task_append_accs(domidx, n == 0 ? 0 : afes.Length / n, list, new double[afes.Length]);
         }
 
+        partial void Clone_parts(Model that) { var_afe = new Dictionary<int, int>(that.var_afe); }
+
+        partial void Remove_variable_parts(int varid)
+        {
+            if (var_afe.TryGetValue(varid, out int id)) { Release_afes(id); var_afe.Remove(varid); }
+        }
+
+        partial void Remove_conic_constraint(int conid)
+        {
+            if (!acons.TryGetValue(conid, out ModelConstraint c)) return;
+            Release_afes(conid);
+            acons.Remove(conid);
+            Remove_name(c);
+        }
+
+        /// <summary>Rows of a conic constraint (all -1-k) are rewritten with the new expression.</summary>
+        partial void Update_afes(int[] rows, Expression expr)
+        {
+            if (rows.Length > 0 && rows[0] < 0) Put_afe_rows(Array.ConvertAll(rows, r => -1 - r), expr);
+        }
+
+        /// <summary>
+        /// Frees an afe_blocks block: its rows are emptied, and the ACCs over them get the empty
+        /// domain and no rows (the task cannot delete ACCs, and other ACC indexes stay valid).
+        /// </summary>
+        private void Release_afes(int id)
+        {
+            int[] afes = new int[afe_blocks.Blocksize(id)];
+            afe_blocks.Release(id, afes);
+            if (afes.Length == 0) return;
+            long[] lafes = Array.ConvertAll(afes, a => (long)a);
+            Task_clearafelist(lafes);
+            List<long> accs = new List<long>();
+            foreach (int k in afes)
+            {
+                if (afe_acc[k] >= 0 && !accs.Contains(afe_acc[k])) accs.Add(afe_acc[k]);
+                afe_acc[k] = afe_pos[k] = -1;
+            }
+            long dom = Task_append_domain_empty();
+            Task_putacclist(accs.ToArray(), accs.ConvertAll(a => dom).ToArray(), new long[0], null);
+        }
+
         /// <summary>
         /// A conic variable's dual is the dual of its own cone: each column gets the doty of its
         /// identity row added to slx - sux.

@@ -9,16 +9,16 @@ namespace evnerel.fusion
     /// </summary>
     public partial class Model
     {
-        public Parameter Parameter(string name) { return Parameter(name, new int[0], null); }
-        public Parameter Parameter(string name, int size) { return Parameter(name, new int[] { size }, null); }
-        public Parameter Parameter(string name, int d1, int d2) { return Parameter(name, new int[] { d1, d2 }, null); }
-        public Parameter Parameter(string name, int[] shape) { return Parameter(name, shape, null); }
+        public ParameterImpl Parameter(string name) { return Parameter(name, new int[0], null); }
+        public ParameterImpl Parameter(string name, int size) { return Parameter(name, new int[] { size }, null); }
+        public ParameterImpl Parameter(string name, int d1, int d2) { return Parameter(name, new int[] { d1, d2 }, null); }
+        public ParameterImpl Parameter(string name, int[] shape) { return Parameter(name, shape, null); }
 
         /// <summary>
         /// A parameter of the given shape, dense, or sparse with one row of coordinates per stored
         /// entry. Its entries get consecutive new indexes, with value 0.
         /// </summary>
-        public Parameter Parameter(string name, int[] shape, int[,] sparsity)
+        public ParameterImpl Parameter(string name, int[] shape, int[,] sparsity)
         {
             Check_name(name);
             long[] sp = Sparsity(sparsity, shape, false, out int[] _);
@@ -31,6 +31,8 @@ namespace evnerel.fusion
             Add_name(name, p);
             return p;
         }
+
+        public ParameterImpl GetParameter(string name) { object p; return names.TryGetValue(name, out p) ? p as ParameterImpl : null; }
 
         protected internal double[] GetParameterValue(int[] nidxs)
         {

@@ -151,7 +151,8 @@ namespace evnerel.Tests
             using (Model M = new Model())
             {
                 LinearVariable x = M.Variable("x", 4);
-                Assert.Throws<evnerel.Error>(() => M.Constraint(x, Domain.InPExpCone()));
+                // The exponential domain has 3 members; the task refuses an ACC list of 4.
+                Assert.Equal(rescode.err_dimension, Assert.Throws<evnerel.Error>(() => M.Constraint(x, Domain.InPExpCone())).Code);
             }
         }
     }

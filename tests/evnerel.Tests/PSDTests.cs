@@ -1,0 +1,106 @@
+using System;
+using evnerel.fusion;
+using Xunit;
+
+namespace evnerel.Tests
+{
+    /// <summary>
+    /// Semidefinite variables and constraints, each model with a unique primal and dual optimum.
+    /// </summary>
+    public class PSDTests
+    {
+        static void Near(double[] expected, double[] actual, double tol = 1e-4)
+        {
+            Assert.Equal(expected.Length, actual.Length);
+            for (int i = 0; i < expected.Length; ++i)
+                Assert.InRange(actual[i], expected[i] - tol * (1 + Math.Abs(expected[i])), expected[i] + tol * (1 + Math.Abs(expected[i])));
+        }
+
+        static void Optimal(Model M, double obj)
+        {
+            M.Solve();
+            Assert.Equal(SolutionStatus.Optimal, M.GetPrimalSolutionStatus());
+            Near(new double[] { obj }, new double[] { M.PrimalObjValue() });
+        }
+
+        static double[] Scaled(double s, params double[] v) { return Array.ConvertAll(v, x => x * s); }
+
+        [Fact]
+        public void SmallestEigenvalueByPSDVariable()
+        {
+            // min <C,X>, trace X = 1 with C = 3I - aa'/7, a = (1,2,3): X = aa'/14, dual C - I.
+            double[,] C = new double[3, 3];
+            double[] a = { 1, 2, 3 };
+            for (int i = 0; i < 3; ++i)
+                for (int j = 0; j < 3; ++j) C[i, j] = (i == j ? 3 : 0) - a[i] * a[j] / 7;
+            using (Model M = new Model())
+            {
+                PSDVariable X = M.Variable("X", 3, Domain.InPSDCone());
+                LinearConstraint tr = M.Constraint(Expr.Sum(X.Diag()), Domain.EqualsTo(1.0));
+                M.Objective(ObjectiveSense.Minimize, Expr.Dot(X, C));
+                Optimal(M, 1.0);
+                Near(Scaled(1.0 / 14, 1, 2, 3, 2, 4, 6, 3, 6, 9), X.Level());
+                Near(Scaled(1.0 / 7, 13, -2, -3, -2, 10, -6, -3, -6, 5), X.Dual());
+                Near(new double[] { 1 }, tr.Dual());
+                Near(Scaled(1.0 / 14, 1, 2, 4, 3, 6, 9), X.Tril().Level());
+                Near(Scaled(1.0 / 14, 1, 2, 3, 2, 4, 6, 3, 6, 9), ((BaseVariable)X.Tril()).FromTril(3).Transpose().Level());
+                Near(Scaled(1.0 / 14, 2, 4, 3, 6), X.Slice(new int[] { 1, 0 }, new int[] { 3, 2 }).Level());
+                Near(Scaled(1.0 / 14, 3, 4, 9), X.Pick(new int[,] { { 0, 2 }, { 1, 1 }, { 2, 2 } }).Level());
+            }
+        }
+
+        [Fact]
+        public void SymmetrizedAffineMatrixInPSDCone()
+        {
+            // min x0 + x1, [[x0, 0], [2, x1]] symmetrized to [[x0, 1], [1, x1]] PSD: x = (1, 1).
+            using (Model M = new Model())
+            {
+                LinearVariable x = M.Variable("x", 2);
+                double[,] A = { { 1, 0 }, { 0, 0 }, { 0, 0 }, { 0, 1 } };
+                Expression E = Expr.Reshape(Expr.Add(Expr.Mul(A, x), new double[] { 0, 0, 2, 0 }), 2, 2);
+                PSDConstraint c = M.Constraint("c", E, Domain.InPSDCone(2));
+                M.Objective(ObjectiveSense.Minimize, Expr.Sum(x));
+                Optimal(M, 2.0);
+                Near(new double[] { 1, 1 }, x.Level());
+                Near(new double[] { 1, 1, 1, 1 }, c.Level());
+                Near(new double[] { 1, -1, -1, 1 }, c.Dual());
+            }
+        }
+
+        [Fact]
+        public void SeveralMatricesAlongChosenAxes()
+        {
+            // Matrix j of X and of E is [:, j, :]. X_j PSD with X_j[0,1] = j+1, min trace: X_j = (j+1)*ones.
+            // E_j = [[x_j, j+1], [100, y_j]] as lower triangle in axis order (2,0): the 100 is ignored.
+            using (Model M = new Model())
+            {
+                PSDVariable X = M.Variable("X", new int[] { 2, 2, 2 }, Domain.InPSDCone().Axis(0, 2));
+                M.Constraint(X.Slice(new int[] { 0, 0, 1 }, new int[] { 1, 2, 2 }).Reshape(new int[] { 2 }), Domain.EqualsTo(new double[] { 1, 2 }));
+                LinearVariable v = M.Variable("v", 4);
+                double[,] A = new double[8, 4];
+                A[0, 0] = A[5, 1] = A[2, 2] = A[7, 3] = 1;
+                Expression E = Expr.Reshape(Expr.Add(Expr.Mul(A, v), new double[] { 0, 1, 0, 2, 100, 0, 100, 0 }), new int[] { 2, 2, 2 });
+                PSDConstraint c = M.Constraint(E, Domain.IsTrilPSD().Axis(2, 0));
+                M.Objective(ObjectiveSense.Minimize, Expr.Add(Expr.Sum(v),
+                    Expr.Add(Expr.Sum(X.Slice(new int[] { 0, 0, 0 }, new int[] { 1, 2, 1 })), Expr.Sum(X.Slice(new int[] { 1, 0, 1 }, new int[] { 2, 2, 2 })))));
+                Optimal(M, 12.0);
+                double[] level = { 1, 1, 2, 2, 1, 1, 2, 2 }, dual = { 1, -1, 1, -1, -1, 1, -1, 1 };
+                Near(level, X.Level());
+                Near(dual, X.Dual());
+                Near(new double[] { 1, 1, 2, 2 }, v.Level());
+                Near(level, c.Level());
+                Near(dual, c.Dual());
+            }
+        }
+
+        [Fact]
+        public void NonSquareDomainIsDimensionError()
+        {
+            using (Model M = new Model())
+            {
+                Assert.Throws<DimensionError>(() => M.Variable("X", new int[] { 2, 3 }, Domain.InPSDCone()));
+                Assert.Throws<DimensionError>(() => M.Constraint(M.Variable("y", new int[] { 2, 3 }), Domain.InPSDCone()));
+            }
+        }
+    }
+}

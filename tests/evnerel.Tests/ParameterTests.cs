@@ -1,0 +1,140 @@
+using System;
+using evnerel.fusion;
+using Xunit;
+
+namespace evnerel.Tests
+{
+    /// <summary>
+    /// Each model is solved, a parameter value is changed and the model is solved again without
+    /// rebuilding it.
+    /// </summary>
+    public class ParameterTests
+    {
+        static void Near(double[] expected, double[] actual)
+        {
+            Assert.Equal(expected.Length, actual.Length);
+            for (int i = 0; i < expected.Length; ++i)
+                Assert.InRange(actual[i], expected[i] - 1e-4 * (1 + Math.Abs(expected[i])), expected[i] + 1e-4 * (1 + Math.Abs(expected[i])));
+        }
+
+        [Fact]
+        public void ConstraintFollowsNewParameterValues()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0));
+                ParameterImpl a = M.Parameter("a", 2), b = M.Parameter("b");
+                a.SetValue(new double[] { 1, 2 });
+                b.SetValue(4.0);
+                M.Constraint(Expr.Sub(Expr.Dot(a, x), b), Domain.LessThan(0.0));
+                M.Objective(ObjectiveSense.Maximize, Expr.Sum(x));
+                M.Solve();
+                Near(new double[] { 4, 0 }, x.Level());
+                a.SetValue(new double[] { 2, 1 });
+                b.SetValue(6.0);
+                M.Solve();
+                Near(new double[] { 0, 6 }, x.Level());
+            }
+        }
+
+        [Fact]
+        public void ObjectiveFollowsNewParameterValues()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0));
+                ParameterImpl c = M.Parameter("c", 2), d = M.Parameter("d");
+                c.SetValue(new double[] { 1, 2 });
+                d.SetValue(3.0);
+                M.Constraint(Expr.Sum(x), Domain.LessThan(1.0));
+                M.Objective(ObjectiveSense.Maximize, Expr.Add(Expr.Dot(c, x), d));
+                M.Solve();
+                Near(new double[] { 0, 1 }, x.Level());
+                Near(new double[] { 5, 5 }, new double[] { M.PrimalObjValue(), M.DualObjValue() });
+                c.SetValue(new double[] { 3, 1 });
+                d.SetValue(-1.0);
+                M.Solve();
+                Near(new double[] { 1, 0 }, x.Level());
+                Near(new double[] { 2, 2 }, new double[] { M.PrimalObjValue(), M.DualObjValue() });
+            }
+        }
+
+        [Fact]
+        public void SparseParameterMatrixTimesVariable()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0));
+                ParameterImpl P = M.Parameter("P", new int[] { 2, 2 }, new int[,] { { 0, 0 }, { 1, 1 }, { 0, 1 } });
+                P.SetValue(new double[,] { { 1, 1 }, { 0, 3 } });
+                M.Constraint(Expr.Mul(P, x), Domain.LessThan(new double[] { 4, 6 }));
+                M.Objective(ObjectiveSense.Maximize, Expr.Dot(new double[] { 1, 2 }, x));
+                M.Solve();
+                Near(new double[] { 2, 2 }, x.Level());
+                // (1,0) is not stored, so its 9 is ignored.
+                P.SetValue(new double[,] { { 1, 0 }, { 9, 1 } });
+                M.Solve();
+                Near(new double[] { 4, 6 }, x.Level());
+            }
+        }
+
+        [Fact]
+        public void ConicConstraintFollowsNewParameterValue()
+        {
+            using (Model M = new Model())
+            {
+                Variable t = M.Variable("t", 1);
+                Variable x = M.Variable("x", 2, Domain.EqualsTo(1.0));
+                ParameterImpl p = M.Parameter("p", 2);
+                p.SetValue(new double[] { 3, 4 });
+                M.Constraint(Expr.Vstack(t, Expr.MulElm(p, x)), Domain.InQCone());
+                M.Objective(ObjectiveSense.Minimize, t);
+                M.Solve();
+                Near(new double[] { 5 }, t.Level());
+                p.SetValue(new double[] { 6, 8 });
+                M.Solve();
+                Near(new double[] { 10 }, t.Level());
+            }
+        }
+
+        /// <summary>
+        /// Scalar parameter products whose elements vanish (times 0) or are missing (sparse
+        /// operand), and an update that drops the parameterized term of a row.
+        /// </summary>
+        [Fact]
+        public void ProductsWithVanishingOrMissingElements()
+        {
+            using (Model M = new Model())
+            {
+                ParameterImpl p = M.Parameter("p");
+                p.SetValue(2.0);
+                Variable x = M.Variable("x", 2, Domain.InRange(0.0, 10.0));
+                Variable y = M.Variable("y", 3, Domain.GreaterThan(0.0).Sparse(new int[] { 0, 2 }));
+                Constraint c = M.Constraint(Expr.Mul(p, x), Domain.LessThan(4.0));
+                M.Constraint(Expr.Mul(p, y), Domain.LessThan(4.0));
+                M.Constraint(Expr.Mul(0.0, Expr.Mul(p, x)), Domain.LessThan(1.0));
+                c.Update(Expr.MulElm(new double[] { 1, 0 }, Expr.Mul(p, x)));
+                M.Objective(ObjectiveSense.Maximize, Expr.Add(Expr.Sum(x), Expr.Sum(y)));
+                M.Solve();
+                Near(new double[] { 2, 10 }, x.Level());
+                Near(new double[] { 2, 0, 2 }, y.Level());
+                p.SetValue(4.0);
+                M.Solve();
+                Near(new double[] { 1, 10 }, x.Level());
+                Near(new double[] { 1, 0, 1 }, y.Level());
+            }
+        }
+
+        [Fact]
+        public void SetValueChecksTheNumberOfValues()
+        {
+            using (Model M = new Model())
+            {
+                ParameterImpl a = M.Parameter("a", 2);
+                ParameterImpl P = M.Parameter("P", new int[] { 2, 2 }, new int[,] { { 0, 1 } });
+                Assert.Throws<LengthError>(() => a.SetValue(new double[3]));
+                Assert.Throws<LengthError>(() => P.SetValue(new double[1]));
+            }
+        }
+    }
+}
