@@ -117,6 +117,7 @@ namespace evnerel.Tests
             {
                 Variable x = M.Variable("x", 3, Domain.GreaterThan(0.0));
                 Assert.Throws<DeletionError>(() => x.Slice(0, 2).Remove());
+                M.Variable("empty", 0, Domain.GreaterThan(0.0)).Remove();
                 Assert.Throws<DeletionError>(() => M.Constraint("c", x, Domain.LessThan(1.0)).Slice(0, 1).Remove());
             }
         }

@@ -146,6 +146,50 @@ namespace evnerel.Tests
         }
 
         [Fact]
+        public void ConeOverParameterAndSemidefiniteTerms()
+        {
+            using (Model M = new Model())
+            {
+                // t >= ‖(p*3, 4)‖, and s >= ‖(X00, X11)‖ with X ⪰ 0, X10 = 1
+                LinearVariable t = M.Variable("t", 1), x = M.Variable("x", 1, Domain.EqualsTo(3.0)), s = M.Variable("s", 1);
+                ParameterImpl p = M.Parameter("p");
+                p.SetValue(1.0);
+                M.Constraint(Expr.Vstack(t, Expr.Mul(p, x), Expr.ConstTerm(1, 4.0)), Domain.InQCone());
+                PSDVariable X = M.Variable("X", 2, Domain.InPSDCone());
+                M.Constraint(X.Index(new int[] { 1, 0 }), Domain.EqualsTo(1.0));
+                ConicConstraint c = M.Constraint(Expr.Vstack(s, X.Index(new int[] { 0, 0 }), X.Index(new int[] { 1, 1 })), Domain.InQCone());
+                M.Objective(ObjectiveSense.Minimize, Expr.Add(Expr.Sum(t), Expr.Sum(s)));
+                Optimal(M, 5 + S2);
+                Near(new double[] { S2, 1, 1 }, c.Level());
+                p.SetValue(2.0);
+                Optimal(M, Math.Sqrt(52) + S2);
+            }
+        }
+
+        [Fact]
+        public void ConicItemsAreClonedUpdatedAndRemoved()
+        {
+            using (Model M = new Model())
+            {
+                // min t + v0 with ‖(3,4)‖ <= t and |2| <= v0
+                LinearVariable t = M.Variable("t", 1, Domain.GreaterThan(0.0));
+                ConicConstraint q = M.Constraint("q", Expr.Vstack(t, 3.0, 4.0), Domain.InQCone());
+                ConicVariable v = M.Variable("v", Domain.InQCone(2));
+                M.Constraint(v.Index(1), Domain.EqualsTo(2.0));
+                M.Objective(ObjectiveSense.Minimize, Expr.Add(Expr.Sum(t), v.Index(0)));
+                using (Model C = M.Clone())
+                {
+                    q.Update(Expr.Vstack(t, 6.0, 8.0));
+                    Optimal(M, 12);
+                    Optimal(C, 7);
+                    Near(new double[] { 1, -1 }, ((ConicVariable)C.GetVariable("v")).Dual());
+                }
+                q.Remove();
+                Optimal(M, 2);
+            }
+        }
+
+        [Fact]
         public void ConeOfWrongSizeIsRejected()
         {
             using (Model M = new Model())

@@ -69,17 +69,19 @@ namespace evnerel.Tests
             using (Model M = new Model())
             {
                 Variable x = M.Variable("x", 3, Domain.EqualsTo(new double[] { 1, 2, 3 }));
+                Variable y = M.Variable("y", 10, Domain.EqualsTo(new double[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }));
                 Matrix A = Matrix.Dense(new double[,] { { 1, 0, 2 }, { 0, 3, 0 } });
                 Matrix S = Matrix.Sparse(2, 3, new int[] { 0, 1 }, new int[] { 2, 0 }, 5.0);
                 Expression e = Expr.Vstack(new Expression[] {
                     Expr.Add(Expr.Mul(A, x), Expr.Mul(S, x)),                              // [7+15, 6+5]
                     Expr.Reshape(Expr.Sub(Expr.Sum(x.Slice(0, 2)), Expr.ConstTerm(1.0)), 1),       // 2
                     Expr.Flatten(Expr.Transpose(Expr.Reshape(x.Pick(new int[] { 2, 0 }), 2, 1))),  // [3, 1]
-                    Expr.Flatten(Expr.Repeat(x.Index(1), 2, 0)) });                        // [2, 2]
+                    Expr.Flatten(Expr.Repeat(x.Index(1), 2, 0)),                           // [2, 2]
+                    Expr.Reshape(Expr.Add(new Expression[] { y.Index(9), y.Index(1), y.Index(5), y.Index(0) }), 1) }); // 15
                 Constraint c = M.Constraint("c", e, Domain.Unbounded());
                 M.Objective(ObjectiveSense.Minimize, Expr.Sum(x));
                 M.Solve();
-                Near(new double[] { 22, 11, 2, 3, 1, 2, 2 }, c.Level());
+                Near(new double[] { 22, 11, 2, 3, 1, 2, 2, 15 }, c.Level());
             }
         }
 
