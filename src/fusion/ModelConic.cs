@@ -74,28 +74,32 @@ namespace evnerel.fusion
         }
 
         /// <summary>
-        /// Writes the expression into the affine rows (afes[i] gets element i of the full shape):
-        /// linear terms into F (the constant on column 0), semidefinite terms into barF, parameter
-        /// code into afe_blocks.
+        /// Writes the expression into the affine rows (allafes[i] gets element i of the full shape;
+        /// negative entries, rows of stacked linear constraints, are skipped): linear terms into F
+        /// (the constant on column 0), semidefinite terms into barF, parameter code into afe_blocks.
         /// </summary>
-        private void Put_afe_rows(int[] afes, Expression expr)
+        private void Put_afe_rows(int[] allafes, Expression expr)
         {
+            List<int> pos = new List<int>();
+            for (int p = 0; p < allafes.Length; ++p) if (allafes[p] >= 0) pos.Add(p);
+            if (pos.Count == 0) return;
             Eval(expr);
-            int n = afes.Length;
-            int[] ptr = new int[n + 1];
+            int n = pos.Count;
+            int[] afes = new int[n], ptr = new int[n + 1];
             List<int> subj = new List<int>();
             List<double> cof = new List<double>();
-            int[] elm_of_pos = Element_of_position(n);
-            for (int p = 0; p < n; ++p)
+            int[] all_elm = Element_of_position(allafes.Length), elm_of_pos = new int[n];
+            for (int q = 0; q < n; ++q)
             {
-                int i = elm_of_pos[p];
+                afes[q] = allafes[pos[q]];
+                int i = elm_of_pos[q] = all_elm[pos[q]];
                 if (i >= 0)
                     for (int j = rs.I32[rs.Ptr_base + i]; j < rs.I32[rs.Ptr_base + i + 1]; ++j)
                     {
                         long nidx = rs.I64[rs.Nidxs_base + j];
                         if (nidx >= 0) { subj.Add((int)nidx); cof.Add(rs.F64[rs.Cof_base + j]); }
                     }
-                ptr[p + 1] = subj.Count;
+                ptr[q + 1] = subj.Count;
             }
             Task_putafeflist(Array.ConvertAll(afes, a => (long)a), ptr, subj.ToArray(), cof.ToArray(), new double[n]);
             if (Task_numbarvar() > 0)
@@ -103,10 +107,9 @@ namespace evnerel.fusion
                 Bar_terms(elm_of_pos, out int[] bptr, out int[] barsubj, out long[] matidx);
                 Task_putafebarfrowlist(afes, bptr, barsubj, matidx);
             }
-            if (rs.Ncodeatom > 0)
-                afe_blocks.Replace_row_code(rs, Element_rows(afes), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
-            else
-                afe_blocks.Clear_row_code(afes);
+            afe_blocks.Clear_row_code(afes);
+            if (rs.Ncodeatom > 0 && n == allafes.Length)
+                afe_blocks.Replace_row_code(rs, Element_rows(allafes), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
         }
 
         /// <summary>
@@ -158,11 +161,8 @@ namespace evnerel.fusion
             Remove_name(c);
         }
 
-        /// <summary>Rows of a conic constraint (all -1-k) are rewritten with the new expression.</summary>
-        partial void Update_afes(int[] rows, Expression expr)
-        {
-            if (rows.Length > 0 && rows[0] < 0) Put_afe_rows(Array.ConvertAll(rows, r => -1 - r), expr);
-        }
+        /// <summary>The affine rows (-1-k) among the rows of a constraint get the new expression.</summary>
+        partial void Update_afes(int[] rows, Expression expr) { Put_afe_rows(Array.ConvertAll(rows, r => -1 - r), expr); }
 
         /// <summary>
         /// Frees an afe_blocks block: its rows are emptied, and the ACCs over them get the empty

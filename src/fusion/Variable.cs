@@ -23,6 +23,9 @@ namespace evnerel.fusion
     void MakeContinuous();
     void Remove();
     Variable Transpose();
+    Variable Diag();
+    Variable Tril();
+    Variable FromTril(int d);
     new Variable Index(int index);
     new Variable Index(int[] index);
     new Variable Pick(int[] idxs);
