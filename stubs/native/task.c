@@ -200,7 +200,7 @@ static void defaults(stub_task *t)
   t->dpar[45] = 1e-6; t->dpar[44] = 1e-5;                  /* mio_tol_feas, mio_tol_abs_relax_int */
   t->dpar[38] = -1e30; t->dpar[59] = 1e30;                /* lower_obj_cut, upper_obj_cut */
   t->dpar[39] = -5e29; t->dpar[60] = 5e29;                /* their finite thresholds */
-  t->ipar[IPAR_LOG] = 10; t->ipar[IPAR_INTPNT_MAX_ITERATIONS] = 400;
+  t->ipar[IPAR_LOG] = 10; t->ipar[IPAR_INTPNT_MAX_ITERATIONS] = 20000;
   t->ipar[IPAR_MIO_MAX_NUM_BRANCHES] = t->ipar[IPAR_MIO_MAX_NUM_RELAXS] = -1;
 }
 
