@@ -878,7 +878,7 @@ namespace evnerel.fusion
       int cnt = 1;
       foreach (int d in resized) cnt *= d;
       if (cnt == 0)
-        return new NilVariable();
+        return new NilVariable(resized);
       else
       {
         if (Sparsity != null)
@@ -995,7 +995,7 @@ namespace evnerel.fusion
 
       if (first < 0 || last > Shape[0]) throw new IndexError("Slice is out of bounds");
       if (first > last) throw new SliceError("Invalid slice");
-      if (first == last) return new NilVariable();
+      if (first == last) return new NilVariable(new int[] { 0 });
 
       if (Sparsity != null)
       {

@@ -42,8 +42,7 @@ namespace evnerel.fusion
         public override Variable Slice(int first, int last) { return From_(base.Slice(first, last)); }
 
         private BoundInterfaceVariable From_(Variable v) {
-            // The new view takes this variable's shape, not the shape of v.
-            int[] newshape = GetShape();
+            int[] newshape = v.GetShape();
             int numinst = v.NumInst();
             long[] nat = new long[numinst];
             long[] sparsity = null;

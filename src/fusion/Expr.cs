@@ -3543,6 +3543,8 @@ namespace evnerel.fusion
             // Passing Inst != null tells the stack to reserve an index array. Without Inst every
             // entry of the shape is treated as present.
             rs.Alloc_expr(maxdim, nrows, nnz, Inst != null);
+            if (Inst != null)
+                for (int k = 0; k < nrows; ++k) rs.I64[rs.Sp_base + k] = Inst[k];
 
             // These base offsets are valid only after Alloc_expr and point into the arrays that
             // Alloc_expr sized.

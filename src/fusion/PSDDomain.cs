@@ -25,10 +25,7 @@ namespace evnerel.fusion
             Conedim2 = conedim2;
             Indexnames = null;
 
-            // The range test is joined to the size test with &&, so it only throws when both hold.
-            // With an out-of-range axis the indexing on the right runs first and can raise
-            // IndexOutOfRangeException in place of DimensionError.
-            if ((Shape.Length <= conedim1 || Shape.Length <= conedim2 || conedim1 < 0 || conedim2 < 0 || conedim1 == conedim2) && Shape[conedim1] == Shape[conedim2]) { throw new evnerel.fusion.DimensionError("Mismatching shape or cone dimensions"); }
+            if (Shape.Length <= conedim1 || Shape.Length <= conedim2 || conedim1 < 0 || conedim2 < 0 || conedim1 == conedim2 || Shape[conedim1] != Shape[conedim2]) { throw new evnerel.fusion.DimensionError("Mismatching shape or cone dimensions"); }
         }
         /// <summary>
         /// Defaults the cone to the last two axes; a shape such as {4,3,3} gives cones on axes 1
@@ -75,7 +72,7 @@ namespace evnerel.fusion
             // Without a shape only sign and distinctness can be checked; range and equal size wait
             // for Finalize_and_validate.
             if (Shape == null && (conedim1 < 0 || conedim2 < 0 || conedim1 == conedim2)) { throw new evnerel.fusion.DimensionError("Mismatching shape or cone dimensions"); }
-            if (Shape != null && ((Shape.Length <= conedim1 || Shape.Length <= conedim2 || conedim1 < 0 || conedim2 < 0 || conedim1 == conedim2) && Shape[conedim1] == Shape[conedim2])) { throw new evnerel.fusion.DimensionError("Mismatching shape or cone dimensions"); }
+            if (Shape != null && (Shape.Length <= conedim1 || Shape.Length <= conedim2 || conedim1 < 0 || conedim2 < 0 || conedim1 == conedim2 || Shape[conedim1] != Shape[conedim2])) { throw new evnerel.fusion.DimensionError("Mismatching shape or cone dimensions"); }
             return this;
         }
 

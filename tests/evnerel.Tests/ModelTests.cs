@@ -58,6 +58,7 @@ namespace evnerel.Tests
                 Near(new double[] { 1, 1.5 }, x.Level());
                 Near(new double[] { 0.5, 0 }, x.LowerBoundVar().Dual());
                 Near(new double[] { 0, 0 }, x.UpperBoundVar().Dual());
+                Near(new double[] { 0.5 }, x.LowerBoundVar().Slice(0, 1).Dual());
                 Near(new double[] { 0.5 }, c.LowerBoundCon().Dual());
                 Near(new double[] { 0 }, c.UpperBoundCon().Dual());
             }
@@ -79,9 +80,14 @@ namespace evnerel.Tests
                     Expr.Flatten(Expr.Repeat(x.Index(1), 2, 0)),                           // [2, 2]
                     Expr.Reshape(Expr.Add(new Expression[] { y.Index(9), y.Index(1), y.Index(5), y.Index(0) }), 1) }); // 15
                 Constraint c = M.Constraint("c", e, Domain.Unbounded());
+                // A sparse expression from native indexes: rows 0 and 2 stored, 2*x1 + 1 and 5.
+                long[] nat = new long[3];
+                x.Inst(0, nat);
+                Constraint s = M.Constraint("s", new Expr(new long[] { 0, 1, 1 }, new long[] { nat[1] }, new double[] { 2.0 }, new double[] { 1.0, 5.0 }, new int[] { 3 }, new long[] { 0, 2 }), Domain.Unbounded());
                 M.Objective(ObjectiveSense.Minimize, Expr.Sum(x));
                 M.Solve();
                 Near(new double[] { 22, 11, 2, 3, 1, 2, 2, 15 }, c.Level());
+                Near(new double[] { 5, 0, 5 }, s.Level());
             }
         }
 
@@ -117,6 +123,18 @@ namespace evnerel.Tests
                 Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0));
                 Assert.Throws<SolutionError>(() => x.Level());
                 Assert.Throws<NameError>(() => M.Variable("x", 1, Domain.Unbounded()));
+            }
+        }
+
+        [Fact]
+        public void EmptySliceMakesNoRows()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 3, Domain.GreaterThan(0.0));
+                Assert.Equal(new int[] { 0 }, x.Slice(1, 1).GetShape());
+                M.Constraint("c", x.Slice(1, 1), Domain.LessThan(1.0));
+                Assert.Equal(0, M.GetTask().getnumcon());
             }
         }
     }

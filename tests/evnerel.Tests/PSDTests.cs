@@ -100,6 +100,7 @@ namespace evnerel.Tests
             {
                 Assert.Throws<DimensionError>(() => M.Variable("X", new int[] { 2, 3 }, Domain.InPSDCone()));
                 Assert.Throws<DimensionError>(() => M.Constraint(M.Variable("y", new int[] { 2, 3 }), Domain.InPSDCone()));
+                Assert.Throws<DimensionError>(() => Domain.InPSDCone(3).Axis(0, 5));
             }
         }
     }
