@@ -308,9 +308,11 @@ namespace evnerel.fusion
         /// </summary>
         private void Put_rows(int[] allrows, Expression expr)
         {
-            // Negative entries are affine rows of conic constraints (stacked constraints), written elsewhere.
+            // Negative entries are affine rows of conic constraints (stacked constraints), written
+            // elsewhere. A row stacked more than once takes its last element.
             List<int> pos = new List<int>();
-            for (int p = 0; p < allrows.Length; ++p) if (allrows[p] >= 0) pos.Add(p);
+            HashSet<int> seen = new HashSet<int>();
+            for (int p = allrows.Length - 1; p >= 0; --p) if (allrows[p] >= 0 && seen.Add(allrows[p])) pos.Insert(0, p);
             if (pos.Count == 0) return;
             Eval(expr);
             int n = pos.Count;

@@ -69,6 +69,10 @@ namespace evnerel.Tests
                 c.Update(Expr.Mul(4.0, x.Index(1)), x.Index(1));
                 M.Solve();
                 Near(0.25, M.PrimalObjValue());
+                // The same constraint stacked twice is one row.
+                Constraint.Vstack(new Constraint[] { c, c }).Update(Expr.Vstack(Expr.Sum(x), Expr.Sum(x)));
+                M.Solve();
+                Near(2.0, M.PrimalObjValue());
             }
         }
 
