@@ -168,13 +168,9 @@ namespace evnerel.fusion
         for (int k = 0; k < Sparsity.Length; ++k)
         {
           long idx = Sparsity[k] / numright % dim;
-          // Sqrt of an exact square returns the plain value, so this is (-1 + 2*idx + 1)/4 = idx/2
-          // truncated, which is not the triangle row of idx; for idx = 3, row = 1 and col = 3 - 1
-          // = 2.
-          int row = (int)((-1.0 + Tools.Sqrt((1L + 2L*idx) * (1L + 2L*idx))) / 4.0);
-          // col is taken from the full linear position Sparsity[k], not from idx, so row == col
-          // only holds for single-block, single-column layouts.
-          long col = Sparsity[k] - row*(row+1)/2;
+          // Row and column of the packed triangle offset idx, e.g. idx = 3 gives (2,0).
+          int row = (int)((-1.0 + Tools.Sqrt(1L + 8L*idx)) / 2.0);
+          long col = idx - row*(row+1)/2;
           if (row == col)
             ++nz;
           else
@@ -193,8 +189,8 @@ namespace evnerel.fusion
           long i1 = Sparsity[k] / (dim*numright);
           long i2 = Sparsity[k] / numright % dim;
           long i3 = Sparsity[k] % numright;
-          int row = (int)((-1.0 + Tools.Sqrt((1L + 2L*i2) * (1L + 2L*i2))) / 4.0);
-          long col = Sparsity[k] - row*(row+1)/2;
+          int row = (int)((-1.0 + Tools.Sqrt(1L + 8L*i2)) / 2.0);
+          long col = i2 - row*(row+1)/2;
 
           if (row == col)
           {
@@ -214,9 +210,8 @@ namespace evnerel.fusion
           }
         }
         for (int k = 0; k < nz; ++k) perm[k] = k;
-        // Sorting is keyed on native index, not on the new position, so the resulting spnew1 is in
-        // native-index order.
-        CommonTools.ArgQsort(perm, bnnew, null, 0, nz);
+        // Sorted by new position, as sparsity must be.
+        CommonTools.ArgQsort(perm, spnew, null, 0, nz);
 
         long[] spnew1 = new long[nz];
         long[] bnnew1 = new long[nz];
@@ -346,8 +341,8 @@ namespace evnerel.fusion
         /* Sort them */
 
         for (int i = 0; i < nzest; ++i) perm[i] = i;
-        // Entries are sorted by native index, not by new sparsity position.
-        CommonTools.ArgQsort(perm, basevar_nativeidxs_new, null, 0, nzest);
+        // Sorted by new sparsity position.
+        CommonTools.ArgQsort(perm, sparsity_new, null, 0, nzest);
         long[] bnew = new long[nzest];
         long[] snew = new long[nzest];
         for (int i = 0; i < nzest; ++i) bnew[i] = basevar_nativeidxs_new[(int)perm[i]];

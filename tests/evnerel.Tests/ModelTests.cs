@@ -127,6 +127,20 @@ namespace evnerel.Tests
         }
 
         [Fact]
+        public void SparseTriangleViewsKeepTheirPositions()
+        {
+            using (Model M = new Model())
+            {
+                Variable t = M.Variable("t", 6, Domain.Unbounded().Sparse(new int[] { 0, 2, 3, 5 }));
+                M.Constraint(t, Domain.EqualsTo(new double[] { 1, 0, 3, 4, 0, 6 }));
+                M.Objective(ObjectiveSense.Minimize, Expr.Sum(t));
+                M.Solve();
+                Near(new double[] { 1, 0, 4, 0, 3, 0, 4, 0, 6 }, t.FromTril(3).Level());
+                Near(new double[] { 1, 0, 3, 4, 0, 6 }, t.FromTril(3).Tril().Level());
+            }
+        }
+
+        [Fact]
         public void EmptySliceMakesNoRows()
         {
             using (Model M = new Model())
