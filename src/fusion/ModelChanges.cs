@@ -25,6 +25,7 @@ namespace evnerel.fusion
             param_value = (double[])that.param_value.Clone();
             param_num = that.param_num;
             var_key = new List<int>(that.var_key);
+            psd_cons = new Dictionary<int, (int[] rows, long[] slack, PSDDomain dom, long[] pos)>(that.psd_cons);
             sol_itr = that.sol_itr == null ? null : that.sol_itr.Clone();
             sol_bas = that.sol_bas == null ? null : that.sol_bas.Clone();
             sol_itg = that.sol_itg == null ? null : that.sol_itg.Clone();
@@ -163,6 +164,7 @@ namespace evnerel.fusion
         /// </summary>
         protected internal void Update(int[] conidxs, Expression expr)
         {
+            if (Update_psd(conidxs, expr, null)) return;
             Put_rows(conidxs, expr);
             Update_afes(conidxs, expr);
         }
@@ -176,6 +178,7 @@ namespace evnerel.fusion
         /// </summary>
         protected internal void Update(int[] conidxs, Expression expr, int[] varidxs)
         {
+            Update_psd(conidxs, expr, varidxs);
             Eval(expr);
             int[] elm = Element_of_position(conidxs.Length);
             List<int> subi = new List<int>(), subj = new List<int>(), afei = new List<int>(), afej = new List<int>();

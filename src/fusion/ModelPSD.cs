@@ -9,8 +9,8 @@ namespace evnerel.fusion
     /// </summary>
     public partial class Model
     {
-        /// <summary>Rows and slack elements of each PSD constraint, by conid.</summary>
-        private Dictionary<int, (int[] rows, long[] slack)> psd_cons = new Dictionary<int, (int[] rows, long[] slack)>();
+        /// <summary>Rows, slack elements, domain and picked positions of each PSD constraint, by conid.</summary>
+        private Dictionary<int, (int[] rows, long[] slack, PSDDomain dom, long[] pos)> psd_cons = new Dictionary<int, (int[] rows, long[] slack, PSDDomain dom, long[] pos)>();
 
         public PSDVariable Variable(string name, PSDDomain dom) { return Variable(name, (int[])null, dom); }
         public PSDVariable Variable(string name, int n, PSDDomain dom) { return Variable(name, new int[] { n, n }, dom); }
@@ -38,18 +38,42 @@ namespace evnerel.fusion
             int[] shape = expr.GetShape();
             PSDDomain dom = dom0.Finalize_and_validate(shape);
             int c1 = dom.Conedim1, c2 = dom.Conedim2;
-            Expression e = dom.Key == PSDKey.IsSymPSD ? new ExprSymmetrize(c1, c2, expr) : (Expression)new ExprDenseTril(c1, c2, expr);
             long[] slack = Alloc_barvars(shape, c1, c2, c1 > c2, out int _, out long[] pos);
-            long[] snidxs = new long[slack.Length];
-            for (int i = 0; i < slack.Length; ++i) snidxs[i] = -(slack[i] + 1);
             int[] rows = Alloc_cons(slack.Length, out int conid);
-            Put_rows(rows, Expr.Sub(new ExprPick(e, pos), new SliceVariable(this, new int[] { slack.Length }, null, snidxs)));
+            Put_psd_rows(rows, slack, dom, pos, expr);
             Task_con_putboundlist_fx(rows, new double[rows.Length]);
             PSDConstraint c = new PSDConstraint(this, name, conid, shape, c1, c2, slack, rows);
-            psd_cons[conid] = (rows, slack);
+            psd_cons[conid] = (rows, slack, dom, pos);
             cons[conid] = c;
             Add_name(name, c);
             return c;
+        }
+
+        /// <summary>Writes rows E_lk - S_lk over the picked lower-triangle entries of the expression.</summary>
+        private void Put_psd_rows(int[] rows, long[] slack, PSDDomain dom, long[] pos, Expression expr)
+        {
+            int c1 = dom.Conedim1, c2 = dom.Conedim2;
+            Expression e = dom.Key == PSDKey.IsSymPSD ? new ExprSymmetrize(c1, c2, expr) : (Expression)new ExprDenseTril(c1, c2, expr);
+            long[] snidxs = new long[slack.Length];
+            for (int i = 0; i < slack.Length; ++i) snidxs[i] = -(slack[i] + 1);
+            Put_rows(rows, Expr.Sub(new ExprPick(e, pos), new SliceVariable(this, new int[] { slack.Length }, null, snidxs)));
+        }
+
+        /// <summary>
+        /// Rewrites a whole PSD constraint whose rows are conidxs; false when conidxs hold no row
+        /// of a PSD constraint. Part of one, or coefficients only (varidxs), cannot be updated.
+        /// </summary>
+        private bool Update_psd(int[] conidxs, Expression expr, int[] varidxs)
+        {
+            foreach (KeyValuePair<int, (int[] rows, long[] slack, PSDDomain dom, long[] pos)> kv in psd_cons)
+            {
+                if (!cons.ContainsKey(kv.Key) || !Array.Exists(conidxs, r => Array.IndexOf(kv.Value.rows, r) >= 0)) continue;
+                if (varidxs != null || !new HashSet<int>(kv.Value.rows).SetEquals(conidxs))
+                    throw new UpdateError("A semidefinite constraint can only be updated as a whole");
+                Put_psd_rows(kv.Value.rows, kv.Value.slack, kv.Value.dom, kv.Value.pos, expr);
+                return true;
+            }
+            return false;
         }
 
         /// <summary>
@@ -98,7 +122,7 @@ namespace evnerel.fusion
         /// </summary>
         private void Report_psd_values(SolutionStruct sol, bool hasprimal, bool hasdual)
         {
-            foreach (KeyValuePair<int, (int[] rows, long[] slack)> kv in psd_cons)
+            foreach (KeyValuePair<int, (int[] rows, long[] slack, PSDDomain dom, long[] pos)> kv in psd_cons)
             {
                 ModelConstraint c;
                 if (!cons.TryGetValue(kv.Key, out c) || !(c is PSDConstraint)) continue;

@@ -64,6 +64,11 @@ namespace evnerel.Tests
                 Near(new double[] { 1, 1 }, x.Level());
                 Near(new double[] { 1, 1, 1, 1 }, c.Level());
                 Near(new double[] { 1, -1, -1, 1 }, c.Dual());
+                // Updated to [[x0, 2], [2, x1]]: x = (2, 2).
+                c.Update(Expr.Reshape(Expr.Add(Expr.Mul(A, x), new double[] { 0, 2, 2, 0 }), 2, 2));
+                Optimal(M, 4.0);
+                Near(new double[] { 2, 2, 2, 2 }, c.Level());
+                Assert.Throws<UpdateError>(() => c.Update(Expr.Reshape(Expr.Mul(A, x), 2, 2), x));
             }
         }
 
