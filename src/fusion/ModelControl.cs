@@ -43,11 +43,12 @@ namespace evnerel.fusion
             return r;
         }
 
-        public void WriteTask(string filename) { Task_write(filename); }
+        public void WriteTask(string filename) { Flush_parameters(); Task_write(filename); }
 
         /// <summary>Writes the problem in the format ext (e.g. "cbf") to stream, which is flushed but not closed.</summary>
         public void WriteTaskStream(string ext, System.IO.Stream stream)
         {
+            Flush_parameters();
             using (var w = new System.IO.BinaryWriter(stream, System.Text.Encoding.UTF8, true))
                 Task_write_stream(ext, w);
         }

@@ -11,7 +11,6 @@ namespace evnerel.fusion
     {
         public ParameterImpl Parameter(string name) { return Parameter(name, new int[0], null); }
         public ParameterImpl Parameter(string name, int size) { return Parameter(name, new int[] { size }, null); }
-        public ParameterImpl Parameter(string name, int d1, int d2) { return Parameter(name, new int[] { d1, d2 }, null); }
         public ParameterImpl Parameter(string name, int[] shape) { return Parameter(name, shape, null); }
 
         /// <summary>

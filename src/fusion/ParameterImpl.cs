@@ -296,7 +296,7 @@ namespace evnerel.fusion
 
         if (Sp == null)
         {
-            int[] shape = new int[] { 0, stop - start };
+            int[] shape = new int[] { stop - start };
             int[] nidxs_;
             {
                 int count = (stop) - (start);
@@ -329,7 +329,7 @@ namespace evnerel.fusion
                     ++t;
                 }
             }
-            return new ParameterImpl(Model, new int[] { 0, stop - start }, sp_, nidxs_);
+            return new ParameterImpl(Model, new int[] { stop - start }, sp_, nidxs_);
         }
     }
     Expression Expression.Slice(int first, int last)                  { return Slice(first, last); }

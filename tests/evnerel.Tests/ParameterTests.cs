@@ -67,8 +67,10 @@ namespace evnerel.Tests
                 Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0));
                 ParameterImpl P = M.Parameter("P", new int[] { 2, 2 }, new int[,] { { 0, 0 }, { 1, 1 }, { 0, 1 } });
                 P.SetValue(new double[,] { { 1, 1 }, { 0, 3 } });
+                ParameterImpl q = M.Parameter("q", 3);
+                q.SetValue(new double[] { 5, 1, 2 });
                 M.Constraint(Expr.Mul(P, x), Domain.LessThan(new double[] { 4, 6 }));
-                M.Objective(ObjectiveSense.Maximize, Expr.Dot(new double[] { 1, 2 }, x));
+                M.Objective(ObjectiveSense.Maximize, Expr.Dot(x, q.Slice(1, 3)));
                 M.Solve();
                 Near(new double[] { 2, 2 }, x.Level());
                 // (1,0) is not stored, so its 9 is ignored.
@@ -111,17 +113,17 @@ namespace evnerel.Tests
                 Variable x = M.Variable("x", 2, Domain.InRange(0.0, 10.0));
                 Variable y = M.Variable("y", 3, Domain.GreaterThan(0.0).Sparse(new int[] { 0, 2 }));
                 Constraint c = M.Constraint(Expr.Mul(p, x), Domain.LessThan(4.0));
-                M.Constraint(Expr.Mul(p, y), Domain.LessThan(4.0));
+                M.Constraint(Expr.Mul(p, y), Domain.LessThan(new double[] { 4, 1, 8 }));
                 M.Constraint(Expr.Mul(0.0, Expr.Mul(p, x)), Domain.LessThan(1.0));
                 c.Update(Expr.MulElm(new double[] { 1, 0 }, Expr.Mul(p, x)));
                 M.Objective(ObjectiveSense.Maximize, Expr.Add(Expr.Sum(x), Expr.Sum(y)));
                 M.Solve();
                 Near(new double[] { 2, 10 }, x.Level());
-                Near(new double[] { 2, 0, 2 }, y.Level());
+                Near(new double[] { 2, 0, 4 }, y.Level());
                 p.SetValue(4.0);
                 M.Solve();
                 Near(new double[] { 1, 10 }, x.Level());
-                Near(new double[] { 1, 0, 1 }, y.Level());
+                Near(new double[] { 1, 0, 2 }, y.Level());
             }
         }
 
