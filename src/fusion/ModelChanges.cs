@@ -107,6 +107,7 @@ namespace evnerel.fusion
                 Free_columns(cols);
                 var_blocks.Free(key);
             }
+            if (v is PSDVariable) Clear_barvars(v);
             Remove_variable_parts((int)varid);
             vars[(int)varid] = null;
             Remove_name(v);

@@ -117,6 +117,35 @@ namespace evnerel.fusion
         }
 
         /// <summary>
+        /// Clears the terms of a removed PSD variable's barvars in barA, barF and the objective.
+        /// The barvars stay in the task (they cannot be deleted), unconstrained and unused.
+        /// </summary>
+        private void Clear_barvars(ModelVariable v)
+        {
+            long[] nat = new long[v.NumInst()];
+            v.Inst(0, nat);
+            HashSet<int> bj = new HashSet<int>();
+            foreach (long k in nat) bj.Add(barelm_j[-k - 1]);
+            evnerel.Task task = Task_get();
+            long nz;
+            task.getnumbaranz(out nz);
+            long[] idx = new long[nz];
+            task.getbarasparsity(out nz, idx);
+            for (int t = 0; t < nz; ++t)
+            {
+                int i, j;
+                task.getbaraidxij(idx[t], out i, out j);
+                if (bj.Contains(j)) task.putbaraij(i, j, new long[0], new double[0]);
+            }
+            foreach (int j in bj)
+            {
+                for (long a = 0, na = task.getnumafe(); a < na; ++a)
+                    task.putafebarfentrylist(new long[] { a }, new int[] { j }, new long[] { 0 }, new long[] { 0 }, new long[0], new double[0]);
+                Task_putbarc(new int[] { j }, new int[] { 0 }, new int[] { 0 }, new double[] { 0.0 });
+            }
+        }
+
+        /// <summary>
         /// Makes the rows of PSD constraints report E (Xc + S) as level and the slack's dual
         /// matrix as dual.
         /// </summary>

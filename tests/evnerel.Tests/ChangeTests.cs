@@ -35,6 +35,23 @@ namespace evnerel.Tests
         }
 
         [Fact]
+        public void RemovedSemidefiniteVariableLeavesRowsAndObjective()
+        {
+            using (Model M = new Model())
+            {
+                Variable X = M.Variable("X", 2, Domain.InPSDCone());
+                Variable y = M.Variable("y", 1, Domain.GreaterThan(0.0));
+                M.Constraint(Expr.Add(X.Index(new int[] { 0, 0 }), y), Domain.GreaterThan(1.0));
+                M.Objective(ObjectiveSense.Minimize, Expr.Add(Expr.Mul(2.0, X.Index(new int[] { 0, 0 })), Expr.Mul(3.0, y)));
+                M.Solve();
+                Near(2.0, M.PrimalObjValue());
+                X.Remove();
+                M.Solve();
+                Near(3.0, M.PrimalObjValue());
+            }
+        }
+
+        [Fact]
         public void GrowingAfterRemovingAFullPoolKeepsTheFreedIndexes()
         {
             using (Model M = new Model())
