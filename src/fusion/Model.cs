@@ -308,11 +308,8 @@ namespace evnerel.fusion
         /// </summary>
         private void Put_rows(int[] allrows, Expression expr)
         {
-            // Negative entries are affine rows of conic constraints (stacked constraints), written
-            // elsewhere. A row stacked more than once takes its last element.
-            List<int> pos = new List<int>();
-            HashSet<int> seen = new HashSet<int>();
-            for (int p = allrows.Length - 1; p >= 0; --p) if (allrows[p] >= 0 && seen.Add(allrows[p])) pos.Insert(0, p);
+            // Negative entries are affine rows of conic constraints (stacked constraints), written elsewhere.
+            List<int> pos = Positions(allrows);
             if (pos.Count == 0) return;
             Eval(expr);
             int n = pos.Count;
@@ -345,6 +342,18 @@ namespace evnerel.fusion
             con_blocks.Clear_row_code(rows);
             if (rs.Ncodeatom > 0 && n == allrows.Length)
                 con_blocks.Replace_row_code(rs, Element_rows(allrows), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
+        }
+
+        /// <summary>
+        /// The positions of the non-negative entries of rows; a row given more than once (a
+        /// constraint stacked twice) takes its last position.
+        /// </summary>
+        private static List<int> Positions(int[] rows)
+        {
+            List<int> pos = new List<int>();
+            HashSet<int> seen = new HashSet<int>();
+            for (int p = rows.Length - 1; p >= 0; --p) if (rows[p] >= 0 && seen.Add(rows[p])) pos.Insert(0, p);
+            return pos;
         }
 
         /// <summary>

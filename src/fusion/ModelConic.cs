@@ -80,8 +80,7 @@ namespace evnerel.fusion
         /// </summary>
         private void Put_afe_rows(int[] allafes, Expression expr)
         {
-            List<int> pos = new List<int>();
-            for (int p = 0; p < allafes.Length; ++p) if (allafes[p] >= 0) pos.Add(p);
+            List<int> pos = Positions(allafes);
             if (pos.Count == 0) return;
             Eval(expr);
             int n = pos.Count;
