@@ -470,10 +470,12 @@ namespace evnerel.fusion
         /// <summary>Adds the cone duals of conic variables to their column duals (see the conic part).</summary>
         partial void Report_variable_duals(SolutionStruct sol);
 
-        public void Solve()
+        public void Solve() { Solve_(false, null, null); }
+
+        private void Solve_(bool remote, string server, string port)
         {
             Flush_parameters();
-            Task_solve(false, null, null);
+            Task_solve(remote, server, port);
             Task_post_solve();
             Synched = true;
         }

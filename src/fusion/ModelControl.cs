@@ -26,13 +26,7 @@ namespace evnerel.fusion
         public void OptserverHost(string addr) { Task_putoptserver_host(addr); }
 
         /// <summary>Solves on the given server (the stand-in solves in-process).</summary>
-        public void Solve(string server, string port)
-        {
-            Flush_parameters();
-            Task_solve(true, server, port);
-            Task_post_solve();
-            Synched = true;
-        }
+        public void Solve(string server, string port) { Solve_(true, server, port); }
 
         /// <summary>Solves the models together; each then holds its own solution.</summary>
         public static SolverStatus[] SolveBatch(bool race, double timelimit, int numthreads, Model[] models)

@@ -47,6 +47,22 @@ namespace evnerel.Tests
         }
 
         [Fact]
+        public void ShapedDomainFactoriesSpreadTheirBound()
+        {
+            using (Model M = new Model())
+            {
+                Variable b = M.Variable("b", Domain.Binary(2));
+                Variable r = M.Variable("r", Domain.InRange(-1.0, 2.0, new int[] { 2 }));
+                M.Constraint(Expr.Add(b, r), Domain.LessThan(2.5, 2));
+                M.Constraint(Expr.Sub(b, r), Domain.EqualsTo(0.0, 2));
+                M.Objective(ObjectiveSense.Maximize, Expr.Sum(Expr.Add(b, r)));
+                M.Solve();
+                Near(new double[] { 1, 1 }, b.Level());
+                Assert.InRange(M.PrimalObjValue(), 4 - 1e-4, 4 + 1e-4);
+            }
+        }
+
+        [Fact]
         public void RangedItemsGiveBoundDuals()
         {
             using (Model M = new Model())
