@@ -24,6 +24,8 @@ namespace evnerel.fusion
 
         /// <summary>Every variable and constraint block by its id, for removal and cloning.</summary>
         private List<ModelVariable> vars;
+        /// <summary>The var_blocks key of each variable, by varid (-1 when it owns no columns).</summary>
+        private List<int> var_key = new List<int>();
         private Dictionary<int, ModelConstraint> cons;
         private Dictionary<int, ModelConstraint> acons;
         private Dictionary<string, object> names;
@@ -134,9 +136,6 @@ namespace evnerel.fusion
             Add_name(name, v);
             return v;
         }
-
-        /// <summary>The var_blocks key of each variable, by varid (-1 when it owns no columns).</summary>
-        private List<int> var_key = new List<int>();
 
         /// <summary>
         /// Allocates n task columns (growing the task when needed) and returns them.
