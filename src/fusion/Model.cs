@@ -218,6 +218,24 @@ namespace evnerel.fusion
             return sb.ToString();
         }
 
+        /// <summary>
+        /// The shape and index names left when axes a1 and a2 are taken out: the items that stand
+        /// for the elements along those axes (cones, matrices) are named over the other axes.
+        /// </summary>
+        private static string[][] Other_axes(int[] shape, string[][] indexnames, int a1, int a2, out int[] dims)
+        {
+            List<int> d = new List<int>();
+            List<string[]> n = new List<string[]>();
+            for (int i = 0; i < shape.Length; ++i)
+                if (i != a1 && i != a2)
+                {
+                    d.Add(shape[i]);
+                    n.Add(indexnames != null && i < indexnames.Length ? indexnames[i] : null);
+                }
+            dims = d.ToArray();
+            return indexnames == null ? null : n.ToArray();
+        }
+
         private void Check_name(string name)
         {
             if (!string.IsNullOrEmpty(name) && names.ContainsKey(name))

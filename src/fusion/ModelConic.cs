@@ -44,7 +44,14 @@ namespace evnerel.fusion
             ConeDomain dom = dom0.Finalize_and_validate(shape);
             int[] afes = Alloc_afes((int)dom.Domsize, out int conid);
             Put_afe_rows(afes, expr);
-            Append_accs(dom, afes);
+            int acc0 = Append_accs(dom, afes);
+            if (!string.IsNullOrEmpty(name) && afes.Length > 0)
+            {
+                string[][] names = Other_axes(dom.Shape, dom.Indexnames, dom.Axisidx, -1, out int[] dims);
+                long[] sub = new long[Task_numacc() - acc0];
+                for (int i = 0; i < sub.Length; ++i) sub[i] = acc0 + i;
+                Task_format_acc_names(sub, Name_format(name, dims.Length), dims, names);
+            }
             ConicConstraint c = new ConicConstraint(this, name, dom, shape, conid, afes, dom.Indexnames);
             acons[conid] = c;
             Add_name(name, c);
@@ -114,9 +121,10 @@ namespace evnerel.fusion
         /// <summary>
         /// Appends one task domain for the cone kind and one ACC per cone. The members of a cone are
         /// the elements along the domain's axis with all other indexes fixed; cones are numbered
-        /// row-major over the other indexes, and the AFE list is ordered cone by cone.
+        /// row-major over the other indexes, and the AFE list is ordered cone by cone. Returns the
+        /// index of the first new ACC.
         /// </summary>
-        private void Append_accs(ConeDomain dom, int[] afes)
+        private int Append_accs(ConeDomain dom, int[] afes)
         {
             int a = dom.Axisidx, n = a < 0 ? 1 : dom.Shape[a], inner = 1;
             for (int d = a + 1; d < dom.Shape.Length; ++d) inner *= dom.Shape[d];
@@ -143,6 +151,7 @@ namespace evnerel.fusion
                 afe_pos[afes[p]] = k;
             }
             Task_append_accs(domidx, n == 0 ? 0 : afes.Length / n, list, new double[afes.Length]);
+            return acc0;
         }
 
         partial void Clone_parts(Model that) { var_afe = new Dictionary<int, int>(that.var_afe); }

@@ -23,6 +23,11 @@ namespace evnerel.fusion
             int n = dom.Shape[dom.Conedim1];
             int[] barvars = new int[n == 0 ? 0 : nidxs.Length / (n * (n + 1) / 2)];
             for (int m = 0; m < barvars.Length; ++m) barvars[m] = first + m;
+            if (!string.IsNullOrEmpty(name) && barvars.Length > 0)
+            {
+                string[][] names = Other_axes(dom.Shape, dom.Indexnames, dom.Conedim1, dom.Conedim2, out int[] dims);
+                Task_format_barvar_names(barvars, Name_format(name, dims.Length), dims, names);
+            }
             PSDVariable v = new PSDVariable(this, name, vars.Count, dom.Shape, dom.Conedim1, dom.Conedim2, barvars, nidxs);
             vars.Add(v);
             var_key.Add(-1);
@@ -42,6 +47,8 @@ namespace evnerel.fusion
             int[] rows = Alloc_cons(slack.Length, out int conid);
             Put_psd_rows(rows, slack, dom, pos, expr);
             Task_con_putboundlist_fx(rows, new double[rows.Length]);
+            if (!string.IsNullOrEmpty(name) && rows.Length > 0)
+                Task_format_con_names(rows, Name_format(name, shape.Length), shape, pos, dom.Indexnames);
             PSDConstraint c = new PSDConstraint(this, name, conid, shape, c1, c2, slack, rows);
             psd_cons[conid] = (rows, slack, dom, pos);
             cons[conid] = c;
