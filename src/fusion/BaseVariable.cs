@@ -1144,8 +1144,7 @@ namespace evnerel.fusion
       }
       else
       {
-        // Positions not stored read the value of native index 0, not 0.0, which differs from
-        // Level().
+        // Positions not stored read native index 0, the constant term, for which the model gives 0.0.
         long[] b = new long[GetSize()];
 
         for (int i = 0, ie = Sparsity.Length; i < ie; ++i)

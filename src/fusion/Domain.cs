@@ -202,11 +202,11 @@ namespace evnerel.fusion
             Domsize = 1;
             if (Scalable)
             {
-                // For a scalable domain the given shape replaces any stored one; with none it
+                // For a scalable domain the given shape replaces any stored one; with neither it
                 // becomes a scalar with Domsize 1.
                 if (shp != null)
                     Shape = shp;
-                else
+                else if (Shape == null)
                     Shape = new int[0];
                 for(var _i8 = 0; _i8 != Shape.Length; ++_i8) Domsize *= Shape[_i8];
 
@@ -227,8 +227,8 @@ namespace evnerel.fusion
             }
             if (Indexnames != null)
             {
-                if (Indexnames.Length != Shape.Length) { throw new evnerel.fusion.DimensionError("Index names do not match shape"); }
-                for(var _i11 = 0; _i11 != Shape.Length; ++_i11) { if (Indexnames[_i11] != null && Indexnames[_i11].Length != Shape[_i11]) { throw new evnerel.fusion.DimensionError("Index names do not match shape"); } }
+                if (Indexnames.Length > Shape.Length) { throw new evnerel.fusion.DimensionError("Index names do not match shape"); }
+                for(var _i11 = 0; _i11 != Indexnames.Length; ++_i11) { if (Indexnames[_i11] != null && Indexnames[_i11].Length != Shape[_i11]) { throw new evnerel.fusion.DimensionError("Index names do not match shape"); } }
 
             }
             else { }

@@ -126,6 +126,7 @@ namespace evnerel.fusion
         int codeptr = 0;
         int ptr = 0;
         rs_i32[rs_ptr_base] = 0;
+        if (cur_ncodeatom > 0) rs_i32[rs_codeptr_base] = 0;
 
         for (int i = 0; i < Idxs.Length; ++i)
         {
@@ -202,6 +203,7 @@ namespace evnerel.fusion
         // idxperm contains the elements we need
         rs_i32[rs_shape_base] = Idxs.Length;
         rs_i32[rs_ptr_base] = 0;
+        if (cur_ncodeatom > 0) rs_i32[rs_codeptr_base] = 0;
         int codeptr = 0, nnz_idx = 0;
 
           for (int i = 0; i < Idxs.Length; ++i)

@@ -205,6 +205,16 @@ namespace evnerel.fusion
             return r;
         }
 
+        /// <summary>Bounds of the n rows of a constraint; elements a sparse domain leaves out get 0.</summary>
+        private static double[] Row_bounds(double[] b, int[,] pattern, int[] shape, bool empty, int n)
+        {
+            long[] pos = Sparsity(pattern, shape, empty, out int[] perm);
+            if (pos == null) return Bounds(b, null, n);
+            double[] r = new double[n], v = Bounds(b, perm, pos.Length);
+            for (int i = 0; i < pos.Length; ++i) r[pos[i]] = v[i];
+            return r;
+        }
+
         /// <summary>"x[{0},{1}]" for a two-dimensional item named x; the task fills in the indexes.</summary>
         private static string Name_format(string name, int nd)
         {
@@ -262,7 +272,7 @@ namespace evnerel.fusion
             int n = (int)dom.Domsize;
             int[] rows = Alloc_cons(n, out int conid);
             Put_rows(rows, expr);
-            double[] bnd = Bounds(dom.Bnd, null, n);
+            double[] bnd = Row_bounds(dom.Bnd, dom.Sparsity, dom.Shape, dom.Empty, n);
             switch (dom.Key)
             {
                 case RelationKey.EqualsTo: Task_con_putboundlist_fx(rows, bnd); break;
@@ -282,7 +292,7 @@ namespace evnerel.fusion
             int n = (int)dom.Domsize;
             int[] rows = Alloc_cons(n, out int conid);
             Put_rows(rows, expr);
-            Task_con_putboundlist_ra(rows, Bounds(dom.Lb, null, n), Bounds(dom.Ub, null, n));
+            Task_con_putboundlist_ra(rows, Row_bounds(dom.Lb, dom.Sparsity, dom.Shape, dom.Empty, n), Row_bounds(dom.Ub, dom.Sparsity, dom.Shape, dom.Empty, n));
             return (RangedConstraint)New_con(name, conid, rows, shape, dom.Indexnames,
                            new RangedConstraint(this, name, shape, rows, conid));
         }
@@ -328,6 +338,8 @@ namespace evnerel.fusion
             // Negative entries are affine rows of conic constraints (stacked constraints), written elsewhere.
             List<int> pos = Positions(allrows);
             if (pos.Count == 0) return;
+            // Parameter code is kept per element, so a mixed or repeated stack writes the picked elements.
+            if (pos.Count < allrows.Length) { Put_rows(pos.ConvertAll(p => allrows[p]).ToArray(), new ExprPick(expr, pos.ConvertAll(p => (long)p).ToArray())); return; }
             Eval(expr);
             int n = pos.Count;
             int[] rows = new int[n];
@@ -357,7 +369,7 @@ namespace evnerel.fusion
                 Task_putbararowlist(rows, lptr, barsubj, matidx);
             }
             con_blocks.Clear_row_code(rows);
-            if (rs.Ncodeatom > 0 && n == allrows.Length)
+            if (rs.Ncodeatom > 0)
                 con_blocks.Replace_row_code(rs, Element_rows(allrows), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
         }
 
@@ -609,7 +621,8 @@ namespace evnerel.fusion
             for (int i = 0; i < nidxs.Length; ++i)
             {
                 long j = nidxs[i];
-                target[offset + i] = j >= 0 ? (primal ? s.Xx : s.Yx)[j] : (primal ? s.Barx : s.Bars)[-j - 1];
+                // Index 0 (the constant term) stands for the unstored elements of a sparse variable.
+                target[offset + i] = j > 0 ? (primal ? s.Xx : s.Yx)[j] : j == 0 ? 0.0 : (primal ? s.Barx : s.Bars)[-j - 1];
             }
         }
 
@@ -617,7 +630,7 @@ namespace evnerel.fusion
         {
             SolutionStruct s = Dual_sol();
             for (int i = 0; i < nidxs.Length; ++i)
-                target[offset + i] = nidxs[i] >= 0 ? (lower ? s.Slx : s.Sux)[nidxs[i]] : 0.0;
+                target[offset + i] = nidxs[i] > 0 ? (lower ? s.Slx : s.Sux)[nidxs[i]] : 0.0;
         }
 
         protected internal void GetConstraintValues(bool primal, int[] nidxs, double[] target, int offset)

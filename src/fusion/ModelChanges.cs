@@ -125,6 +125,31 @@ namespace evnerel.fusion
             Task_putclist(cols, new double[cols.Length]);
             Task_var_putboundlist_fx(cols, new double[cols.Length]);
             Task_var_putcontlist(cols);
+            HashSet<int> set = new HashSet<int>(cols);
+            foreach (RowBlockManager b in new RowBlockManager[] { con_blocks, afe_blocks, obj_blocks }) Drop_param_terms(b, set);
+        }
+
+        /// <summary>
+        /// Drops the parameterized terms on the given columns from every row of b, so that parameter
+        /// values are not written onto the columns when a new variable reuses them.
+        /// </summary>
+        private static void Drop_param_terms(RowBlockManager b, HashSet<int> cols)
+        {
+            for (int r = 0; b.Row_param_ptrb != null && r < b.Row_param_ptrb.Length; ++r)
+            {
+                int e = b.Row_param_ptrb[r], c = b.Row_code_ptr[r], ce = c;
+                for (int p = e, pe = b.Row_param_ptre[r]; p < pe; ce += b.Param_code_sizes[p++])
+                {
+                    int sz = b.Param_code_sizes[p];
+                    if (cols.Contains((int)b.Param_varidx[p])) { b.Code_used -= sz; b.Varidx_used--; continue; }
+                    Array.Copy(b.Code, ce, b.Code, c, sz);
+                    Array.Copy(b.Cconst, ce, b.Cconst, c, sz);
+                    b.Param_varidx[e] = b.Param_varidx[p];
+                    b.Param_code_sizes[e++] = sz;
+                    c += sz;
+                }
+                b.Row_param_ptre[r] = e;
+            }
         }
 
         /// <summary>
@@ -145,6 +170,7 @@ namespace evnerel.fusion
                     Task_con_putboundlist_fr(rows);
                 }
                 cons.Remove(conid);
+                psd_cons.Remove(conid);
                 Remove_name(c);
             }
             else

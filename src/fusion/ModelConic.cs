@@ -89,6 +89,7 @@ namespace evnerel.fusion
         {
             List<int> pos = Positions(allafes);
             if (pos.Count == 0) return;
+            if (pos.Count < allafes.Length) { Put_afe_rows(pos.ConvertAll(p => allafes[p]).ToArray(), new ExprPick(expr, pos.ConvertAll(p => (long)p).ToArray())); return; }
             Eval(expr);
             int n = pos.Count;
             int[] afes = new int[n], ptr = new int[n + 1];
@@ -114,7 +115,7 @@ namespace evnerel.fusion
                 Task_putafebarfrowlist(afes, bptr, barsubj, matidx);
             }
             afe_blocks.Clear_row_code(afes);
-            if (rs.Ncodeatom > 0 && n == allafes.Length)
+            if (rs.Ncodeatom > 0)
                 afe_blocks.Replace_row_code(rs, Element_rows(allafes), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
         }
 

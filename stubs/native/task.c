@@ -1041,6 +1041,7 @@ EXPORT int32_t MSK_XX_optimizebatch(void *env, int32_t israce, double maxtime, i
     stub_task *t = task[i];
     double left = maxtime - (now() - t0), keep = t->dpar[DPAR_OPTIMIZER_MAX_TIME];
     rcode[i] = RES_OK;
+    for (int k = 0; k < 3; k++) tsk_sol_free(&t->sol[k]);   /* a task not run keeps no earlier solution */
     if (israce && done) trmcode[i] = RES_TRM_LOST_RACE;
     else if (maxtime > 0 && left <= 0) trmcode[i] = RES_TRM_MAX_TIME;
     else {

@@ -94,6 +94,39 @@ namespace evnerel.Tests
         }
 
         [Fact]
+        public void StackedLinearAndConicRowsKeepTheirParameters()
+        {
+            using (Model M = new Model())
+            {
+                // Updated as one stack to x >= p*(3,4) and p*t >= ‖x‖.
+                Variable t = M.Variable("t", 1), x = M.Variable("x", 2);
+                ParameterImpl p = M.Parameter("p");
+                Constraint l = M.Constraint(x, Domain.GreaterThan(0.0));
+                Constraint q = M.Constraint(Expr.Vstack(t, x), Domain.InQCone());
+                M.Objective(ObjectiveSense.Minimize, t);
+                Constraint.Vstack(l, q).Update(Expr.Vstack(Expr.Sub(x, Expr.Mul(p, new double[] { 3, 4 })), Expr.Vstack(Expr.Mul(p, t), x)));
+                p.SetValue(2.0);
+                M.Solve();
+                Near(5.0, M.PrimalObjValue());
+            }
+        }
+
+        [Fact]
+        public void ConstraintReusingARemovedSemidefiniteOneCanBeUpdated()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2);
+                M.Constraint(Expr.Reshape(Expr.Add(Expr.Mul(new double[,] { { 1, 0 }, { 0, 0 }, { 0, 0 }, { 0, 1 } }, x), new double[] { 0, 1, 1, 0 }), 2, 2), Domain.InPSDCone(2)).Remove();
+                Constraint c = M.Constraint(x, Domain.GreaterThan(1.0));
+                c.Update(Expr.Mul(2.0, x));
+                M.Objective(ObjectiveSense.Minimize, Expr.Sum(x));
+                M.Solve();
+                Near(1.0, M.PrimalObjValue());
+            }
+        }
+
+        [Fact]
         public void IntegralityCanBeSwitchedAndLevelsSet()
         {
             using (Model M = new Model())

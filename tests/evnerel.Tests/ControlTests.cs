@@ -142,6 +142,10 @@ namespace evnerel.Tests
                 p.SetValue(4.0);
                 M2.Solve("localhost", "30080");
                 Near(0.25, x.Level()[0]);
+                // In a race the loser is not solved and keeps no earlier solution.
+                st = Model.SolveBatch(true, 100.0, 2, new Model[] { M1, M2 });
+                Assert.Equal(new SolverStatus[] { SolverStatus.OK, SolverStatus.LostRace }, st);
+                Assert.Equal(SolutionStatus.Undefined, M2.GetPrimalSolutionStatus());
             }
         }
     }

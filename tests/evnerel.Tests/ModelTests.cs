@@ -59,6 +59,20 @@ namespace evnerel.Tests
                 M.Solve();
                 Near(new double[] { 1, 1 }, b.Level());
                 Assert.InRange(M.PrimalObjValue(), 4 - 1e-4, 4 + 1e-4);
+                Assert.Equal(new int[] { 2, 3 }, M.Variable("w", Domain.Binary().WithShape(2, 3).WithNamesOnAxis(new string[] { "p", "q" }, 0)).GetShape());
+            }
+        }
+
+        [Fact]
+        public void SparseConstraintDomainBoundsTheOtherElementsByZero()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", new int[] { 2, 2 }, Domain.Unbounded());
+                M.Constraint(x, Domain.GreaterThan(Matrix.Sparse(2, 2, new int[] { 0, 1 }, new int[] { 1, 0 }, new double[] { 5, 6 })));
+                M.Objective(ObjectiveSense.Minimize, Expr.Sum(x));
+                M.Solve();
+                Near(new double[] { 0, 5, 6, 0 }, x.Level());
             }
         }
 
@@ -77,6 +91,19 @@ namespace evnerel.Tests
                 Near(new double[] { 0.5 }, x.LowerBoundVar().Slice(0, 1).Dual());
                 Near(new double[] { 0.5 }, c.LowerBoundCon().Dual());
                 Near(new double[] { 0 }, c.UpperBoundCon().Dual());
+            }
+        }
+
+        [Fact]
+        public void SparseRangedVariableHasNoBoundDualsOffItsPattern()
+        {
+            using (Model M = new Model())
+            {
+                RangedVariable y = M.Variable("y", Domain.InRange(0.0, 10.0).WithShape(3).Sparse(new int[] { 1 }));
+                M.Constraint(Expr.Add(y.Index(1), 1.0), Domain.GreaterThan(3.0));
+                M.Objective(ObjectiveSense.Minimize, Expr.Sum(y));
+                M.Solve();
+                Near(new double[] { 0, 0, 0 }, y.UpperBoundVar().Dual());
             }
         }
 

@@ -128,6 +128,39 @@ namespace evnerel.Tests
         }
 
         [Fact]
+        public void PickedParameterizedElements()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2);
+                ParameterImpl p = M.Parameter("p");
+                p.SetValue(2.0);
+                M.Constraint(Expr.Mul(p, x).Pick(new int[] { 1, 0 }), Domain.LessThan(new double[] { 2, 4 }));
+                M.Objective(ObjectiveSense.Maximize, Expr.Sum(x));
+                M.Solve();
+                Near(new double[] { 2, 1 }, x.Level());
+            }
+        }
+
+        [Fact]
+        public void RemovedVariableTakesItsParameterizedTermsAlong()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 1, Domain.GreaterThan(0.0)), y = M.Variable("y", 1, Domain.GreaterThan(0.0));
+                ParameterImpl p = M.Parameter("p");
+                p.SetValue(1.0);
+                M.Constraint(Expr.Add(x, Expr.Mul(p, y)), Domain.LessThan(4.0));
+                y.Remove();
+                // z takes y's column and must not inherit p*y.
+                Variable z = M.Variable("z", 1, Domain.InRange(0.0, 1.0));
+                M.Objective(ObjectiveSense.Maximize, Expr.Add(x, z));
+                M.Solve();
+                Near(new double[] { 4, 1 }, new double[] { x.Level()[0], z.Level()[0] });
+            }
+        }
+
+        [Fact]
         public void SetValueChecksTheNumberOfValues()
         {
             using (Model M = new Model())
