@@ -94,16 +94,79 @@ namespace evnerel.fusion
             long[] sp = Sparsity(dom.Sparsity, dom.Shape, dom.Empty, out perm);
             int n = sp == null ? (int)dom.Domsize : sp.Length;
             int[] nidxs = Alloc_vars(n, out int key);
-            double[] bnd = Bounds(dom.Bnd, perm, n);
-            switch (dom.Key)
-            {
-                case RelationKey.EqualsTo: Task_var_putboundlist_fx(nidxs, bnd); break;
-                case RelationKey.GreaterThan: Task_var_putboundlist_lo(nidxs, bnd); break;
-                case RelationKey.LessThan: Task_var_putboundlist_up(nidxs, bnd); break;
-                default: Task_var_putboundlist_fr(nidxs); break;
-            }
+            Put_var_bounds(nidxs, dom.Key, Bounds(dom.Bnd, perm, n));
             return (LinearVariable)New_var(name, key, nidxs, dom.Shape, sp, dom.Indexnames, dom.Cardinal_flag,
                            varid => new LinearVariable(this, name, varid, dom.Shape, sp, nidxs));
+        }
+
+        private void Put_var_bounds(int[] cols, RelationKey key, double[] bnd)
+        {
+            switch (key)
+            {
+                case RelationKey.EqualsTo: Task_var_putboundlist_fx(cols, bnd); break;
+                case RelationKey.GreaterThan: Task_var_putboundlist_lo(cols, bnd); break;
+                case RelationKey.LessThan: Task_var_putboundlist_up(cols, bnd); break;
+                default: Task_var_putboundlist_fr(cols); break;
+            }
+        }
+
+        // A symmetric n x n variable has one column per lower-triangle element; (i,j) and (j,i) share it.
+        public LinearVariable Variable(string name, SymmetricLinearDomain dom) { return Variable(name, dom.Dim, dom); }
+        public RangedVariable Variable(string name, SymmetricRangeDomain dom) { return Variable(name, dom.Dim, dom); }
+
+        public LinearVariable Variable(string name, int n, SymmetricLinearDomain sdom)
+        {
+            Check_name(name);
+            LinearDomain dom = sdom.Dom.Finalize_and_validate(new int[] { n, n });
+            int[] cols = Alloc_symmetric(n, sdom.Sparsity, dom.Bnd == null ? 0 : dom.Bnd.Length, out int key, out long[] sp, out int[] nidxs, out int[] bnd_of_col);
+            Put_var_bounds(cols, dom.Key, Bounds(dom.Bnd, bnd_of_col, cols.Length));
+            return (LinearVariable)New_var(name, key, nidxs, dom.Shape, sp, dom.Indexnames, sdom.Cardinal_flag,
+                           varid => new LinearVariable(this, name, varid, dom.Shape, sp, nidxs));
+        }
+
+        public RangedVariable Variable(string name, int n, SymmetricRangeDomain sdom)
+        {
+            Check_name(name);
+            RangeDomain dom = sdom.Finalize_and_validate(new int[] { n, n });
+            int[] cols = Alloc_symmetric(n, dom.Sparsity, dom.Lb.Length, out int key, out long[] sp, out int[] nidxs, out int[] bnd_of_col);
+            Task_var_putboundlist_ra(cols, Bounds(dom.Lb, bnd_of_col, cols.Length), Bounds(dom.Ub, bnd_of_col, cols.Length));
+            return (RangedVariable)New_var(name, key, nidxs, dom.Shape, sp, dom.Indexnames, dom.Cardinal_flag,
+                           varid => new RangedVariable(this, name, varid, dom.Shape, sp, nidxs));
+        }
+
+        /// <summary>
+        /// Columns of a symmetric n x n variable, one per lower-triangle element (all, or those of
+        /// the pattern and its mirror); sp and nidxs give the stored positions (sp null when dense)
+        /// and their columns; bnd_of_col the bound entry of each column (its pattern row when the
+        /// bounds follow the pattern, else its position).
+        /// </summary>
+        private int[] Alloc_symmetric(int n, int[,] pattern, int nbnd, out int key, out long[] sp, out int[] nidxs, out int[] bnd_of_col)
+        {
+            SortedDictionary<int, int> pairs = new SortedDictionary<int, int>();
+            for (int k = 0, rows = pattern == null ? n * n : pattern.GetLength(0); k < rows; ++k)
+            {
+                int i = pattern == null ? k / n : pattern[k, 0], j = pattern == null ? k % n : pattern[k, 1];
+                if (pattern != null || i >= j)
+                    pairs[Math.Max(i, j) * n + Math.Min(i, j)] = pattern != null && nbnd == rows ? k : Math.Max(i, j) * n + Math.Min(i, j);
+            }
+            int[] cols = Alloc_vars(pairs.Count, out key);
+            Dictionary<long, int> colof = new Dictionary<long, int>();
+            SortedSet<long> pos = new SortedSet<long>();
+            bnd_of_col = new int[cols.Length];
+            int t = 0;
+            foreach (KeyValuePair<int, int> kv in pairs)
+            {
+                int i = kv.Key / n, j = kv.Key % n;
+                colof[kv.Key] = cols[t];
+                bnd_of_col[t++] = kv.Value;
+                pos.Add(i * n + j);
+                pos.Add(j * n + i);
+            }
+            nidxs = new int[pos.Count];
+            t = 0;
+            foreach (long p in pos) nidxs[t++] = colof[Math.Max(p / n, p % n) * n + Math.Min(p / n, p % n)];
+            sp = pattern == null ? null : new List<long>(pos).ToArray();
+            return cols;
         }
 
         public RangedVariable Variable(string name, int[] shape, RangeDomain dom0)

@@ -77,6 +77,22 @@ namespace evnerel.Tests
         }
 
         [Fact]
+        public void SymmetricVariablesShareMirroredElements()
+        {
+            using (Model M = new Model())
+            {
+                LinearVariable X = M.Variable("X", 2, Domain.Symmetric(Domain.GreaterThan(0.0)));
+                RangedVariable R = M.Variable("R", 2, Domain.Symmetric(Domain.InRange(1.0, 2.0)));
+                M.Constraint(X.Index(1, 0), Domain.GreaterThan(3.0));
+                M.Constraint(R.Index(0, 1), Domain.GreaterThan(1.5));
+                M.Objective(ObjectiveSense.Minimize, Expr.Add(Expr.Sum(X), Expr.Sum(R)));
+                M.Solve();
+                Near(new double[] { 0, 3, 3, 0 }, X.Level());
+                Near(new double[] { 1, 1.5, 1.5, 1 }, R.Level());
+            }
+        }
+
+        [Fact]
         public void RangedItemsGiveBoundDuals()
         {
             using (Model M = new Model())
