@@ -277,7 +277,7 @@ static void sform_free(sform *f)
  *   ut = (R + Q)^-1 R w,  u = P_C(2 ut - w) with C = R^N x K* x R+,  w += alpha (u - ut),
  * and (s, kappa) = R (u + w - 2 ut) lies in K x R+.  Data are equilibrated (M -> D M E, h -> sh D h,
  * q -> sq E q); ry is adapted to balance the primal and dual residuals, the map w -> w + alpha (u - ut)
- * is Anderson-accelerated. */
+ * is Anderson-accelerated in the R-norm, in which it is nonexpansive. */
 typedef struct { int64_t N, m; double *M, *ry, *G, rx; } kkt;
 
 /* G = rx I + M' diag(1/ry) M and its Cholesky factor */
@@ -305,15 +305,15 @@ static void ksolve(kkt *k, double *v)
 
 static int admm(sform *f, ctl *c, double *z, double *y, double *s)
 {
-  enum { AAM = 10 };
+  enum { AAM = 10, AAF = 100 };
   stub_task *t = c->t;
   int64_t N = f->N, m = f->m, L = N + m + 1, it = 0;
-  int st = -1, na = 0, pos = 0, have = 0, pend = 0, code = f->lin ? 78 : 27, nscale = 0;
+  int st = -1, na = 0, pos = 0, have = 0, pend = 0, rej = 0, nrej = 0, code = f->lin ? 78 : 27, nscale = 0;
   const double alpha = 1.5, eps = 1e-8, epsi = 1e-8;
   double *D = zal(m * 8), *E = zal(N * 8), *hh = zal(m * 8), *qh = zal(N * 8), *g = zal((N + m) * 8);
   double *w = zal(L * 8), *ut = zal(L * 8), *u = zal(L * 8), *sv = zal(m * 8), *Mx = zal(m * 8), *Mty = zal(N * 8);
   double *rs = zal(m * 8), *cs = zal(N * 8), *dF = zal(AAM * L * 8), *dG = zal(AAM * L * 8), *f0 = zal(L * 8), *g0 = zal(L * 8);
-  double *fc = zal(L * 8), *gc = zal(L * 8), H[AAM * AAM], ga[AAM], gnb = 0, sc = 1, rpa = 0, rda = 0;
+  double *fc = zal(L * 8), *gc = zal(L * 8), *rw = zal(L * 8), H[AAM * AAM], ga[AAM], gnb = 0, sc = 1, rpa = 0, rda = 0;
   kkt K = {N, m, zal(m * N * 8), zal(m * 8), zal(N * N * 8), 1e-6};
   memcpy(K.M, f->M, m * N * 8);
   for (int64_t r = 0; r < m; r++) D[r] = 1;
@@ -344,20 +344,23 @@ static int admm(sform *f, ctl *c, double *z, double *y, double *s)
   w[L - 1] = 1;
   tsk_msg(t, STREAM_LOG, "ITE   PRIMAL OBJ       DUAL OBJ         PFEAS     DFEAS     TAU       KAPPA\n");
   while (st < 0) {
-    if (it % 100 == 0) {   /* (re)scale ry when the relative residuals drift apart, keeping u and v: w = u + R^-1 v */
+    if (it % 100 == 0 && !rej) {   /* (re)scale ry when the relative residuals drift apart, keeping u and v: w = u + R^-1 v */
       double r = it ? rpa / rda : 1;
       if (it == 0 || ((r > 9 || r < 1. / 9) && nscale < 40)) {
         sc = fmin(fmax(sc / pow(r, 0.125), 1e-6), 1e6); nscale++;
         for (int64_t i = 0; i < m; i++) {
           K.ry[i] = (f->zr[i] ? 1e-3 : 1) * sc;
           if (it) w[N + i] = u[N + i] + sv[i] / K.ry[i];
+          rw[N + i] = sqrt(K.ry[i]);
         }
+        for (int64_t j = 0; j < N; j++) rw[j] = sqrt(K.rx);
+        rw[L - 1] = 1;
         if (it) { memcpy(w, u, N * 8); w[L - 1] = u[L - 1] + kap; }
         kfactor(&K);
         memcpy(g, qh, N * 8); memcpy(g + N, hh, m * 8);
         ksolve(&K, g);
         den = 1 + dot(qh, g, N) + dot(hh, g + N, m);
-        na = have = pend = 0;
+        na = have = pend = pos = 0;
       }
       rpa = rda = 0;
     }
@@ -373,12 +376,22 @@ static int admm(sform *f, ctl *c, double *z, double *y, double *s)
     if (u[L - 1] < 0) u[L - 1] = 0;
     for (int64_t r = 0; r < m; r++) sv[r] = K.ry[r] * (u[N + r] + w[N + r] - 2 * ut[N + r]);
     kap = u[L - 1] + w[L - 1] - 2 * ut[L - 1];
-    /* w <- f = w + alpha (u - ut), Anderson-accelerated (type II); an accelerated point whose relative
-     * residual |f - w| / |w| grew is dropped for the plain step from the point before */
-    double gn = 0, wn = 0;
-    for (int64_t i = 0; i < L; i++) { gc[i] = alpha * (u[i] - ut[i]); fc[i] = w[i] + gc[i]; gn += gc[i] * gc[i]; wn += w[i] * w[i]; }
-    gn /= wn;
-    if (pend && gn > gnb) { memcpy(w, f0, L * 8); na = have = pend = 0; }
+    /* w <- f = w + alpha (u - ut), Anderson-accelerated (type II) in the R-norm (g = R^1/2 (f - w)); an
+     * accelerated point whose residual |g| exceeds that of the point before is dropped for the plain step
+     * from that point.  The embedding is homogeneous and each multiple of a solution, 0 and points with
+     * tau = kappa = 0 included, is a fixed point that the acceleration may run into: steps that halve |w|
+     * are not taken, and when tau and kappa vanish or after AAF drops the solve restarts from w = (0, 0, 1)
+     * without acceleration (plain ADMM keeps away from such points). */
+    double gn = 0, wn = 0, fn = 0;
+    for (int64_t i = 0; i < L; i++) {
+      fc[i] = w[i] + alpha * (u[i] - ut[i]); gc[i] = rw[i] * (fc[i] - w[i]);
+      gn += gc[i] * gc[i]; wn += w[i] * w[i] * rw[i] * rw[i]; fn += fc[i] * fc[i] * rw[i] * rw[i];
+    }
+    rej = pend && gn > gnb;
+    if (nrej < AAF && (u[L - 1] + kap < 1e-9 * sqrt(wn) || (rej && nrej == AAF - 1))) {
+      memset(w, 0, L * 8); w[L - 1] = 1; nrej = AAF; rej = 1;
+    } else if (rej) { memcpy(w, f0, L * 8); nrej++; }
+    if (rej) na = have = pend = pos = 0;
     else {
       if (have) {
         for (int64_t i = 0; i < L; i++) { dF[pos * L + i] = fc[i] - f0[i]; dG[pos * L + i] = gc[i] - g0[i]; }
@@ -386,7 +399,7 @@ static int admm(sform *f, ctl *c, double *z, double *y, double *s)
       }
       memcpy(f0, fc, L * 8); memcpy(g0, gc, L * 8); memcpy(w, fc, L * 8);
       have = 1; gnb = gn; pend = 0;
-      if (na > 0) {   /* min |g - dG gamma|, w = f - dF gamma */
+      if (na > 0 && nrej < AAF) {   /* min |g - dG gamma|, w = f - dF gamma */
         int k = na, one = 1, info;
         double mx = 0;
         for (int a = 0; a < na; a++) {
@@ -398,7 +411,12 @@ static int admm(sform *f, ctl *c, double *z, double *y, double *s)
         dpotrf_("L", &k, H, &k, &info, 1);
         if (!info) dpotrs_("L", &k, &one, H, &k, ga, &k, &info, 1);
         for (int a = 0; a < na; a++) info |= !isfinite(ga[a]);
-        if (!info) { for (int a = 0; a < na; a++) for (int64_t i = 0; i < L; i++) w[i] -= ga[a] * dF[a * L + i]; pend = 1; }
+        if (!info) {
+          double an = 0;
+          for (int a = 0; a < na; a++) for (int64_t i = 0; i < L; i++) w[i] -= ga[a] * dF[a * L + i];
+          for (int64_t i = 0; i < L; i++) an += w[i] * w[i] * rw[i] * rw[i];
+          if (4 * an < fn) memcpy(w, fc, L * 8); else pend = 1;
+        }
       }
     }
     /* residuals of the unscaled problem */
@@ -435,7 +453,7 @@ static int admm(sform *f, ctl *c, double *z, double *y, double *s)
   for (int64_t j = 0; j < N; j++) z[j] = zs ? E[j] * u[j] / (sh * zs) : 0;
   for (int64_t r = 0; r < m; r++) { s[r] = zs ? sv[r] / (D[r] * sh * zs) : 0; y[r] = ys ? D[r] * u[N + r] / (sq * ys) : 0; }
   free(D); free(E); free(hh); free(qh); free(g); free(w); free(ut); free(u); free(sv); free(Mx); free(Mty); free(rs); free(cs);
-  free(dF); free(dG); free(f0); free(g0); free(fc); free(gc); free(K.M); free(K.ry); free(K.G);
+  free(dF); free(dG); free(f0); free(g0); free(fc); free(gc); free(rw); free(K.M); free(K.ry); free(K.G);
   return st;
 }
 
@@ -551,13 +569,14 @@ static int32_t bnb(stub_task *t, ctl *c)
       double *z = zal(f.N * 8), *y = zal(f.m * 8), *s = zal(f.m * 8), obj;
       st = admm(&f, c, z, y, s);
       nrel++;
-      obj = dot(f.q, z, f.N) + sg * f.cfix;
-      if (st == ST_OPT && !(best && obj >= inc - tol)) {
+      obj = st == ST_MAXIT ? P.bound : dot(f.q, z, f.N) + sg * f.cfix;
+      if ((st == ST_OPT && !(best && obj >= inc - tol)) || st == ST_MAXIT) {   /* a node left unsolved is split all the same, under its bound */
         int32_t jb = -1;
-        double fb = itol;
+        double fb = st == ST_OPT ? itol : -1;
         for (int32_t j = 0; j < n; j++)
-          if (t->vtype[j] == VT_INT && fabs(z[j] - round(z[j])) > fb) { fb = fabs(z[j] - round(z[j])); jb = j; }
-        if (jb < 0) {   /* integer feasible: the new incumbent */
+          if (t->vtype[j] == VT_INT && (st == ST_OPT || (P.lo[j] < P.up[j] && !INF(P.up[j] - P.lo[j]))) && fabs(z[j] - round(z[j])) > fb) { fb = fabs(z[j] - round(z[j])); jb = j; }
+        if (jb < 0 && st == ST_MAXIT) ;   /* no bounded integer left to split on: it stays unsolved */
+        else if (jb < 0) {   /* integer feasible: the new incumbent */
           for (int32_t j = 0; j < n; j++) if (t->vtype[j] == VT_INT) z[j] = round(z[j]);
           putsol(t, &f, S, z, y, s, 1, 0, 0);
           inc = dot(f.q, z, f.N) + sg * f.cfix; best = 1; nsol++;
@@ -569,12 +588,13 @@ static int32_t bnb(stub_task *t, ctl *c)
         } else {   /* branch, the nearer side last so that it is taken first */
           if (nn + 2 > cap) Q = realloc(Q, (cap *= 2) * sizeof(node));
           int up = z[jb] - floor(z[jb]) >= 0.5;
+          double v = fmin(fmax(floor(z[jb]), P.lo[jb]), P.up[jb] - 1);
           for (int side = 0; side < 2; side++) {
             node C = mknode(P.lo, P.up, n, obj);
-            if ((side == 0) == up) C.up[jb] = floor(z[jb]); else C.lo[jb] = ceil(z[jb]);
+            if ((side == 0) == up) C.up[jb] = v; else C.lo[jb] = v + 1;
             Q[nn++] = C;
           }
-          nbr++;
+          nbr++; st = -1;
         }
       }
       free(z); free(y); free(s); sform_free(&f);
