@@ -396,56 +396,63 @@ namespace evnerel.fusion
         /// rows of missing elements are emptied): linear terms into A, semidefinite terms into
         /// barA, parameter code into con_blocks.
         /// </summary>
-        private void Put_rows(int[] allrows, Expression expr)
+        private void Put_rows(int[] rows, Expression expr)
         {
-            // Negative entries are affine rows of conic constraints (stacked constraints), written elsewhere.
-            List<int> pos = Positions(allrows);
-            if (pos.Count == 0) return;
-            // Parameter code is kept per element, so a mixed or repeated stack writes the picked elements.
-            if (pos.Count < allrows.Length) { Put_rows(pos.ConvertAll(p => allrows[p]).ToArray(), new ExprPick(expr, pos.ConvertAll(p => (long)p).ToArray())); return; }
-            Eval(expr);
-            int n = pos.Count;
-            int[] rows = new int[n];
-            long[] ptr = new long[n + 1];
-            List<int> subj = new List<int>();
-            List<double> cof = new List<double>();
-            int[] all_elm = Element_of_position(allrows.Length), elm_of_pos = new int[n];
-            for (int q = 0; q < n; ++q)
-            {
-                rows[q] = allrows[pos[q]];
-                int i = elm_of_pos[q] = all_elm[pos[q]];
-                if (i >= 0)
-                    for (int j = rs.I32[rs.Ptr_base + i]; j < rs.I32[rs.Ptr_base + i + 1]; ++j)
-                    {
-                        long nidx = rs.I64[rs.Nidxs_base + j];
-                        if (nidx >= 0) { subj.Add((int)nidx); cof.Add(rs.F64[rs.Cof_base + j]); }
-                    }
-                ptr[q + 1] = subj.Count;
-            }
-            Task_putarowlist(rows, ptr, subj.ToArray(), cof.ToArray());
+            if (Own_rows(rows, expr, Put_rows)) return;
+            int[] elm_of_pos = Linear_terms(rows.Length, expr, out int[] ptr, out int[] subj, out double[] cof);
+            Task_putarowlist(rows, Array.ConvertAll(ptr, p => (long)p), subj, cof);
             if (Task_numbarvar() > 0)
             {
-                int[] bptr; int[] barsubj; long[] matidx;
-                Bar_terms(elm_of_pos, out bptr, out barsubj, out matidx);
-                long[] lptr = new long[bptr.Length];
-                for (int i = 0; i < bptr.Length; ++i) lptr[i] = bptr[i];
-                Task_putbararowlist(rows, lptr, barsubj, matidx);
+                Bar_terms(elm_of_pos, out int[] bptr, out int[] barsubj, out long[] matidx);
+                Task_putbararowlist(rows, Array.ConvertAll(bptr, p => (long)p), barsubj, matidx);
             }
             con_blocks.Clear_row_code(rows);
             if (rs.Ncodeatom > 0)
-                con_blocks.Replace_row_code(rs, Element_rows(allrows), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
+                con_blocks.Replace_row_code(rs, Element_rows(rows), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
         }
 
         /// <summary>
-        /// The positions of the non-negative entries of rows; a row given more than once (a
-        /// constraint stacked twice) takes its last position.
+        /// For the rows of a stack of constraints: negative entries belong to the other kind
+        /// (affine rows of conic constraints, or rows of linear ones), and a row given more than
+        /// once (a constraint stacked twice) takes its last position. Unless every entry is a
+        /// distinct row of this kind, put is called on just those rows with the picked elements
+        /// (parameter code is kept per element), and true is returned: nothing is left to write.
         /// </summary>
-        private static List<int> Positions(int[] rows)
+        private static bool Own_rows(int[] rows, Expression expr, Action<int[], Expression> put)
         {
             List<int> pos = new List<int>();
             HashSet<int> seen = new HashSet<int>();
             for (int p = rows.Length - 1; p >= 0; --p) if (rows[p] >= 0 && seen.Add(rows[p])) pos.Insert(0, p);
-            return pos;
+            if (pos.Count == rows.Length && pos.Count > 0) return false;
+            if (pos.Count > 0) put(pos.ConvertAll(p => rows[p]).ToArray(), new ExprPick(expr, pos.ConvertAll(p => (long)p).ToArray()));
+            return true;
+        }
+
+        /// <summary>
+        /// Evaluates expr (n positions) and gathers its linear terms position by position, in CSR
+        /// form (ptr, subj, cof; column 0 is the constant). Returns the element at each position.
+        /// </summary>
+        private int[] Linear_terms(int n, Expression expr, out int[] ptr, out int[] subj, out double[] cof)
+        {
+            Eval(expr);
+            ptr = new int[n + 1];
+            List<int> sub = new List<int>();
+            List<double> val = new List<double>();
+            int[] elm_of_pos = Element_of_position(n);
+            for (int p = 0; p < n; ++p)
+            {
+                int i = elm_of_pos[p];
+                if (i >= 0)
+                    for (int j = rs.I32[rs.Ptr_base + i]; j < rs.I32[rs.Ptr_base + i + 1]; ++j)
+                    {
+                        long nidx = rs.I64[rs.Nidxs_base + j];
+                        if (nidx >= 0) { sub.Add((int)nidx); val.Add(rs.F64[rs.Cof_base + j]); }
+                    }
+                ptr[p + 1] = sub.Count;
+            }
+            subj = sub.ToArray();
+            cof = val.ToArray();
+            return elm_of_pos;
         }
 
         /// <summary>

@@ -120,8 +120,11 @@ namespace evnerel.fusion
         {
             if (cols.Length == 0) return;
             Task_clearacollist(cols);
-            for (int i = 0, n = Task_numafe(); i < n; ++i)
-                foreach (int j in cols) Task_putafefijlist(new int[] { i }, new int[] { j }, new double[] { 0.0 });
+            int numafe = Task_numafe();
+            int[] afei = new int[numafe * cols.Length], afej = new int[afei.Length];
+            for (int i = 0, t = 0; i < numafe; ++i)
+                foreach (int j in cols) { afei[t] = i; afej[t++] = j; }
+            Task_putafefijlist(afei, afej, new double[afei.Length]);
             Task_putclist(cols, new double[cols.Length]);
             Task_var_putboundlist_fx(cols, new double[cols.Length]);
             Task_var_putcontlist(cols);

@@ -81,34 +81,15 @@ namespace evnerel.fusion
         }
 
         /// <summary>
-        /// Writes the expression into the affine rows (allafes[i] gets element i of the full shape;
+        /// Writes the expression into the affine rows (afes[i] gets element i of the full shape;
         /// negative entries, rows of stacked linear constraints, are skipped): linear terms into F
         /// (the constant on column 0), semidefinite terms into barF, parameter code into afe_blocks.
         /// </summary>
-        private void Put_afe_rows(int[] allafes, Expression expr)
+        private void Put_afe_rows(int[] afes, Expression expr)
         {
-            List<int> pos = Positions(allafes);
-            if (pos.Count == 0) return;
-            if (pos.Count < allafes.Length) { Put_afe_rows(pos.ConvertAll(p => allafes[p]).ToArray(), new ExprPick(expr, pos.ConvertAll(p => (long)p).ToArray())); return; }
-            Eval(expr);
-            int n = pos.Count;
-            int[] afes = new int[n], ptr = new int[n + 1];
-            List<int> subj = new List<int>();
-            List<double> cof = new List<double>();
-            int[] all_elm = Element_of_position(allafes.Length), elm_of_pos = new int[n];
-            for (int q = 0; q < n; ++q)
-            {
-                afes[q] = allafes[pos[q]];
-                int i = elm_of_pos[q] = all_elm[pos[q]];
-                if (i >= 0)
-                    for (int j = rs.I32[rs.Ptr_base + i]; j < rs.I32[rs.Ptr_base + i + 1]; ++j)
-                    {
-                        long nidx = rs.I64[rs.Nidxs_base + j];
-                        if (nidx >= 0) { subj.Add((int)nidx); cof.Add(rs.F64[rs.Cof_base + j]); }
-                    }
-                ptr[q + 1] = subj.Count;
-            }
-            Task_putafeflist(Array.ConvertAll(afes, a => (long)a), ptr, subj.ToArray(), cof.ToArray(), new double[n]);
+            if (Own_rows(afes, expr, Put_afe_rows)) return;
+            int[] elm_of_pos = Linear_terms(afes.Length, expr, out int[] ptr, out int[] subj, out double[] cof);
+            Task_putafeflist(Array.ConvertAll(afes, a => (long)a), ptr, subj, cof, new double[afes.Length]);
             if (Task_numbarvar() > 0)
             {
                 Bar_terms(elm_of_pos, out int[] bptr, out int[] barsubj, out long[] matidx);
@@ -116,7 +97,7 @@ namespace evnerel.fusion
             }
             afe_blocks.Clear_row_code(afes);
             if (rs.Ncodeatom > 0)
-                afe_blocks.Replace_row_code(rs, Element_rows(allafes), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
+                afe_blocks.Replace_row_code(rs, Element_rows(afes), rs.Ptr_base, rs.Nidxs_base, rs.Codeptr_base, rs.Code_base, rs.Cconst_base);
         }
 
         /// <summary>
