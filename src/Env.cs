@@ -192,7 +192,7 @@ namespace evnerel
       }
     }
     /* Invokes response handler */
-    static private void handle_res (rescode res)
+    static internal void handle_res (rescode res)
     {
       rescodetype rc = rescodetype.ok;
 

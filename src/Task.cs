@@ -44,8 +44,6 @@ namespace evnerel
     private static readonly int numiinf = Enum.GetValues(typeof(iinfitem)).Length;
     private static readonly int numliinf = Enum.GetValues(typeof(liinfitem)).Length;
 
-    [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_getresponseclass", CharSet = CharSet.Unicode)]
-    private static extern rescode MSK_XX_getresponseclass(rescode r, out rescodetype rc);
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_maketask", CharSet = CharSet.Unicode)]
     private static extern rescode MSK_XX_maketask(IntPtr env, int maxnumcon, int maxnumvar, out IntPtr task);
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_clonetask", CharSet = CharSet.Unicode)]
@@ -272,7 +270,7 @@ namespace evnerel
     public Task (Env env, int maxnumcon, int maxnumvar)
     {
       this.env = env;
-      handle_res(MSK_XX_maketask(env.Native, maxnumcon, maxnumvar, out native_task));
+      Env.handle_res(MSK_XX_maketask(env.Native, maxnumcon, maxnumvar, out native_task));
     }
 
     /// <summary>
@@ -282,7 +280,7 @@ namespace evnerel
     public Task (Task other)
     {
       this.env = other.env;
-      handle_res(MSK_XX_clonetask(other.native_task, out native_task));
+      Env.handle_res(MSK_XX_clonetask(other.native_task, out native_task));
     }
 
     /// <summary>
@@ -300,27 +298,6 @@ namespace evnerel
         set_Progress ((Progress)null);
         MSK_XX_deletetask(ref this.native_task);
         this.native_task = IntPtr.Zero;
-      }
-    }
-
-    /* Invokes response handler */
-    static private void handle_res (rescode res)
-    {
-      rescodetype rc = rescodetype.ok;
-
-      if (res != rescode.ok)
-      {
-        MSK_XX_getresponseclass (res, out rc);
-
-        switch (rc)
-        {
-          case rescodetype.err:
-            throw new evnerel.Error (res,null);
-          case rescodetype.trm:
-            throw new evnerel.Warning (res,null);
-          case rescodetype.wrn:
-            throw new evnerel.Warning (res,null);
-        }
       }
     }
 
@@ -439,7 +416,7 @@ namespace evnerel
       {
         this.strmCB[i] = s;
         this.strmHandle[i] = GCHandle.Alloc (s, GCHandleType.Weak);
-        handle_res(MSK_XX_linkfunctotaskstream (this.native_task, which, (IntPtr)this.strmHandle[i], strmFunc));
+        Env.handle_res(MSK_XX_linkfunctotaskstream (this.native_task, which, (IntPtr)this.strmHandle[i], strmFunc));
       }
     }
 
@@ -454,7 +431,7 @@ namespace evnerel
       this.cbObj = cb;
       try
       {
-        handle_res(MSK_XX_putcallbackfunc(this.native_task, cb == null ? null : cbFunc, cb == null ? IntPtr.Zero : (IntPtr)this.cbHandle));
+        Env.handle_res(MSK_XX_putcallbackfunc(this.native_task, cb == null ? null : cbFunc, cb == null ? IntPtr.Zero : (IntPtr)this.cbHandle));
       }
       finally
       {
@@ -473,12 +450,12 @@ namespace evnerel
 
     public void putintparam (iparam param, int value)
     {
-      handle_res(MSK_XX_putintparam(native_task, param, value));
+      Env.handle_res(MSK_XX_putintparam(native_task, param, value));
     }
 
     public void putnaintparam (string paramname, int value)
     {
-      handle_res(MSK_XX_putnaintparam(native_task, utf8("putnaintparam", "paramname", paramname), value));
+      Env.handle_res(MSK_XX_putnaintparam(native_task, utf8("putnaintparam", "paramname", paramname), value));
     }
 
     /// <summary>
@@ -486,22 +463,22 @@ namespace evnerel
     /// </summary>
     public void putnadouparam (string paramname, double value)
     {
-      handle_res(MSK_XX_putnadouparam(native_task, utf8("putnadouparam", "paramname", paramname), value));
+      Env.handle_res(MSK_XX_putnadouparam(native_task, utf8("putnadouparam", "paramname", paramname), value));
     }
 
     public void putnastrparam (string paramname, string value)
     {
-      handle_res(MSK_XX_putnastrparam(native_task, utf8("putnastrparam", "paramname", paramname), utf8("putnastrparam", "value", value)));
+      Env.handle_res(MSK_XX_putnastrparam(native_task, utf8("putnastrparam", "paramname", paramname), utf8("putnastrparam", "value", value)));
     }
 
     public void puttaskname (string taskname)
     {
-      handle_res(MSK_XX_puttaskname(native_task, utf8("puttaskname", "taskname", taskname)));
+      Env.handle_res(MSK_XX_puttaskname(native_task, utf8("puttaskname", "taskname", taskname)));
     }
 
     public void putobjname (string objname)
     {
-      handle_res(MSK_XX_putobjname(native_task, utf8("putobjname", "objname", objname)));
+      Env.handle_res(MSK_XX_putobjname(native_task, utf8("putobjname", "objname", objname)));
     }
 
     /// <summary>
@@ -509,58 +486,58 @@ namespace evnerel
     /// </summary>
     public void putoptserverhost (string serverhost)
     {
-      handle_res(MSK_XX_putoptserverhost(native_task, serverhost == null ? null : Utils.String_to_UTF8(serverhost)));
+      Env.handle_res(MSK_XX_putoptserverhost(native_task, serverhost == null ? null : Utils.String_to_UTF8(serverhost)));
     }
 
     public double getdouinf (dinfitem whichdinf)
     {
       double v;
-      handle_res(MSK_XX_getdouinf(native_task, whichdinf, out v));
+      Env.handle_res(MSK_XX_getdouinf(native_task, whichdinf, out v));
       return v;
     }
 
     public int getintinf (iinfitem whichiinf)
     {
       int v;
-      handle_res(MSK_XX_getintinf(native_task, whichiinf, out v));
+      Env.handle_res(MSK_XX_getintinf(native_task, whichiinf, out v));
       return v;
     }
 
     public long getlintinf (liinfitem whichliinf)
     {
       long v;
-      handle_res(MSK_XX_getlintinf(native_task, whichliinf, out v));
+      Env.handle_res(MSK_XX_getlintinf(native_task, whichliinf, out v));
       return v;
     }
 
     public void putvarname (int j, string name)
     {
-      handle_res(MSK_XX_putvarname(native_task, j, utf8("putvarname", "name", name)));
+      Env.handle_res(MSK_XX_putvarname(native_task, j, utf8("putvarname", "name", name)));
     }
 
     public void putconname (int i, string name)
     {
-      handle_res(MSK_XX_putconname(native_task, i, utf8("putconname", "name", name)));
+      Env.handle_res(MSK_XX_putconname(native_task, i, utf8("putconname", "name", name)));
     }
 
     public void putbarvarname (int j, string name)
     {
-      handle_res(MSK_XX_putbarvarname(native_task, j, utf8("putbarvarname", "name", name)));
+      Env.handle_res(MSK_XX_putbarvarname(native_task, j, utf8("putbarvarname", "name", name)));
     }
 
     public void putconename (int j, string name)
     {
-      handle_res(MSK_XX_putconename(native_task, j, utf8("putconename", "name", name)));
+      Env.handle_res(MSK_XX_putconename(native_task, j, utf8("putconename", "name", name)));
     }
 
     public void putaccname (long accidx, string name)
     {
-      handle_res(MSK_XX_putaccname(native_task, accidx, utf8("putaccname", "name", name)));
+      Env.handle_res(MSK_XX_putaccname(native_task, accidx, utf8("putaccname", "name", name)));
     }
 
     public void putdjcname (long djcidx, string name)
     {
-      handle_res(MSK_XX_putdjcname(native_task, djcidx, utf8("putdjcname", "name", name)));
+      Env.handle_res(MSK_XX_putdjcname(native_task, djcidx, utf8("putdjcname", "name", name)));
     }
 
     /// <summary>
@@ -586,7 +563,7 @@ namespace evnerel
       try
       {
         for (int i = 0; p != null && i < p.Length; ++i) p[i] = Marshal.StringToCoTaskMemUTF8(names[i]);
-        handle_res(call(p));
+        Env.handle_res(call(p));
       }
       finally
       {
@@ -632,108 +609,108 @@ namespace evnerel
     public int getnumvar ()
     {
       int num;
-      handle_res(MSK_XX_getnumvar(native_task, out num));
+      Env.handle_res(MSK_XX_getnumvar(native_task, out num));
       return num;
     }
 
     public int getnumcon ()
     {
       int num;
-      handle_res(MSK_XX_getnumcon(native_task, out num));
+      Env.handle_res(MSK_XX_getnumcon(native_task, out num));
       return num;
     }
 
     public int getnumcone ()
     {
       int num;
-      handle_res(MSK_XX_getnumcone(native_task, out num));
+      Env.handle_res(MSK_XX_getnumcone(native_task, out num));
       return num;
     }
 
     public int getnumbarvar ()
     {
       int num;
-      handle_res(MSK_XX_getnumbarvar(native_task, out num));
+      Env.handle_res(MSK_XX_getnumbarvar(native_task, out num));
       return num;
     }
 
     public int getdimbarvarj (int j)
     {
       int dim;
-      handle_res(MSK_XX_getdimbarvarj(native_task, j, out dim));
+      Env.handle_res(MSK_XX_getdimbarvarj(native_task, j, out dim));
       return dim;
     }
 
     public long getnumafe ()
     {
       long num;
-      handle_res(MSK_XX_getnumafe(native_task, out num));
+      Env.handle_res(MSK_XX_getnumafe(native_task, out num));
       return num;
     }
 
     public long getnumacc ()
     {
       long num;
-      handle_res(MSK_XX_getnumacc(native_task, out num));
+      Env.handle_res(MSK_XX_getnumacc(native_task, out num));
       return num;
     }
 
     public long getaccn (long accidx)
     {
       long n;
-      handle_res(MSK_XX_getaccn(native_task, accidx, out n));
+      Env.handle_res(MSK_XX_getaccn(native_task, accidx, out n));
       return n;
     }
 
     public long getaccntot ()
     {
       long n;
-      handle_res(MSK_XX_getaccntot(native_task, out n));
+      Env.handle_res(MSK_XX_getaccntot(native_task, out n));
       return n;
     }
 
     public long getnumdjc ()
     {
       long num;
-      handle_res(MSK_XX_getnumdjc(native_task, out num));
+      Env.handle_res(MSK_XX_getnumdjc(native_task, out num));
       return num;
     }
 
     public void getnumbaranz (out long nz)
     {
-      handle_res(MSK_XX_getnumbaranz(native_task, out nz));
+      Env.handle_res(MSK_XX_getnumbaranz(native_task, out nz));
     }
 
     public void appendvars (int num)
     {
-      handle_res(MSK_XX_appendvars(native_task, num));
+      Env.handle_res(MSK_XX_appendvars(native_task, num));
     }
 
     public void appendcons (int num)
     {
-      handle_res(MSK_XX_appendcons(native_task, num));
+      Env.handle_res(MSK_XX_appendcons(native_task, num));
     }
 
     public void appendbarvars (int[] dim)
     {
       chk("appendbarvars", "dim", dim, 0);
-      handle_res(MSK_XX_appendbarvars(native_task, dim.Length, dim));
+      Env.handle_res(MSK_XX_appendbarvars(native_task, dim.Length, dim));
     }
 
     public void appendafes (long num)
     {
-      handle_res(MSK_XX_appendafes(native_task, num));
+      Env.handle_res(MSK_XX_appendafes(native_task, num));
     }
 
     public void appenddjcs (long num)
     {
-      handle_res(MSK_XX_appenddjcs(native_task, num));
+      Env.handle_res(MSK_XX_appenddjcs(native_task, num));
     }
 
     public void removevars (int[] subset)
     {
       chk("removevars", "subset", subset, 0);
-      handle_res(MSK_XX_removevars(native_task, subset.Length, subset));
+      Env.handle_res(MSK_XX_removevars(native_task, subset.Length, subset));
     }
 
     public void putvarboundlist (int[] sub, boundkey[] bkx, double[] blx, double[] bux)
@@ -743,7 +720,7 @@ namespace evnerel
       chk("putvarboundlist", "bkx", bkx, num);
       chk("putvarboundlist", "blx", blx, num);
       chk("putvarboundlist", "bux", bux, num);
-      handle_res(MSK_XX_putvarboundlist(native_task, num, sub, bkx, blx, bux));
+      Env.handle_res(MSK_XX_putvarboundlist(native_task, num, sub, bkx, blx, bux));
     }
 
     public void putconboundlist (int[] sub, boundkey[] bkc, double[] blc, double[] buc)
@@ -753,7 +730,7 @@ namespace evnerel
       chk("putconboundlist", "bkc", bkc, num);
       chk("putconboundlist", "blc", blc, num);
       chk("putconboundlist", "buc", buc, num);
-      handle_res(MSK_XX_putconboundlist(native_task, num, sub, bkc, blc, buc));
+      Env.handle_res(MSK_XX_putconboundlist(native_task, num, sub, bkc, blc, buc));
     }
 
     public void putvartypelist (int[] subj, variabletype[] vartype)
@@ -761,7 +738,7 @@ namespace evnerel
       int num = (subj == null ? 0 : subj.Length);
       chk("putvartypelist", "subj", subj, num);
       chk("putvartypelist", "vartype", vartype, num);
-      handle_res(MSK_XX_putvartypelist(native_task, num, subj, vartype));
+      Env.handle_res(MSK_XX_putvartypelist(native_task, num, subj, vartype));
     }
 
     public void putclist (int[] subj, double[] val)
@@ -769,17 +746,17 @@ namespace evnerel
       int num = (subj == null ? 0 : subj.Length);
       chk("putclist", "subj", subj, num);
       chk("putclist", "val", val, num);
-      handle_res(MSK_XX_putclist(native_task, num, subj, val));
+      Env.handle_res(MSK_XX_putclist(native_task, num, subj, val));
     }
 
     public void putcfix (double cfix)
     {
-      handle_res(MSK_XX_putcfix(native_task, cfix));
+      Env.handle_res(MSK_XX_putcfix(native_task, cfix));
     }
 
     public void putobjsense (objsense sense)
     {
-      handle_res(MSK_XX_putobjsense(native_task, sense));
+      Env.handle_res(MSK_XX_putobjsense(native_task, sense));
     }
 
     /// <summary>
@@ -792,7 +769,7 @@ namespace evnerel
       chk("putarowlist", "ptrb", ptrb, num);
       chk("putarowlist", "ptre", ptre, num);
       chkptr("putarowlist", num, ptre, "asub", asub, "aval", aval);
-      handle_res(MSK_XX_putarowlist(native_task, num, sub, ptrb, ptre, asub, aval));
+      Env.handle_res(MSK_XX_putarowlist(native_task, num, sub, ptrb, ptre, asub, aval));
     }
 
     public void putacollist (int[] sub, long[] ptrb, long[] ptre, int[] asub, double[] aval)
@@ -802,7 +779,7 @@ namespace evnerel
       chk("putacollist", "ptrb", ptrb, num);
       chk("putacollist", "ptre", ptre, num);
       chkptr("putacollist", num, ptre, "asub", asub, "aval", aval);
-      handle_res(MSK_XX_putacollist(native_task, num, sub, ptrb, ptre, asub, aval));
+      Env.handle_res(MSK_XX_putacollist(native_task, num, sub, ptrb, ptre, asub, aval));
     }
 
     public void putaijlist (int[] subi, int[] subj, double[] valij)
@@ -811,7 +788,7 @@ namespace evnerel
       chk("putaijlist", "subi", subi, num);
       chk("putaijlist", "subj", subj, num);
       chk("putaijlist", "valij", valij, num);
-      handle_res(MSK_XX_putaijlist(native_task, num, subi, subj, valij));
+      Env.handle_res(MSK_XX_putaijlist(native_task, num, subi, subj, valij));
     }
 
     /// <summary>
@@ -829,7 +806,7 @@ namespace evnerel
       chk("appendsparsesymmatlist", "subl", subl, total);
       chk("appendsparsesymmatlist", "val", val, total);
       chk("appendsparsesymmatlist", "idx", idx, num);
-      handle_res(MSK_XX_appendsparsesymmatlist(native_task, num, dims, nz, subk, subl, val, idx));
+      Env.handle_res(MSK_XX_appendsparsesymmatlist(native_task, num, dims, nz, subk, subl, val, idx));
     }
 
     public void putbaraij (int i, int j, long[] sub, double[] weights)
@@ -837,7 +814,7 @@ namespace evnerel
       long num = (sub == null ? 0 : sub.LongLength);
       chk("putbaraij", "sub", sub, num);
       chk("putbaraij", "weights", weights, num);
-      handle_res(MSK_XX_putbaraij(native_task, i, j, num, sub, weights));
+      Env.handle_res(MSK_XX_putbaraij(native_task, i, j, num, sub, weights));
     }
 
     public void putbaraijlist (int[] subi, int[] subj, long[] alphaptrb, long[] alphaptre, long[] matidx, double[] weights)
@@ -848,7 +825,7 @@ namespace evnerel
       chk("putbaraijlist", "alphaptrb", alphaptrb, num);
       chk("putbaraijlist", "alphaptre", alphaptre, num);
       chkptr("putbaraijlist", num, alphaptre, "matidx", matidx, "weights", weights);
-      handle_res(MSK_XX_putbaraijlist(native_task, num, subi, subj, alphaptrb, alphaptre, matidx, weights));
+      Env.handle_res(MSK_XX_putbaraijlist(native_task, num, subi, subj, alphaptrb, alphaptre, matidx, weights));
     }
 
     /// <summary>
@@ -866,7 +843,7 @@ namespace evnerel
       for (int k = 0; k < nummat.Length; ++k) total += nummat[k];
       chk("putbararowlist", "matidx", matidx, total);
       chk("putbararowlist", "weights", weights, total);
-      handle_res(MSK_XX_putbararowlist(native_task, num, subi, ptrb, ptre, subj, nummat, matidx, weights));
+      Env.handle_res(MSK_XX_putbararowlist(native_task, num, subi, ptrb, ptre, subj, nummat, matidx, weights));
     }
 
     public void putbarcblocktriplet (int[] subj, int[] subk, int[] subl, double[] valjkl)
@@ -876,7 +853,7 @@ namespace evnerel
       chk("putbarcblocktriplet", "subk", subk, num);
       chk("putbarcblocktriplet", "subl", subl, num);
       chk("putbarcblocktriplet", "valjkl", valjkl, num);
-      handle_res(MSK_XX_putbarcblocktriplet(native_task, num, subj, subk, subl, valjkl));
+      Env.handle_res(MSK_XX_putbarcblocktriplet(native_task, num, subj, subk, subl, valjkl));
     }
 
     /// <summary>
@@ -885,24 +862,24 @@ namespace evnerel
     public void getbarasparsity (out long numnz, long[] idxij)
     {
       chk("getbarasparsity", "idxij", idxij, 0);
-      handle_res(MSK_XX_getbarasparsity(native_task, idxij.LongLength, out numnz, idxij));
+      Env.handle_res(MSK_XX_getbarasparsity(native_task, idxij.LongLength, out numnz, idxij));
     }
 
     public void getbaraidxij (long idx, out int i, out int j)
     {
-      handle_res(MSK_XX_getbaraidxij(native_task, idx, out i, out j));
+      Env.handle_res(MSK_XX_getbaraidxij(native_task, idx, out i, out j));
     }
 
     public void emptyafefrowlist (long[] afeidx)
     {
       chk("emptyafefrowlist", "afeidx", afeidx, 0);
-      handle_res(MSK_XX_emptyafefrowlist(native_task, afeidx.LongLength, afeidx));
+      Env.handle_res(MSK_XX_emptyafefrowlist(native_task, afeidx.LongLength, afeidx));
     }
 
     public void emptyafebarfrowlist (long[] afeidx)
     {
       chk("emptyafebarfrowlist", "afeidx", afeidx, 0);
-      handle_res(MSK_XX_emptyafebarfrowlist(native_task, afeidx.LongLength, afeidx));
+      Env.handle_res(MSK_XX_emptyafebarfrowlist(native_task, afeidx.LongLength, afeidx));
     }
 
     public void putafeglist (long[] afeidx, double[] g)
@@ -910,7 +887,7 @@ namespace evnerel
       long num = (afeidx == null ? 0 : afeidx.LongLength);
       chk("putafeglist", "afeidx", afeidx, num);
       chk("putafeglist", "g", g, num);
-      handle_res(MSK_XX_putafeglist(native_task, num, afeidx, g));
+      Env.handle_res(MSK_XX_putafeglist(native_task, num, afeidx, g));
     }
 
     /// <summary>
@@ -926,12 +903,12 @@ namespace evnerel
       chk("putafefrowlist", "val", val, varidx.LongLength);
       for (long i = 0; i < num; ++i)
         chk("putafefrowlist", "varidx", varidx, ptrrow[i] + numnzrow[i]);
-      handle_res(MSK_XX_putafefrowlist(native_task, num, afeidx, numnzrow, ptrrow, varidx.LongLength, varidx, val));
+      Env.handle_res(MSK_XX_putafefrowlist(native_task, num, afeidx, numnzrow, ptrrow, varidx.LongLength, varidx, val));
     }
 
     public void putafefentry (long afeidx, int varidx, double value)
     {
-      handle_res(MSK_XX_putafefentry(native_task, afeidx, varidx, value));
+      Env.handle_res(MSK_XX_putafefentry(native_task, afeidx, varidx, value));
     }
 
     /// <summary>
@@ -949,62 +926,62 @@ namespace evnerel
       chk("putafebarfentrylist", "termweight", termweight, termidx.LongLength);
       for (long z = 0; z < num; ++z)
         chk("putafebarfentrylist", "termidx", termidx, ptrterm[z] + numterm[z]);
-      handle_res(MSK_XX_putafebarfentrylist(native_task, num, afeidx, barvaridx, numterm, ptrterm, termidx.LongLength, termidx, termweight));
+      Env.handle_res(MSK_XX_putafebarfentrylist(native_task, num, afeidx, barvaridx, numterm, ptrterm, termidx.LongLength, termidx, termweight));
     }
 
     public long appendrdomain (long n)
     {
       long domidx;
-      handle_res(MSK_XX_appendrdomain(native_task, n, out domidx));
+      Env.handle_res(MSK_XX_appendrdomain(native_task, n, out domidx));
       return domidx;
     }
 
     public long appendrzerodomain (long n)
     {
       long domidx;
-      handle_res(MSK_XX_appendrzerodomain(native_task, n, out domidx));
+      Env.handle_res(MSK_XX_appendrzerodomain(native_task, n, out domidx));
       return domidx;
     }
 
     public long appendrplusdomain (long n)
     {
       long domidx;
-      handle_res(MSK_XX_appendrplusdomain(native_task, n, out domidx));
+      Env.handle_res(MSK_XX_appendrplusdomain(native_task, n, out domidx));
       return domidx;
     }
 
     public long appendrminusdomain (long n)
     {
       long domidx;
-      handle_res(MSK_XX_appendrminusdomain(native_task, n, out domidx));
+      Env.handle_res(MSK_XX_appendrminusdomain(native_task, n, out domidx));
       return domidx;
     }
 
     public long appendquadraticconedomain (long n)
     {
       long domidx;
-      handle_res(MSK_XX_appendquadraticconedomain(native_task, n, out domidx));
+      Env.handle_res(MSK_XX_appendquadraticconedomain(native_task, n, out domidx));
       return domidx;
     }
 
     public long appendrquadraticconedomain (long n)
     {
       long domidx;
-      handle_res(MSK_XX_appendrquadraticconedomain(native_task, n, out domidx));
+      Env.handle_res(MSK_XX_appendrquadraticconedomain(native_task, n, out domidx));
       return domidx;
     }
 
     public long appendprimalexpconedomain ()
     {
       long domidx;
-      handle_res(MSK_XX_appendprimalexpconedomain(native_task, out domidx));
+      Env.handle_res(MSK_XX_appendprimalexpconedomain(native_task, out domidx));
       return domidx;
     }
 
     public long appenddualexpconedomain ()
     {
       long domidx;
-      handle_res(MSK_XX_appenddualexpconedomain(native_task, out domidx));
+      Env.handle_res(MSK_XX_appenddualexpconedomain(native_task, out domidx));
       return domidx;
     }
 
@@ -1015,7 +992,7 @@ namespace evnerel
     {
       long domidx;
       chk("appendprimalpowerconedomain", "alpha", alpha, 1);
-      handle_res(MSK_XX_appendprimalpowerconedomain(native_task, n, alpha.LongLength, alpha, out domidx));
+      Env.handle_res(MSK_XX_appendprimalpowerconedomain(native_task, n, alpha.LongLength, alpha, out domidx));
       return domidx;
     }
 
@@ -1023,28 +1000,28 @@ namespace evnerel
     {
       long domidx;
       chk("appenddualpowerconedomain", "alpha", alpha, 1);
-      handle_res(MSK_XX_appenddualpowerconedomain(native_task, n, alpha.LongLength, alpha, out domidx));
+      Env.handle_res(MSK_XX_appenddualpowerconedomain(native_task, n, alpha.LongLength, alpha, out domidx));
       return domidx;
     }
 
     public long appendprimalgeomeanconedomain (long n)
     {
       long domidx;
-      handle_res(MSK_XX_appendprimalgeomeanconedomain(native_task, n, out domidx));
+      Env.handle_res(MSK_XX_appendprimalgeomeanconedomain(native_task, n, out domidx));
       return domidx;
     }
 
     public long appenddualgeomeanconedomain (long n)
     {
       long domidx;
-      handle_res(MSK_XX_appenddualgeomeanconedomain(native_task, n, out domidx));
+      Env.handle_res(MSK_XX_appenddualgeomeanconedomain(native_task, n, out domidx));
       return domidx;
     }
 
     public long appendsvecpsdconedomain (long n)
     {
       long domidx;
-      handle_res(MSK_XX_appendsvecpsdconedomain(native_task, n, out domidx));
+      Env.handle_res(MSK_XX_appendsvecpsdconedomain(native_task, n, out domidx));
       return domidx;
     }
 
@@ -1057,7 +1034,7 @@ namespace evnerel
       chk("appendaccs", "domidxs", domidxs, 0);
       chk("appendaccs", "afeidxlist", afeidxlist, 0);
       if (b != null) chk("appendaccs", "b", b, afeidxlist.LongLength);
-      handle_res(MSK_XX_appendaccs(native_task, domidxs.LongLength, domidxs, afeidxlist.LongLength, afeidxlist, b));
+      Env.handle_res(MSK_XX_appendaccs(native_task, domidxs.LongLength, domidxs, afeidxlist.LongLength, afeidxlist, b));
     }
 
     public void putacclist (long[] accidxs, long[] domidxs, long[] afeidxlist, double[] b)
@@ -1067,7 +1044,7 @@ namespace evnerel
       chk("putacclist", "domidxs", domidxs, num);
       chk("putacclist", "afeidxlist", afeidxlist, 0);
       if (b != null) chk("putacclist", "b", b, afeidxlist.LongLength);
-      handle_res(MSK_XX_putacclist(native_task, num, accidxs, domidxs, afeidxlist.LongLength, afeidxlist, b));
+      Env.handle_res(MSK_XX_putacclist(native_task, num, accidxs, domidxs, afeidxlist.LongLength, afeidxlist, b));
     }
 
     /// <summary>
@@ -1082,7 +1059,7 @@ namespace evnerel
       if (b != null) chk("putdjcslice", "b", b, afeidxlist.LongLength);
       chk("putdjcslice", "termsizelist", termsizelist, 0);
       chk("putdjcslice", "numterms", numterms, idxlast - idxfirst);
-      handle_res(MSK_XX_putdjcslice(native_task, idxfirst, idxlast, domidxlist.LongLength, domidxlist, afeidxlist.LongLength, afeidxlist, b, termsizelist.LongLength, termsizelist, numterms));
+      Env.handle_res(MSK_XX_putdjcslice(native_task, idxfirst, idxlast, domidxlist.LongLength, domidxlist, afeidxlist.LongLength, afeidxlist, b, termsizelist.LongLength, termsizelist, numterms));
     }
 
     /// <summary>
@@ -1091,88 +1068,88 @@ namespace evnerel
     public rescode optimize ()
     {
       rescode trmcode;
-      handle_res(MSK_XX_optimizetrm(native_task, out trmcode));
+      Env.handle_res(MSK_XX_optimizetrm(native_task, out trmcode));
       return trmcode;
     }
 
     public void optimizermt (string server, string port, out rescode trmcode)
     {
-      handle_res(MSK_XX_optimizermt(native_task, utf8("optimizermt", "server", server), utf8("optimizermt", "port", port), out trmcode));
+      Env.handle_res(MSK_XX_optimizermt(native_task, utf8("optimizermt", "server", server), utf8("optimizermt", "port", port), out trmcode));
     }
 
     public void solutionsummary (streamtype whichstream)
     {
-      handle_res(MSK_XX_solutionsummary(native_task, whichstream));
+      Env.handle_res(MSK_XX_solutionsummary(native_task, whichstream));
     }
 
     public bool solutiondef (soltype whichsol)
     {
       int isdef;
-      handle_res(MSK_XX_solutiondef(native_task, whichsol, out isdef));
+      Env.handle_res(MSK_XX_solutiondef(native_task, whichsol, out isdef));
       return isdef != 0;
     }
 
     public void getsolsta (soltype whichsol, out solsta solutionsta)
     {
-      handle_res(MSK_XX_getsolsta(native_task, whichsol, out solutionsta));
+      Env.handle_res(MSK_XX_getsolsta(native_task, whichsol, out solutionsta));
     }
 
     public void getprosta (soltype whichsol, out prosta problemsta)
     {
-      handle_res(MSK_XX_getprosta(native_task, whichsol, out problemsta));
+      Env.handle_res(MSK_XX_getprosta(native_task, whichsol, out problemsta));
     }
 
     public void getprimalobj (soltype whichsol, out double primalobj)
     {
-      handle_res(MSK_XX_getprimalobj(native_task, whichsol, out primalobj));
+      Env.handle_res(MSK_XX_getprimalobj(native_task, whichsol, out primalobj));
     }
 
     public void getdualobj (soltype whichsol, out double dualobj)
     {
-      handle_res(MSK_XX_getdualobj(native_task, whichsol, out dualobj));
+      Env.handle_res(MSK_XX_getdualobj(native_task, whichsol, out dualobj));
     }
 
     /* Each slice member reads entries first..last-1 into v, which must hold last-first values. */
     public void getxxslice (soltype whichsol, int first, int last, double[] xx)
     {
       chk("getxxslice", "xx", xx, last - first);
-      handle_res(MSK_XX_getxxslice(native_task, whichsol, first, last, xx));
+      Env.handle_res(MSK_XX_getxxslice(native_task, whichsol, first, last, xx));
     }
 
     public void getxcslice (soltype whichsol, int first, int last, double[] xc)
     {
       chk("getxcslice", "xc", xc, last - first);
-      handle_res(MSK_XX_getxcslice(native_task, whichsol, first, last, xc));
+      Env.handle_res(MSK_XX_getxcslice(native_task, whichsol, first, last, xc));
     }
 
     public void getslxslice (soltype whichsol, int first, int last, double[] slx)
     {
       chk("getslxslice", "slx", slx, last - first);
-      handle_res(MSK_XX_getslxslice(native_task, whichsol, first, last, slx));
+      Env.handle_res(MSK_XX_getslxslice(native_task, whichsol, first, last, slx));
     }
 
     public void getsuxslice (soltype whichsol, int first, int last, double[] sux)
     {
       chk("getsuxslice", "sux", sux, last - first);
-      handle_res(MSK_XX_getsuxslice(native_task, whichsol, first, last, sux));
+      Env.handle_res(MSK_XX_getsuxslice(native_task, whichsol, first, last, sux));
     }
 
     public void getslcslice (soltype whichsol, int first, int last, double[] slc)
     {
       chk("getslcslice", "slc", slc, last - first);
-      handle_res(MSK_XX_getslcslice(native_task, whichsol, first, last, slc));
+      Env.handle_res(MSK_XX_getslcslice(native_task, whichsol, first, last, slc));
     }
 
     public void getsucslice (soltype whichsol, int first, int last, double[] suc)
     {
       chk("getsucslice", "suc", suc, last - first);
-      handle_res(MSK_XX_getsucslice(native_task, whichsol, first, last, suc));
+      Env.handle_res(MSK_XX_getsucslice(native_task, whichsol, first, last, suc));
     }
 
     public void putxxslice (soltype whichsol, int first, int last, double[] xx)
     {
       chk("putxxslice", "xx", xx, last - first);
-      handle_res(MSK_XX_putxxslice(native_task, whichsol, first, last, xx));
+      Env.handle_res(MSK_XX_putxxslice(native_task, whichsol, first, last, xx));
     }
 
     /// <summary>
@@ -1182,13 +1159,13 @@ namespace evnerel
     public void getbarxslice (soltype whichsol, int first, int last, long slicesize, double[] barxslice)
     {
       chk("getbarxslice", "barxslice", barxslice, slicesize);
-      handle_res(MSK_XX_getbarxslice(native_task, whichsol, first, last, slicesize, barxslice));
+      Env.handle_res(MSK_XX_getbarxslice(native_task, whichsol, first, last, slicesize, barxslice));
     }
 
     public void getbarsslice (soltype whichsol, int first, int last, long slicesize, double[] barsslice)
     {
       chk("getbarsslice", "barsslice", barsslice, slicesize);
-      handle_res(MSK_XX_getbarsslice(native_task, whichsol, first, last, slicesize, barsslice));
+      Env.handle_res(MSK_XX_getbarsslice(native_task, whichsol, first, last, slicesize, barsslice));
     }
 
     /// <summary>
@@ -1197,13 +1174,13 @@ namespace evnerel
     public void evaluateaccs (soltype whichsol, double[] activity)
     {
       chk("evaluateaccs", "activity", activity, getaccntot());
-      handle_res(MSK_XX_evaluateaccs(native_task, whichsol, activity));
+      Env.handle_res(MSK_XX_evaluateaccs(native_task, whichsol, activity));
     }
 
     public void getaccdoty (soltype whichsol, long accidx, double[] doty)
     {
       chk("getaccdoty", "doty", doty, getaccn(accidx));
-      handle_res(MSK_XX_getaccdoty(native_task, whichsol, accidx, doty));
+      Env.handle_res(MSK_XX_getaccdoty(native_task, whichsol, accidx, doty));
     }
 
     /// <summary>
@@ -1211,7 +1188,7 @@ namespace evnerel
     /// </summary>
     public void writedata (string filename)
     {
-      handle_res(MSK_XX_writedata(native_task, utf8("writedata", "filename", filename)));
+      Env.handle_res(MSK_XX_writedata(native_task, utf8("writedata", "filename", filename)));
     }
 
     /// <summary>
@@ -1224,7 +1201,7 @@ namespace evnerel
       GCHandle h = GCHandle.Alloc(stream);
       try
       {
-        handle_res(MSK_XX_writedatahandle(native_task, writeFunc, (IntPtr)h, format, compress));
+        Env.handle_res(MSK_XX_writedatahandle(native_task, writeFunc, (IntPtr)h, format, compress));
       }
       finally
       {
