@@ -221,13 +221,19 @@ namespace evnerel.fusion
         /// </summary>
         private int[] Alloc_cons(int n, out int conid)
         {
+            return Alloc_rows(con_blocks, n, out conid, Task_numcon(), k => Task_append_con(k));
+        }
+
+        /// <summary>
+        /// Allocates n rows of blocks; when the highest one is not below have (the task's count),
+        /// append(k) adds the k missing task items.
+        /// </summary>
+        private static int[] Alloc_rows(RowBlockManager blocks, int n, out int id, int have, Action<int> append)
+        {
             int[] rows = new int[n];
-            conid = con_blocks.Allocate(rows);
-            if (n > 0)
-            {
-                int num = Task_numcon(), max = con_blocks.Blocks.Maxidx(conid);
-                if (max >= num) Task_append_con(max + 1 - num);
-            }
+            id = blocks.Allocate(rows);
+            int max = n > 0 ? blocks.Blocks.Maxidx(id) : -1;
+            if (max >= have) append(max + 1 - have);
             return rows;
         }
 

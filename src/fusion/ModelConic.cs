@@ -63,13 +63,10 @@ namespace evnerel.fusion
         /// </summary>
         private int[] Alloc_afes(int n, out int id)
         {
-            int[] afes = new int[n];
-            id = afe_blocks.Allocate(afes);
+            int[] afes = Alloc_rows(afe_blocks, n, out id, Task_numafe(), k => Task_append_afes(k));
             if (n > 0)
             {
-                int num = Task_numafe(), max = afe_blocks.Blocks.Maxidx(id);
-                if (max >= num) Task_append_afes(max + 1 - num);
-                int old = afe_acc.Length;
+                int max = afe_blocks.Blocks.Maxidx(id), old = afe_acc.Length;
                 if (max >= old)
                 {
                     Array.Resize(ref afe_acc, max + 1);
