@@ -1,6 +1,7 @@
 using System;
 using evnerel.fusion;
 using Xunit;
+using static evnerel.Tests.Check;
 
 namespace evnerel.Tests
 {
@@ -12,20 +13,6 @@ namespace evnerel.Tests
     public class ConicTests
     {
         static readonly double S2 = Math.Sqrt(2), E = Math.E;
-
-        static void Near(double[] expected, double[] actual, double tol = 1e-4)
-        {
-            Assert.Equal(expected.Length, actual.Length);
-            for (int i = 0; i < expected.Length; ++i)
-                Assert.InRange(actual[i], expected[i] - tol * (1 + Math.Abs(expected[i])), expected[i] + tol * (1 + Math.Abs(expected[i])));
-        }
-
-        static void Optimal(Model M, double obj)
-        {
-            M.Solve();
-            Assert.Equal(SolutionStatus.Optimal, M.GetPrimalSolutionStatus());
-            Near(new double[] { obj }, new double[] { M.PrimalObjValue() });
-        }
 
         [Fact]
         public void QuadraticAndRotatedQuadraticCones()

@@ -1,6 +1,7 @@
 using System;
 using evnerel.fusion;
 using Xunit;
+using static evnerel.Tests.Check;
 
 namespace evnerel.Tests
 {
@@ -10,13 +11,6 @@ namespace evnerel.Tests
     /// </summary>
     public class ParameterTests
     {
-        static void Near(double[] expected, double[] actual)
-        {
-            Assert.Equal(expected.Length, actual.Length);
-            for (int i = 0; i < expected.Length; ++i)
-                Assert.InRange(actual[i], expected[i] - 1e-4 * (1 + Math.Abs(expected[i])), expected[i] + 1e-4 * (1 + Math.Abs(expected[i])));
-        }
-
         [Fact]
         public void ConstraintFollowsNewParameterValues()
         {
