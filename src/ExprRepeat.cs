@@ -114,7 +114,7 @@ public sealed class ExprPermuteDims : BaseExpression
       {
         {
           long[] idr = new long[(nelem)];
-          { int _end = nelem; for(int i = 0 ; i< _end ; ++ i) { long ia = 0; { int _end2 = nd; for(int j = 0 ; j< _end2 ; ++ j) { ia += ((i64T[sp_base+i])/(offsp[j]) % i32T[shape_base+j])*offarr[this.Dperm[j]] ; } } ; idr[i] = ia; } }
+          { int _end = nelem; for(int i = 0 ; i< _end ; ++ i) { long ia = 0; { int _end2 = nd; for(int j = 0 ; j< _end2 ; ++ j) { ia += ((i64T[sp_base+i])/(offsp[this.Dperm[j]]) % i32T[shape_base+this.Dperm[j]])*offarr[j] ; } } ; idr[i] = ia; } }
           long[] tmp;
           {
             int begin_ = 0;
@@ -180,7 +180,7 @@ public sealed class ExprPermuteDims : BaseExpression
           {
             long idn = 0;
             for(int j = 0 ; j < nd ; ++j)
-              idn += (i/offsp[this.Dperm[j]])%i32T[shape_base+this.Dperm[j]] * offarr[j];
+              idn += (i/offarr[j])%i32T[shape_base+this.Dperm[j]] * offsp[this.Dperm[j]];
             for(int j = i32T[ptr_base+idn],ie=i32T[ptr_base+idn+1] ; j < ie ; ++j)
             {
               
