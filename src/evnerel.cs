@@ -3432,7 +3432,7 @@ public class Tools {
       // already sorted.
       int pivotIndex = first+(last-first)/2;
       int posOfPivot = qsortPartiotion(idx,vals1,vals2,first,last,pivotIndex);
-      arg_qsort(idx,vals1,vals2,first,posOfPivot-1);
+      arg_qsort(idx,vals1,vals2,first,posOfPivot);
       arg_qsort(idx,vals1,vals2,posOfPivot+1,last);
     }
   }
