@@ -180,7 +180,7 @@ namespace evnerel.fusion
                 int ptr = rs.Popi32(nnzidx + 1);
                 int idx = idxpresent ? rs.Popi64(nnzidx) : 0;
                 int sp = rs.Popi64(nidx);
-                // This pops nnzidx doubles. The copy below reads nidx entries from that position.
+                // This pops nnzidx doubles. The copy below reads nnzidx entries from that position.
                 int bfix = rs.Popf64(nnzidx);
                 int cof = rs.Popf64(nidx);
 
@@ -218,16 +218,16 @@ namespace evnerel.fusion
                     Cof_v[i] = _Rf64[cof + i];
                 }
 
-                Bfix = new double[nidx];
-                for (int i = 0; i < nidx; ++i)
+                Bfix = new double[nnzidx];
+                for (int i = 0; i < nnzidx; ++i)
                 {
                     Bfix[i] = _Rf64[bfix + i];
                 }
 
                 if (idxpresent)
                 {
-                    Inst = new long[nidx];
-                    for (int i = 0; i < nidx; ++i)
+                    Inst = new long[nnzidx];
+                    for (int i = 0; i < nnzidx; ++i)
                     {
                         Inst[i] = _Ri64[idx + i];
                     }
@@ -2108,7 +2108,7 @@ namespace evnerel.fusion
             long[] nsubj = new long[nnz];
             long[] nptrb = new long[nval + 1];
 
-            int nnnz = (int)nptrb[nptrb.Length - 1];
+            int nnnz = (int)eptrb[eptrb.Length - 1];
 
             if (!transpose)
             {
@@ -2119,7 +2119,7 @@ namespace evnerel.fusion
                     long erowlen = eptrb[i + 1] - eptrb[i];
                     for (int j = 0,nj = a.Length; j < nj; ++j)
                     {
-                        einst[(int)k] = einst[i] * dim + sub[j];
+                        ninst[(int)k] = einst[i] * dim + sub[j];
                         nptrb[(int)(k + 1)] = nptrb[(int)k] + erowlen;
                         k++;
 
@@ -2164,7 +2164,7 @@ namespace evnerel.fusion
                     for (int j = 0,nk = einst.Length; j < nk; ++j)
                     {
                         long erowlen = eptrb[j + 1] - eptrb[j];
-                        einst[(int)k] = einst[j] * dim + sub[i];
+                        ninst[(int)k] = sub[i] * edim + einst[j];
                         nptrb[(int)(k + 1)] = nptrb[(int)k] + erowlen;
                         k++;
                     }
@@ -2796,8 +2796,8 @@ namespace evnerel.fusion
                 {
                 }
             }
-            // Stacking along dimension dim requires rank at least dim. For example, stacking two
-            // vectors on dimension 1 promotes them to n x 1 columns.
+            // Stacking along dimension dim requires rank at least dim; ExprStack adds a new axis
+            // when dim equals the rank. For example, two vectors stacked on dimension 1 stay vectors.
             if (maxdim < dim)
             {
                 maxdim = dim;
