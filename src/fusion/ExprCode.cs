@@ -14,12 +14,12 @@ namespace evnerel.fusion
         public const int DIAG = (int)ExprOpCode.CONST, MUL = (int)ExprOpCode.MUL;
 
         /// <summary>
-        /// Adds const_base to the argument of every CONST pair among the first num ints of code.
+        /// Adds const_base to the argument of every CONST pair among the num ints of code starting at from_offset.
         /// The loop steps by 2, so num must be even for the pairs to stay aligned.
         /// </summary>
         public static void Inplace_relocate(int[] code, int from_offset, int num, int const_base)
         {
-            for (int p = 0, n = num; p < n; p += 2)
+            for (int p = from_offset, n = from_offset + num; p < n; p += 2)
                 if (code[p] == (int)ExprOpCode.CONST)
                     code[p + 1] += const_base;
         }
@@ -72,10 +72,9 @@ namespace evnerel.fusion
                             ++stack_ptr;
                             break;
                         case (int)ExprOpCode.CONST:
-                            // The constant is found by pair index (p / 2) rather than by the
-                            // argument in code[p + 1], so consts is laid out with one slot per
-                            // code pair.
-                            stack[stack_offset + stack_ptr] = consts[p / 2];
+                            // The constant is found by the argument in code[p + 1], which holds
+                            // the (relocated) index into consts.
+                            stack[stack_offset + stack_ptr] = consts[code[p + 1]];
                             ++stack_ptr;
                             break;
                         case (int)ExprOpCode.ADD:   // p + 0 --> ADD
