@@ -16,6 +16,8 @@ namespace evnerel.fusion
       Sparsity = sparsity != null ? evnerel.fusion.Utils.Tools.Arraycopy(sparsity) : null;
 
       Validate(shape, bfix, sparsity);
+      // Sparse expressions list their positions in ascending order.
+      if (Sparsity != null) System.Array.Sort(Sparsity, Bfix);
 
     }
 
@@ -31,6 +33,7 @@ namespace evnerel.fusion
       Sparsity = sparsity != null ? evnerel.fusion.Utils.Tools.Arraycopy(sparsity) : null;
 
       Validate(shape, Bfix, sparsity);
+      if (Sparsity != null) System.Array.Sort(Sparsity);
     }
 
     public override void Eval(WorkStack rs, WorkStack ws, WorkStack xs)
