@@ -10,8 +10,8 @@ namespace evnerel.fusion
     /// </summary>
     public class ExprCode
     {
-        /// <summary>Atoms written to scale a coded term by a constant: push the constant (DIAG), then MUL.</summary>
-        public const int DIAG = (int)ExprOpCode.CONST, MUL = (int)ExprOpCode.MUL;
+        /// <summary>Atoms written to scale a coded term by a constant: push the constant (CONST), then MUL.</summary>
+        public const int CONST = (int)ExprOpCode.CONST, MUL = (int)ExprOpCode.MUL;
 
         /// <summary>
         /// Adds const_base to the argument of every CONST pair among the num ints of code starting at from_offset.

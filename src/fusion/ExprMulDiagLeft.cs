@@ -121,7 +121,7 @@ namespace evnerel.fusion{
                   stk_wf64[stk_cconst_base + k] = wf64[cconst_base + kkk];
                   k++;
                 }
-                stk_wi[stk_code_base + k] = (int)ExprCode.DIAG;
+                stk_wi[stk_code_base + k] = (int)ExprCode.CONST;
                 stk_wf64[stk_cconst_base + k] = Mval[i];
                 k++;
                 stk_wi[stk_code_base + k] = (int)ExprCode.MUL;
@@ -281,7 +281,7 @@ namespace evnerel.fusion{
                       stk_wf64[stk_cconst_base + k] = wf64[cconst_base + kkk];
                       k++;
                     }
-                    stk_wi[stk_code_base + k] = (int)ExprCode.DIAG;
+                    stk_wi[stk_code_base + k] = (int)ExprCode.CONST;
                     stk_wf64[stk_cconst_base + k] = Mval[jji];
                     k++;
                     stk_wi[stk_code_base + k] = (int)ExprCode.MUL;

@@ -115,7 +115,7 @@ namespace evnerel.fusion{
             // matrix column, so entry (i,j) of M pairs with operand position j*dimj+i.
             int index = Msubj[iw[msubsrt_base + jj]] * dimj + Msubi[iw[msubsrt_base + jj]];
             en_nnz += wi32[ptr_base + index + 1] - wi32[ptr_base + index];
-            // Each copied nonzero keeps its own code and adds two atoms, DIAG with the constant
+            // Each copied nonzero keeps its own code and adds two atoms, CONST with the constant
             // and MUL, which is why 2 is added per nonzero.
             if (ncodeatom > 0)
               en_codenum += (wi32[codeptr_base + wi32[ptr_base + index + 1]] - wi32[codeptr_base + wi32[ptr_base + index]]) + 2 * (wi32[ptr_base+index+1] - wi32[ptr_base + index]);
@@ -222,7 +222,7 @@ namespace evnerel.fusion{
                   rwf64[rcc_base + k] = wf64[cconst_base + kkk];
                   k++;
                 }
-                riw[rci_base + k] = (int)ExprCode.DIAG;
+                riw[rci_base + k] = (int)ExprCode.CONST;
                 rwf64[rcc_base + k] = Mval[ii];
                 k++;
                 riw[rci_base + k] = (int)ExprCode.MUL;
@@ -273,7 +273,7 @@ namespace evnerel.fusion{
                     rwf64[rcc_base + k] = wf64[cconst_base + kkk];
                     k++;
                   }
-                  riw[rci_base + k] = (int)ExprCode.DIAG;
+                  riw[rci_base + k] = (int)ExprCode.CONST;
                   rwf64[rcc_base + k] = Mval[mpos];
                   k++;
                   riw[rci_base + k] = (int)ExprCode.MUL;

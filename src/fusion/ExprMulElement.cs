@@ -157,7 +157,7 @@ namespace evnerel.fusion{
                   wf64k[stk_cconst + tcodenum] = wf64[cconst_base + kk];
                   tcodenum++;
                 }
-                rhs_wi[stk_code + tcodenum] = (int)ExprCode.DIAG;
+                rhs_wi[stk_code + tcodenum] = (int)ExprCode.CONST;
                 wf64k[stk_cconst + tcodenum] = Mcof[ii];
                 tcodenum++;
                 rhs_wi[stk_code + tcodenum] = (int)ExprCode.MUL;
@@ -194,7 +194,7 @@ namespace evnerel.fusion{
                     wf64k[stk_cconst + tcodenum] = wf64[cconst_base + kk];
                     tcodenum++;
                   }
-                  rhs_wi[stk_code + tcodenum] = (int)ExprCode.DIAG;
+                  rhs_wi[stk_code + tcodenum] = (int)ExprCode.CONST;
                   wf64k[stk_cconst + tcodenum] = Mcof[_i];
                   tcodenum++;
                   rhs_wi[stk_code + tcodenum] = (int)ExprCode.MUL;
