@@ -38,7 +38,7 @@ namespace evnerel.fusion {
              cof_base   = ws.Cof_base,
              cconst_base_ = ws.Cconst_base;
 
-      // Each nonzero gains two code atoms, DIAG with C and MUL. Example: 3 atoms over 2 nonzeros
+      // Each nonzero gains two code atoms, CONST with C and MUL. Example: 3 atoms over 2 nonzeros
       // need 3+2*2=7 slots. With no code at all, none is allocated.
       int resultcodecapacity = (ncodeatom == 0 ? 0 : ncodeatom + 2*nnz);
       rs.Alloc_expr (nd,nelem,nnz,hassp, resultcodecapacity);
@@ -95,7 +95,7 @@ namespace evnerel.fusion {
             rw_cof[rhs_cconst + j] = wf64[cconst_base + jj];
             j++;
           }
-          rhs_wi[rhs_code + j] = (int)ExprCode.DIAG;
+          rhs_wi[rhs_code + j] = (int)ExprCode.CONST;
           rw_cof[rhs_cconst + j] = C;
           j++;
           rhs_wi[rhs_code + j] = (int)ExprCode.MUL;
