@@ -72,7 +72,7 @@ namespace evnerel.fusion {
                 int res_nidxs = hthr;
 
                 // condition for sparsity of result expresion
-                bool spr = hthr < Mdimi * Mdimj;
+                bool spr = hthr < (long)Mdimi * Mdimj;
                 rs.Alloc_expr(2, res_nidxs, res_nnz, spr);
                 // setup expr pointers
                 int rs_ptr = rs.Ptr_base;
@@ -90,7 +90,7 @@ namespace evnerel.fusion {
                 for (int i = 0,_b= res_nidxs; i < _b; ++i) rsl[rs_pidxs + i] = xraveled;
                 // assume sorted
                 if (spr) {
-                    for (int i = 0,_b= hthr; i < _b; ++i) rsl[rs_psp + i] = Msubi[i] * Mdimj + Msubj[i];
+                    for (int i = 0,_b= hthr; i < _b; ++i) rsl[rs_psp + i] = (long)Msubi[i] * Mdimj + Msubj[i];
                 }
                 // Each result entry holds exactly one term, so the pointers run 0, 1, ..., hthr.
                 for (int i = 0,_b= hthr + 1; i < _b; ++i) rsi[rs_ptr + i] = i;
