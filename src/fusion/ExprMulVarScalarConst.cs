@@ -40,8 +40,8 @@ namespace evnerel.fusion {
 
             for (int i = 0; i < n_d; ++i) rsi[rs_shp + i] = shp[i];
             for (int i = 0; i < nnz + 1; ++i) rsi[rs_ptr + i] = i;
-            // Every coefficient is written as 1.0; C is not read here.
-            for (int i = 0; i < numinst; ++i) rsd[rs_cof + i] = 1.0;
+            // Every coefficient is written as C.
+            for (int i = 0; i < numinst; ++i) rsd[rs_cof + i] = C;
         }
         public override string ToString() { return "ExprMulVarScalarConst()"; }
     } /*end of class ExprMulVarScalarConst*/
