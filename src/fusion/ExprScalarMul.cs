@@ -105,7 +105,7 @@ namespace evnerel.fusion
                         // The sparsity index is row-major, row*Mdim1+col. It rises strictly only
                         // because Validate requires the entries to be sorted by (i,j) with no
                         // duplicates.
-                        rI64[rspb + i] = Msubi[i] * Mdim1 + Msubj[i];
+                        rI64[rspb + i] = (long)Msubi[i] * Mdim1 + Msubj[i];
                         rI32[rptrb + i + 1] = rptrpos;
                     }
                 }
@@ -123,7 +123,7 @@ namespace evnerel.fusion
                         }
 
 
-                        rI64[rspb + i] = Msubi[i] * Mdim1 + Msubj[i];
+                        rI64[rspb + i] = (long)Msubi[i] * Mdim1 + Msubj[i];
                         rI32[rptrb + i + 1] = rptrpos;
                     }
                 }
