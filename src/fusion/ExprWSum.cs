@@ -133,8 +133,8 @@ namespace evnerel.fusion
                 {
                     long maxidx = -1;
                     for (int j = 0; j < n; ++j)
-                        if (idxs[j] < nelms[j] && (maxidx < 0 || wI64[idxsbase[j] + idxs[j]] < maxidx))
-                            maxidx = wI64[idxsbase[j] + idxs[j]];
+                        if (idxs[j] < nelms[j] && (maxidx < 0 || wI64[spbase[j] + idxs[j]] < maxidx))
+                            maxidx = wI64[spbase[j] + idxs[j]];
 
                     if (maxidx < 0)
                         // all done
@@ -142,7 +142,7 @@ namespace evnerel.fusion
                     else
                     {
                         for (int j = 0; j < n; ++ j)
-                            if (idxs[j] < nelms[j] && maxidx == wI64[idxsbase[j]+idxs[j]])
+                            if (idxs[j] < nelms[j] && maxidx == wI64[spbase[j]+idxs[j]])
                                 ++idxs[j];
 
                         ++nelm;
@@ -383,8 +383,8 @@ namespace evnerel.fusion
                     long maxidx = -1;
 
                     for (int j = 0; j < n; ++j)
-                        if (idxs[j] < nelms[j] && (maxidx < 0 || wI64[idxsbase[j] + idxs[j]] < maxidx))
-                            maxidx = wI64[idxsbase[j] + idxs[j]];
+                        if (idxs[j] < nelms[j] && (maxidx < 0 || wI64[spbase[j] + idxs[j]] < maxidx))
+                            maxidx = wI64[spbase[j] + idxs[j]];
 
                     if (maxidx < 0)
                         // all done
@@ -393,7 +393,7 @@ namespace evnerel.fusion
                     {
                         for (int j = 0; j < n; ++j)
                         {
-                            if (idxs[j] < nelms[j] && maxidx == wI64[idxsbase[j] + idxs[j]])
+                            if (idxs[j] < nelms[j] && maxidx == wI64[spbase[j] + idxs[j]])
                             {
                                 for (int k = wI32[ptrbase[j] + idxs[j]], k1 = wI32[ptrbase[j] + idxs[j] + 1]; k < k1; ++k)
                                 {
