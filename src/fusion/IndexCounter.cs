@@ -102,10 +102,10 @@ namespace evnerel.fusion
 	  }
 
 	  /// <summary>
-	  /// Only the offsets are restored. Ii keeps its old values, so AtEnd and GetIndex still
-	  /// reflect the previous position.
+	  /// The offsets are restored and Ii is cleared, so AtEnd and GetIndex reflect the first
+	  /// position.
 	  /// </summary>
-	  public virtual void Reset() { St=new long[N]; for (int i=0; i < N; ++i) St[i] = Start; }
+	  public virtual void Reset() { St=new long[N]; Ii=new int[N]; for (int i=0; i < N; ++i) St[i] = Start; }
 	}
 
 	/// <summary>
@@ -422,7 +422,7 @@ namespace evnerel.fusion
 	  public static void TransposeTriplets(int[] subi,int[] subj,double[] val,long[][] tsubi_,long[][] tsubj_,double[][] tval_,long nelm,int dimi,int dimj)
 	  {
 	    // The counts are stored at subscript+2. After the prefix sums, slot k+1 is the start of
-	    // row k. The placement loop reads slot j as the start of bucket j, and advancing it turns
+	    // row k. The placement loop reads slot j+1 as the start of bucket j, and advancing it turns
 	    // it into the start of bucket j+1 on the next use. The val, subi and subj arrays are read
 	    // at positions taken from the cumcountj row ranges, so the input must already be grouped
 	    // by subi in ascending order.
@@ -448,15 +448,15 @@ namespace evnerel.fusion
 	    int row = 0, lasti = dimi;
 	    for (; row < lasti; row++)
 	    {
-	      long count_p = cumcountj[row], end = cumcountj[row + 1];
+	      long count_p = cumcountj[row + 1], end = (row + 1 < lasti) ? cumcountj[row + 2] : nelm;
 	      for (; count_p < end; count_p++)
 	      {
 	        int j = subj[count_p];
-	        long next = cumcounti[j];
+	        long next = cumcounti[j + 1];
 	        tsubi[(int)next] = row;
 	        tsubj[(int)next] = j;
 	        tval[(int)next] = val[count_p];
-	        cumcounti[j] = next + 1;
+	        cumcounti[j + 1] = next + 1;
 	      } // for
 	    } // for
 
@@ -525,15 +525,15 @@ namespace evnerel.fusion
 
 	    for (int i = 0; i < dimi; i++)
 	    {
-	      long count_p = cumcountj[i], end = cumcountj[i + 1];
+	      long count_p = cumcountj[i + 1], end = (i + 1 < dimi) ? cumcountj[i + 2] : nelm;
 	      for (; count_p < end; count_p++)
 	      {
 	        int j = subj[count_p];
-	        long next = cumcounti[j];
+	        long next = cumcounti[j + 1];
 	        tsubi[(int)next] = i;
 	        tsubj[(int)next] = j;
 	        tval[(int)next] = val[count_p];
-	        cumcounti[j] = next + 1;
+	        cumcounti[j + 1] = next + 1;
 	      } // for
 	    } // for
 
