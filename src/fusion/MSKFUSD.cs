@@ -55,7 +55,7 @@ namespace evnerel.fusion
             int[] subjTmp = new int[sub.Length];
             for (int k = 0; k < sub.Length; ++k)
             {
-                subjTmp[k] = 1;
+                subjTmp[k] = 0;
             }
             int[] xsubj = subjTmp;
             double[] valTmp = new double[v.Length];
@@ -65,7 +65,7 @@ namespace evnerel.fusion
             }
             double[] x = valTmp;
 
-            // U and V use the same arrays, and every entry has column index 1.
+            // U and V use the same arrays, and every entry has column index 0.
             return new SymmetricMatrix(n, 1, xsubi, xsubj, x, xsubi, xsubj, x, 1.0);
         }
 
@@ -75,7 +75,7 @@ namespace evnerel.fusion
             int[] usubi = new int[n];
             for (int i = 0; i < n; ++i) usubi[i] = i;
             int[] usubj = new int[n];
-            for (int i = 0; i < n; ++i) usubj[i] = 1;
+            for (int i = 0; i < n; ++i) usubj[i] = 0;
             // The values are cloned, so later changes to v do not reach the matrix.
             double[] x = (double[])v.Clone();
 
@@ -89,7 +89,7 @@ namespace evnerel.fusion
             int[] subi = new int[n];
             for (int i = 0; i < n; ++i) subi[i] = i;
             int[] subj = new int[n];
-            for (int i = 0; i < n; ++i) subj[i] = n - i;
+            for (int i = 0; i < n; ++i) subj[i] = n - 1 - i;
             double[] cof = (double[])vals.Clone();
             double[] onevec = new double[n];
             for (int i = 0; i < n; ++i) onevec[i] = 1.0;
@@ -145,7 +145,7 @@ namespace evnerel.fusion
             // The second matrix's factor columns are shifted by this.D1, so the two factors sit
             // side by side. The result has D1 + m.D1 columns and Scale 1.0.
             for (int i = 0; i < nu2; ++i) subju[i + nu1] = m.Usubj[i] + this.D1;
-            if (this.Scale > 1.0 || this.Scale < 1.0)
+            if (!(this.Scale > 1.0 || this.Scale < 1.0))
             {
                 Tools.Arraycopy(Uval, 0, subu, 0, nu1);
             }
@@ -153,7 +153,7 @@ namespace evnerel.fusion
             {
                 for (int i = 0; i < nu1; ++i) subu[i] = this.Scale * Uval[i];
             }
-            if (m.Scale > 1.0 || m.Scale < 1.0)
+            if (!(m.Scale > 1.0 || m.Scale < 1.0))
             {
                 Tools.Arraycopy(m.Uval, 0, subu, nu1, nu2);
             }
@@ -162,12 +162,12 @@ namespace evnerel.fusion
                 for (int i = 0; i < nu2; ++i) subu[i + nu1] = m.Scale * m.Uval[i];
             }
 
-            Tools.Arraycopy(Usubi, 0, subiu, 0, nu1);
-            for (int i = 0; i < nv2; ++i) subil[i + nv1] = m.Vsubi[i] + m.D1;
+            Tools.Arraycopy(Vsubi, 0, subil, 0, nv1);
+            Tools.Arraycopy(m.Vsubi, 0, subil, nv1, nv2);
             Tools.Arraycopy(Vsubj, 0, subjl, 0, nv1);
-            Tools.Arraycopy(m.Vsubj, nv1, subjl, nv1, nv2);
+            for (int i = 0; i < nv2; ++i) subjl[i + nv1] = m.Vsubj[i] + this.D1;
 
-            if (this.Scale > 1.0 || this.Scale < 1.0)
+            if (!(this.Scale > 1.0 || this.Scale < 1.0))
             {
                 Tools.Arraycopy(Vval, 0, subv, 0, nv1);
             }
@@ -175,7 +175,7 @@ namespace evnerel.fusion
             {
                 for (int i = 0; i < nv1; ++i) subv[i] = this.Scale * Vval[i];
             }
-            if (m.Scale > 1.0 || m.Scale < 1.0)
+            if (!(m.Scale > 1.0 || m.Scale < 1.0))
             {
                 Tools.Arraycopy(m.Vval, 0, subv, nv1, nv2);
             }
