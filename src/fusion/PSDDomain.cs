@@ -142,9 +142,9 @@ namespace evnerel.fusion
                 throw new evnerel.fusion.DimensionError("Cone dimensions must have same size");
             if (Indexnames != null)
             {
-                if (Indexnames.Length != Shape.Length) { throw new evnerel.fusion.DimensionError("Index names do not match the domain shape"); }
+                if (Indexnames.Length > Shape.Length) { throw new evnerel.fusion.DimensionError("Index names do not match the domain shape"); }
                 // A null entry means that axis has no names and is not checked.
-                for(var _i2 = 0; _i2 != Shape.Length; ++_i2) { if (Indexnames[_i2] != null && Indexnames[_i2].Length != Shape[_i2]) { throw new evnerel.fusion.DimensionError("Index names do not match the domain shape"); } }
+                for(var _i2 = 0; _i2 != Indexnames.Length; ++_i2) { if (Indexnames[_i2] != null && Indexnames[_i2].Length != Shape[_i2]) { throw new evnerel.fusion.DimensionError("Index names do not match the domain shape"); } }
             }
             else { }
 
