@@ -200,7 +200,7 @@ namespace evnerel.fusion
 	          sz = numacc;
 
 	        int[] accptr_tmp = new int[sz + 1];
-	        Tools.Arraycopy(this.Accptr,0,accptr_tmp,0,numacc + 1);
+	        Tools.Arraycopy(this.Accptr,0,accptr_tmp,0,this.Accptr.Length);
 	        this.Accptr = accptr_tmp;
 	        this.Sol_numacc = numacc;
 	      } // if
@@ -243,6 +243,7 @@ namespace evnerel.fusion
 	    }
 	    else if (numbarvar <= this.Barx.Length)
 	    {
+	      this.Sol_numbarvar = numbarvar;
 	    }
 	    else
 	    {
