@@ -516,7 +516,7 @@ namespace evnerel.fusion
                 long[] subk = new long[subi.Length];
                 for (int i = 0; i < subi.Length; ++i)
                 {
-                    subk[i] = subj[i] * dimj + subi[i];
+                    subk[i] = (long)subj[i] * dimj + subi[i];
                 }
 
                 return new ExprConst(shp, subk, cof);
@@ -1266,7 +1266,7 @@ namespace evnerel.fusion
             {
                 // Each nonzero becomes its row-major flat position, row times column count plus
                 // column. For a matrix with 3 columns, (1,2) becomes 5.
-                sub[i] = subi[(int)i] * inc + subj[(int)i];
+                sub[i] = (long)subi[(int)i] * inc + subj[(int)i];
             }
 
             // The expression passed is the reshaped e_, so the flat positions refer to the
@@ -1880,7 +1880,7 @@ namespace evnerel.fusion
                 {
                     // A sparse matrix's nonzeros are placed at their row-major flat positions, row
                     // times column count plus column.
-                    inst[i] = subi[i] * dimj + subj[i];
+                    inst[i] = (long)subi[i] * dimj + subj[i];
                 }
 
                 return new ExprInner(e, inst, mval);

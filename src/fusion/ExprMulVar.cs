@@ -557,7 +557,7 @@ namespace evnerel.fusion {
                             ++c;
                         }
                         rsi[rs_ptr + row_count + 1] = c;
-                        rsl[rs_psp + row_count] = subi[k] * n + p;
+                        rsl[rs_psp + row_count] = (long)subi[k] * n + p;
                         ++row_count;
                     }
                 }
