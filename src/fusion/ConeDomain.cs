@@ -251,15 +251,15 @@ namespace evnerel.fusion
         Domsize *= Shape[d];
       }
       
-      // Names must cover every axis, and any non-null names on an axis must number exactly that
-      // axis's extent.
+      // Names may not go past the last axis, and any non-null names on an axis must number
+      // exactly that axis's extent.
       if (Indexnames != null)
       {
-        if (!(Indexnames.Length == Shape.Length))
+        if (Indexnames.Length > Shape.Length)
         {
           throw new DimensionError("Index names do not match shape");
         }
-        for (int d = 0, _g = Shape.Length; d < _g; ++d)
+        for (int d = 0, _g = Indexnames.Length; d < _g; ++d)
         {
           if (Indexnames[d] != null && !(Indexnames[d].Length == Shape[d]))
           {
