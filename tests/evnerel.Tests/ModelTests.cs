@@ -60,6 +60,8 @@ namespace evnerel.Tests
                 Near(new double[] { 1, 1 }, b.Level());
                 Assert.InRange(M.PrimalObjValue(), 4 - 1e-4, 4 + 1e-4);
                 Assert.Equal(new int[] { 2, 3 }, M.Variable("w", Domain.Binary().WithShape(2, 3).WithNamesOnAxis(new string[] { "p", "q" }, 0)).GetShape());
+                Assert.Equal(new int[] { 2, 3 }, M.Variable("k", Domain.InQCone(2, 3).WithNamesOnAxis(new string[] { "p", "q" }, 0)).GetShape());
+                Assert.Equal(new int[] { 2, 2, 2 }, M.Variable("s", Domain.InPSDCone(2, 2).WithNamesOnAxis(new string[] { "p", "q" }, 0)).GetShape());
             }
         }
 
@@ -137,7 +139,11 @@ namespace evnerel.Tests
                     Expr.Reshape(Expr.Sub(Expr.Sum(x.Slice(0, 2)), Expr.ConstTerm(1.0)), 1),       // 2
                     Expr.Flatten(Expr.Transpose(Expr.Reshape(x.Pick(new int[] { 2, 0 }), 2, 1))),  // [3, 1]
                     Expr.Flatten(Expr.Repeat(x.Index(1), 2, 0)),                           // [2, 2]
-                    Expr.Reshape(Expr.Add(new Expression[] { y.Index(9), y.Index(1), y.Index(5), y.Index(0) }), 1) }); // 15
+                    Expr.Reshape(Expr.Add(new Expression[] { y.Index(9), y.Index(1), y.Index(5), y.Index(0) }), 1), // 15
+                    Expr.Add(new Expression[] { Expr.ConstTerm(new int[] { 3 }, new int[,] { { 2 }, { 0 } }, new double[] { 5, 7 }),
+                                                Expr.ConstTerm(new int[] { 3 }, new int[,] { { 1 } }, new double[] { 4 }) }), // [7, 4, 5]
+                    Expr.Flatten(new ExprPermuteDims(new int[] { 1, 0 }, Expr.Reshape(y.Slice(0, 6), 2, 3))),  // [0, 3, 1, 4, 2, 5]
+                    new ExprMulVarScalarConst(x, 3.0) });                                  // [3, 6, 9]
                 Constraint c = M.Constraint("c", e, Domain.Unbounded());
                 // A sparse expression from native indexes: rows 0 and 2 stored, 2*x1 + 1 and 5.
                 long[] nat = new long[3];
@@ -145,7 +151,7 @@ namespace evnerel.Tests
                 Constraint s = M.Constraint("s", new Expr(new long[] { 0, 1, 1 }, new long[] { nat[1] }, new double[] { 2.0 }, new double[] { 1.0, 5.0 }, new int[] { 3 }, new long[] { 0, 2 }), Domain.Unbounded());
                 M.Objective(ObjectiveSense.Minimize, Expr.Sum(x));
                 M.Solve();
-                Near(new double[] { 22, 11, 2, 3, 1, 2, 2, 15 }, c.Level());
+                Near(new double[] { 22, 11, 2, 3, 1, 2, 2, 15, 7, 4, 5, 0, 3, 1, 4, 2, 5, 3, 6, 9 }, c.Level());
                 Near(new double[] { 5, 0, 5 }, s.Level());
             }
         }
