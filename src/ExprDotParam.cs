@@ -124,7 +124,7 @@ namespace evnerel
                             {
                                 prsp[prsubjsb + nzij] = longV[idxb + k2];
                                 prcof[prcofsb + nzij] = 0.0;
-                                pri[prcodesb + nzi] = 2;
+                                pri[prcodesb + nzi] = ExprCode.CONST;
                                 prcof[prccofsb + nzi] = floatV[cofb + k2];
                                 ++nzi;
                                 if (ncodeatom > 0)
@@ -136,16 +136,16 @@ namespace evnerel
                                         ++nzi;
                                     }
 
-                                    pri[prcodesb + nzi] = 3;
+                                    pri[prcodesb + nzi] = (int)ExprOpCode.ADD;
                                     ++nzi;
                                 }
 
-                                pri[prcodesb + nzi] = 1;
+                                pri[prcodesb + nzi] = (int)ExprOpCode.PARAMREF;
                                 // j is the position in P's nonzero list, and the parameter index
-                                // at j is stored as the coefficient for code 1.
+                                // at j is stored as the coefficient for PARAMREF.
                                 prcof[prccofsb + nzi] = prmi[prmiv + j];
                                 ++nzi;
-                                pri[prcodesb + nzi] = 5;
+                                pri[prcodesb + nzi] = ExprCode.MUL;
                                 ++nzi;
                                 pri[prcodeptrb + nzij + 1] = nzi;
                                 ++nzij;
@@ -174,7 +174,7 @@ namespace evnerel
                         {
                             prsp[prsubjsb + nzij] = longV[idxb + j];
                             prcof[prcofsb + nzij] = 0.0;
-                            pri[prcodesb + nzi] = 2;
+                            pri[prcodesb + nzi] = ExprCode.CONST;
                             prcof[prccofsb + nzi] = floatV[cofb + j];
                             ++nzi;
                             if (ncodeatom > 0)
@@ -186,14 +186,14 @@ namespace evnerel
                                     ++nzi;
                                 }
 
-                                pri[prcodesb + nzi] = 3;
+                                pri[prcodesb + nzi] = (int)ExprOpCode.ADD;
                                 ++nzi;
                             }
 
-                            pri[prcodesb + nzi] = 1;
+                            pri[prcodesb + nzi] = (int)ExprOpCode.PARAMREF;
                             prcof[prccofsb + nzi] = prmi[prmiv + k];
                             ++nzi;
-                            pri[prcodesb + nzi] = 5;
+                            pri[prcodesb + nzi] = ExprCode.MUL;
                             ++nzi;
                             pri[prcodeptrb + nzij + 1] = nzi;
                             ++nzij;

@@ -141,7 +141,7 @@ namespace evnerel
                                     found = true;
                                     var cnt = intV[ptrb + ej + 1] - intV[ptrb + ej];
                                     nzi += cnt;
-                                    // Each term costs 3 codes (2, 1, 5). With code atoms it costs
+                                    // Each term costs 3 codes (CONST, PARAMREF, MUL). With code atoms it costs
                                     // their count plus 4, adding the closing 3.
                                     nze += ncodeatom > 0 ? intV[codeptrb + intV[ptrb + ej + 1]] - intV[codeptrb + intV[ptrb + ej]] + cnt * 4 : cnt * 3;
                                     ++ej;
@@ -235,11 +235,10 @@ namespace evnerel
                                     {
                                         prsp[prsubjs + nzzo] = longV[idxb + j];
                                         prcof[prcofs + nzzo] = 0.0;
-                                        // Code per term: 2 pushes E's coefficient, the optional
-                                        // atoms run, 3 closes them, 1 pushes the parameter value,
-                                        // and 5 multiplies. The codes are read from the emitted
-                                        // sequence and are not defined here.
-                                        pri[prcodes + nzo] = 2;
+                                        // Code per term: CONST pushes E's coefficient, the optional
+                                        // atoms run, ADD closes them, PARAMREF pushes the parameter
+                                        // value, and MUL multiplies.
+                                        pri[prcodes + nzo] = ExprCode.CONST;
                                         prcof[prccofs + nzo] = floatV[cofb + j];
                                         ++nzo;
                                         if (ncodeatom > 0)
@@ -251,16 +250,16 @@ namespace evnerel
                                                 ++nzo;
                                             }
 
-                                            pri[prcodes + nzo] = 3;
+                                            pri[prcodes + nzo] = (int)ExprOpCode.ADD;
                                             ++nzo;
                                         }
 
-                                        pri[prcodes + nzo] = 1;
+                                        pri[prcodes + nzo] = (int)ExprOpCode.PARAMREF;
                                         // The parameter's value index is read at P's original
                                         // nonzero position, found through the permutation psp.
                                         prcof[prccofs + nzo] = eptrs[prmiv + eptrs[psp + pj]];
                                         ++nzo;
-                                        pri[prcodes + nzo] = 5;
+                                        pri[prcodes + nzo] = ExprCode.MUL;
                                         ++nzo;
                                         pri[prcodeptrs + nzzo + 1] = nzo;
                                         ++nzzo;
@@ -357,7 +356,7 @@ namespace evnerel
                             {
                                 prsp[prsubjs + nzzo] = longV[idxb + j1];
                                 prcof[prcofs + nzzo] = 0.0;
-                                pri[prcodes + nzo] = 2;
+                                pri[prcodes + nzo] = ExprCode.CONST;
                                 prcof[prccofs + nzo] = floatV[cofb + j1];
                                 ++nzo;
                                 if (ncodeatom > 0)
@@ -369,14 +368,14 @@ namespace evnerel
                                         ++nzo;
                                     }
 
-                                    pri[prcodes + nzo] = 3;
+                                    pri[prcodes + nzo] = (int)ExprOpCode.ADD;
                                     ++nzo;
                                 }
 
-                                pri[prcodes + nzo] = 1;
+                                pri[prcodes + nzo] = (int)ExprOpCode.PARAMREF;
                                 prcof[prccofs + nzo] = eptrs[prmiv + eptrs[psp + j]];
                                 ++nzo;
-                                pri[prcodes + nzo] = 5;
+                                pri[prcodes + nzo] = ExprCode.MUL;
                                 ++nzo;
                                 pri[prcodeptrs + nzzo + 1] = nzo;
                                 ++nzzo;

@@ -147,7 +147,7 @@ namespace evnerel
                             {
                                 prsp[prsubjsb + nzij] = longV[idxb + k];
                                 prcof[prcofsb + nzij] = 0.0;
-                                pri[prcodesb + nzk] = 2;
+                                pri[prcodesb + nzk] = ExprCode.CONST;
                                 prcof[prccofsb + nzk] = floatV[cofb + k];
                                 ++nzk;
                                 if (ncodeatom > 0)
@@ -159,14 +159,14 @@ namespace evnerel
                                         ++nzk;
                                     }
 
-                                    pri[prcodesb + nzk] = 3;
+                                    pri[prcodesb + nzk] = (int)ExprOpCode.ADD;
                                     ++nzk;
                                 }
 
-                                pri[prcodesb + nzk] = 1;
+                                pri[prcodesb + nzk] = (int)ExprOpCode.PARAMREF;
                                 prcof[prccofsb + nzk] = prmi[prmiv + j2];
                                 ++nzk;
-                                pri[prcodesb + nzk] = 5;
+                                pri[prcodesb + nzk] = ExprCode.MUL;
                                 ++nzk;
                                 pri[prcodeptrb + nzij + 1] = nzk;
                                 ++nzij;
@@ -200,7 +200,7 @@ namespace evnerel
                         {
                             prsp[prsubjsb + nzij] = longV[idxb + j];
                             prcof[prcofsb + nzij] = 0.0;
-                            pri[prcodesb + nzk] = 2;
+                            pri[prcodesb + nzk] = ExprCode.CONST;
                             prcof[prccofsb + nzk] = floatV[cofb + j];
                             ++nzk;
                             if (ncodeatom > 0)
@@ -212,14 +212,14 @@ namespace evnerel
                                     ++nzk;
                                 }
 
-                                pri[prcodesb + nzk] = 3;
+                                pri[prcodesb + nzk] = (int)ExprOpCode.ADD;
                                 ++nzk;
                             }
 
-                            pri[prcodesb + nzk] = 1;
+                            pri[prcodesb + nzk] = (int)ExprOpCode.PARAMREF;
                             prcof[prccofsb + nzk] = prmi[prmiv + k];
                             ++nzk;
-                            pri[prcodesb + nzk] = 5;
+                            pri[prcodesb + nzk] = ExprCode.MUL;
                             ++nzk;
                             pri[prcodeptrb + nzij + 1] = nzk;
                             ++nzij;

@@ -91,8 +91,8 @@ namespace evnerel.fusion
         int nnz = rnnz + lnnz;
         int codei = 0;
 
-        // For an operand with code, each term copies its own atoms and adds two more (atom 2 with
-        // the factor, then atom 5). For an operand without code, each term gets one atom 2 with
+        // For an operand with code, each term copies its own atoms and adds two more (CONST with
+        // the factor, then MUL). For an operand without code, each term gets one CONST with
         // constant 0. For example, E1 with 3 terms and 4 atoms plus E2 with 2 terms and no code
         // gives 4+2*3 + 2 = 12.
         if (storecode)
@@ -151,16 +151,16 @@ namespace evnerel.fusion
                 F64_[rcconst_ + code_] = F64[rcconst + j];
                 ++code_;
               }
-              // The term's stored code is followed by atom 2 carrying the factor, then atom 5.
+              // The term's stored code is followed by CONST carrying the factor, then MUL.
               // This keeps the code consistent with the scaled coefficient written above.
-              I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = M1;
-              I32_[rcodeatom_ + code_++] = 5;
+              I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = M1;
+              I32_[rcodeatom_ + code_++] = ExprCode.MUL;
               I32_[rcodeptr_ + nnz_ + 1] = code_;
             }
             else if (codei > 0)
             {
               // Padding entry for a term that had no code. Its constant is 0, not the factor.
-              I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+              I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
               I32_[rcodeptr_ + nnz_ + 1] = code_;
             }
 
@@ -181,13 +181,13 @@ namespace evnerel.fusion
                 F64_[rcconst_ + code_] = F64[lcconst + i];
                 ++code_;
               }
-              I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = M2;
-              I32_[rcodeatom_ + code_++] = 5;
+              I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = M2;
+              I32_[rcodeatom_ + code_++] = ExprCode.MUL;
               I32_[rcodeptr_ + nnz_ + 1] = code_;
             }
             else if (codei > 0)
             {
-              I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+              I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
               I32_[rcodeptr_ + nnz_ + 1] = code_;
             }
 
@@ -279,13 +279,13 @@ namespace evnerel.fusion
                   F64_[rcconst_ + code_] = F64[rcconst + i];
                   ++code_;
                 }
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = r_m;
-                I32_[rcodeatom_ + code_++] = 5;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = r_m;
+                I32_[rcodeatom_ + code_++] = ExprCode.MUL;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               else if (codei > 0)
               {
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               ++nnz_;
@@ -309,13 +309,13 @@ namespace evnerel.fusion
                   F64_[rcconst_ + code_] = F64[lcconst + i];
                   ++code_;
                 }
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = l_m;
-                I32_[rcodeatom_ + code_++] = 5;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = l_m;
+                I32_[rcodeatom_ + code_++] = ExprCode.MUL;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               else if (codei > 0)
               {
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               ++nnz_;
@@ -339,13 +339,13 @@ namespace evnerel.fusion
                   F64_[rcconst_ + code_] = F64[rcconst + i];
                   ++code_;
                 }
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = r_m;
-                I32_[rcodeatom_ + code_++] = 5;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = r_m;
+                I32_[rcodeatom_ + code_++] = ExprCode.MUL;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               else if (codei > 0)
               {
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               ++nnz_;
@@ -363,13 +363,13 @@ namespace evnerel.fusion
                   F64_[rcconst_ + code_] = F64[lcconst + i];
                   ++code_;
                 }
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = l_m;
-                I32_[rcodeatom_ + code_++] = 5;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = l_m;
+                I32_[rcodeatom_ + code_++] = ExprCode.MUL;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               else if (codei > 0)
               {
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               ++nnz_;
@@ -490,13 +490,13 @@ namespace evnerel.fusion
                   F64_[rcconst_ + code_] = F64[rcconst + i];
                   ++code_;
                 }
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = M1;
-                I32_[rcodeatom_ + code_++] = 5;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = M1;
+                I32_[rcodeatom_ + code_++] = ExprCode.MUL;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               else if (codei > 0)
               {
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               ++nnz_;
@@ -522,13 +522,13 @@ namespace evnerel.fusion
                   F64_[rcconst_ + code_] = F64[lcconst + i];
                   ++code_;
                 }
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = M2;
-                I32_[rcodeatom_ + code_++] = 5;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = M2;
+                I32_[rcodeatom_ + code_++] = ExprCode.MUL;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               else if (codei > 0)
               {
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               ++nnz_;
@@ -554,13 +554,13 @@ namespace evnerel.fusion
                   F64_[rcconst_ + code_] = F64[rcconst + i];
                   ++code_;
                 }
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = M1;
-                I32_[rcodeatom_ + code_++] = 5;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = M1;
+                I32_[rcodeatom_ + code_++] = ExprCode.MUL;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               else if (codei > 0)
               {
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               ++nnz_;
@@ -578,13 +578,13 @@ namespace evnerel.fusion
                   F64_[rcconst_ + code_] = F64[lcconst + i];
                   ++code_;
                 }
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = M2;
-                I32_[rcodeatom_ + code_++] = 5;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = M2;
+                I32_[rcodeatom_ + code_++] = ExprCode.MUL;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               else if (codei > 0)
               {
-                I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+                I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
                 I32_[rcodeptr_ + nnz_ + 1] = code_;
               }
               ++nnz_;
@@ -613,13 +613,13 @@ namespace evnerel.fusion
                 F64_[rcconst_ + code_] = F64[rcconst + i];
                 ++code_;
               }
-              I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = M1;
-              I32_[rcodeatom_ + code_++] = 5;
+              I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = M1;
+              I32_[rcodeatom_ + code_++] = ExprCode.MUL;
               I32_[rcodeptr_ + nnz_ + 1] = code_;
             }
             else if (codei > 0)
             {
-              I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+              I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
               I32_[rcodeptr_ + nnz_ + 1] = code_;
             }
             ++nnz_;
@@ -646,13 +646,13 @@ namespace evnerel.fusion
                 F64_[rcconst_ + code_] = F64[lcconst + i];
                 ++code_;
               }
-              I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = M2;
-              I32_[rcodeatom_ + code_++] = 5;
+              I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = M2;
+              I32_[rcodeatom_ + code_++] = ExprCode.MUL;
               I32_[rcodeptr_ + nnz_ + 1] = code_;
             }
             else if (codei > 0)
             {
-              I32_[rcodeatom_ + code_] = 2; F64_[rcconst_ + code_++] = 0;
+              I32_[rcodeatom_ + code_] = ExprCode.CONST; F64_[rcconst_ + code_++] = 0;
               I32_[rcodeptr_ + nnz_ + 1] = code_;
             }
             ++nnz_;

@@ -306,12 +306,12 @@ namespace evnerel.fusion
         if (ncodeatom > 0)
         {
           // With code atoms, a zero coefficient still blocks the shortcut unless its code is empty
-          // or is anything other than a single atom of kind 2 with a zero constant.
+          // or is anything other than a single CONST with a zero constant.
           for (int i = 0; i < nnz; ++i)
             iscomp = iscomp && (!(ws_f64[cof_base + i] >= 0.0 && 0.0 >= ws_f64[cof_base + i])
               || (ws_i32[codeptr_base + i + 1] - ws_i32[codeptr_base + i] == 0
                 || (ws_i32[codeptr_base + i + 1] - ws_i32[codeptr_base + i] != 1
-                  || ws_i32[code_base + ws_i32[codeptr_base + i]] != 2
+                  || ws_i32[code_base + ws_i32[codeptr_base + i]] != ExprCode.CONST
                   || (ws_f64[cconst_base + ws_i32[codeptr_base + i]] <= 0.0
                   && ws_f64[cconst_base + ws_i32[codeptr_base + i]] >= 0.0))));
         }
@@ -464,9 +464,9 @@ namespace evnerel.fusion
 
                 if (idx_next - idx_begin > 1)
                 {
-                  // Appends an atom of kind 8 whose constant is the group size. The counting pass
+                  // Appends a SUM whose constant is the group size. The counting pass
                   // reserved space for it.
-                  rs_i32[rs_code_base + atom] = 8;
+                  rs_i32[rs_code_base + atom] = (int)ExprOpCode.SUM;
                   rs_f64[rs_cconst_base + atom] = (double)(idx_next - idx_begin);
                   atom++;
                 }

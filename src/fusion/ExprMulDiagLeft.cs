@@ -121,10 +121,10 @@ namespace evnerel.fusion{
                   stk_wf64[stk_cconst_base + k] = wf64[cconst_base + kkk];
                   k++;
                 }
-                stk_wi[stk_code_base + k] = (int)ExprCode.CONST;
+                stk_wi[stk_code_base + k] = ExprCode.CONST;
                 stk_wf64[stk_cconst_base + k] = Mval[i];
                 k++;
-                stk_wi[stk_code_base + k] = (int)ExprCode.MUL;
+                stk_wi[stk_code_base + k] = ExprCode.MUL;
                 k++;
                 
                 stk_wi[stk_codeptr_base + nnz_pos + 1] = k;
@@ -281,10 +281,10 @@ namespace evnerel.fusion{
                       stk_wf64[stk_cconst_base + k] = wf64[cconst_base + kkk];
                       k++;
                     }
-                    stk_wi[stk_code_base + k] = (int)ExprCode.CONST;
+                    stk_wi[stk_code_base + k] = ExprCode.CONST;
                     stk_wf64[stk_cconst_base + k] = Mval[jji];
                     k++;
-                    stk_wi[stk_code_base + k] = (int)ExprCode.MUL;
+                    stk_wi[stk_code_base + k] = ExprCode.MUL;
                     k++;
                     stk_wi[stk_codeptr_base + nnz_pos + 1] = k;
                   }

@@ -222,10 +222,10 @@ namespace evnerel.fusion{
                   rwf64[rcc_base + k] = wf64[cconst_base + kkk];
                   k++;
                 }
-                riw[rci_base + k] = (int)ExprCode.CONST;
+                riw[rci_base + k] = ExprCode.CONST;
                 rwf64[rcc_base + k] = Mval[ii];
                 k++;
-                riw[rci_base + k] = (int)ExprCode.MUL;
+                riw[rci_base + k] = ExprCode.MUL;
                 k++;
                 
                 riw[rcptr_base + nnz_pos + 1] = k;
@@ -273,10 +273,10 @@ namespace evnerel.fusion{
                     rwf64[rcc_base + k] = wf64[cconst_base + kkk];
                     k++;
                   }
-                  riw[rci_base + k] = (int)ExprCode.CONST;
+                  riw[rci_base + k] = ExprCode.CONST;
                   rwf64[rcc_base + k] = Mval[mpos];
                   k++;
-                  riw[rci_base + k] = (int)ExprCode.MUL;
+                  riw[rci_base + k] = ExprCode.MUL;
                   k++;
                   riw[rcptr_base + nnz_pos + 1] = k;
                 }

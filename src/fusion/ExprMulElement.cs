@@ -157,10 +157,10 @@ namespace evnerel.fusion{
                   wf64k[stk_cconst + tcodenum] = wf64[cconst_base + kk];
                   tcodenum++;
                 }
-                rhs_wi[stk_code + tcodenum] = (int)ExprCode.CONST;
+                rhs_wi[stk_code + tcodenum] = ExprCode.CONST;
                 wf64k[stk_cconst + tcodenum] = Mcof[ii];
                 tcodenum++;
-                rhs_wi[stk_code + tcodenum] = (int)ExprCode.MUL;
+                rhs_wi[stk_code + tcodenum] = ExprCode.MUL;
                 tcodenum ++;
                 
                 rhs_wi[stk_codeptr + outnnzpos + 1] = tcodenum;
@@ -194,10 +194,10 @@ namespace evnerel.fusion{
                     wf64k[stk_cconst + tcodenum] = wf64[cconst_base + kk];
                     tcodenum++;
                   }
-                  rhs_wi[stk_code + tcodenum] = (int)ExprCode.CONST;
+                  rhs_wi[stk_code + tcodenum] = ExprCode.CONST;
                   wf64k[stk_cconst + tcodenum] = Mcof[_i];
                   tcodenum++;
-                  rhs_wi[stk_code + tcodenum] = (int)ExprCode.MUL;
+                  rhs_wi[stk_code + tcodenum] = ExprCode.MUL;
                   tcodenum ++;
                   
                   rhs_wi[stk_codeptr +outnnzpos + 1] = tcodenum;

@@ -176,7 +176,7 @@ namespace evnerel.fusion
                     NResultNNZ += i32space[ptrptr + (qelem + 1)] - i32space[ptrptr + qelem];
 
                     // Each contributing nonzero copies its own code atoms and adds two more, a
-                    // multiply and a push block, which matches what the build pass writes.
+                    // CONST and a MUL, which matches what the build pass writes.
                     if (natom > 0)
                       NResult += (i32space[codeptrptr + i32space[ptrptr + (qelem + 1)]] - i32space[codeptrptr + ptrQ]) /* Code atoms in expression */
                         + 2 * (i32space[ptrptr + (qelem + 1)] - i32space[ptrptr + qelem]); /* + non-zero coefficient in the expression  */
@@ -325,10 +325,10 @@ namespace evnerel.fusion
                         ++rcidx;
                       }
 
-                      ri_ic[rcodeptr + rcidx] = 2; //Multiplication
+                      ri_ic[rcodeptr + rcidx] = ExprCode.CONST;
                       rf_ic[rcconstptr + rcidx] = Mval[i_tmp2];
                       ++rcidx;
-                      ri_ic[rcodeptr + rcidx] = 5; /* Push block */
+                      ri_ic[rcodeptr + rcidx] = ExprCode.MUL;
                       ++rcidx;
                       // Records where this nonzero's code ends, which is also where the next one
                       // begins.
@@ -390,10 +390,10 @@ namespace evnerel.fusion
                       ++rcidx;
                     }
 
-                    ri_ic[rcodeptr + rcidx] = 2; //Multiplication
+                    ri_ic[rcodeptr + rcidx] = ExprCode.CONST;
                     rf_ic[rcconstptr + rcidx] = Mval[(int)idxj];
                     ++rcidx;
-                    ri_ic[rcodeptr + rcidx] = 5; /* Push block */
+                    ri_ic[rcodeptr + rcidx] = ExprCode.MUL;
                     ++rcidx;
                     ri_ic[rcodeptrptr + rnididx + 1] = rcidx;
                   }
@@ -449,10 +449,10 @@ namespace evnerel.fusion
                       ++rcidx;
                     }
 
-                    ri_ic[rcodeptr + rcidx] = 2; //Multiplication
+                    ri_ic[rcodeptr + rcidx] = ExprCode.CONST;
                     rf_ic[rcconstptr + rcidx] = Mval[i2];
                     ++rcidx;
-                    ri_ic[rcodeptr + rcidx] = 5; /* Push block */
+                    ri_ic[rcodeptr + rcidx] = ExprCode.MUL;
                     ++rcidx;
                     ri_ic[rcodeptrptr + rnididx + 1] = rcidx;
                   }

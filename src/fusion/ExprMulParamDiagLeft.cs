@@ -237,7 +237,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
                   _rs_f64[(int)_rs_Cof_base+(int)Rnnz]       = 0.0;
                   _rs_i64[(int)_rs_Nidxs_base+(int)Rnnz]     = _ws_i64[(int)_ws_Nidxs_base+j];
 
-                  _rs_i32[(int)_rs_Code_base+(int)Rcode]      = 2;
+                  _rs_i32[(int)_rs_Code_base+(int)Rcode]      = ExprCode.CONST;
                   _rs_f64[(int)_rs_Cconst_base+(int)Rcode]  = _ws_f64[(int)_ws_Cof_base+j];
                   Rcode+=1;
 
@@ -249,18 +249,18 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
                       Rcode+=1;
                     }
 
-                    _rs_i32[(int)_rs_Code_base+(int)Rcode] = 3;
+                    _rs_i32[(int)_rs_Code_base+(int)Rcode] = (int)ExprOpCode.ADD;
                     Rcode+=1;
                   }
                   else {}
 
-                  _rs_i32[(int)_rs_Code_base+(int)Rcode] = 1;
+                  _rs_i32[(int)_rs_Code_base+(int)Rcode] = (int)ExprOpCode.PARAMREF;
                   // Element pp of P's index list pairs with P's nonzero pp; _xs_i32 is the same
                   // array as P_indexes.
                   _rs_f64[(int)_rs_Cconst_base+(int)Rcode] = _xs_i32[P_indexes_p + pp];
                   Rcode+=1;
 
-                  _rs_i32[(int)_rs_Code_base+(int)Rcode] = 5;
+                  _rs_i32[(int)_rs_Code_base+(int)Rcode] = ExprCode.MUL;
                   Rcode+=1;
 
                   _rs_i32[(int)_rs_Codeptr_base+Rnnz+1] = Rcode;
@@ -363,7 +363,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
             _rs_i64[(int)_rs_Nidxs_base+(int)Rnnz] = _ws_i64[(int)_ws_Nidxs_base+j];
             _rs_f64[(int)_rs_Cof_base+(int)Rnnz]   = 0.0;
 
-            _rs_i32[(int)_rs_Code_base+(int)Rcode] = 2;
+            _rs_i32[(int)_rs_Code_base+(int)Rcode] = ExprCode.CONST;
             _rs_f64[(int)_rs_Cconst_base+(int)Rcode] = _ws_f64[(int)_ws_Cof_base+j];
             Rcode+=1;
 
@@ -375,17 +375,17 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
                 _rs_f64[(int)_rs_Cconst_base+(int)Rcode] = _ws_f64[(int)_ws_Cconst_base+k];
                 Rcode+=1;
               }
-              _rs_i32[(int)_rs_Code_base+(int)Rcode] = 3;
+              _rs_i32[(int)_rs_Code_base+(int)Rcode] = (int)ExprOpCode.ADD;
               Rcode+=1;
 
             }
             else {}
 
-            _rs_i32[(int)_rs_Code_base+(int)Rcode] = 1;
+            _rs_i32[(int)_rs_Code_base+(int)Rcode] = (int)ExprOpCode.PARAMREF;
             _rs_f64[(int)_rs_Cconst_base+(int)Rcode] = _xs_i32[P_indexes_p + p_pos];
             Rcode+=1;
 
-            _rs_i32[(int)_rs_Code_base+(int)Rcode] = 5;
+            _rs_i32[(int)_rs_Code_base+(int)Rcode] = ExprCode.MUL;
             Rcode+=1;
 
             _rs_i32[(int)_rs_Codeptr_base+(int)Rnnz+1] = Rcode;

@@ -84,15 +84,15 @@ namespace evnerel.fusion
               int o = xi[cnt + j]++, c = xi[cod + j];
               rl[ridxb + o] = wl[idxb + t];
               rf[rcofb + o] = 0.0;
-              ri[rcodeb + c] = 2; rf[rcconstb + c++] = wf[cofb + t];
+              ri[rcodeb + c] = ExprCode.CONST; rf[rcconstb + c++] = wf[cofb + t];
               if (ncodeatom > 0)
               {
                 for (int s = wi[codeptrb + t]; s < wi[codeptrb + t + 1]; ++s)
                 { ri[rcodeb + c] = wi[codeb + s]; rf[rcconstb + c++] = wf[cconstb + s]; }
-                ri[rcodeb + c++] = 3;
+                ri[rcodeb + c++] = (int)ExprOpCode.ADD;
               }
-              ri[rcodeb + c] = 1; rf[rcconstb + c++] = xi[pidx + q];
-              ri[rcodeb + c++] = 5;
+              ri[rcodeb + c] = (int)ExprOpCode.PARAMREF; rf[rcconstb + c++] = xi[pidx + q];
+              ri[rcodeb + c++] = ExprCode.MUL;
               ri[rcodeptrb + o + 1] = xi[cod + j] = c;
             }
           }

@@ -92,11 +92,11 @@ public sealed class ExprMulParamScalar: BaseExpression
     int p_cp1 = 0;
     for (int i_=0;i_<_ws_nnz;++i_)
     {
-      _rs_i32[(int)_rs_Code_base+(int)p_c2] = 2;
+      _rs_i32[(int)_rs_Code_base+(int)p_c2] = ExprCode.CONST;
       _rs_f64[(int)_rs_Cconst_base+(int)p_c2] = _ws_f64[(int)_ws_Cof_base+i_];
       p_c2 += 1;
 
-      // E's code is copied and followed by atom 3 before the parameter push and multiply, the same
+      // E's code is copied and followed by ADD before the parameter push and multiply, the same
       // layout ExprMulParamScalarExpr uses.
       if (_ws_ncodeatom > 0)
       {
@@ -107,16 +107,16 @@ public sealed class ExprMulParamScalar: BaseExpression
           _rs_f64[(int)_rs_Cconst_base+(int)p_c2] = _ws_f64[(int)_ws_Cconst_base+k];
           p_c2 += 1;
         }
-        _rs_i32[(int)_rs_Code_base+(int)p_c2] = 3;
+        _rs_i32[(int)_rs_Code_base+(int)p_c2] = (int)ExprOpCode.ADD;
         p_c2 += 1;
       }
       else {}
 
-      _rs_i32[(int)_rs_Code_base+(int)p_c2] = 1;
+      _rs_i32[(int)_rs_Code_base+(int)p_c2] = (int)ExprOpCode.PARAMREF;
       _rs_f64[(int)_rs_Cconst_base+(int)p_c2] = idx;
       p_c2 += 1;
 
-      _rs_i32[(int)_rs_Code_base+(int)p_c2] = 5;
+      _rs_i32[(int)_rs_Code_base+(int)p_c2] = ExprCode.MUL;
       p_c2 += 1;
 
       _rs_i32[(int)_rs_Codeptr_base + (int)p_cp1+1] = p_c2;

@@ -113,15 +113,15 @@ public sealed class ExprMulParamScalarExpr: BaseExpression
         for (int i = 0; i < P_nelem; ++i)
           for (int j = 0; j < _ws_nnz; ++j)
           {
-            _rs_i32[_rs_Code_base+p_c] = 2;
+            _rs_i32[_rs_Code_base+p_c] = ExprCode.CONST;
             _rs_f64[_rs_Cconst_base+p_c] = _ws_f64[_ws_Cof_base+j];
             p_c++;
 
-            _rs_i32[_rs_Code_base+p_c] = 1;
+            _rs_i32[_rs_Code_base+p_c] = (int)ExprOpCode.PARAMREF;
             _rs_f64[_rs_Cconst_base+p_c] = P_indexes[P_indexes_p + i];
             p_c++;
 
-            _rs_i32[_rs_Code_base+p_c] = 5;
+            _rs_i32[_rs_Code_base+p_c] = ExprCode.MUL;
             p_c++;
 
             _rs_i32[_rs_Codeptr_base+p_cp+1] = p_c;
@@ -134,7 +134,7 @@ public sealed class ExprMulParamScalarExpr: BaseExpression
         for (int i = 0; i < P_nelem; ++i)
           for (int j = 0; j < _ws_nnz; ++j)
           {
-            _rs_i32[_rs_Code_base+p_c] = 2;
+            _rs_i32[_rs_Code_base+p_c] = ExprCode.CONST;
             _rs_f64[_rs_Cconst_base+p_c] = _ws_f64[_ws_Cof_base+j];
             p_c++;
 
@@ -144,16 +144,16 @@ public sealed class ExprMulParamScalarExpr: BaseExpression
               _rs_f64[_rs_Cconst_base+p_c] = _ws_f64[_ws_Cconst_base+k];
               p_c++;
             }
-            // Atom 3 is appended after E's own code, before the parameter is pushed and
+            // ADD is appended after E's own code, before the parameter is pushed and
             // multiplied.
-            _rs_i32[_rs_Code_base+p_c] = 3;
+            _rs_i32[_rs_Code_base+p_c] = (int)ExprOpCode.ADD;
             p_c++;
 
-            _rs_i32[_rs_Code_base+p_c] = 1;
+            _rs_i32[_rs_Code_base+p_c] = (int)ExprOpCode.PARAMREF;
             _rs_f64[_rs_Cconst_base+p_c] = P_indexes[P_indexes_p + i];
             p_c++;
 
-            _rs_i32[_rs_Code_base+p_c] = 5;
+            _rs_i32[_rs_Code_base+p_c] = ExprCode.MUL;
             p_c++;
 
             _rs_i32[_rs_Codeptr_base+p_cp+1] = p_c;

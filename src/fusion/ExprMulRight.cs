@@ -216,9 +216,9 @@ namespace evnerel.fusion
                                                         ++nacodepos;
                                                     }
 
-                                                    rI32[rcodeb + nacodepos] = 2;
+                                                    rI32[rcodeb + nacodepos] = ExprCode.CONST;
                                                     rF64[rcconstb + nacodepos] = Mval[kk]; ++nacodepos;
-                                                    rI32[rcodeb + nacodepos] = 5; ++nacodepos;
+                                                    rI32[rcodeb + nacodepos] = ExprCode.MUL; ++nacodepos;
 
                                                     rI32[rcodeptrb + rptrpos + 1] = nacodepos;
                                                 }
@@ -356,9 +356,9 @@ namespace evnerel.fusion
                                                 ++nacodepos;
                                             }
 
-                                            rI32[rcodeb + nacodepos] = 2;
+                                            rI32[rcodeb + nacodepos] = ExprCode.CONST;
                                             rF64[rcconstb + nacodepos] = Mval[kk]; ++nacodepos;
-                                            rI32[rcodeb + nacodepos] = 5; ++nacodepos;
+                                            rI32[rcodeb + nacodepos] = ExprCode.MUL; ++nacodepos;
 
                                             rI32[rcodeptrb + nzj + 1] = nacodepos;
 
@@ -454,9 +454,9 @@ namespace evnerel.fusion
                                                 ++nacodepos;
                                             }
 
-                                            rI32[rcodeb + nacodepos] = 2;
+                                            rI32[rcodeb + nacodepos] = ExprCode.CONST;
                                             rF64[rcconstb + nacodepos] = Mval[mval_pos]; ++nacodepos;
-                                            rI32[rcodeb + nacodepos] = 5; ++nacodepos;
+                                            rI32[rcodeb + nacodepos] = ExprCode.MUL; ++nacodepos;
 
                                             rI32[rcodeptrb + nzj + 1] = nacodepos;
                                         }
@@ -503,9 +503,9 @@ namespace evnerel.fusion
                                                     ++nacodepos;
                                                 }
 
-                                                rI32[rcodeb + nacodepos] = 2;
+                                                rI32[rcodeb + nacodepos] = ExprCode.CONST;
                                                 rF64[rcconstb + nacodepos] = Mval[mval_pos]; ++nacodepos;
-                                                rI32[rcodeb + nacodepos] = 5; ++nacodepos;
+                                                rI32[rcodeb + nacodepos] = ExprCode.MUL; ++nacodepos;
 
                                                 rI32[rcodeptrb + nzj + 1] = nacodepos;
 

@@ -95,10 +95,10 @@ namespace evnerel.fusion {
             rw_cof[rhs_cconst + j] = wf64[cconst_base + jj];
             j++;
           }
-          rhs_wi[rhs_code + j] = (int)ExprCode.CONST;
+          rhs_wi[rhs_code + j] = ExprCode.CONST;
           rw_cof[rhs_cconst + j] = C;
           j++;
-          rhs_wi[rhs_code + j] = (int)ExprCode.MUL;
+          rhs_wi[rhs_code + j] = ExprCode.MUL;
           j ++;
           
           rhs_wi[rhs_codeptr + ii + 1] = j;

@@ -85,8 +85,8 @@ namespace evnerel.fusion
                             rI64[ridxsb + rptrpos] = I64[nidxsb + j];
                             rF64[rcofb + rptrpos] = F64[cofb + j] * Mval[i];
 
-                            // Copies the code of term j, then appends opcode 2 with constant
-                            // Mval[i] and then opcode 5. This mirrors the coefficient scaling on
+                            // Copies the code of term j, then appends CONST with constant
+                            // Mval[i] and then MUL. This mirrors the coefficient scaling on
                             // the line above for nonlinear code.
                             for (int p = I32[codeptrb + j], pe = I32[codeptrb + j + 1]; p < pe; ++p)
                             {
@@ -94,9 +94,9 @@ namespace evnerel.fusion
                                 rF64[rcconstb + rcodepos] = F64[cconstb + p];
                                 ++rcodepos;
                             }
-                            rI32[rcodeb + rcodepos] = 2;
+                            rI32[rcodeb + rcodepos] = ExprCode.CONST;
                             rF64[rcconstb + rcodepos] = Mval[i]; ++rcodepos;
-                            rI32[rcodeb + rcodepos] = 5; ++rcodepos;
+                            rI32[rcodeb + rcodepos] = ExprCode.MUL; ++rcodepos;
 
                             rI32[rcodeptrb + rptrpos + 1] = rcodepos;
                             ++rptrpos;

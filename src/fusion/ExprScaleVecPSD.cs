@@ -54,8 +54,8 @@ namespace evnerel.fusion
             for (int i = maxdim + 1; i < nd; ++i) b0 *= wI32[shape_base + i];
             b3 = wI32[shape_base + Dim0]; b1 = b3;
 
-            // With code atoms, every nonzero gets two extra entries (code 2 with its factor, then
-            // code 5), diagonal ones included with factor 1.0, so this count is exact.
+            // With code atoms, every nonzero gets two extra entries (CONST with its factor, then
+            // MUL), diagonal ones included with factor 1.0, so this count is exact.
             if (naoffs == 0)
                 rs.Alloc_expr(nd, nelm, nnz, hassp, 0 /* 0 atom offsets */);
             else
@@ -159,11 +159,11 @@ namespace evnerel.fusion
                                                     ++i_nnz;
                                                 }
                                                 // add the additional scaling
-                                                zI32[new_code_base + i_nnz] = 2;
+                                                zI32[new_code_base + i_nnz] = ExprCode.CONST;
                                                 zF64[new_const_base + i_nnz] = fac;
                                                 // add the atom end code
                                                 ++i_nnz;
-                                                zI32[new_code_base + i_nnz] = 5;
+                                                zI32[new_code_base + i_nnz] = ExprCode.MUL;
 
                                                 // update
                                                 ++i_nnz;
@@ -204,11 +204,11 @@ namespace evnerel.fusion
                                 ++i_nnz;
                             }
                             // add the additional scaling
-                            zI32[new_code_base + i_nnz] = 2;
+                            zI32[new_code_base + i_nnz] = ExprCode.CONST;
                             zF64[new_const_base + i_nnz] = fac;
                             // add the atom end
                             ++i_nnz;
-                            zI32[new_code_base + i_nnz] = 5;
+                            zI32[new_code_base + i_nnz] = ExprCode.MUL;
                             
                             // update
                             ++i_nnz;

@@ -140,7 +140,7 @@ public sealed class ExprStack : BaseExpression {
                             }} else if (longcodelist) {
                               // Placeholder atom for a nonzero from an operand without code; its
                               // constant is 0.0.
-                              I32_out[((int)(code_base_out + _codeptr))] = 2;
+                              I32_out[((int)(code_base_out + _codeptr))] = ExprCode.CONST;
                               F64_out[((int)(cconst_base_out + _codeptr))] = 0.0;
                               _codeptr++;
                               I32_out[((int)(codeptr_base_out + _cnt + 1))] = _codeptr;
@@ -207,7 +207,7 @@ public sealed class ExprStack : BaseExpression {
                                   }}
                                   I32_out[((int)(codeptr_base_out + _idxidx + 1))] = _ptridx;
                                 }} else {{ if (codelength > 0) {{
-                                            I32_out[((int)(code_base_out + _ptridx))] = 2;
+                                            I32_out[((int)(code_base_out + _ptridx))] = ExprCode.CONST;
                                             F64_out[((int)(cconst_base_out + _ptridx))] = 0.0;
                                             _ptridx++;
                                             I32_out[((int)(codeptr_base_out + _idxidx + 1))] = _ptridx;
@@ -343,7 +343,7 @@ public sealed class ExprStack : BaseExpression {
                                 I32_out[((int)(codeptr_base_out + nidxptr + 1))] = cptr;
                               }} else {{
                                 if (codelength > 0) {{
-                                  I32_out[((int)(code_base_out + cptr))] = 2;
+                                  I32_out[((int)(code_base_out + cptr))] = ExprCode.CONST;
                                   F64_out[((int)(cconst_base_out + cptr))] = 0.0;
                                   cptr++;
                                   I32_out[((int)(codeptr_base_out + nidxptr + 1))] = cptr;
@@ -548,12 +548,12 @@ public sealed class ExprInner : BaseExpression {
                           F64_out[((int)(cconstidx_out + _nz))] = F64[((int)(cconstidx + _108))];
                           _nz++;
                         }}
-                        // Each term's code is extended by atom 2 carrying Vcof, followed by atom
-                        // 5.
-                        I32_out[((int)(codeidx_out + _nz))] = 2;
+                        // Each term's code is extended by CONST carrying Vcof, followed by
+                        // MUL.
+                        I32_out[((int)(codeidx_out + _nz))] = ExprCode.CONST;
                         F64_out[((int)(cconstidx_out + _nz))] = Vcof[((int)(_b))];
                         _nz++;
-                        I32_out[((int)(codeidx_out + _nz))] = 5;
+                        I32_out[((int)(codeidx_out + _nz))] = ExprCode.MUL;
                         _nz++;
                         I32_out[((int)(cptridx_out + _j + 1))] = _nz;
                       }}
@@ -574,10 +574,10 @@ public sealed class ExprInner : BaseExpression {
                             F64_out[((int)(cconstidx_out + _nz))] = F64[((int)(cconstidx + _114))];
                             _nz++;
                           }}
-                          I32_out[((int)(codeidx_out + _nz))] = 2;
+                          I32_out[((int)(codeidx_out + _nz))] = ExprCode.CONST;
                           F64_out[((int)(cconstidx_out + _nz))] = Vcof[((int)(_110))];
                           _nz++;
-                          I32_out[((int)(codeidx_out + _nz))] = 5;
+                          I32_out[((int)(codeidx_out + _nz))] = ExprCode.MUL;
                           _nz++;
                           I32_out[((int)(cptridx_out + _j + 1))] = _nz;
                         }}

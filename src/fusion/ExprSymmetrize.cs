@@ -247,10 +247,10 @@ namespace evnerel.fusion
                   }
                   if (half)
                   {
-                    ri[rcode + codei]   = 2;
+                    ri[rcode + codei]   = ExprCode.CONST;
                     rf[rcconst + codei] = 0.5;
                     ++codei;
-                    ri[rcode + codei]   = 5;
+                    ri[rcode + codei]   = ExprCode.MUL;
                     ++codei;
                   }
                   ri[rcodeptr + nzi + 1] = codei;
@@ -336,10 +336,10 @@ namespace evnerel.fusion
                           }
                           if (half)
                           {
-                            ri[rcode + codei]   = 2;
+                            ri[rcode + codei]   = ExprCode.CONST;
                             rf[rcconst + codei] = 0.5;
                             ++codei;
-                            ri[rcode + codei]   = 5;
+                            ri[rcode + codei]   = ExprCode.MUL;
                             ++codei;
                           }
                           ri[rcodeptr + nzi + 1] = codei;

@@ -108,8 +108,8 @@ namespace evnerel.fusion
                 {
                     nnz += nnzs[i];
                     // Per nonzero, an operand with code contributes its own atoms plus two more
-                    // (code 2 carrying W[i], then code 5). An operand without code contributes a
-                    // single code 2 with constant 0. For example, 3 nonzeros with 4 atoms give 4 +
+                    // (CONST carrying W[i], then MUL). An operand without code contributes a
+                    // single CONST with constant 0. For example, 3 nonzeros with 4 atoms give 4 +
                     // 6 = 10.
                     if (has0)
                         nao += naoffs[i] > 0 ? (naoffs[i] + 2 * nnzs[i]) : nnzs[i];
@@ -279,15 +279,15 @@ namespace evnerel.fusion
                                             ++nnzi;
                                         }
 
-                                        rI32[code_base + nnzi] = 2;
+                                        rI32[code_base + nnzi] = ExprCode.CONST;
                                         rF64[const_base + nnzi] = W[i];
                                         ++nnzi;
-                                        rI32[code_base + nnzi] = 5;
+                                        rI32[code_base + nnzi] = ExprCode.MUL;
                                         ++nnzi;
                                     }
                                     else
                                     {
-                                        rI32[code_base + nnzi] = 2;
+                                        rI32[code_base + nnzi] = ExprCode.CONST;
                                         rF64[const_base + nnzi] = 0;
                                         ++nnzi;
                                     }
@@ -333,17 +333,17 @@ namespace evnerel.fusion
                                             ++nnzi;
                                         }
 
-                                        rI32[code_base + nnzi] = 2;
+                                        rI32[code_base + nnzi] = ExprCode.CONST;
                                         rF64[const_base + nnzi] = W[i];
                                         ++nnzi;
-                                        rI32[code_base + nnzi] = 5;
+                                        rI32[code_base + nnzi] = ExprCode.MUL;
                                         ++nnzi;
                                         
                                         rI32[codeptr_base + bi + 1] = nnzi;
                                     }
                                     else
                                     {
-                                        rI32[code_base + nnzi] = 2;
+                                        rI32[code_base + nnzi] = ExprCode.CONST;
                                         rF64[const_base + nnzi] = 0;
                                         ++nnzi;
                                     }
@@ -411,15 +411,15 @@ namespace evnerel.fusion
                                                 ++i_nao;
                                             }
 
-                                            rI32[code_base + i_nao] = 2;
+                                            rI32[code_base + i_nao] = ExprCode.CONST;
                                             rF64[const_base + i_nao] = W[j];
                                             ++i_nao;
-                                            rI32[code_base + i_nao] = 5;
+                                            rI32[code_base + i_nao] = ExprCode.MUL;
                                             ++i_nao;
                                         }
                                         else
                                         {
-                                            rI32[code_base + i_nao] = 2;
+                                            rI32[code_base + i_nao] = ExprCode.CONST;
                                             rF64[const_base + i_nao] = 0;
                                              ++i_nao;
                                         }

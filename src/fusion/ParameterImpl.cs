@@ -151,9 +151,9 @@ namespace evnerel.fusion
 
         for (int i = 0; i < numnz; ++i)
         {
-            // Each term's code is the single opcode 1 with the parameter's model index as its
+            // Each term's code is the single PARAMREF with the parameter's model index as its
             // constant, so the value is looked up at evaluation time rather than stored here.
-            i32[code_base + i] = 1;
+            i32[code_base + i] = (int)ExprOpCode.PARAMREF;
             f64[cconst_base + i] = Nidxs[i];
         }
     }
