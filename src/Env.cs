@@ -498,11 +498,11 @@ namespace evnerel
       if (a == null) throw new ArrayLengthException("gemv","a");
       if (a != null &&  a.Length < (n*m)) throw new ArrayLengthException ("gemv","a");
       if (x == null) throw new ArrayLengthException("gemv","x");
-      // A transa value of 0 means no transpose: x needs n entries and y needs m. For m = 2 and n =
+      // transpose.no means no transpose: x needs n entries and y needs m. For m = 2 and n =
       // 3, a needs 6 entries, x 3 and y 2; when transposed, x needs 2 and y 3.
-      if (x != null &&  x.Length < (((int)transa == 0 ?  n: m))) throw new ArrayLengthException ("gemv","x");
+      if (x != null &&  x.Length < ((transa == transpose.no ?  n: m))) throw new ArrayLengthException ("gemv","x");
       if (y == null) throw new ArrayLengthException("gemv","y");
-      if (y != null &&  y.Length < (((int)transa == 0 ?  m: n))) throw new ArrayLengthException ("gemv","y");
+      if (y != null &&  y.Length < ((transa == transpose.no ?  m: n))) throw new ArrayLengthException ("gemv","y");
       handle_res(MSK_XX_gemv(this.native_env, transa, m, n, alpha, a, x, beta, y));
     }
 

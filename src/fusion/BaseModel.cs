@@ -818,10 +818,10 @@ namespace evnerel.fusion
                     for (int i = 0; i < nmodels; ++i) models[i].Clear_solutions();
                 }
             }
-            // Status codes per model: 1 if the task's own result code is not ok, else 2 if the
-            // batch result is trm_lost_race, else 0. The task code is checked first, so a failing
-            // task is reported as 1 even when it also lost the race.
-            for (int i = 0; i < nmodels; ++i) ret[i] = (SolverStatus)((trc[i] != rescode.ok) ? 1 : ((res[i] == rescode.trm_lost_race) ? 2 : 0));
+            // Status per model: Error if the task's own result code is not ok, else LostRace if the
+            // batch result is trm_lost_race, else OK. The task code is checked first, so a failing
+            // task is reported as Error even when it also lost the race.
+            for (int i = 0; i < nmodels; ++i) ret[i] = (trc[i] != rescode.ok) ? SolverStatus.Error : ((res[i] == rescode.trm_lost_race) ? SolverStatus.LostRace : SolverStatus.OK);
             return ret;
         }
 
