@@ -16,31 +16,31 @@ namespace evnerel
       private static int String_to_domaintype_value(string v)
       {
         if (v == "r")
-          return 0;
+          return (int)domaintype.r;
         else if (v == "rzero")
-          return 1;
+          return (int)domaintype.rzero;
         else if (v == "rplus")
-          return 2;
+          return (int)domaintype.rplus;
         else if (v == "rminus")
-          return 3;
+          return (int)domaintype.rminus;
         else if (v == "quadraticCone")
-          return 4;
+          return (int)domaintype.quadratic_cone;
         else if (v == "rquadraticCone")
-          return 5;
+          return (int)domaintype.rquadratic_cone;
         else if (v == "primalExpCone")
-          return 6;
+          return (int)domaintype.primal_exp_cone;
         else if (v == "dualExpCone")
-          return 7;
+          return (int)domaintype.dual_exp_cone;
         else if (v == "primalPowerCone")
-          return 8;
+          return (int)domaintype.primal_power_cone;
         else if (v == "dualPowerCone")
-          return 9;
+          return (int)domaintype.dual_power_cone;
         else if (v == "primalGeoMeanCone")
-          return 10;
+          return (int)domaintype.primal_geo_mean_cone;
         else if (v == "dualGeoMeanCone")
-          return 11;
+          return (int)domaintype.dual_geo_mean_cone;
         else if (v == "svecPsdCone")
-          return 12;
+          return (int)domaintype.svec_psd_cone;
         else
           return -1;
       }
@@ -51,19 +51,19 @@ namespace evnerel
       private static int String_to_conetype_value(string v)
       {
         if (v == "quad")
-          return 0;
+          return (int)conetype.quad;
         else if (v == "rquad")
-          return 1;
+          return (int)conetype.rquad;
         else if (v == "pexp")
-          return 2;
+          return (int)conetype.pexp;
         else if (v == "dexp")
-          return 3;
+          return (int)conetype.dexp;
         else if (v == "ppow")
-          return 4;
+          return (int)conetype.ppow;
         else if (v == "dpow")
-          return 5;
+          return (int)conetype.dpow;
         else if (v == "zero")
-          return 6;
+          return (int)conetype.zero;
         else
           return -1;
       }
@@ -74,13 +74,13 @@ namespace evnerel
       private static int String_to_compresstype_value(string v)
       {
         if (v == "none")
-          return 0;
+          return (int)compresstype.none;
         else if (v == "free")
-          return 1;
+          return (int)compresstype.free;
         else if (v == "gzip")
-          return 2;
+          return (int)compresstype.gzip;
         else if (v == "zstd")
-          return 3;
+          return (int)compresstype.zstd;
         else
           return -1;
       }
@@ -91,11 +91,11 @@ namespace evnerel
       private static int String_to_checkconvexitytype_value(string v)
       {
         if (v == "none")
-          return 0;
+          return (int)checkconvexitytype.none;
         else if (v == "simple")
-          return 1;
+          return (int)checkconvexitytype.simple;
         else if (v == "full")
-          return 2;
+          return (int)checkconvexitytype.full;
         else
           return -1;
       }
@@ -110,149 +110,149 @@ namespace evnerel
         // Every test is an exact string match, so the first equal name wins. Adding a second
         // branch with the same name would be dead code.
         if (v == "beginRootCutgen")
-          return 21;
+          return (int)callbackcode.begin_root_cutgen;
         else if (v == "imRootCutgen")
-          return 75;
+          return (int)callbackcode.im_root_cutgen;
         else if (v == "endRootCutgen")
-          return 50;
+          return (int)callbackcode.end_root_cutgen;
         else if (v == "beginSolveRootRelax")
-          return 24;
+          return (int)callbackcode.begin_solve_root_relax;
         else if (v == "endSolveRootRelax")
-          return 53;
+          return (int)callbackcode.end_solve_root_relax;
         else if (v == "beginOptimizer")
-          return 11;
+          return (int)callbackcode.begin_optimizer;
         else if (v == "endOptimizer")
-          return 40;
+          return (int)callbackcode.end_optimizer;
         else if (v == "beginPresolve")
-          return 12;
+          return (int)callbackcode.begin_presolve;
         else if (v == "updatePresolve")
-          return 87;
+          return (int)callbackcode.update_presolve;
         else if (v == "imPresolve")
-          return 69;
+          return (int)callbackcode.im_presolve;
         else if (v == "endPresolve")
-          return 41;
+          return (int)callbackcode.end_presolve;
         else if (v == "beginIntpnt")
-          return 8;
+          return (int)callbackcode.begin_intpnt;
         else if (v == "intpnt")
-          return 78;
+          return (int)callbackcode.intpnt;
         else if (v == "imIntpnt")
-          return 61;
+          return (int)callbackcode.im_intpnt;
         else if (v == "endIntpnt")
-          return 37;
+          return (int)callbackcode.end_intpnt;
         else if (v == "beginConic")
-          return 1;
+          return (int)callbackcode.begin_conic;
         else if (v == "conic")
-          return 27;
+          return (int)callbackcode.conic;
         else if (v == "imConic")
-          return 57;
+          return (int)callbackcode.im_conic;
         else if (v == "endConic")
-          return 30;
+          return (int)callbackcode.end_conic;
         else if (v == "primalSimplex")
-          return 80;
+          return (int)callbackcode.primal_simplex;
         else if (v == "dualSimplex")
-          return 28;
+          return (int)callbackcode.dual_simplex;
         else if (v == "beginBi")
-          return 0;
+          return (int)callbackcode.begin_bi;
         else if (v == "imBi")
-          return 56;
+          return (int)callbackcode.im_bi;
         else if (v == "endBi")
-          return 29;
+          return (int)callbackcode.end_bi;
         else if (v == "beginPrimalBi")
-          return 13;
+          return (int)callbackcode.begin_primal_bi;
         else if (v == "imPrimalBi")
-          return 70;
+          return (int)callbackcode.im_primal_bi;
         else if (v == "updatePrimalBi")
-          return 88;
+          return (int)callbackcode.update_primal_bi;
         else if (v == "endPrimalBi")
-          return 42;
+          return (int)callbackcode.end_primal_bi;
         else if (v == "beginDualBi")
-          return 2;
+          return (int)callbackcode.begin_dual_bi;
         else if (v == "imDualBi")
-          return 58;
+          return (int)callbackcode.im_dual_bi;
         else if (v == "updateDualBi")
-          return 84;
+          return (int)callbackcode.update_dual_bi;
         else if (v == "endDualBi")
-          return 31;
+          return (int)callbackcode.end_dual_bi;
         else if (v == "beginSimplexBi")
-          return 23;
+          return (int)callbackcode.begin_simplex_bi;
         else if (v == "imSimplexBi")
-          return 77;
+          return (int)callbackcode.im_simplex_bi;
         else if (v == "beginPrimalSimplexBi")
-          return 18;
+          return (int)callbackcode.begin_primal_simplex_bi;
         else if (v == "updatePrimalSimplexBi")
-          return 90;
+          return (int)callbackcode.update_primal_simplex_bi;
         else if (v == "endPrimalSimplexBi")
-          return 47;
+          return (int)callbackcode.end_primal_simplex_bi;
         else if (v == "beginDualSimplexBi")
-          return 6;
+          return (int)callbackcode.begin_dual_simplex_bi;
         else if (v == "updateDualSimplexBi")
-          return 86;
+          return (int)callbackcode.update_dual_simplex_bi;
         else if (v == "endDualSimplexBi")
-          return 35;
+          return (int)callbackcode.end_dual_simplex_bi;
         else if (v == "endSimplexBi")
-          return 52;
+          return (int)callbackcode.end_simplex_bi;
         else if (v == "beginMio")
-          return 10;
+          return (int)callbackcode.begin_mio;
         else if (v == "imMio")
-          return 64;
+          return (int)callbackcode.im_mio;
         else if (v == "newIntMio")
-          return 79;
+          return (int)callbackcode.new_int_mio;
         else if (v == "endMio")
-          return 39;
+          return (int)callbackcode.end_mio;
         else if (v == "beginSimplex")
-          return 22;
+          return (int)callbackcode.begin_simplex;
         else if (v == "imSimplex")
-          return 76;
+          return (int)callbackcode.im_simplex;
         else if (v == "updateSimplex")
-          return 91;
+          return (int)callbackcode.update_simplex;
         else if (v == "beginDualSimplex")
-          return 5;
+          return (int)callbackcode.begin_dual_simplex;
         else if (v == "imDualSimplex")
-          return 60;
+          return (int)callbackcode.im_dual_simplex;
         else if (v == "updateDualSimplex")
-          return 85;
+          return (int)callbackcode.update_dual_simplex;
         else if (v == "endDualSimplex")
-          return 34;
+          return (int)callbackcode.end_dual_simplex;
         else if (v == "beginPrimalSimplex")
-          return 17;
+          return (int)callbackcode.begin_primal_simplex;
         else if (v == "imPrimalSimplex")
-          return 72;
+          return (int)callbackcode.im_primal_simplex;
         else if (v == "updatePrimalSimplex")
-          return 89;
+          return (int)callbackcode.update_primal_simplex;
         else if (v == "endPrimalSimplex")
-          return 46;
+          return (int)callbackcode.end_primal_simplex;
         else if (v == "endSimplex")
-          return 51;
+          return (int)callbackcode.end_simplex;
         else if (v == "beginInfeasAna")
-          return 7;
+          return (int)callbackcode.begin_infeas_ana;
         else if (v == "endInfeasAna")
-          return 36;
+          return (int)callbackcode.end_infeas_ana;
         else if (v == "imPrimalSensivity")
-          return 71;
+          return (int)callbackcode.im_primal_sensivity;
         else if (v == "imDualSensivity")
-          return 59;
+          return (int)callbackcode.im_dual_sensivity;
         else if (v == "imMioIntpnt")
-          return 66;
+          return (int)callbackcode.im_mio_intpnt;
         else if (v == "imMioPrimalSimplex")
-          return 67;
+          return (int)callbackcode.im_mio_primal_simplex;
         else if (v == "imMioDualSimplex")
-          return 65;
+          return (int)callbackcode.im_mio_dual_simplex;
         else if (v == "beginPrimalSetupBi")
-          return 16;
+          return (int)callbackcode.begin_primal_setup_bi;
         else if (v == "endPrimalSetupBi")
-          return 45;
+          return (int)callbackcode.end_primal_setup_bi;
         else if (v == "beginDualSetupBi")
-          return 4;
+          return (int)callbackcode.begin_dual_setup_bi;
         else if (v == "endDualSetupBi")
-          return 33;
+          return (int)callbackcode.end_dual_setup_bi;
         else if (v == "beginPrimalSensitivity")
-          return 15;
+          return (int)callbackcode.begin_primal_sensitivity;
         else if (v == "endPrimalSensitivity")
-          return 44;
+          return (int)callbackcode.end_primal_sensitivity;
         else if (v == "beginDualSensitivity")
-          return 3;
+          return (int)callbackcode.begin_dual_sensitivity;
         else if (v == "endDualSensitivity")
-          return 32;
+          return (int)callbackcode.end_dual_sensitivity;
         else if (v == "beginLicenseWait")
           return 9;
         else if (v == "endLicenseWait")
@@ -260,41 +260,41 @@ namespace evnerel
         else if (v == "imLicenseWait")
           return 62;
         else if (v == "beginQcqoReformulate")
-          return 19;
+          return (int)callbackcode.begin_qcqo_reformulate;
         else if (v == "endQcqoReformulate")
-          return 48;
+          return (int)callbackcode.end_qcqo_reformulate;
         else if (v == "imQoReformulate")
-          return 73;
+          return (int)callbackcode.im_qo_reformulate;
         else if (v == "beginToConic")
-          return 25;
+          return (int)callbackcode.begin_to_conic;
         else if (v == "endToConic")
-          return 54;
+          return (int)callbackcode.end_to_conic;
         else if (v == "beginPrimalRepair")
-          return 14;
+          return (int)callbackcode.begin_primal_repair;
         else if (v == "endPrimalRepair")
-          return 43;
+          return (int)callbackcode.end_primal_repair;
         else if (v == "beginRead")
-          return 20;
+          return (int)callbackcode.begin_read;
         else if (v == "imRead")
-          return 74;
+          return (int)callbackcode.im_read;
         else if (v == "endRead")
-          return 49;
+          return (int)callbackcode.end_read;
         else if (v == "beginWrite")
-          return 26;
+          return (int)callbackcode.begin_write;
         else if (v == "endWrite")
-          return 55;
+          return (int)callbackcode.end_write;
         else if (v == "readOpfSection")
-          return 82;
+          return (int)callbackcode.read_opf_section;
         else if (v == "imLu")
-          return 63;
+          return (int)callbackcode.im_lu;
         else if (v == "imOrder")
-          return 68;
+          return (int)callbackcode.im_order;
         else if (v == "readOpf")
-          return 81;
+          return (int)callbackcode.read_opf;
         else if (v == "writeOpf")
-          return 92;
+          return (int)callbackcode.write_opf;
         else if (v == "solvingRemote")
-          return 83;
+          return (int)callbackcode.solving_remote;
         else
           return -1;
       }
@@ -378,18 +378,18 @@ namespace evnerel
       private static int String_to_uplo_value(string v)
       {
         if (v == "lo")
-          return 0;
+          return (int)uplo.lo;
         else if (v == "up")
-          return 1;
+          return (int)uplo.up;
         else
           return -1;
       }
       private static int String_to_transpose_value(string v)
       {
         if (v == "no")
-          return 0;
+          return (int)transpose.no;
         else if (v == "yes")
-          return 1;
+          return (int)transpose.yes;
         else
           return -1;
       }
@@ -428,15 +428,15 @@ namespace evnerel
       private static int String_to_boundkey_value(string v)
       {
         if (v == "lo")
-          return 0;
+          return (int)boundkey.lo;
         else if (v == "up")
-          return 1;
+          return (int)boundkey.up;
         else if (v == "fx")
-          return 2;
+          return (int)boundkey.fx;
         else if (v == "fr")
-          return 3;
+          return (int)boundkey.fr;
         else if (v == "ra")
-          return 4;
+          return (int)boundkey.ra;
         else
           return -1;
       }
@@ -447,15 +447,15 @@ namespace evnerel
       private static int String_to_basindtype_value(string v)
       {
         if (v == "never")
-          return 0;
+          return basindtype.never;
         else if (v == "always")
-          return 1;
+          return basindtype.always;
         else if (v == "noError")
-          return 2;
+          return basindtype.no_error;
         else if (v == "ifFeasible")
-          return 3;
+          return basindtype.if_feasible;
         else if (v == "reservered")
-          return 4;
+          return basindtype.reservered;
         else
           return -1;
       }

@@ -15,12 +15,12 @@ public partial class Parameters
     private static int String_to_iomode_value (string v)
     {
         if (v == "read") {
-            return  0; }
+            return  iomode.read; }
         else if (v == "write") {
-            return  1; }
+            return  iomode.write; }
         else if (v == "readwrite") 
         {
-            return  2;
+            return  iomode.readwrite;
         }
         else
         {

@@ -13,27 +13,27 @@ namespace evnerel.fusion
   // Each name is tested at most once and the first match returns, so a duplicated name would
   // silently shadow the later branch. The chain is linear in the number of names, for example
   // about 60 string comparisons before "mioTolRelDualBoundImprovement" is reached.
-  if(v == "dataTolCjLarge") return 13; else if(v == "dataTolCHuge") return 12; else if(v == "dataTolAijLarge") return 9;
-	      else if(v == "dataTolAijHuge") return 8; else if(v == "dataSymMatTol") return 5; else if(v == "dataSymMatTolLarge") return 7;
-	      else if(v == "dataSymMatTolHuge") return 6; else if(v == "dataTolBoundInf") return 10; else if(v == "dataTolBoundWrn") return 11;
-	      else if(v == "dataTolQij") return 14; else if(v == "dataTolX") return 15; else if(v == "semidefiniteTolApprox") return 56;
-	      else if(v == "optimizerMaxTime") return 48; else if(v == "lowerObjCut") return 38; else if(v == "upperObjCut") return 59;
-	      else if(v == "upperObjCutFiniteTrh") return 60; else if(v == "lowerObjCutFiniteTrh") return 39; else if(v == "intpntTolRelGap") return 35;
-	      else if(v == "intpntTolStepSize") return 37; else if(v == "simLuTolRelPiv") return 57; else if(v == "intpntTolRelStep") return 36;
-	      else if(v == "intpntTolPath") return 32; else if(v == "intpntTolPfeas") return 33; else if(v == "intpntTolDfeas") return 28;
-	      else if(v == "intpntTolMuRed") return 31; else if(v == "intpntTolInfeas") return 30; else if(v == "intpntCoTolRelGap") return 21;
-	      else if(v == "intpntCoTolPfeas") return 20; else if(v == "intpntCoTolDfeas") return 16; else if(v == "intpntCoTolMuRed") return 18;
-	      else if(v == "intpntCoTolNearRel") return 19; else if(v == "intpntCoTolInfeas") return 17; else if(v == "intpntQoTolRelGap") return 27;
-	      else if(v == "intpntQoTolPfeas") return 26; else if(v == "intpntQoTolDfeas") return 22; else if(v == "intpntQoTolMuRed") return 24;
-	      else if(v == "intpntQoTolNearRel") return 25; else if(v == "intpntQoTolInfeas") return 23; else if(v == "intpntTolPsafe") return 34;
-	      else if(v == "intpntTolDsafe") return 29; else if(v == "mioMaxTime") return 41; else if(v == "mioRelGapConst") return 42;
-	      else if(v == "mioTolRelGap") return 47; else if(v == "mioTolAbsGap") return 43; else if(v == "mioTolAbsRelaxInt") return 44;
-	      else if(v == "mioDjcMaxBigm") return 40; else if(v == "basisTolX") return 3; else if(v == "basisTolS") return 2;
-	      else if(v == "basisRelTolS") return 1; else if(v == "presolveTolX") return 54; else if(v == "presolveTolPrimalInfeasPerturbation") return 51;
-	      else if(v == "presolveTolS") return 53; else if(v == "presolveTolAij") return 50; else if(v == "presolveTolAbsLindep") return 49;
-	      else if(v == "presolveTolRelLindep") return 52; else if(v == "simplexAbsTolPiv") return 58; else if(v == "mioTolFeas") return 45;
-	      else if(v == "anaSolInfeasTol") return 0; else if(v == "checkConvexityRelTol") return 4; else if(v == "qcqoReformulateRelDropTol") return 55;
-	      else if(v == "mioTolRelDualBoundImprovement") return 46; else return -1;
+  if(v == "dataTolCjLarge") return (int)dparam.data_tol_cj_large; else if(v == "dataTolCHuge") return (int)dparam.data_tol_c_huge; else if(v == "dataTolAijLarge") return (int)dparam.data_tol_aij_large;
+	      else if(v == "dataTolAijHuge") return (int)dparam.data_tol_aij_huge; else if(v == "dataSymMatTol") return (int)dparam.data_sym_mat_tol; else if(v == "dataSymMatTolLarge") return (int)dparam.data_sym_mat_tol_large;
+	      else if(v == "dataSymMatTolHuge") return (int)dparam.data_sym_mat_tol_huge; else if(v == "dataTolBoundInf") return (int)dparam.data_tol_bound_inf; else if(v == "dataTolBoundWrn") return (int)dparam.data_tol_bound_wrn;
+	      else if(v == "dataTolQij") return (int)dparam.data_tol_qij; else if(v == "dataTolX") return (int)dparam.data_tol_x; else if(v == "semidefiniteTolApprox") return (int)dparam.semidefinite_tol_approx;
+	      else if(v == "optimizerMaxTime") return (int)dparam.optimizer_max_time; else if(v == "lowerObjCut") return (int)dparam.lower_obj_cut; else if(v == "upperObjCut") return (int)dparam.upper_obj_cut;
+	      else if(v == "upperObjCutFiniteTrh") return (int)dparam.upper_obj_cut_finite_trh; else if(v == "lowerObjCutFiniteTrh") return (int)dparam.lower_obj_cut_finite_trh; else if(v == "intpntTolRelGap") return (int)dparam.intpnt_tol_rel_gap;
+	      else if(v == "intpntTolStepSize") return (int)dparam.intpnt_tol_step_size; else if(v == "simLuTolRelPiv") return (int)dparam.sim_lu_tol_rel_piv; else if(v == "intpntTolRelStep") return (int)dparam.intpnt_tol_rel_step;
+	      else if(v == "intpntTolPath") return (int)dparam.intpnt_tol_path; else if(v == "intpntTolPfeas") return (int)dparam.intpnt_tol_pfeas; else if(v == "intpntTolDfeas") return (int)dparam.intpnt_tol_dfeas;
+	      else if(v == "intpntTolMuRed") return (int)dparam.intpnt_tol_mu_red; else if(v == "intpntTolInfeas") return (int)dparam.intpnt_tol_infeas; else if(v == "intpntCoTolRelGap") return (int)dparam.intpnt_co_tol_rel_gap;
+	      else if(v == "intpntCoTolPfeas") return (int)dparam.intpnt_co_tol_pfeas; else if(v == "intpntCoTolDfeas") return (int)dparam.intpnt_co_tol_dfeas; else if(v == "intpntCoTolMuRed") return (int)dparam.intpnt_co_tol_mu_red;
+	      else if(v == "intpntCoTolNearRel") return (int)dparam.intpnt_co_tol_near_rel; else if(v == "intpntCoTolInfeas") return (int)dparam.intpnt_co_tol_infeas; else if(v == "intpntQoTolRelGap") return (int)dparam.intpnt_qo_tol_rel_gap;
+	      else if(v == "intpntQoTolPfeas") return (int)dparam.intpnt_qo_tol_pfeas; else if(v == "intpntQoTolDfeas") return (int)dparam.intpnt_qo_tol_dfeas; else if(v == "intpntQoTolMuRed") return (int)dparam.intpnt_qo_tol_mu_red;
+	      else if(v == "intpntQoTolNearRel") return (int)dparam.intpnt_qo_tol_near_rel; else if(v == "intpntQoTolInfeas") return (int)dparam.intpnt_qo_tol_infeas; else if(v == "intpntTolPsafe") return (int)dparam.intpnt_tol_psafe;
+	      else if(v == "intpntTolDsafe") return (int)dparam.intpnt_tol_dsafe; else if(v == "mioMaxTime") return (int)dparam.mio_max_time; else if(v == "mioRelGapConst") return (int)dparam.mio_rel_gap_const;
+	      else if(v == "mioTolRelGap") return (int)dparam.mio_tol_rel_gap; else if(v == "mioTolAbsGap") return (int)dparam.mio_tol_abs_gap; else if(v == "mioTolAbsRelaxInt") return (int)dparam.mio_tol_abs_relax_int;
+	      else if(v == "mioDjcMaxBigm") return (int)dparam.mio_djc_max_bigm; else if(v == "basisTolX") return (int)dparam.basis_tol_x; else if(v == "basisTolS") return (int)dparam.basis_tol_s;
+	      else if(v == "basisRelTolS") return (int)dparam.basis_rel_tol_s; else if(v == "presolveTolX") return (int)dparam.presolve_tol_x; else if(v == "presolveTolPrimalInfeasPerturbation") return (int)dparam.presolve_tol_primal_infeas_perturbation;
+	      else if(v == "presolveTolS") return (int)dparam.presolve_tol_s; else if(v == "presolveTolAij") return (int)dparam.presolve_tol_aij; else if(v == "presolveTolAbsLindep") return (int)dparam.presolve_tol_abs_lindep;
+	      else if(v == "presolveTolRelLindep") return (int)dparam.presolve_tol_rel_lindep; else if(v == "simplexAbsTolPiv") return (int)dparam.simplex_abs_tol_piv; else if(v == "mioTolFeas") return (int)dparam.mio_tol_feas;
+	      else if(v == "anaSolInfeasTol") return (int)dparam.ana_sol_infeas_tol; else if(v == "checkConvexityRelTol") return (int)dparam.check_convexity_rel_tol; else if(v == "qcqoReformulateRelDropTol") return (int)dparam.qcqo_reformulate_rel_drop_tol;
+	      else if(v == "mioTolRelDualBoundImprovement") return (int)dparam.mio_tol_rel_dual_bound_improvement; else return -1;
 }
 /// <summary>
 /// Only two feature names are known: "pts" gives 0 and "pton" gives 1. Any other name, an empty
@@ -41,7 +41,7 @@ namespace evnerel.fusion
 /// </summary>
 private static int String_to_feature_value(string v)
 {
-  if(v == "pts") return 0; else if(v == "pton") return 1; else return -1;
+  if(v == "pts") return (int)feature.pts; else if(v == "pton") return (int)feature.pton; else return -1;
 }
 /// <summary>
 /// Maps an information-item name to its code, 0 to 100. The codes are not sorted by the order of
@@ -52,40 +52,40 @@ private static int String_to_dinfitem_value(string v)
 {
   // Callers must treat -1 as "not found" and not as an index, because every known code is 0 or
   // greater.
-  if(v == "anaProScalarizedConstraintMatrixDensity") return 0; else if(v == "biTime") return 6; else if(v == "biPrimalTime") return 5;
-	      else if(v == "biDualTime") return 4; else if(v == "biCleanTime") return 3; else if(v == "biCleanPrimalTime") return 2;
-	      else if(v == "biCleanDualTime") return 1; else if(v == "intpntTime") return 14; else if(v == "intpntOrderTime") return 11;
-	      else if(v == "intpntPrimalObj") return 13; else if(v == "intpntDualObj") return 8; else if(v == "intpntPrimalFeas") return 12;
-	      else if(v == "intpntDualFeas") return 7; else if(v == "intpntOptStatus") return 10; else if(v == "simTime") return 51;
-	      else if(v == "simPrimalTime") return 50; else if(v == "simDualTime") return 47; else if(v == "simObj") return 49;
-	      else if(v == "simFeas") return 48; else if(v == "mioTime") return 33; else if(v == "mioRootPresolveTime") return 31;
-	      else if(v == "mioRootOptimizerTime") return 30; else if(v == "mioRootTime") return 32; else if(v == "toConicTime") return 99;
-	      else if(v == "mioConstructSolutionObj") return 17; else if(v == "mioInitialFeasibleSolutionObj") return 21; else if(v == "mioObjInt") return 26;
-	      else if(v == "mioObjBound") return 25; else if(v == "mioObjRelGap") return 27; else if(v == "mioObjAbsGap") return 24;
-	      else if(v == "mioUserObjCut") return 34; else if(v == "mioCmirSeparationTime") return 16; else if(v == "mioCliqueSeparationTime") return 15;
-	      else if(v == "mioKnapsackCoverSeparationTime") return 22; else if(v == "mioGmiSeparationTime") return 19; else if(v == "mioImpliedBoundTime") return 20;
-	      else if(v == "mioLiproSeparationTime") return 23; else if(v == "mioRootCutgenTime") return 29; else if(v == "mioProbingTime") return 28;
-	      else if(v == "optimizerTime") return 35; else if(v == "presolveTime") return 38; else if(v == "mioDualBoundAfterPresolve") return 18;
-	      else if(v == "presolveEliTime") return 36; else if(v == "presolveLindepTime") return 37; else if(v == "readDataTime") return 45;
-	      else if(v == "writeDataTime") return 100; else if(v == "solItrPrimalObj") return 93; else if(v == "solItrPviolcon") return 96;
-	      else if(v == "solItrPviolvar") return 98; else if(v == "solItrPviolbarvar") return 95; else if(v == "solItrPviolcones") return 97;
-	      else if(v == "solItrPviolacc") return 94; else if(v == "solItrDualObj") return 77; else if(v == "solItrDviolcon") return 80;
-	      else if(v == "solItrDviolvar") return 82; else if(v == "solItrDviolbarvar") return 79; else if(v == "solItrDviolcones") return 81;
-	      else if(v == "solItrDviolacc") return 78; else if(v == "solItrNrmXc") return 90; else if(v == "solItrNrmXx") return 91;
-	      else if(v == "solItrNrmBarx") return 84; else if(v == "solItrNrmY") return 92; else if(v == "solItrNrmSlc") return 85;
-	      else if(v == "solItrNrmSuc") return 88; else if(v == "solItrNrmSlx") return 86; else if(v == "solItrNrmSux") return 89;
-	      else if(v == "solItrNrmSnx") return 87; else if(v == "solItrNrmBars") return 83; else if(v == "solBasPrimalObj") return 63;
-	      else if(v == "solBasPviolcon") return 64; else if(v == "solBasPviolvar") return 65; else if(v == "solBasDualObj") return 52;
-	      else if(v == "solBasDviolcon") return 53; else if(v == "solBasDviolvar") return 54; else if(v == "solBasNrmXc") return 60;
-	      else if(v == "solBasNrmXx") return 61; else if(v == "solBasNrmBarx") return 55; else if(v == "solBasNrmY") return 62;
-	      else if(v == "solBasNrmSlc") return 56; else if(v == "solBasNrmSuc") return 58; else if(v == "solBasNrmSlx") return 57;
-	      else if(v == "solBasNrmSux") return 59; else if(v == "solItgPrimalObj") return 69; else if(v == "solItgPviolcon") return 72;
-	      else if(v == "solItgPviolvar") return 76; else if(v == "solItgPviolbarvar") return 71; else if(v == "solItgPviolcones") return 73;
-	      else if(v == "solItgPviolacc") return 70; else if(v == "solItgPviolitg") return 75; else if(v == "solItgPvioldjc") return 74;
-	      else if(v == "solItgNrmXc") return 67; else if(v == "solItgNrmXx") return 68; else if(v == "solItgNrmBarx") return 66;
-	      else if(v == "presolveTotalPrimalPerturbation") return 39; else if(v == "intpntFactorNumFlops") return 9; else if(v == "qcqoReformulateTime") return 42;
-	      else if(v == "qcqoReformulateMaxPerturbation") return 41; else if(v == "qcqoReformulateWorstCholeskyDiagScaling") return 44;
-	      else if(v == "qcqoReformulateWorstCholeskyColumnScaling") return 43; else if(v == "primalRepairPenaltyObj") return 40; else if(v == "remoteTime") return 46;
+  if(v == "anaProScalarizedConstraintMatrixDensity") return (int)dinfitem.ana_pro_scalarized_constraint_matrix_density; else if(v == "biTime") return (int)dinfitem.bi_time; else if(v == "biPrimalTime") return (int)dinfitem.bi_primal_time;
+	      else if(v == "biDualTime") return (int)dinfitem.bi_dual_time; else if(v == "biCleanTime") return (int)dinfitem.bi_clean_time; else if(v == "biCleanPrimalTime") return (int)dinfitem.bi_clean_primal_time;
+	      else if(v == "biCleanDualTime") return (int)dinfitem.bi_clean_dual_time; else if(v == "intpntTime") return (int)dinfitem.intpnt_time; else if(v == "intpntOrderTime") return (int)dinfitem.intpnt_order_time;
+	      else if(v == "intpntPrimalObj") return (int)dinfitem.intpnt_primal_obj; else if(v == "intpntDualObj") return (int)dinfitem.intpnt_dual_obj; else if(v == "intpntPrimalFeas") return (int)dinfitem.intpnt_primal_feas;
+	      else if(v == "intpntDualFeas") return (int)dinfitem.intpnt_dual_feas; else if(v == "intpntOptStatus") return (int)dinfitem.intpnt_opt_status; else if(v == "simTime") return (int)dinfitem.sim_time;
+	      else if(v == "simPrimalTime") return (int)dinfitem.sim_primal_time; else if(v == "simDualTime") return (int)dinfitem.sim_dual_time; else if(v == "simObj") return (int)dinfitem.sim_obj;
+	      else if(v == "simFeas") return (int)dinfitem.sim_feas; else if(v == "mioTime") return (int)dinfitem.mio_time; else if(v == "mioRootPresolveTime") return (int)dinfitem.mio_root_presolve_time;
+	      else if(v == "mioRootOptimizerTime") return (int)dinfitem.mio_root_optimizer_time; else if(v == "mioRootTime") return (int)dinfitem.mio_root_time; else if(v == "toConicTime") return (int)dinfitem.to_conic_time;
+	      else if(v == "mioConstructSolutionObj") return (int)dinfitem.mio_construct_solution_obj; else if(v == "mioInitialFeasibleSolutionObj") return (int)dinfitem.mio_initial_feasible_solution_obj; else if(v == "mioObjInt") return (int)dinfitem.mio_obj_int;
+	      else if(v == "mioObjBound") return (int)dinfitem.mio_obj_bound; else if(v == "mioObjRelGap") return (int)dinfitem.mio_obj_rel_gap; else if(v == "mioObjAbsGap") return (int)dinfitem.mio_obj_abs_gap;
+	      else if(v == "mioUserObjCut") return (int)dinfitem.mio_user_obj_cut; else if(v == "mioCmirSeparationTime") return (int)dinfitem.mio_cmir_separation_time; else if(v == "mioCliqueSeparationTime") return (int)dinfitem.mio_clique_separation_time;
+	      else if(v == "mioKnapsackCoverSeparationTime") return (int)dinfitem.mio_knapsack_cover_separation_time; else if(v == "mioGmiSeparationTime") return (int)dinfitem.mio_gmi_separation_time; else if(v == "mioImpliedBoundTime") return (int)dinfitem.mio_implied_bound_time;
+	      else if(v == "mioLiproSeparationTime") return (int)dinfitem.mio_lipro_separation_time; else if(v == "mioRootCutgenTime") return (int)dinfitem.mio_root_cutgen_time; else if(v == "mioProbingTime") return (int)dinfitem.mio_probing_time;
+	      else if(v == "optimizerTime") return (int)dinfitem.optimizer_time; else if(v == "presolveTime") return (int)dinfitem.presolve_time; else if(v == "mioDualBoundAfterPresolve") return (int)dinfitem.mio_dual_bound_after_presolve;
+	      else if(v == "presolveEliTime") return (int)dinfitem.presolve_eli_time; else if(v == "presolveLindepTime") return (int)dinfitem.presolve_lindep_time; else if(v == "readDataTime") return (int)dinfitem.read_data_time;
+	      else if(v == "writeDataTime") return (int)dinfitem.write_data_time; else if(v == "solItrPrimalObj") return (int)dinfitem.sol_itr_primal_obj; else if(v == "solItrPviolcon") return (int)dinfitem.sol_itr_pviolcon;
+	      else if(v == "solItrPviolvar") return (int)dinfitem.sol_itr_pviolvar; else if(v == "solItrPviolbarvar") return (int)dinfitem.sol_itr_pviolbarvar; else if(v == "solItrPviolcones") return (int)dinfitem.sol_itr_pviolcones;
+	      else if(v == "solItrPviolacc") return (int)dinfitem.sol_itr_pviolacc; else if(v == "solItrDualObj") return (int)dinfitem.sol_itr_dual_obj; else if(v == "solItrDviolcon") return (int)dinfitem.sol_itr_dviolcon;
+	      else if(v == "solItrDviolvar") return (int)dinfitem.sol_itr_dviolvar; else if(v == "solItrDviolbarvar") return (int)dinfitem.sol_itr_dviolbarvar; else if(v == "solItrDviolcones") return (int)dinfitem.sol_itr_dviolcones;
+	      else if(v == "solItrDviolacc") return (int)dinfitem.sol_itr_dviolacc; else if(v == "solItrNrmXc") return (int)dinfitem.sol_itr_nrm_xc; else if(v == "solItrNrmXx") return (int)dinfitem.sol_itr_nrm_xx;
+	      else if(v == "solItrNrmBarx") return (int)dinfitem.sol_itr_nrm_barx; else if(v == "solItrNrmY") return (int)dinfitem.sol_itr_nrm_y; else if(v == "solItrNrmSlc") return (int)dinfitem.sol_itr_nrm_slc;
+	      else if(v == "solItrNrmSuc") return (int)dinfitem.sol_itr_nrm_suc; else if(v == "solItrNrmSlx") return (int)dinfitem.sol_itr_nrm_slx; else if(v == "solItrNrmSux") return (int)dinfitem.sol_itr_nrm_sux;
+	      else if(v == "solItrNrmSnx") return (int)dinfitem.sol_itr_nrm_snx; else if(v == "solItrNrmBars") return (int)dinfitem.sol_itr_nrm_bars; else if(v == "solBasPrimalObj") return (int)dinfitem.sol_bas_primal_obj;
+	      else if(v == "solBasPviolcon") return (int)dinfitem.sol_bas_pviolcon; else if(v == "solBasPviolvar") return (int)dinfitem.sol_bas_pviolvar; else if(v == "solBasDualObj") return (int)dinfitem.sol_bas_dual_obj;
+	      else if(v == "solBasDviolcon") return (int)dinfitem.sol_bas_dviolcon; else if(v == "solBasDviolvar") return (int)dinfitem.sol_bas_dviolvar; else if(v == "solBasNrmXc") return (int)dinfitem.sol_bas_nrm_xc;
+	      else if(v == "solBasNrmXx") return (int)dinfitem.sol_bas_nrm_xx; else if(v == "solBasNrmBarx") return (int)dinfitem.sol_bas_nrm_barx; else if(v == "solBasNrmY") return (int)dinfitem.sol_bas_nrm_y;
+	      else if(v == "solBasNrmSlc") return (int)dinfitem.sol_bas_nrm_slc; else if(v == "solBasNrmSuc") return (int)dinfitem.sol_bas_nrm_suc; else if(v == "solBasNrmSlx") return (int)dinfitem.sol_bas_nrm_slx;
+	      else if(v == "solBasNrmSux") return (int)dinfitem.sol_bas_nrm_sux; else if(v == "solItgPrimalObj") return (int)dinfitem.sol_itg_primal_obj; else if(v == "solItgPviolcon") return (int)dinfitem.sol_itg_pviolcon;
+	      else if(v == "solItgPviolvar") return (int)dinfitem.sol_itg_pviolvar; else if(v == "solItgPviolbarvar") return (int)dinfitem.sol_itg_pviolbarvar; else if(v == "solItgPviolcones") return (int)dinfitem.sol_itg_pviolcones;
+	      else if(v == "solItgPviolacc") return (int)dinfitem.sol_itg_pviolacc; else if(v == "solItgPviolitg") return (int)dinfitem.sol_itg_pviolitg; else if(v == "solItgPvioldjc") return (int)dinfitem.sol_itg_pvioldjc;
+	      else if(v == "solItgNrmXc") return (int)dinfitem.sol_itg_nrm_xc; else if(v == "solItgNrmXx") return (int)dinfitem.sol_itg_nrm_xx; else if(v == "solItgNrmBarx") return (int)dinfitem.sol_itg_nrm_barx;
+	      else if(v == "presolveTotalPrimalPerturbation") return (int)dinfitem.presolve_total_primal_perturbation; else if(v == "intpntFactorNumFlops") return (int)dinfitem.intpnt_factor_num_flops; else if(v == "qcqoReformulateTime") return (int)dinfitem.qcqo_reformulate_time;
+	      else if(v == "qcqoReformulateMaxPerturbation") return (int)dinfitem.qcqo_reformulate_max_perturbation; else if(v == "qcqoReformulateWorstCholeskyDiagScaling") return (int)dinfitem.qcqo_reformulate_worst_cholesky_diag_scaling;
+	      else if(v == "qcqoReformulateWorstCholeskyColumnScaling") return (int)dinfitem.qcqo_reformulate_worst_cholesky_column_scaling; else if(v == "primalRepairPenaltyObj") return (int)dinfitem.primal_repair_penalty_obj; else if(v == "remoteTime") return (int)dinfitem.remote_time;
 	      else return -1;
 }
 /// <summary>
@@ -104,9 +104,9 @@ private static int String_to_solformat_value(string v)
 /// </summary>
 private static int String_to_dataformat_value(string v)
 {
-  if(v == "extension") return 0; else if(v == "mps") return 1; else if(v == "lp") return 2; else if(v == "op") return 3;
-	      else if(v == "freeMps") return 4; else if(v == "task") return 5; else if(v == "ptf") return 6; else if(v == "cb") return 7;
-	      else if(v == "jsonTask") return 8; else return -1;
+  if(v == "extension") return (int)dataformat.extension; else if(v == "mps") return (int)dataformat.mps; else if(v == "lp") return (int)dataformat.lp; else if(v == "op") return (int)dataformat.op;
+	      else if(v == "freeMps") return (int)dataformat.free_mps; else if(v == "task") return (int)dataformat.task; else if(v == "ptf") return (int)dataformat.ptf; else if(v == "cb") return (int)dataformat.cb;
+	      else if(v == "jsonTask") return (int)dataformat.json_task; else return -1;
 }
 /// <summary>
 /// Only "sparse" is known and gives 0. Every other name gives -1.

@@ -21,15 +21,15 @@ namespace evnerel.fusion
     /// </summary>
     static private int String_to_prosta_value(String v)
     {
-        if (v == "unknown") return 0;
-        if (v == "primAndDualFeas") return 1;
-        if (v == "primFeas") return 2;
-        if (v == "dualFeas") return 3;
-        if (v == "primInfeas") return 4;
-        if (v == "dualInfeas") return 5;
-        if (v == "primAndDualInfeas") return 6;
-        if (v == "illPosed") return 7;
-        if (v == "primInfeasOrUnbounded") return 8;
+        if (v == "unknown") return (int)prosta.unknown;
+        if (v == "primAndDualFeas") return (int)prosta.prim_and_dual_feas;
+        if (v == "primFeas") return (int)prosta.prim_feas;
+        if (v == "dualFeas") return (int)prosta.dual_feas;
+        if (v == "primInfeas") return (int)prosta.prim_infeas;
+        if (v == "dualInfeas") return (int)prosta.dual_infeas;
+        if (v == "primAndDualInfeas") return (int)prosta.prim_and_dual_infeas;
+        if (v == "illPosed") return (int)prosta.ill_posed;
+        if (v == "primInfeasOrUnbounded") return (int)prosta.prim_infeas_or_unbounded;
         return -1;
     }
 
@@ -66,20 +66,20 @@ namespace evnerel.fusion
     /// </summary>
     static private int String_to_presolvemode_value(String v)
     {
-        if (v == "off") return 0;
-        if (v == "on") return 1;
-        if (v == "free") return 2;
+        if (v == "off") return presolvemode.off;
+        if (v == "on") return presolvemode.on;
+        if (v == "free") return presolvemode.free;
         return -1;
     }
 
     static private int String_to_orderingtype_value(String v)
     {
-        if (v == "free") return 0;
-        if (v == "appminloc") return 1;
-        if (v == "experimental") return 2;
-        if (v == "tryGraphpar") return 3;
-        if (v == "forceGraphpar") return 4;
-        if (v == "none") return 5;
+        if (v == "free") return orderingtype.free;
+        if (v == "appminloc") return orderingtype.appminloc;
+        if (v == "experimental") return orderingtype.experimental;
+        if (v == "tryGraphpar") return orderingtype.try_graphpar;
+        if (v == "forceGraphpar") return orderingtype.force_graphpar;
+        if (v == "none") return orderingtype.none;
         return -1;
     }
 
@@ -91,13 +91,13 @@ namespace evnerel.fusion
     {
         // Codes here do not follow the order of the tests: "conic" maps to 0 and "primalSimplex"
         // to 6, so each name's value must be kept as written rather than renumbered by position.
-        if (v == "free") return 2;
-        if (v == "intpnt") return 4;
-        if (v == "conic") return 0;
-        if (v == "primalSimplex") return 6;
-        if (v == "dualSimplex") return 1;
-        if (v == "freeSimplex") return 3;
-        if (v == "mixedInt") return 5;
+        if (v == "free") return optimizertype.free;
+        if (v == "intpnt") return optimizertype.intpnt;
+        if (v == "conic") return optimizertype.conic;
+        if (v == "primalSimplex") return optimizertype.primal_simplex;
+        if (v == "dualSimplex") return optimizertype.dual_simplex;
+        if (v == "freeSimplex") return optimizertype.free_simplex;
+        if (v == "mixedInt") return optimizertype.mixed_int;
         return -1;
     }
 
@@ -106,68 +106,68 @@ namespace evnerel.fusion
     /// </summary>
     static private int String_to_onoffkey_value(String v)
     {
-        if (v == "on") return 1;
-        if (v == "off") return 0;
+        if (v == "on") return onoffkey.on;
+        if (v == "off") return onoffkey.off;
         return -1;
     }
 
     static private int String_to_objsense_value(String v)
     {
-        if (v == "minimize") return 0;
-        if (v == "maximize") return 1;
+        if (v == "minimize") return (int)objsense.minimize;
+        if (v == "maximize") return (int)objsense.maximize;
         return -1;
     }
 
     static private int String_to_mpsformat_value(String v)
     {
-        if (v == "strict") return 0;
-        if (v == "relaxed") return 1;
-        if (v == "free") return 2;
-        if (v == "cplex") return 3;
+        if (v == "strict") return mpsformat.strict;
+        if (v == "relaxed") return mpsformat.relaxed;
+        if (v == "free") return mpsformat.free;
+        if (v == "cplex") return mpsformat.cplex;
         return -1;
     }
 
     static private int String_to_mionodeseltype_value(String v)
     {
-        if (v == "free") return 0;
-        if (v == "first") return 1;
-        if (v == "best") return 2;
-        if (v == "pseudo") return 3;
+        if (v == "free") return mionodeseltype.free;
+        if (v == "first") return mionodeseltype.first;
+        if (v == "best") return mionodeseltype.best;
+        if (v == "pseudo") return mionodeseltype.pseudo;
         return -1;
     }
 
     static private int String_to_miomode_value(String v)
     {
-        if (v == "ignored") return 0;
-        if (v == "satisfied") return 1;
+        if (v == "ignored") return miomode.ignored;
+        if (v == "satisfied") return miomode.satisfied;
         return -1;
     }
 
     static private int String_to_miocontsoltype_value(String v)
     {
-        if (v == "none") return 0;
-        if (v == "root") return 1;
-        if (v == "itg") return 2;
-        if (v == "itgRel") return 3;
+        if (v == "none") return miocontsoltype.none;
+        if (v == "root") return miocontsoltype.root;
+        if (v == "itg") return miocontsoltype.itg;
+        if (v == "itgRel") return miocontsoltype.itg_rel;
         return -1;
     }
 
     static private int String_to_miodatapermmethod_value(String v)
     {
-        if (v == "none") return 0;
-        if (v == "cyclicShift") return 1;
-        if (v == "random") return 2;
+        if (v == "none") return miodatapermmethod.none;
+        if (v == "cyclicShift") return miodatapermmethod.cyclic_shift;
+        if (v == "random") return miodatapermmethod.random;
         return -1;
     }
 
     static private int String_to_miqcqoreformmethod_value(String v)
     {
-        if (v == "free") return 0;
-        if (v == "none") return 1;
-        if (v == "linearization") return 2;
-        if (v == "eigenValMethod") return 3;
-        if (v == "diagSdp") return 4;
-        if (v == "relaxSdp") return 5;
+        if (v == "free") return miqcqoreformmethod.free;
+        if (v == "none") return miqcqoreformmethod.none;
+        if (v == "linearization") return miqcqoreformmethod.linearization;
+        if (v == "eigenValMethod") return miqcqoreformmethod.eigen_val_method;
+        if (v == "diagSdp") return miqcqoreformmethod.diag_sdp;
+        if (v == "relaxSdp") return miqcqoreformmethod.relax_sdp;
         return -1;
     }
 
@@ -176,14 +176,14 @@ namespace evnerel.fusion
     /// </summary>
     static private int String_to_branchdir_value(String v)
     {
-        if (v == "free") return 0;
-        if (v== "up") return 1;
-        if (v == "down") return 2;
-        if (v == "near") return 3;
-        if (v == "far") return 4;
-        if (v == "rootLp") return 5;
-        if (v == "guided") return 6;
-        if (v == "pseudocost") return 7;
+        if (v == "free") return branchdir.free;
+        if (v== "up") return branchdir.up;
+        if (v == "down") return branchdir.down;
+        if (v == "near") return branchdir.near;
+        if (v == "far") return branchdir.far;
+        if (v == "rootLp") return branchdir.root_lp;
+        if (v == "guided") return branchdir.guided;
+        if (v == "pseudocost") return branchdir.pseudocost;
         return -1;
     }
     }
