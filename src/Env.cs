@@ -13,7 +13,7 @@ namespace evnerel
   public sealed class Env : IDisposable
   {
     /* the native environment object */
-    private IntPtr native_env = (IntPtr)0;
+    private IntPtr native_env = 0;
 
 
 
@@ -218,7 +218,7 @@ namespace evnerel
 
     unsafe public Env (String dbgfile, bool globalenv)
     {
-      native_env = (IntPtr)0;
+      native_env = 0;
       // With globalenv set no native environment is created here, and native_env stays zero.
       if (!globalenv)
       {

@@ -211,7 +211,7 @@ namespace evnerel
 
             public override string ToString()
             {
-                return new Utils.StringBuffer().A("ExprDotParam(").A(((Expression)P).ToString()).A(",").A(E.ToString()).A(")").ToString();
+                return new Utils.StringBuffer().A("ExprDotParam(").A(P.ToString()).A(",").A(E.ToString()).A(")").ToString();
             }
         }
     }

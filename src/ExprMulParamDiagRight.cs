@@ -404,7 +404,7 @@ namespace evnerel
 
             public override string ToString()
             {
-                return new Utils.StringBuffer().A("ExprMulParamDiagRight(").A(E.ToString()).A(",").A(((Expression)P).ToString()).A(")").ToString();
+                return new Utils.StringBuffer().A("ExprMulParamDiagRight(").A(E.ToString()).A(",").A(P.ToString()).A(")").ToString();
             }
         }
     }

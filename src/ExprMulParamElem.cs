@@ -246,7 +246,7 @@ namespace evnerel
 
             public override string ToString()
             {
-                return new Utils.StringBuffer().A("ExprMulParamElem(").A(((Expression)P).ToString()).A(",").A(E.ToString()).A(")").ToString();
+                return new Utils.StringBuffer().A("ExprMulParamElem(").A(P.ToString()).A(",").A(E.ToString()).A(")").ToString();
             }
         }
     }

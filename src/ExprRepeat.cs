@@ -50,7 +50,7 @@ public sealed class ExprPermuteDims : BaseExpression
     this.Expr = expr;
 
     // A copy is kept so later changes to the caller's array do not alter this expression.
-    this.Dperm = (int[])Utils.Tools.Arraycopy(perm);
+    this.Dperm = Utils.Tools.Arraycopy(perm);
   }
 
  public override void Eval(WorkStack rs,WorkStack ws,WorkStack xs)
@@ -164,7 +164,7 @@ public sealed class ExprPermuteDims : BaseExpression
             // The sparse index is taken from the sorted element, while the pointer slot i follows
             // output order.
             i64TN[sp_baseT+i] = idr[(int)inznz];
-            i32TN[ptr_baseT+i+1] = (int)(newnnz);
+            i32TN[ptr_baseT+i+1] = (newnnz);
           }
         }
       }
@@ -351,8 +351,8 @@ public sealed class ExprTranspose : BaseExpression
               ++newnnz;
             }
 
-            long ei = (long)i64T[sp_base+elem]/n;
-            long ej = (long)i64T[sp_base+elem]%n;
+            long ei = i64T[sp_base+elem]/n;
+            long ej = i64T[sp_base+elem]%n;
 
             i32TN[ptr_baseT+i+1] = newnnz;
             // An element at (ei,ej) of an m x n operand moves to ej*m+ei. Example: m=2, n=3, input
@@ -398,7 +398,7 @@ public sealed class ExprTranspose : BaseExpression
 
             ++newnnz;
           }
-          i32TN[ptr_baseT+(int)(j*m+i+1)] = newnnz;
+          i32TN[ptr_baseT+(j*m+i+1)] = newnnz;
         }
       }
     }
@@ -616,7 +616,7 @@ public sealed class ExprRepeat : BaseExpression
               }
             }
             ++jj;
-            i32TN[ptr_baseN+(int)jj] = nnzc;  
+            i32TN[ptr_baseN+jj] = nnzc;  
 
             ++ip;
           }

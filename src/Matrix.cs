@@ -432,7 +432,7 @@ public abstract class Matrix {
     int[] subj_c = (subj != null) ? subj : new int[0];
     int[] subi_c = (subi != null) ? subi : new int[0];
 
-    long anz = (long) subi_c.Length;
+    long anz = subi_c.Length;
     if (subj_c.Length != anz || val_c.Length != anz)
       throw new SparseFormatError(
         "Arrays defining sparse data have different lengths");

@@ -11,7 +11,7 @@ namespace evnerel
   public sealed class Task : IDisposable
   {
     /* the native task object */
-    private IntPtr native_task = (IntPtr)0;
+    private IntPtr native_task = 0;
     /// <summary>
     /// Kept so that the environment the task was made in stays alive as long as the task.
     /// </summary>

@@ -39,7 +39,7 @@ namespace evnerel.fusion
         Debug.O().P("### ").P(ToString()).P(" ###").Lf()
           .P("  nelem     = ").P(nelem).Lf()
           .P("  nnz       = ").P(nnz).Lf()
-          .P("  hassp     = ").P(hassp).P(" / ").P((int)i[rs.Pi32 - wd - 4]).Lf()
+          .P("  hassp     = ").P(hassp).P(" / ").P(i[rs.Pi32 - wd - 4]).Lf()
           .P("  shape     = ").P(SubArray(i, asp, asp + wd)).Lf()
           .P("  ptr       = ").P(SubArray(i, ptr, ptr + nelem + 1)).Lf()
           ;

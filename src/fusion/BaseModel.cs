@@ -20,7 +20,7 @@ namespace evnerel.fusion
                 if (_global_env == null)
                 {
                     // A null license string and true are passed to the Env constructor.
-                    _global_env = new Env((string)null, true);
+                    _global_env = new Env(null, true);
                 }
                 ++env_counter;
                 return _global_env;
@@ -1385,7 +1385,7 @@ namespace evnerel.fusion
             long[] afeidxl = new long[nzmtot];
             // Expands the row index idxs[i] once for each entry between ptr[i] and ptr[i+1], so
             // that there is one row index per term in barsubj.
-            for (int i = 0, z=0; i < idxs.Length; ++i) for (int j = ptr[i]; j < ptr[i+1]; ++j,++z) afeidxl[z] = (long)idxs[i];
+            for (int i = 0, z=0; i < idxs.Length; ++i) for (int j = ptr[i]; j < ptr[i+1]; ++j,++z) afeidxl[z] = idxs[i];
             long[] mi = new long[nzmtot];
             for (int i = 0; i < nzmtot; ++i) mi[i] = 1;
             long[] mj = new long[nzmtot];
@@ -1467,7 +1467,7 @@ namespace evnerel.fusion
         }
         protected internal long Task_append_domain_svec_psd(int conesize)
         {
-            return task.appendsvecpsdconedomain((long)conesize);
+            return task.appendsvecpsdconedomain(conesize);
         }
 
         /// <summary>

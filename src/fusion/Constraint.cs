@@ -196,7 +196,7 @@ namespace evnerel.fusion
         }
         // Sorts positions by variable index, so duplicates become adjacent and are counted once;
         // for example, indexes 5,2,5 give 2,5.
-        CommonTools.ArgQsort(sortidx, numericvarIdxs, null, 0L, (long) n);
+        CommonTools.ArgQsort(sortidx, numericvarIdxs, null, 0L, n);
         int updatelen = 1;
         for (int i = 1; i < n; ++i)
         {

@@ -181,7 +181,7 @@ namespace evnerel.fusion
                     aub = ub.GetDataAsArray();
 
                 // A null sparsity pattern means every element of the shape is stored densely.
-                return new RangeDomain(false, alb, aub, new int[] { lb.Dimi, lb.Dimj }, (int[,])null, 1);
+                return new RangeDomain(false, alb, aub, new int[] { lb.Dimi, lb.Dimj }, null, 1);
             }
         }
         /// <summary>
@@ -209,7 +209,7 @@ namespace evnerel.fusion
                     ++k;
                 }
 
-            return new RangeDomain(false, alb, aub, new int[] { dimi, dimj }, (int[,])null, 1);
+            return new RangeDomain(false, alb, aub, new int[] { dimi, dimj }, null, 1);
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace evnerel.fusion
                 return new LinearDomain(k, false, mx_values, new int[] { mx.Dimi, mx.Dimj }, subs, 1);
             }
             else
-                return new LinearDomain(k, false, mx.GetDataAsArray(), new int[] { mx.Dimi, mx.Dimj }, (int[,])null, 1);
+                return new LinearDomain(k, false, mx.GetDataAsArray(), new int[] { mx.Dimi, mx.Dimj }, null, 1);
         }
 
         /// <summary>

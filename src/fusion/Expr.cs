@@ -3609,7 +3609,7 @@ namespace evnerel.fusion
 
             int nrows = ptrb.Length - 1;
 
-            long nnz = ptrb[(int)(ptrb.Length - 1)];
+            long nnz = ptrb[ptrb.Length - 1];
 
             int maxdim = shape.Length;
             long nidxs = 1;

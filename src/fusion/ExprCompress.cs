@@ -467,7 +467,7 @@ namespace evnerel.fusion
                   // Appends a SUM whose constant is the group size. The counting pass
                   // reserved space for it.
                   rs_i32[rs_code_base + atom] = (int)ExprOpCode.SUM;
-                  rs_f64[rs_cconst_base + atom] = (double)(idx_next - idx_begin);
+                  rs_f64[rs_cconst_base + atom] = (idx_next - idx_begin);
                   atom++;
                 }
 

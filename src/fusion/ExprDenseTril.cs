@@ -217,7 +217,7 @@ namespace evnerel.fusion
                             {
                                 for (int i4 = 0; i4 < dims[4]; ++i4)
                                 {
-                                    rI64[rSpBase + count] = (long) (i0 * strides[0] + i1 * strides[1] + i2 * strides[2] + i3 * strides[3] + i4 * strides[4]);
+                                    rI64[rSpBase + count] = (i0 * strides[0] + i1 * strides[1] + i2 * strides[2] + i3 * strides[3] + i4 * strides[4]);
                                     ++count;
                                 }
                             }
@@ -241,7 +241,7 @@ namespace evnerel.fusion
                             {
                                 for (int i4 = 0; i4 < dims[4]; ++i4)
                                 {
-                                    rI64[rSpBase + count] = (long) (i0 * strides[0] + i1 * strides[1] + i2 * strides[2] + i3 * strides[3] + i4 * strides[4]);
+                                    rI64[rSpBase + count] = (i0 * strides[0] + i1 * strides[1] + i2 * strides[2] + i3 * strides[3] + i4 * strides[4]);
                                     ++count;
                                 }
                             }

@@ -44,7 +44,7 @@ namespace evnerel.fusion
       }
       public override string ToString()
       {
-        return (new StringBuffer()).A("Expr(").A(((Expression)X).ToString()).A(")").ToString();
+        return (new StringBuffer()).A("Expr(").A(X.ToString()).A(")").ToString();
       }
     }
 }

@@ -57,7 +57,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
     int sdim1 = P.GetDim(0);
     int sdim2 = P.GetDim(1);
     int Adim1 = _ws_i32[_ws_Shape_base];
-    int Adim2 = _ws_i32[(int)_ws_Shape_base+1];
+    int Adim2 = _ws_i32[_ws_Shape_base+1];
 
     int P_indexes_p = xs.Alloci32(P.GetNumNonzero());
     var P_indexes = xs.I32;
@@ -71,17 +71,17 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
       var rfch_ptr_p = xs.Alloci32(_ws_nelem);
       var rptr_p = xs.Alloci32(Adim2+1);
       var  _xs_i32  = xs.I32;
-      for (int i=0;i<=Adim2;++i) _xs_i32[(int)rptr_p+i] = 0;
+      for (int i=0;i<=Adim2;++i) _xs_i32[rptr_p+i] = 0;
       // A counting sort on column (flat index mod Adim2) builds rfch_ptr_p, which lists element
       // positions grouped by column. Within a column they keep their stored order, so rows
       // increase if E's sparsity is sorted.
       for (int i=0;i<_ws_nelem;++i) _xs_i32[(int)(rptr_p + _ws_i64[_ws_Sp_base+i] % Adim2 + 1)]++;
-      for (int i=0;i<Adim2;++i)     _xs_i32[(int)rptr_p+i+1]+=_xs_i32[(int)rptr_p+i];
+      for (int i=0;i<Adim2;++i)     _xs_i32[rptr_p+i+1]+=_xs_i32[rptr_p+i];
       for (int i=0;i<_ws_nelem;++i)
       {
-        long j = _ws_i64[(int)_ws_Sp_base+i] % Adim2;
-        _xs_i32[(int)rfch_ptr_p+_xs_i32[(int)rptr_p+(int)j]] = i;
-        _xs_i32[(int)rptr_p+(int)j]++;
+        long j = _ws_i64[_ws_Sp_base+i] % Adim2;
+        _xs_i32[rfch_ptr_p+_xs_i32[rptr_p+(int)j]] = i;
+        _xs_i32[rptr_p+(int)j]++;
       }
 
       int Rnelems = 0;
@@ -104,7 +104,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
         }
         else if (i_pos < p_pos)
         {
-          while (i_e < _ws_nelem && (_ws_i64[(int)_ws_Sp_base+(int)_xs_i32[(int)rfch_ptr_p+i_e]] % Adim2 == i_pos))
+          while (i_e < _ws_nelem && (_ws_i64[_ws_Sp_base+_xs_i32[rfch_ptr_p+i_e]] % Adim2 == i_pos))
             i_e+=1;
         }
         else
@@ -114,7 +114,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
           int p0 = p;
           while (p < P_nnz && P_sp[P_sp_p+p] < (p_pos+1)*sdim2)
             p+=1;
-          while (i_e < _ws_nelem && (_ws_i64[(int)_ws_Sp_base+(int)_xs_i32[(int)rfch_ptr_p+i_e]] % Adim2 == p_pos))
+          while (i_e < _ws_nelem && (_ws_i64[_ws_Sp_base+_xs_i32[rfch_ptr_p+i_e]] % Adim2 == p_pos))
             i_e+=1;
 
           bool foundnz = false;
@@ -125,8 +125,8 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
           while (pp < p && ip < i_e)
           {
             long Pj = P_sp[P_sp_p+pp]%sdim2;
-            long ii = _xs_i32[(int)rfch_ptr_p+ip];
-            long Aj = _ws_i64[(int)_ws_Sp_base+ii]/Adim2;
+            long ii = _xs_i32[rfch_ptr_p+ip];
+            long Aj = _ws_i64[_ws_Sp_base+ii]/Adim2;
 
             if (Pj < Aj) // skip
               pp += 1;
@@ -134,12 +134,12 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
               ip += 1;
             else // equal
             {
-              int aptrb   = _ws_i32[(int)_ws_Ptr_base+(int)ii];
-              int aptre   = _ws_i32[(int)_ws_Ptr_base+(int)ii+1];
+              int aptrb   = _ws_i32[_ws_Ptr_base+(int)ii];
+              int aptre   = _ws_i32[_ws_Ptr_base+(int)ii+1];
               Rnnzs      += (aptre-aptrb);
               foundnz     = true;
               Rcodelen   += (_ws_ncodeatom>0 ?
-                (_ws_i32[(int)_ws_Codeptr_base+aptre]-_ws_i32[(int)_ws_Codeptr_base+aptrb]) + 4*(aptre-aptrb) :
+                (_ws_i32[_ws_Codeptr_base+aptre]-_ws_i32[_ws_Codeptr_base+aptrb]) + 4*(aptre-aptrb) :
                 3*(aptre-aptrb));
               pp+=1;
               ip+=1;
@@ -173,12 +173,12 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
 
       if (Rnelems > 0)
       {
-        _rs_i32[(int)_rs_Ptr_base] = 0;
+        _rs_i32[_rs_Ptr_base] = 0;
 
         if (Rnnzs > 0)
-          _rs_i32[(int)_rs_Codeptr_base] = 0;
+          _rs_i32[_rs_Codeptr_base] = 0;
 
-        _rs_i32[(int)_rs_Shape_base] = sdim1;
+        _rs_i32[_rs_Shape_base] = sdim1;
 
         int  Rnnz    = 0;
         int  Rnelem  = 0;
@@ -191,7 +191,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
         while (P_i < P_nnz && i_i < _ws_nelem)
         {
           long p_pos = P_sp[P_sp_p+P_i]/sdim2;
-          long i_pos = _ws_i64[(int)_ws_Sp_base+(int)_xs_i32[(int)rfch_ptr_p+i_i]] % Adim2;
+          long i_pos = _ws_i64[_ws_Sp_base+_xs_i32[rfch_ptr_p+i_i]] % Adim2;
 
           if (p_pos < i_pos) // skip
           {
@@ -200,7 +200,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
           }
           else if (i_pos < p_pos)
           {
-            while (i_i < _ws_nelem && (_ws_i64[(int)_ws_Sp_base+(int)_xs_i32[(int)rfch_ptr_p+i_i]] % Adim2 == i_pos))
+            while (i_i < _ws_nelem && (_ws_i64[_ws_Sp_base+_xs_i32[rfch_ptr_p+i_i]] % Adim2 == i_pos))
               i_i+=1;
           }
           else
@@ -209,7 +209,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
             int  p0     = P_i;
             while (P_i < P_nnz && P_sp[P_sp_p+P_i] < (p_pos+1)*sdim2)
               P_i+=1;
-            while (i_i < _ws_nelem && (_ws_i64[(int)_ws_Sp_base+(int)_xs_i32[(int)rfch_ptr_p+i_i]] % Adim2 == p_pos))
+            while (i_i < _ws_nelem && (_ws_i64[_ws_Sp_base+_xs_i32[rfch_ptr_p+i_i]] % Adim2 == p_pos))
               i_i+=1;
 
             int  pp = p0;
@@ -219,8 +219,8 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
             while (pp < P_i && ip < i_i)
             {
               long Pj = P_sp[P_sp_p+pp] % sdim2;
-              int  ii = _xs_i32[(int)rfch_ptr_p+ip];
-              long Aj = _ws_i64[(int)_ws_Sp_base+ii] / Adim2;
+              int  ii = _xs_i32[rfch_ptr_p+ip];
+              long Aj = _ws_i64[_ws_Sp_base+ii] / Adim2;
 
               if (Pj < Aj) { //skip
                 pp+=1;
@@ -230,40 +230,40 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
               }
               else {
 
-                int jb = _ws_i32[(int)_ws_Ptr_base+ii];
-                int je = _ws_i32[(int)_ws_Ptr_base+ii+1];
+                int jb = _ws_i32[_ws_Ptr_base+ii];
+                int je = _ws_i32[_ws_Ptr_base+ii+1];
 
                 for (int j=jb;j<je;++j) {
-                  _rs_f64[(int)_rs_Cof_base+(int)Rnnz]       = 0.0;
-                  _rs_i64[(int)_rs_Nidxs_base+(int)Rnnz]     = _ws_i64[(int)_ws_Nidxs_base+j];
+                  _rs_f64[_rs_Cof_base+Rnnz]       = 0.0;
+                  _rs_i64[_rs_Nidxs_base+Rnnz]     = _ws_i64[_ws_Nidxs_base+j];
 
-                  _rs_i32[(int)_rs_Code_base+(int)Rcode]      = ExprCode.CONST;
-                  _rs_f64[(int)_rs_Cconst_base+(int)Rcode]  = _ws_f64[(int)_ws_Cof_base+j];
+                  _rs_i32[_rs_Code_base+Rcode]      = ExprCode.CONST;
+                  _rs_f64[_rs_Cconst_base+Rcode]  = _ws_f64[_ws_Cof_base+j];
                   Rcode+=1;
 
                   if (_ws_ncodeatom > 0) {
-                    for (int k=_ws_i32[(int)_ws_Codeptr_base+j],klim=_ws_i32[(int)_ws_Codeptr_base+j+1] ; k < klim; ++k)
+                    for (int k=_ws_i32[_ws_Codeptr_base+j],klim=_ws_i32[_ws_Codeptr_base+j+1] ; k < klim; ++k)
                     {
-                      _rs_i32[(int)_rs_Code_base+(int)Rcode] = _ws_i32[(int)_ws_Code_base+k];
-                      _rs_f64[(int)_rs_Cconst_base+(int)Rcode] = _ws_f64[(int)_ws_Cconst_base+k];
+                      _rs_i32[_rs_Code_base+Rcode] = _ws_i32[_ws_Code_base+k];
+                      _rs_f64[_rs_Cconst_base+Rcode] = _ws_f64[_ws_Cconst_base+k];
                       Rcode+=1;
                     }
 
-                    _rs_i32[(int)_rs_Code_base+(int)Rcode] = (int)ExprOpCode.ADD;
+                    _rs_i32[_rs_Code_base+Rcode] = (int)ExprOpCode.ADD;
                     Rcode+=1;
                   }
                   else {}
 
-                  _rs_i32[(int)_rs_Code_base+(int)Rcode] = (int)ExprOpCode.PARAMREF;
+                  _rs_i32[_rs_Code_base+Rcode] = (int)ExprOpCode.PARAMREF;
                   // Element pp of P's index list pairs with P's nonzero pp; _xs_i32 is the same
                   // array as P_indexes.
-                  _rs_f64[(int)_rs_Cconst_base+(int)Rcode] = _xs_i32[P_indexes_p + pp];
+                  _rs_f64[_rs_Cconst_base+Rcode] = _xs_i32[P_indexes_p + pp];
                   Rcode+=1;
 
-                  _rs_i32[(int)_rs_Code_base+(int)Rcode] = ExprCode.MUL;
+                  _rs_i32[_rs_Code_base+Rcode] = ExprCode.MUL;
                   Rcode+=1;
 
-                  _rs_i32[(int)_rs_Codeptr_base+Rnnz+1] = Rcode;
+                  _rs_i32[_rs_Codeptr_base+Rnnz+1] = Rcode;
                   Rnnz+=1;
                 }
                 pp+=1;
@@ -274,7 +274,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
 
             if (nzfound > 0) {
               _rs_i64[(int)Rsp_p + Rnelem]     = p_pos;
-              _rs_i32[(int)_rs_Ptr_base+Rnelem+1] = Rnnz;
+              _rs_i32[_rs_Ptr_base+Rnelem+1] = Rnnz;
               Rnelem+=1;
             }
             else {}
@@ -337,10 +337,10 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
       var  _rs_Code_base  = rs.Code_base;
       var  _rs_Cconst_base  = rs.Cconst_base;
 
-      _rs_i32[(int)_rs_Ptr_base] = 0;
+      _rs_i32[_rs_Ptr_base] = 0;
       if (Rcodelen > 0)
-        _rs_i32[(int)_rs_Codeptr_base] = 0;
-      _rs_i32[(int)_rs_Shape_base] = sdim1;
+        _rs_i32[_rs_Codeptr_base] = 0;
+      _rs_i32[_rs_Shape_base] = sdim1;
 
       int  Rnnz    = 0;
       int  Rnelem  = 0;
@@ -360,35 +360,35 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
 
           for (int j = _ws_i32[(int)(_ws_Ptr_base+xidx)], jlim = _ws_i32[(int)(_ws_Ptr_base+xidx+1)]; j < jlim; ++j)
           {
-            _rs_i64[(int)_rs_Nidxs_base+(int)Rnnz] = _ws_i64[(int)_ws_Nidxs_base+j];
-            _rs_f64[(int)_rs_Cof_base+(int)Rnnz]   = 0.0;
+            _rs_i64[_rs_Nidxs_base+Rnnz] = _ws_i64[_ws_Nidxs_base+j];
+            _rs_f64[_rs_Cof_base+Rnnz]   = 0.0;
 
-            _rs_i32[(int)_rs_Code_base+(int)Rcode] = ExprCode.CONST;
-            _rs_f64[(int)_rs_Cconst_base+(int)Rcode] = _ws_f64[(int)_ws_Cof_base+j];
+            _rs_i32[_rs_Code_base+Rcode] = ExprCode.CONST;
+            _rs_f64[_rs_Cconst_base+Rcode] = _ws_f64[_ws_Cof_base+j];
             Rcode+=1;
 
             if (_ws_ncodeatom > 0)
             {
-              for (int k=_ws_i32[(int)_ws_Codeptr_base+j],klim=_ws_i32[(int)_ws_Codeptr_base+j+1] ; k < klim; ++k)
+              for (int k=_ws_i32[_ws_Codeptr_base+j],klim=_ws_i32[_ws_Codeptr_base+j+1] ; k < klim; ++k)
               {
-                _rs_i32[(int)_rs_Code_base+(int)Rcode] = _ws_i32[(int)_ws_Code_base+k];
-                _rs_f64[(int)_rs_Cconst_base+(int)Rcode] = _ws_f64[(int)_ws_Cconst_base+k];
+                _rs_i32[_rs_Code_base+Rcode] = _ws_i32[_ws_Code_base+k];
+                _rs_f64[_rs_Cconst_base+Rcode] = _ws_f64[_ws_Cconst_base+k];
                 Rcode+=1;
               }
-              _rs_i32[(int)_rs_Code_base+(int)Rcode] = (int)ExprOpCode.ADD;
+              _rs_i32[_rs_Code_base+Rcode] = (int)ExprOpCode.ADD;
               Rcode+=1;
 
             }
             else {}
 
-            _rs_i32[(int)_rs_Code_base+(int)Rcode] = (int)ExprOpCode.PARAMREF;
-            _rs_f64[(int)_rs_Cconst_base+(int)Rcode] = _xs_i32[P_indexes_p + p_pos];
+            _rs_i32[_rs_Code_base+Rcode] = (int)ExprOpCode.PARAMREF;
+            _rs_f64[_rs_Cconst_base+Rcode] = _xs_i32[P_indexes_p + p_pos];
             Rcode+=1;
 
-            _rs_i32[(int)_rs_Code_base+(int)Rcode] = ExprCode.MUL;
+            _rs_i32[_rs_Code_base+Rcode] = ExprCode.MUL;
             Rcode+=1;
 
-            _rs_i32[(int)_rs_Codeptr_base+(int)Rnnz+1] = Rcode;
+            _rs_i32[_rs_Codeptr_base+Rnnz+1] = Rcode;
             Rnnz+=1;
           }
           nzfound += 1;
@@ -397,7 +397,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
         if (nzfound > 0)
         {
           _rs_i64[(int)Rsp_p + Rnelem] = Pi;
-          _rs_i32[(int)_rs_Ptr_base+(int)Rnelem+1] = Rnnz;
+          _rs_i32[_rs_Ptr_base+Rnelem+1] = Rnnz;
           Rnelem+=1;
         }
         else {}
@@ -413,7 +413,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
 
   public override String ToString()
   {
-    { var _tmp = (new evnerel.fusion.Utils.StringBuffer().A("ExprMulParamDiagLeft(")).A(((Expression)P).ToString()); _tmp = (_tmp).A(",").A(((Expression)E).ToString()); _tmp = (_tmp).A(")"); return (_tmp).ToString(); };
+    { var _tmp = (new evnerel.fusion.Utils.StringBuffer().A("ExprMulParamDiagLeft(")).A(P.ToString()); _tmp = (_tmp).A(",").A(E.ToString()); _tmp = (_tmp).A(")"); return (_tmp).ToString(); };
   }
 }
 

@@ -136,7 +136,7 @@ namespace evnerel.fusion
 
     public override string ToString()
     {
-      return new StringBuffer().A("ExprMulParamLeft(").A(((Expression)P).ToString()).A(",").A(E.ToString()).A(")").ToString();
+      return new StringBuffer().A("ExprMulParamLeft(").A(P.ToString()).A(",").A(E.ToString()).A(")").ToString();
     }
   }
 }

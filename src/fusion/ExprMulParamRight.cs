@@ -24,7 +24,7 @@ namespace evnerel.fusion
 
     public override string ToString()
     {
-      return new StringBuffer().A("ExprMulParamRight(").A(E.ToString()).A(",").A(((Expression)P).ToString()).A(")").ToString();
+      return new StringBuffer().A("ExprMulParamRight(").A(E.ToString()).A(",").A(P.ToString()).A(")").ToString();
     }
   }
 }

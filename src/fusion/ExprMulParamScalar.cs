@@ -74,52 +74,52 @@ public sealed class ExprMulParamScalar: BaseExpression
 
 
     // constant factor for all nonzeros
-    for (int i = 0; i < rs_nnz; ++i) _rs_f64[(int)_rs_Cof_base+i] = 0;
+    for (int i = 0; i < rs_nnz; ++i) _rs_f64[_rs_Cof_base+i] = 0;
 
     // result shape of the product is same as the shape of the right operand
-    for (int i = 0; i <= rs_nelem; ++i) _rs_i32[(int)_rs_Ptr_base+i] = _ws_i32[(int)_ws_Ptr_base+i];
-    for (int i = 0; i < rs_d; ++i)    _rs_i32[(int)_rs_Shape_base+i] = _ws_i32[(int)_ws_Shape_base+i];
+    for (int i = 0; i <= rs_nelem; ++i) _rs_i32[_rs_Ptr_base+i] = _ws_i32[_ws_Ptr_base+i];
+    for (int i = 0; i < rs_d; ++i)    _rs_i32[_rs_Shape_base+i] = _ws_i32[_ws_Shape_base+i];
 
-    for (int i = 0; i < rs_nnz; ++i)  _rs_i64[(int)_rs_Nidxs_base+i] = _ws_i64[(int)_ws_Nidxs_base+i];
+    for (int i = 0; i < rs_nnz; ++i)  _rs_i64[_rs_Nidxs_base+i] = _ws_i64[_ws_Nidxs_base+i];
 
     if (_rs_hassp)
-      for (int i = 0; i < rs_nelem; ++i)  _rs_i64[(int)_rs_Sp_base+i] = _ws_i64[(int)_ws_Sp_base+i];
+      for (int i = 0; i < rs_nelem; ++i)  _rs_i64[_rs_Sp_base+i] = _ws_i64[_ws_Sp_base+i];
 
     if (rs_codelen > 0)
-      _rs_i32[(int)_rs_Codeptr_base]=0;
+      _rs_i32[_rs_Codeptr_base]=0;
 
     int p_c2 = 0;
     int p_cp1 = 0;
     for (int i_=0;i_<_ws_nnz;++i_)
     {
-      _rs_i32[(int)_rs_Code_base+(int)p_c2] = ExprCode.CONST;
-      _rs_f64[(int)_rs_Cconst_base+(int)p_c2] = _ws_f64[(int)_ws_Cof_base+i_];
+      _rs_i32[_rs_Code_base+p_c2] = ExprCode.CONST;
+      _rs_f64[_rs_Cconst_base+p_c2] = _ws_f64[_ws_Cof_base+i_];
       p_c2 += 1;
 
       // E's code is copied and followed by ADD before the parameter push and multiply, the same
       // layout ExprMulParamScalarExpr uses.
       if (_ws_ncodeatom > 0)
       {
-        for (int k=_ws_i32[(int)_ws_Codeptr_base+i_],klim=_ws_i32[(int)_ws_Codeptr_base+i_+1];
+        for (int k=_ws_i32[_ws_Codeptr_base+i_],klim=_ws_i32[_ws_Codeptr_base+i_+1];
             k<klim ; ++k)
         {
-          _rs_i32[(int)_rs_Code_base+(int)p_c2] = _ws_i32[(int)_ws_Code_base+k];
-          _rs_f64[(int)_rs_Cconst_base+(int)p_c2] = _ws_f64[(int)_ws_Cconst_base+k];
+          _rs_i32[_rs_Code_base+p_c2] = _ws_i32[_ws_Code_base+k];
+          _rs_f64[_rs_Cconst_base+p_c2] = _ws_f64[_ws_Cconst_base+k];
           p_c2 += 1;
         }
-        _rs_i32[(int)_rs_Code_base+(int)p_c2] = (int)ExprOpCode.ADD;
+        _rs_i32[_rs_Code_base+p_c2] = (int)ExprOpCode.ADD;
         p_c2 += 1;
       }
       else {}
 
-      _rs_i32[(int)_rs_Code_base+(int)p_c2] = (int)ExprOpCode.PARAMREF;
-      _rs_f64[(int)_rs_Cconst_base+(int)p_c2] = idx;
+      _rs_i32[_rs_Code_base+p_c2] = (int)ExprOpCode.PARAMREF;
+      _rs_f64[_rs_Cconst_base+p_c2] = idx;
       p_c2 += 1;
 
-      _rs_i32[(int)_rs_Code_base+(int)p_c2] = ExprCode.MUL;
+      _rs_i32[_rs_Code_base+p_c2] = ExprCode.MUL;
       p_c2 += 1;
 
-      _rs_i32[(int)_rs_Codeptr_base + (int)p_cp1+1] = p_c2;
+      _rs_i32[_rs_Codeptr_base + p_cp1+1] = p_c2;
       p_cp1 += 1;
     }
     // Nothing was allocated on xs here; clearing it leaves the scratch stack empty for the caller.
@@ -128,7 +128,7 @@ public sealed class ExprMulParamScalar: BaseExpression
 
   public override String ToString()
   {
-    { var _tmp = (new evnerel.fusion.Utils.StringBuffer().A("ExprMulParamScalar(")).A(((Expression)P).ToString()); _tmp = (_tmp).A(",").A(((Expression)E).ToString()); _tmp = (_tmp).A(")"); return (_tmp).ToString(); };
+    { var _tmp = (new evnerel.fusion.Utils.StringBuffer().A("ExprMulParamScalar(")).A(P.ToString()); _tmp = (_tmp).A(",").A(E.ToString()); _tmp = (_tmp).A(")"); return (_tmp).ToString(); };
   }
 
 

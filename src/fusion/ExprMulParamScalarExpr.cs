@@ -167,7 +167,7 @@ public sealed class ExprMulParamScalarExpr: BaseExpression
   }
   public override String ToString()
   {
-    { var _tmp = (new evnerel.fusion.Utils.StringBuffer().A("ExprMulParamScalarExpr(")).A(((Expression)P).ToString()); _tmp = (_tmp).A(",").A(((Expression)E).ToString()); _tmp = (_tmp).A(")"); return (_tmp).ToString(); };
+    { var _tmp = (new evnerel.fusion.Utils.StringBuffer().A("ExprMulParamScalarExpr(")).A(P.ToString()); _tmp = (_tmp).A(",").A(E.ToString()); _tmp = (_tmp).A(")"); return (_tmp).ToString(); };
   }
 
 }

@@ -276,9 +276,9 @@ namespace evnerel.fusion {
                         // Splits each linear index into (row, column) of X; colidx holds the row
                         // and rowcnt the column, despite what the names suggest.
                         for (int i = 0; i < nvar_in; ++i)
-                            rsi[colidx + i] = (int)(rsl[inst_in + i] / (long)xshape[1]);
+                            rsi[colidx + i] = (int)(rsl[inst_in + i] / xshape[1]);
                         for (int i = 0; i < nvar_in; ++i)
-                            rsi[rowcnt + i] = (int)(rsl[inst_in + i] % (long)xshape[1]);
+                            rsi[rowcnt + i] = (int)(rsl[inst_in + i] % xshape[1]);
                         rsi[x_row_ptr + 0] = 0;
                         for (int i = 0; i < nvar_in; ++i)
                             ++rsi[x_row_ptr + rsi[colidx + i] + 1];
@@ -432,8 +432,8 @@ namespace evnerel.fusion {
                     for (int ii = 0, _b = nvar_in; ii < _b; ++ii) xsi[rowwptr + ii] = 0;
                 }
                 else {
-                    for (int ii = 0, _b = nvar_in; ii < _b; ++ii) xsi[colidx + ii] = (int)(xsl[inst_in + ii] / (long)n);
-                    for (int ii = 0, _b = nvar_in; ii < _b; ++ii) xsi[rowwptr + ii] = (int)(xsl[inst_in + ii] % (long)n);
+                    for (int ii = 0, _b = nvar_in; ii < _b; ++ii) xsi[colidx + ii] = (int)(xsl[inst_in + ii] / n);
+                    for (int ii = 0, _b = nvar_in; ii < _b; ++ii) xsi[rowwptr + ii] = (int)(xsl[inst_in + ii] % n);
                 }
                 // Buckets the X entries by their column into colidx2, so that each column p of X
                 // lists its entries in ascending row order for the merge against row i of M.

@@ -36,7 +36,7 @@ public sealed class ExprParameter: BaseExpression
 
   public override String ToString()
   {
-    { var _tmp = (new evnerel.fusion.Utils.StringBuffer().A("ExprParameter(")).A(((Expression)P).ToString()); _tmp = (_tmp).A(")"); return (_tmp).ToString(); };
+    { var _tmp = (new evnerel.fusion.Utils.StringBuffer().A("ExprParameter(")).A(P.ToString()); _tmp = (_tmp).A(")"); return (_tmp).ToString(); };
   }
 }
 

@@ -4,7 +4,7 @@ namespace evnerel.fusion {
 public sealed class ExprStack : BaseExpression {
   private int Dim;
   private Expression[] Exprs;
-  public ExprStack(Expression[] exprs,int dim) : base(Getshape(exprs,dim)) {Exprs = (Expression[])(new System.Collections.Generic.List<Expression>(exprs).ToArray()); Dim = dim;}
+  public ExprStack(Expression[] exprs,int dim) : base(Getshape(exprs,dim)) {Exprs = new System.Collections.Generic.List<Expression>(exprs).ToArray(); Dim = dim;}
   public override void  Eval(WorkStack rs,WorkStack ws,WorkStack xs) {
     int n = Exprs.Length;
     if (n == 1) {{
@@ -47,10 +47,10 @@ public sealed class ExprStack : BaseExpression {
             bool mismatch = false;
             { int _4 = 1; int _3 = n; for (; _4 < _3; ++_4) { mismatch = mismatch || (Dim != _4 && numd[_4] != nd);
             if (!mismatch) {{
-                        { int _6 = 0; int _5 = Dim; for (; _6 < _5; ++_6) { mismatch = mismatch || I32[((int)(shapebase + _6))] != I32[((int)(shpbase[_4] + _6))]; } }
+                        { int _6 = 0; int _5 = Dim; for (; _6 < _5; ++_6) { mismatch = mismatch || I32[shapebase + _6] != I32[shpbase[_4] + _6]; } }
                       }}
             if (!mismatch) {{
-                        { int _8 = Dim + 1; int _7 = nd; for (; _8 < _7; ++_8) { mismatch = mismatch || I32[((int)(shapebase + _8))] != I32[((int)(shpbase[_4] + _8))]; } }
+                        { int _8 = Dim + 1; int _7 = nd; for (; _8 < _7; ++_8) { mismatch = mismatch || I32[shapebase + _8] != I32[shpbase[_4] + _8]; } }
                       }}
             // The dense fast path applies only when no operand carries a sparsity pattern.
             samesizes = samesizes && hassp[_4] == 0; } }
@@ -59,7 +59,7 @@ public sealed class ExprStack : BaseExpression {
                           }}
             int sz = 0;
             if (Dim < nd) {{
-                        { int _10 = 0; int _9 = n; for (; _10 < _9; ++_10) { sz += I32[((int)(shpbase[_10] + Dim))]; } }
+                        { int _10 = 0; int _9 = n; for (; _10 < _9; ++_10) { sz += I32[shpbase[_10] + Dim]; } }
                       }} else {{
                         sz = n;
                       }}
@@ -80,11 +80,11 @@ public sealed class ExprStack : BaseExpression {
                                 { int _18 = 0; int _17 = n; for (; _18 < _17; ++_18) { codelength += (ncode[_18] > 0 ? ncode[_18] : numnz[_18]); } }
                               }}
             int slicesize = 1;
-            { int _20 = 0; int _19 = Dim; for (; _20 < _19; ++_20) { slicesize *= I32[((int)(shapebase + _20))]; } }
+            { int _20 = 0; int _19 = Dim; for (; _20 < _19; ++_20) { slicesize *= I32[shapebase + _20]; } }
             bool insert = Dim < nd;
             // Extent of each operand along Dim, or 1 each when stacking on a new axis. For
             // example, extents [2,3,1] give concatoffs [0,2,5] and totalconcatsize 6.
-            int[] concatdim = (insert ? System.Linq.Enumerable.Range(0, n).Select(_1 => I32[((int)(shpbase[_1] + Dim))]).ToArray() : System.Linq.Enumerable.Range(0, n).Select(_1 => 1).ToArray());
+            int[] concatdim = (insert ? System.Linq.Enumerable.Range(0, n).Select(_1 => I32[shpbase[_1] + Dim]).ToArray() : System.Linq.Enumerable.Range(0, n).Select(_1 => 1).ToArray());
             int[] concatoffs = new int[n];
             { concatoffs[0] = 0;
             { int _22 = 1; int _21 = n; for (; _22 < _21; ++_22) { concatoffs[_22] = concatoffs[_22 - 1] + concatdim[_22 - 1]; } } }
@@ -93,7 +93,7 @@ public sealed class ExprStack : BaseExpression {
             // Product of the extents after Dim. Together with slicesize (the product before Dim)
             // it splits a linear index into three parts.
             int sizeafterins = 1;
-            { int _26 = Dim + 1; int _25 = nd; for (; _26 < _25; ++_26) { sizeafterins *= I32[((int)(shapebase + _26))]; } }
+            { int _26 = Dim + 1; int _25 = nd; for (; _26 < _25; ++_26) { sizeafterins *= I32[shapebase + _26]; } }
             // All operands are dense, so the output can be written directly in row-major order:
             // outer slice, then operand, then that operand's rows along Dim. No sort is needed.
             if (samesizes) {{
@@ -110,14 +110,14 @@ public sealed class ExprStack : BaseExpression {
                             double[] F64_out = rs.F64;
                             int indxs = codelength > 0 ? xs.Alloci32(nelem + 1) : -9999;
                             int[] rI32 = xs.I32;
-                            { int _28 = 0; int _27 = nd; for (; _28 < _27; ++_28) { I32_out[((int)(shp_base_out + _28))] = I32[((int)(shapebase + _28))]; } }
-                            I32_out[((int)(shp_base_out + Dim))] = sz;
+                            { int _28 = 0; int _27 = nd; for (; _28 < _27; ++_28) { I32_out[shp_base_out + _28] = I32[shapebase + _28]; } }
+                            I32_out[shp_base_out + Dim] = sz;
                             int _cnt = 0;
                             int _codeptr = 0;
                             int _slicecnt = 0;
-                            I32_out[((int)(ptr_base_out + 0))] = 0;
+                            I32_out[ptr_base_out + 0] = 0;
                             if (longcodelist) {{
-                              I32_out[((int)(codeptr_base_out + 0))] = 0;
+                              I32_out[codeptr_base_out + 0] = 0;
                             }}
                             { int _29 = 0; int _30 = slicesize; for (; _29 < _30; ++_29) {
                         { int _32 = 0; int _31 = n; for (; _32 < _31; ++_32) {
@@ -127,29 +127,29 @@ public sealed class ExprStack : BaseExpression {
                             // concatdim, sizeafterins). For example, with concatdim 3 and
                             // sizeafterins 4, slice 1, row 2, column 0 gives 1*12+2*4+0 = 20.
                             int _ielin = (_29) * (concatdim[_32]) * (sizeafterins) + (_33) * (sizeafterins) + (_35);
-                            { int _38 = I32[((int)(ptrbase[_32] + _ielin))]; int _37 = I32[((int)(ptrbase[_32] + _ielin + 1))]; for (; _38 < _37; ++_38) {
-                            I64_out[((int)(nidxs_base_out + _cnt))] = I64[((int)(nidxbase[_32] + _38))];
-                            F64_out[((int)(cof_base_out + _cnt))] = F64[((int)(cofbase[_32] + _38))];
+                            { int _38 = I32[ptrbase[_32] + _ielin]; int _37 = I32[ptrbase[_32] + _ielin + 1]; for (; _38 < _37; ++_38) {
+                            I64_out[nidxs_base_out + _cnt] = I64[nidxbase[_32] + _38];
+                            F64_out[cof_base_out + _cnt] = F64[cofbase[_32] + _38];
                             if (ncode[_32] > 0) {{
-                              { int _40 = I32[((int)(cptrbase[_32] + _38))]; int _39 = I32[((int)(cptrbase[_32] + _38 + 1))]; for (; _40 < _39; ++_40) {
-                                I32_out[((int)(code_base_out + _codeptr))] = I32[((int)(codebase[_32] + _40))];
-                                F64_out[((int)(cconst_base_out + _codeptr))] = F64[((int)(cconstbase[_32] + _40))];
+                              { int _40 = I32[cptrbase[_32] + _38]; int _39 = I32[cptrbase[_32] + _38 + 1]; for (; _40 < _39; ++_40) {
+                                I32_out[code_base_out + _codeptr] = I32[codebase[_32] + _40];
+                                F64_out[cconst_base_out + _codeptr] = F64[cconstbase[_32] + _40];
                                 _codeptr++;
                               }}
-                              I32_out[((int)(codeptr_base_out + _cnt + 1))] = _codeptr;
+                              I32_out[codeptr_base_out + _cnt + 1] = _codeptr;
                             }} else if (longcodelist) {
                               // Placeholder atom for a nonzero from an operand without code; its
                               // constant is 0.0.
-                              I32_out[((int)(code_base_out + _codeptr))] = ExprCode.CONST;
-                              F64_out[((int)(cconst_base_out + _codeptr))] = 0.0;
+                              I32_out[code_base_out + _codeptr] = ExprCode.CONST;
+                              F64_out[cconst_base_out + _codeptr] = 0.0;
                               _codeptr++;
-                              I32_out[((int)(codeptr_base_out + _cnt + 1))] = _codeptr;
+                              I32_out[codeptr_base_out + _cnt + 1] = _codeptr;
                             }
                             _cnt++;
                           } }
                           // Each output element gets one ptr entry, so ptr has
                           // slicesize*totalconcatsize*sizeafterins + 1 entries.
-                          I32_out[((int)(ptr_base_out + _slicecnt + 1))] = _cnt;
+                          I32_out[ptr_base_out + _slicecnt + 1] = _cnt;
                           _slicecnt++;
                         } }
                       } }
@@ -159,9 +159,9 @@ public sealed class ExprStack : BaseExpression {
                             // Number of elements the dense result would have. For example, shape
                             // (2,·,5) stacked with extents summing to 7 gives 70.
                             int alloclength = 1;
-                            { int _42 = 0; int _41 = Dim; for (; _42 < _41; ++_42) { alloclength *= I32[((int)(shapebase + _42))]; } }
+                            { int _42 = 0; int _41 = Dim; for (; _42 < _41; ++_42) { alloclength *= I32[shapebase + _42]; } }
                             alloclength *= totalconcatsize;
-                            { int _42 = Dim + 1; int _41 = nd; for (; _42 < _41; ++_42) { alloclength *= I32[((int)(shapebase + _42))]; } }
+                            { int _42 = Dim + 1; int _41 = nd; for (; _42 < _41; ++_42) { alloclength *= I32[shapebase + _42]; } }
                             // Some positions are missing only when fewer elements exist than the
                             // dense size. In that case the result keeps a sparsity pattern.
                             // Otherwise sp_base_out is scratch space, taken here and released at
@@ -176,8 +176,8 @@ public sealed class ExprStack : BaseExpression {
                             int codeptr_base_out = rs.Codeptr_base;
                             int cconst_base_out = rs.Cconst_base;
                             int shp_base_out = rs.Shape_base;
-                            { int _44 = 0; int _43 = nd; for (; _44 < _43; ++_44) { rs.I32[((int)(shp_base_out + _44))] = I32[((int)(shapebase + _44))]; } }
-                            rs.I32[((int)(shp_base_out + Dim))] = sz;
+                            { int _44 = 0; int _43 = nd; for (; _44 < _43; ++_44) { rs.I32[shp_base_out + _44] = I32[shapebase + _44]; } }
+                            rs.I32[shp_base_out + Dim] = sz;
                             int[] I32_out = rs.I32;
                             long[] I64_out = rs.I64;
                             double[] F64_out = rs.F64;
@@ -190,44 +190,44 @@ public sealed class ExprStack : BaseExpression {
                         int _idxidx = 0;
                         int _sliceidx = 0;
                         long _slicebegin = 0;
-                        I32_out[((int)(ptr_base_out + 0))] = 0;
+                        I32_out[ptr_base_out + 0] = 0;
                         if (codelength > 0) {{
-                          I32_out[((int)(codeptr_base_out + 0))] = 0;
+                          I32_out[codeptr_base_out + 0] = 0;
                         }}
                         { int _46 = 0; int _45 = n; for (; _46 < _45; ++_46) {
                             { int _48 = 0; int _47 = numelem[_46]; for (; _48 < _47; ++_48) {
-                              { int _50 = I32[((int)(ptrbase[_46] + _48))]; int _49 = I32[((int)(ptrbase[_46] + _48 + 1))]; for (; _50 < _49; ++_50) {
-                                I64_out[((int)(nidxs_base_out + _idxidx))] = I64[((int)(nidxbase[_46] + _50))];
-                                F64_out[((int)(cof_base_out + _idxidx))] = F64[((int)(cofbase[_46] + _50))];
+                              { int _50 = I32[ptrbase[_46] + _48]; int _49 = I32[ptrbase[_46] + _48 + 1]; for (; _50 < _49; ++_50) {
+                                I64_out[nidxs_base_out + _idxidx] = I64[nidxbase[_46] + _50];
+                                F64_out[cof_base_out + _idxidx] = F64[cofbase[_46] + _50];
                                 if (ncode[_46] > 0) {{
-                                  { int _52 = I32[((int)(cptrbase[_46] + _50))]; int _51 = I32[((int)(cptrbase[_46] + _50 + 1))]; for (; _52 < _51; ++_52) {
-                                    I32_out[((int)(code_base_out + _ptridx))] = I32[((int)(codebase[_46] + _52))];
-                                    F64_out[((int)(cconst_base_out + _ptridx))] = F64[((int)(cconstbase[_46] + _52))];
+                                  { int _52 = I32[cptrbase[_46] + _50]; int _51 = I32[cptrbase[_46] + _50 + 1]; for (; _52 < _51; ++_52) {
+                                    I32_out[code_base_out + _ptridx] = I32[codebase[_46] + _52];
+                                    F64_out[cconst_base_out + _ptridx] = F64[cconstbase[_46] + _52];
                                     _ptridx++;
                                   }}
-                                  I32_out[((int)(codeptr_base_out + _idxidx + 1))] = _ptridx;
+                                  I32_out[codeptr_base_out + _idxidx + 1] = _ptridx;
                                 }} else {{ if (codelength > 0) {{
-                                            I32_out[((int)(code_base_out + _ptridx))] = ExprCode.CONST;
-                                            F64_out[((int)(cconst_base_out + _ptridx))] = 0.0;
+                                            I32_out[code_base_out + _ptridx] = ExprCode.CONST;
+                                            F64_out[cconst_base_out + _ptridx] = 0.0;
                                             _ptridx++;
-                                            I32_out[((int)(codeptr_base_out + _idxidx + 1))] = _ptridx;
+                                            I32_out[codeptr_base_out + _idxidx + 1] = _ptridx;
                                           }}
                                 }}
                                 _idxidx++;
                               } }
-                              I32_out[((int)(ptr_base_out + _sliceidx + 1))] = _idxidx;
+                              I32_out[ptr_base_out + _sliceidx + 1] = _idxidx;
                               if (hassp[_46] != 0) {{
                                 // Sparse operands map their own sparsity index; dense operands use
                                 // the element position itself.
-                                I64_out[((int)(sp_base_out + _sliceidx))] = _slicebegin + I64[((int)(spbase[_46] + _48))];
+                                I64_out[sp_base_out + _sliceidx] = _slicebegin + I64[spbase[_46] + _48];
                               }} else {{
-                                I64_out[((int)(sp_base_out + _sliceidx))] = _slicebegin + _48;
+                                I64_out[sp_base_out + _sliceidx] = _slicebegin + _48;
                               }}
                                _sliceidx++;
                             } }
                             {
                         { long _d_ = 1;
-                        { int _54 = 0; int _53 = nd; for (; _54 < _53; ++_54) { _d_ *= I32[((int)(shpbase[_46] + _54))]; } }
+                        { int _54 = 0; int _53 = nd; for (; _54 < _53; ++_54) { _d_ *= I32[shpbase[_46] + _54]; } }
                         _slicebegin += _d_;
                       }}
                         } }
@@ -235,8 +235,8 @@ public sealed class ExprStack : BaseExpression {
                         // The largest output extent sizes the shared counting buffer for every
                         // radix pass.
                         int maxdim = 0;
-                        { int _56 = 0; int _55 = rnd; for (; _56 < _55; ++_56) { if (maxdim < I32_out[((int)(shp_base_out + _56))]) {{
-                                                              maxdim = I32_out[((int)(shp_base_out + _56))];
+                        { int _56 = 0; int _55 = rnd; for (; _56 < _55; ++_56) { if (maxdim < I32_out[shp_base_out + _56]) {{
+                                                              maxdim = I32_out[shp_base_out + _56];
                                                             }}
                         } }
                         // Scratch per element: 0 holds the target linear index, 1 the source
@@ -257,7 +257,7 @@ public sealed class ExprStack : BaseExpression {
                             int nextdimsize = sizeafterins;
                             if (hassp[_58] != 0) {{
                               { int _60 = 0; int _59 = numelem[_58]; for (; _60 < _59; ++_60) {
-                              long spptr = I64[((int)(spbase[_58] + _60))];
+                              long spptr = I64[spbase[_58] + _60];
                               // Split the operand's linear index into before/along/after Dim, then
                               // rebuild it in the output shape with the operand's offset added
                               // along Dim. For example, with d 2, sizeafterins 3, offset 2 and
@@ -266,9 +266,9 @@ public sealed class ExprStack : BaseExpression {
                               long iins = (spptr / nextdimsize) % d;
                               long iafterins = spptr % sizeafterins;
                               long ixorder = ((ibeforeins * totalconcatsize + iins + concatoffs[_58]) * sizeafterins + iafterins);
-                              rI64[((int)(ixbase0+cnt))] = ixorder;
-                              rI32[((int)(ixbase1+cnt))] = _58;
-                              rI32[((int)(ixbase2+cnt))] = _60;
+                              rI64[ixbase0+cnt] = ixorder;
+                              rI32[ixbase1+cnt] = _58;
+                              rI32[ixbase2+cnt] = _60;
                               cnt++;
                             } }
                             }} else {{
@@ -277,9 +277,9 @@ public sealed class ExprStack : BaseExpression {
                               long iins = ((long) _62 / nextdimsize) % d;
                               long iafterins = (long) _62 % sizeafterins;
                               long ixorder = ((ibeforeins * totalconcatsize + iins + concatoffs[_58]) * sizeafterins + iafterins);
-                              rI64[((int)(ixbase0+cnt))] = ixorder;
-                              rI32[((int)(ixbase1+cnt))] = _58;
-                              rI32[((int)(ixbase2+cnt))] = _62;
+                              rI64[ixbase0+cnt] = ixorder;
+                              rI32[ixbase1+cnt] = _58;
+                              rI32[ixbase2+cnt] = _62;
                               cnt++;
                             } }
                             }}
@@ -289,29 +289,29 @@ public sealed class ExprStack : BaseExpression {
                         long[] diminvict = new long[rnd];
                         diminvict[rnd - 1] = 1;
                         { int _64 = 1; int _63 = rnd; for (; _64 < _63; ++_64) {
-                            diminvict[rnd - _64 - 1] = diminvict[rnd - _64] * I32_out[((int)(shp_base_out + rnd - _64))];
+                            diminvict[rnd - _64 - 1] = diminvict[rnd - _64] * I32_out[shp_base_out + rnd - _64];
                       } }
-                        { int _66 = 0; int _65 = nelem; for (; _66 < _65; ++_66) { rI32[((int)(ixbase3 + _66))] = _66; } }
+                        { int _66 = 0; int _65 = nelem; for (; _66 < _65; ++_66) { rI32[ixbase3 + _66] = _66; } }
                         { int _68 = 0; int _67 = rnd; for (; _68 < _67; ++_68) {
                             int r = rnd - _68 - 1;
-                            int dim = I32_out[((int)(shp_base_out + r))];
+                            int dim = I32_out[shp_base_out + r];
                             { int _70 = 0; int _69 = dim + 1; for (; _70 < _69; ++_70) {
-                                rI32[((int)(cntbase + _70))] = 0;
+                                rI32[cntbase + _70] = 0;
                             } }
                             { int _72 = 0; int _71 = nelem; for (; _72 < _71; ++_72) {
-                              int elem = rI32[((int)(ixbase3 + _72))];
-                              long ediv = (rI64[((int)(ixbase0 + elem))] / diminvict[r]) % dim;
+                              int elem = rI32[ixbase3 + _72];
+                              long ediv = (rI64[ixbase0 + elem] / diminvict[r]) % dim;
                               rI32[((int)(cntbase + ediv + 1))] = rI32[((int)(cntbase + ediv + 1))] + 1;
                             } }
                             { int _74 = 0; int _73 = dim; for (; _74 < _73; ++_74) {
-                              rI32[((int)(cntbase + _74 + 1))] += rI32[((int)(cntbase + _74))];
+                              rI32[cntbase + _74 + 1] += rI32[cntbase + _74];
                             } }
                             { int _76 = 0; int _75 = nelem; for (; _76 < _75; ++_76) {
-                              int elem = rI32[((int)(ixbase3 + _76))];
-                              long ediv = (rI64[((int)(ixbase0 + elem))] / diminvict[r]) % dim;
+                              int elem = rI32[ixbase3 + _76];
+                              long ediv = (rI64[ixbase0 + elem] / diminvict[r]) % dim;
                               // Scatter in current order. Stability of this step is what makes the
                               // earlier passes hold.
-                              rI32[((int)(ixbase4 + rI32[((int)(cntbase + ediv))]))] = elem;
+                              rI32[((ixbase4 + rI32[((int)(cntbase + ediv))]))] = elem;
                               rI32[((int)(cntbase + ediv))] = rI32[((int)(cntbase + ediv))] + 1;
                             } }
                             int temp = ixbase3;
@@ -320,39 +320,39 @@ public sealed class ExprStack : BaseExpression {
                       } }
                         int nidxptr = 0;
                         int cptr = 0;
-                        I32_out[((int)(ptr_base_out + 0))] = 0;
+                        I32_out[ptr_base_out + 0] = 0;
                         if (codelength > 0) {{
-                          I32_out[((int)(codeptr_base_out + 0))] = 0;
+                          I32_out[codeptr_base_out + 0] = 0;
                         }}
                         { int _78 = 0; int _77 = nelem; for (; _78 < _77; ++_78) {
                             // Walk the elements in sorted order, copying each element's nonzeros
                             // from its source operand. Its target index becomes the output
                             // sparsity entry.
-                            int elem = rI32[((int)(ixbase3 + _78))];
-                            int nex = rI32[((int)(ixbase1 + elem))];
-                            int nexi = rI32[((int)(ixbase2 + elem))];
-                            { int _80 = I32[((int)(ptrbase[nex] + nexi))]; int _79 = I32[((int)(ptrbase[nex] + nexi + 1))]; for (; _80 < _79; ++_80) {
-                              I64_out[((int)(nidxs_base_out + nidxptr))] = I64[((int)(nidxbase[nex] + _80))];
-                              F64_out[((int)(cof_base_out + nidxptr))] = F64[((int)(cofbase[nex] + _80))];
+                            int elem = rI32[ixbase3 + _78];
+                            int nex = rI32[ixbase1 + elem];
+                            int nexi = rI32[ixbase2 + elem];
+                            { int _80 = I32[ptrbase[nex] + nexi]; int _79 = I32[ptrbase[nex] + nexi + 1]; for (; _80 < _79; ++_80) {
+                              I64_out[nidxs_base_out + nidxptr] = I64[nidxbase[nex] + _80];
+                              F64_out[cof_base_out + nidxptr] = F64[cofbase[nex] + _80];
                               if (ncode[nex] > 0) {{
-                                { int _82 = I32[((int)(cptrbase[nex] + _80))]; int _81 = I32[((int)(cptrbase[nex] + _80 + 1))]; for (; _82 < _81; ++_82) {
-                                  I32_out[((int)(code_base_out + cptr))] = I32[((int)(codebase[nex] + _82))];
-                                  F64_out[((int)(cconst_base_out + cptr))] = F64[((int)(cconstbase[nex] + _82))];
+                                { int _82 = I32[cptrbase[nex] + _80]; int _81 = I32[cptrbase[nex] + _80 + 1]; for (; _82 < _81; ++_82) {
+                                  I32_out[code_base_out + cptr] = I32[codebase[nex] + _82];
+                                  F64_out[cconst_base_out + cptr] = F64[cconstbase[nex] + _82];
                                   cptr++;
                                 }}
-                                I32_out[((int)(codeptr_base_out + nidxptr + 1))] = cptr;
+                                I32_out[codeptr_base_out + nidxptr + 1] = cptr;
                               }} else {{
                                 if (codelength > 0) {{
-                                  I32_out[((int)(code_base_out + cptr))] = ExprCode.CONST;
-                                  F64_out[((int)(cconst_base_out + cptr))] = 0.0;
+                                  I32_out[code_base_out + cptr] = ExprCode.CONST;
+                                  F64_out[cconst_base_out + cptr] = 0.0;
                                   cptr++;
-                                  I32_out[((int)(codeptr_base_out + nidxptr + 1))] = cptr;
+                                  I32_out[codeptr_base_out + nidxptr + 1] = cptr;
                                 }}
                               }}
                               nidxptr++;
                             } }
-                            I32_out[((int)(ptr_base_out + _78 + 1))] = nidxptr;
-                            I64_out[((int)(sp_base_out + _78))] = rI64[((int)(ixbase0 + elem))];
+                            I32_out[ptr_base_out + _78 + 1] = nidxptr;
+                            I64_out[sp_base_out + _78] = rI64[ixbase0 + elem];
                       } }
                       }}
                       // Release the scratch sparsity block taken at 155 when the result is dense.
@@ -490,12 +490,12 @@ public sealed class ExprInner : BaseExpression {
                     // Merge join of two increasing lists, the operand's sparsity indices and Vsub.
                     // Subscripts that hit no stored element contribute nothing.
                     while (_b < Vsub.Length && _a < numelem) {
-                      if (I64[((int)(spidx + _a))] < Vsub[((int)(_b))]) {
+                      if (I64[spidx + _a] < Vsub[_b]) {
                         _a++;
-                      } else if (I64[((int)(spidx + _a))] > Vsub[((int)(_b))]) {
+                      } else if (I64[spidx + _a] > Vsub[_b]) {
                         _b++;
                       } else {
-                        nz += I32[((int)(ptridx + _a + 1))] - I32[((int)(ptridx + _a))];
+                        nz += I32[ptridx + _a + 1] - I32[ptridx + _a];
                         _b++;
                         _a++;
                       }
@@ -504,7 +504,7 @@ public sealed class ExprInner : BaseExpression {
                     { int _102 = 0; int _101 = Vsub.Length; for (; _102 < _101; ++_102) {
                         // A dense operand is indexed directly by subscript, since the range was
                         // checked in the constructor.
-                        nz += I32[((int)(ptridx + Vsub[((int)(_102))] + 1))] - I32[((int)(ptridx + Vsub[((int)(_102))]))];
+                        nz += I32[((int)(ptridx + Vsub[_102] + 1))] - I32[((int)(ptridx + Vsub[_102]))];
                   }}
                   }}
     int codelength = ncode > 0 ? ncode + 2 * numnz : 0;
@@ -520,10 +520,10 @@ public sealed class ExprInner : BaseExpression {
     int[] I32_out = rs.I32;
     long[] I64_out = rs.I64;
     double[] F64_out = rs.F64;
-    I32_out[((int)(ptridx_out + 0))] = 0;
-    I32_out[((int)(ptridx_out + 1))] = nz;
+    I32_out[ptridx_out + 0] = 0;
+    I32_out[ptridx_out + 1] = nz;
     if (codelength > 0) {{
-                    I32_out[((int)(cptridx_out + 0))] = 0;
+                    I32_out[cptridx_out + 0] = 0;
                   }}
     int _nz = 0;
     int _j = 0;
@@ -531,31 +531,31 @@ public sealed class ExprInner : BaseExpression {
                     int _a = 0;
                     int _b = 0;
                     while (_b < Vsub.Length && _a < numelem) {
-                    if (I64[((int)(spidx + _a))] < Vsub[((int)(_b))]) {
+                    if (I64[spidx + _a] < Vsub[_b]) {
                     _a++;
-                  } else if (I64[((int)(spidx + _a))] > Vsub[((int)(_b))]) {
+                  } else if (I64[spidx + _a] > Vsub[_b]) {
                     _b++;
                   } else {
-                    int p0 = I32[((int)(ptridx + _a))];
-                    int p1 = I32[((int)(ptridx + _a + 1))];
+                    int p0 = I32[ptridx + _a];
+                    int p1 = I32[ptridx + _a + 1];
                     { int _106 = p0; int _105 = p1; for (; _106 < _105; ++_106) {
-                      I64_out[((int)(nidxidx_out + _j))] = I64[((int)(nidxidx + _106))];
+                      I64_out[nidxidx_out + _j] = I64[nidxidx + _106];
                       // Each copied term is scaled by the coefficient of its subscript.
-                      F64_out[((int)(cofidx_out + _j))] = Vcof[((int)(_b))] * F64[((int)(cofidx + _106))];
+                      F64_out[cofidx_out + _j] = Vcof[_b] * F64[cofidx + _106];
                       if (codelength > 0) {{
-                        { int _108 = I32[((int)(cptridx + _106))]; int _107 = I32[((int)(cptridx + _106 + 1))]; for (; _108 < _107; ++_108) {
-                          I32_out[((int)(codeidx_out + _nz))] = I32[((int)(codeidx + _108))];
-                          F64_out[((int)(cconstidx_out + _nz))] = F64[((int)(cconstidx + _108))];
+                        { int _108 = I32[cptridx + _106]; int _107 = I32[cptridx + _106 + 1]; for (; _108 < _107; ++_108) {
+                          I32_out[codeidx_out + _nz] = I32[codeidx + _108];
+                          F64_out[cconstidx_out + _nz] = F64[cconstidx + _108];
                           _nz++;
                         }}
                         // Each term's code is extended by CONST carrying Vcof, followed by
                         // MUL.
-                        I32_out[((int)(codeidx_out + _nz))] = ExprCode.CONST;
-                        F64_out[((int)(cconstidx_out + _nz))] = Vcof[((int)(_b))];
+                        I32_out[codeidx_out + _nz] = ExprCode.CONST;
+                        F64_out[cconstidx_out + _nz] = Vcof[_b];
                         _nz++;
-                        I32_out[((int)(codeidx_out + _nz))] = ExprCode.MUL;
+                        I32_out[codeidx_out + _nz] = ExprCode.MUL;
                         _nz++;
-                        I32_out[((int)(cptridx_out + _j + 1))] = _nz;
+                        I32_out[cptridx_out + _j + 1] = _nz;
                       }}
                       _j++;
                   } }
@@ -563,23 +563,23 @@ public sealed class ExprInner : BaseExpression {
                   _a++;
                   } } }} else {{
                     { int _110 = 0; int _109 = Vsub.Length; for (; _110 < _109; ++_110) {
-                      int p0 = I32[((int)(ptridx + Vsub[((int)(_110))]))];
-                      int p1 = I32[((int)(ptridx + Vsub[((int)(_110))] + 1))];
+                      int p0 = I32[((int)(ptridx + Vsub[_110]))];
+                      int p1 = I32[((int)(ptridx + Vsub[_110] + 1))];
                       { int _112 = p0; int _111 = p1; for (; _112 < _111; ++_112) {
-                        I64_out[((int)(nidxidx_out + _j))] = I64[((int)(nidxidx + _112))];
-                        F64_out[((int)(cofidx_out + _j))] = Vcof[((int)(_110))] * F64[((int)(cofidx + _112))];
+                        I64_out[nidxidx_out + _j] = I64[nidxidx + _112];
+                        F64_out[cofidx_out + _j] = Vcof[_110] * F64[cofidx + _112];
                         if (codelength > 0) {{
-                          { int _114 = I32[((int)(cptridx + _112))]; int _113 = I32[((int)(cptridx + _112 + 1))]; for (; _114 < _113; ++_114) {
-                            I32_out[((int)(codeidx_out + _nz))] = I32[((int)(codeidx + _114))];
-                            F64_out[((int)(cconstidx_out + _nz))] = F64[((int)(cconstidx + _114))];
+                          { int _114 = I32[cptridx + _112]; int _113 = I32[cptridx + _112 + 1]; for (; _114 < _113; ++_114) {
+                            I32_out[codeidx_out + _nz] = I32[codeidx + _114];
+                            F64_out[cconstidx_out + _nz] = F64[cconstidx + _114];
                             _nz++;
                           }}
-                          I32_out[((int)(codeidx_out + _nz))] = ExprCode.CONST;
-                          F64_out[((int)(cconstidx_out + _nz))] = Vcof[((int)(_110))];
+                          I32_out[codeidx_out + _nz] = ExprCode.CONST;
+                          F64_out[cconstidx_out + _nz] = Vcof[_110];
                           _nz++;
-                          I32_out[((int)(codeidx_out + _nz))] = ExprCode.MUL;
+                          I32_out[codeidx_out + _nz] = ExprCode.MUL;
                           _nz++;
-                          I32_out[((int)(cptridx_out + _j + 1))] = _nz;
+                          I32_out[cptridx_out + _j + 1] = _nz;
                         }}
                         _j++;
                     } }

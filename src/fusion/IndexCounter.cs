@@ -661,7 +661,7 @@ namespace evnerel.fusion
 	    for (int i = 1; i < idx.Length; i *= 2)
 	    {
 	      src_src = !src_src;
-	      for (int j = 0, _end = (int) idx.Length, _step = (int) i * 2; j < _end; j += _step)
+	      for (int j = 0, _end = idx.Length, _step = i * 2; j < _end; j += _step)
 	      {
 	        if (src_src)
 	          MergeInto(idx,t1,vals,j,j + i,j + 2 * i);

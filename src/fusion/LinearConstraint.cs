@@ -10,7 +10,7 @@ namespace evnerel.fusion
     private string Name;
     private int Conid;
         
-    protected internal LinearConstraint(LinearConstraint c, Model m) : base((ModelConstraint) c, m)
+    protected internal LinearConstraint(LinearConstraint c, Model m) : base(c, m)
     {
       Conid = c.Conid;
       Name = c.Name;

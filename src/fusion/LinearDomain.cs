@@ -41,7 +41,7 @@ namespace evnerel.fusion
         /// <summary>
         /// The trailing 1 matches the steal argument, which the constructor does not read.
         /// </summary>
-        protected internal RangeDomain(bool scalable, double[] lb, double[] ub, int[] dims) : this(scalable, lb, ub, dims, (int[,])null, 1) { }
+        protected internal RangeDomain(bool scalable, double[] lb, double[] ub, int[] dims) : this(scalable, lb, ub, dims, null, 1) { }
         protected internal RangeDomain(bool scalable, double[] lb, double[] ub, int[] dims, int[,] sp) : this(scalable, lb, ub, dims, sp, 1) { }
         protected internal RangeDomain(bool scalable, double[] lb, double[] ub, int[] dims, int[,] sp, int steal)
         {
@@ -356,7 +356,7 @@ namespace evnerel.fusion
         protected internal double[] Bnd;
         protected internal int[] Shape;
 
-        protected internal LinearDomain(RelationKey k, bool scalable, double[] rhs, int[] dims) : this(k, scalable, rhs, dims, (int[,])null, 1) { }
+        protected internal LinearDomain(RelationKey k, bool scalable, double[] rhs, int[] dims) : this(k, scalable, rhs, dims, null, 1) { }
         protected internal LinearDomain(RelationKey k, bool scalable, double[] rhs, int[] dims, int[,] sp, int steal)
         {
             Scalable = scalable;

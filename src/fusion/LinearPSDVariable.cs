@@ -40,7 +40,7 @@ namespace evnerel.fusion
         protected internal LinearPSDVariable(Model model, string name, int varid,
       int[] shape, int conedim,
       long[] nativeidxs)
-            : base(model, name, shape, (long)varid, null, GlobalNativeIndexes(nativeidxs))
+            : base(model, name, shape, varid, null, GlobalNativeIndexes(nativeidxs))
         {
             this.Name = name;
             this.Conedim = conedim;

@@ -301,7 +301,7 @@ namespace evnerel.fusion
                 // The sort works on a permutation of positions, so inst and cof_ stay in caller
                 // order and are read through work[].
                 long[] work = Tools.Range((long)inst.Length);
-                CommonTools.ArgQsort(work, inst, (long[])null, 0L, (long)inst.Length);
+                CommonTools.ArgQsort(work, inst, null, 0L, inst.Length);
                 int nn = 1;
                 for (int i = 1; i < inst.Length; ++i)
                 {
@@ -380,7 +380,7 @@ namespace evnerel.fusion
             else
             {
                 long[] work = Tools.Range((long)inst_.Length);
-                CommonTools.ArgQsort(work, inst_, (long[])null, 0L, (long)inst_.Length);
+                CommonTools.ArgQsort(work, inst_, null, 0L, inst_.Length);
                 int nn = 1;
                 for (int i = 1; i < inst_.Length; ++i)
                 {
@@ -421,12 +421,12 @@ namespace evnerel.fusion
             int[] subi = new int[nelm];
             m.GetDataAsTriplets(subi, subj, cof);
             // Rows are cast to long before the multiply so that large shapes do not overflow int.
-            this.Size = (long)m.NumRows() * (long)m.NumColumns();
+            this.Size = (long)m.NumRows() * m.NumColumns();
             this.Dims = new int[2] { i, j };
 
             long[] instTmp = new long[nelm];
             for (long k = 0; k < nelm; ++k)
-                instTmp[k] = (long)subi[k] * (long)j + subj[k];
+                instTmp[k] = (long)subi[k] * j + subj[k];
             long[] inst = instTmp;
             this.Inst = inst;
             this.Cof = cof;
@@ -711,7 +711,7 @@ namespace evnerel.fusion
             {
                 ptrb[i] = ptre;
                 // Entries whose row is out of order are skipped over and never counted in any row.
-                while (ptre < Nnz && (int)Subi[ptre] == i)
+                while (ptre < Nnz && Subi[ptre] == i)
                     ptre++;
             }
             ptrb[Dimi] = ptre;

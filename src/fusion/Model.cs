@@ -81,9 +81,9 @@ namespace evnerel.fusion
         public LinearVariable Variable(string name) { return Variable(name, new int[0], Domain.Unbounded()); }
         public LinearVariable Variable(string name, int size) { return Variable(name, new int[] { size }, Domain.Unbounded()); }
         public LinearVariable Variable(string name, int[] shape) { return Variable(name, shape, Domain.Unbounded()); }
-        public LinearVariable Variable(string name, LinearDomain dom) { return Variable(name, (int[])null, dom); }
+        public LinearVariable Variable(string name, LinearDomain dom) { return Variable(name, null, dom); }
         public LinearVariable Variable(string name, int size, LinearDomain dom) { return Variable(name, new int[] { size }, dom); }
-        public RangedVariable Variable(string name, RangeDomain dom) { return Variable(name, (int[])null, dom); }
+        public RangedVariable Variable(string name, RangeDomain dom) { return Variable(name, null, dom); }
         public RangedVariable Variable(string name, int size, RangeDomain dom) { return Variable(name, new int[] { size }, dom); }
 
         public LinearVariable Variable(string name, int[] shape, LinearDomain dom0)

@@ -12,7 +12,7 @@ namespace evnerel.fusion
         /// <summary>The afe_blocks block id of each conic variable's identity rows, by varid.</summary>
         private Dictionary<int, int> var_afe = new Dictionary<int, int>();
 
-        public ConicVariable Variable(string name, ConeDomain dom) { return Variable(name, (int[])null, dom); }
+        public ConicVariable Variable(string name, ConeDomain dom) { return Variable(name, null, dom); }
         public ConicVariable Variable(string name, int size, ConeDomain dom) { return Variable(name, new int[] { size }, dom); }
 
         public ConicVariable Variable(string name, int[] shape, ConeDomain dom0)

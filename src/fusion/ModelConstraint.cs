@@ -16,7 +16,7 @@ namespace evnerel.fusion
     protected internal abstract ModelConstraint Clone(Model m);
         
     protected internal ModelConstraint(ModelConstraint c, Model m)
-    : base((Constraint) c, m)
+    : base(c, m)
     {
       Conid = c.Conid;
       Name = c.Name;

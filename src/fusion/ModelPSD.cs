@@ -12,7 +12,7 @@ namespace evnerel.fusion
         /// <summary>Rows, slack elements, domain and picked positions of each PSD constraint, by conid.</summary>
         private Dictionary<int, (int[] rows, long[] slack, PSDDomain dom, long[] pos)> psd_cons = new Dictionary<int, (int[] rows, long[] slack, PSDDomain dom, long[] pos)>();
 
-        public PSDVariable Variable(string name, PSDDomain dom) { return Variable(name, (int[])null, dom); }
+        public PSDVariable Variable(string name, PSDDomain dom) { return Variable(name, null, dom); }
         public PSDVariable Variable(string name, int n, PSDDomain dom) { return Variable(name, new int[] { n, n }, dom); }
 
         public PSDVariable Variable(string name, int[] shape, PSDDomain dom0)
@@ -60,7 +60,7 @@ namespace evnerel.fusion
         private void Put_psd_rows(int[] rows, long[] slack, PSDDomain dom, long[] pos, Expression expr)
         {
             int c1 = dom.Conedim1, c2 = dom.Conedim2;
-            Expression e = dom.Key == PSDKey.IsSymPSD ? new ExprSymmetrize(c1, c2, expr) : (Expression)new ExprDenseTril(c1, c2, expr);
+            Expression e = dom.Key == PSDKey.IsSymPSD ? new ExprSymmetrize(c1, c2, expr) : new ExprDenseTril(c1, c2, expr);
             long[] snidxs = new long[slack.Length];
             for (int i = 0; i < slack.Length; ++i) snidxs[i] = -(slack[i] + 1);
             Put_rows(rows, Expr.Sub(new ExprPick(e, pos), new SliceVariable(this, new int[] { slack.Length }, null, snidxs)));

@@ -396,7 +396,7 @@ namespace evnerel.fusion
         {
             // A sparse parameter still expects a full-length dense array, from which only the
             // stored positions are picked.
-            if ((long)values.Length != GetSize())
+            if (values.Length != GetSize())
                 throw new LengthError("Length of value array is incorrect");
             double[] picked = new double[Nidxs.Length];
             for (int i=0, len = Nidxs.Length; i < len; ++i)

@@ -22,19 +22,19 @@ namespace evnerel.fusion
             // The on/off converter reports an unrecognised value as a negative result rather than
             // throwing. The check below is therefore the only thing that keeps such a value out of
             // the task.
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             // A negative result means the text named no known choice. Rejecting it here means only
             // recognised codes are stored.
             if (f < 0) throw new ParameterError("Invalid value for parameter (autoUpdateSolInfo)");
-            M.Task_put_param("MSK_IPAR_AUTO_UPDATE_SOL_INFO", (int)f);
+            M.Task_put_param("MSK_IPAR_AUTO_UPDATE_SOL_INFO", f);
         }
    else if (name == "removeUnusedSolutions")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (removeUnusedSolutions)");
-            M.Task_put_param("MSK_IPAR_REMOVE_UNUSED_SOLUTIONS", (int)f);
+            M.Task_put_param("MSK_IPAR_REMOVE_UNUSED_SOLUTIONS", f);
         }
    else if (name == "numThreads")
         {
@@ -50,7 +50,7 @@ namespace evnerel.fusion
                  // Zero is accepted; only negative counts are rejected.
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_NUM_THREADS", (int)v);
+                     M.Task_put_param("MSK_IPAR_NUM_THREADS", v);
                      // This return is required. Without it, a valid value would still fall through
                      // to the throw below.
                      return;
@@ -73,7 +73,7 @@ namespace evnerel.fusion
                  // 1000000001 and -1 are rejected.
                  if (v >= 0 && v <= 1000000000) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MT_SPINCOUNT", (int)v);
+                     M.Task_put_param("MSK_IPAR_MT_SPINCOUNT", v);
                      return;
                  }
              }
@@ -86,10 +86,10 @@ namespace evnerel.fusion
         {
             // Optimizer choices go through their own converter. A negative result means the text
             // matched none of its names.
-            int f = (int)String_to_optimizertype_value(value);
+            int f = String_to_optimizertype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (optimizer)");
-            M.Task_put_param("MSK_IPAR_OPTIMIZER", (int)f);
+            M.Task_put_param("MSK_IPAR_OPTIMIZER", f);
         }
     else if (name == "biMaxIterations")
         {
@@ -99,7 +99,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_BI_MAX_ITERATIONS", (int)v);
+                     M.Task_put_param("MSK_IPAR_BI_MAX_ITERATIONS", v);
                      return;
                  }
              }
@@ -116,7 +116,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LICENSE_TRH_EXPIRY_WRN", (int)v);
+                     M.Task_put_param("MSK_IPAR_LICENSE_TRH_EXPIRY_WRN", v);
                      return;
                  }
              }
@@ -133,7 +133,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_CUT_SECOND_OPT", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_CUT_SECOND_OPT", v);
                      return;
                  }
              }
@@ -150,7 +150,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_RESPONSE", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_RESPONSE", v);
                      return;
                  }
              }
@@ -161,10 +161,10 @@ namespace evnerel.fusion
         }
    else if (name == "logLocalInfo")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (logLocalInfo)");
-            M.Task_put_param("MSK_IPAR_LOG_LOCAL_INFO", (int)f);
+            M.Task_put_param("MSK_IPAR_LOG_LOCAL_INFO", f);
         }
     else if (name == "logBi")
         {
@@ -174,7 +174,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_BI", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_BI", v);
                      return;
                  }
              }
@@ -191,7 +191,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_BI_FREQ", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_BI_FREQ", v);
                      return;
                  }
              }
@@ -202,38 +202,38 @@ namespace evnerel.fusion
         }
    else if (name == "biCleanOptimizer")
         {
-            int f = (int)String_to_optimizertype_value(value);
+            int f = String_to_optimizertype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (biCleanOptimizer)");
-            M.Task_put_param("MSK_IPAR_BI_CLEAN_OPTIMIZER", (int)f);
+            M.Task_put_param("MSK_IPAR_BI_CLEAN_OPTIMIZER", f);
         }
    else if (name == "intpntStartingPoint")
         {
-            int f = (int)String_to_startpointtype_value(value);
+            int f = String_to_startpointtype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (intpntStartingPoint)");
-            M.Task_put_param("MSK_IPAR_INTPNT_STARTING_POINT", (int)f);
+            M.Task_put_param("MSK_IPAR_INTPNT_STARTING_POINT", f);
         }
    else if (name == "intpntDiffStep")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (intpntDiffStep)");
-            M.Task_put_param("MSK_IPAR_INTPNT_DIFF_STEP", (int)f);
+            M.Task_put_param("MSK_IPAR_INTPNT_DIFF_STEP", f);
         }
    else if (name == "intpntScaling")
         {
-            int f = (int)String_to_scalingtype_value(value);
+            int f = String_to_scalingtype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (intpntScaling)");
-            M.Task_put_param("MSK_IPAR_INTPNT_SCALING", (int)f);
+            M.Task_put_param("MSK_IPAR_INTPNT_SCALING", f);
         }
     else if (name == "intpntSolveForm")
         {
-            int f = (int)String_to_solveform_value(value);
+            int f = String_to_solveform_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (intpntSolveForm)");
-            M.Task_put_param("MSK_IPAR_INTPNT_SOLVE_FORM", (int)f);
+            M.Task_put_param("MSK_IPAR_INTPNT_SOLVE_FORM", f);
         }
     else if (name == "logIntpnt")
         {
@@ -243,7 +243,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_INTPNT", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_INTPNT", v);
                      return;
                  }
              }
@@ -260,7 +260,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_INTPNT_MAX_ITERATIONS", (int)v);
+                     M.Task_put_param("MSK_IPAR_INTPNT_MAX_ITERATIONS", v);
                      return;
                  }
              }
@@ -277,7 +277,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_INTPNT_OFF_COL_TRH", (int)v);
+                     M.Task_put_param("MSK_IPAR_INTPNT_OFF_COL_TRH", v);
                      return;
                  }
              }
@@ -288,10 +288,10 @@ namespace evnerel.fusion
         }
    else if (name == "intpntOrderMethod")
         {
-            int f = (int)String_to_orderingtype_value(value);
+            int f = String_to_orderingtype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (intpntOrderMethod)");
-            M.Task_put_param("MSK_IPAR_INTPNT_ORDER_METHOD", (int)f);
+            M.Task_put_param("MSK_IPAR_INTPNT_ORDER_METHOD", f);
         }
    else if (name == "intpntOrderGpNumSeeds")
         {
@@ -301,7 +301,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_INTPNT_ORDER_GP_NUM_SEEDS", (int)v);
+                     M.Task_put_param("MSK_IPAR_INTPNT_ORDER_GP_NUM_SEEDS", v);
                      return;
                  }
              }
@@ -312,24 +312,24 @@ namespace evnerel.fusion
         }
    else if (name == "intpntBasis")
         {
-            int f = (int)String_to_basindtype_value(value);
+            int f = String_to_basindtype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (intpntBasis)");
-            M.Task_put_param("MSK_IPAR_INTPNT_BASIS", (int)f);
+            M.Task_put_param("MSK_IPAR_INTPNT_BASIS", f);
         }
    else if (name == "biIgnoreMaxIter")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (biIgnoreMaxIter)");
-            M.Task_put_param("MSK_IPAR_BI_IGNORE_MAX_ITER", (int)f);
+            M.Task_put_param("MSK_IPAR_BI_IGNORE_MAX_ITER", f);
         }
     else if (name == "biIgnoreNumError")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (biIgnoreNumError)");
-            M.Task_put_param("MSK_IPAR_BI_IGNORE_NUM_ERROR", (int)f);
+            M.Task_put_param("MSK_IPAR_BI_IGNORE_NUM_ERROR", f);
         }
    else if (name == "intpntMaxNumCor")
         {
@@ -341,7 +341,7 @@ namespace evnerel.fusion
                  // non-negative value.
                  if (v >= -1) 
                  { 
-                     M.Task_put_param("MSK_IPAR_INTPNT_MAX_NUM_COR", (int)v);
+                     M.Task_put_param("MSK_IPAR_INTPNT_MAX_NUM_COR", v);
                      return;
                  }
              }
@@ -352,10 +352,10 @@ namespace evnerel.fusion
         }
    else if (name == "presolveUse")
         {
-            int f = (int)String_to_presolvemode_value(value);
+            int f = String_to_presolvemode_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (presolveUse)");
-            M.Task_put_param("MSK_IPAR_PRESOLVE_USE", (int)f);
+            M.Task_put_param("MSK_IPAR_PRESOLVE_USE", f);
         }
    else if (name == "presolveLevel")
         {
@@ -367,7 +367,7 @@ namespace evnerel.fusion
                  // Because the put happens inside the try, a ValueConversionError raised by the
                  // put would also be reported as an invalid value. Any other exception from the
                  // put propagates unchanged.
-                 M.Task_put_param("MSK_IPAR_PRESOLVE_LEVEL", (int)v);
+                 M.Task_put_param("MSK_IPAR_PRESOLVE_LEVEL", v);
              }
              catch (ValueConversionError)
              {
@@ -384,7 +384,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_PRESOLVE", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_PRESOLVE", v);
                      return;
                  }
              }
@@ -395,10 +395,10 @@ namespace evnerel.fusion
         }
    else if (name == "presolveLindepUse")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (presolveLindepUse)");
-            M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_USE", (int)f);
+            M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_USE", f);
         }
    else if (name == "presolveMaxNumPass")
         {
@@ -407,7 +407,7 @@ namespace evnerel.fusion
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer, including a negative one, is
                  // stored as given.
-                 M.Task_put_param("MSK_IPAR_PRESOLVE_MAX_NUM_PASS", (int)v);
+                 M.Task_put_param("MSK_IPAR_PRESOLVE_MAX_NUM_PASS", v);
              }
              catch (ValueConversionError)
              {
@@ -420,7 +420,7 @@ namespace evnerel.fusion
              {
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer is stored.
-                 M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_NUM_TRIES", (int)v);
+                 M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_NUM_TRIES", v);
              }
              catch (ValueConversionError)
              {
@@ -433,7 +433,7 @@ namespace evnerel.fusion
              {
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer is stored.
-                 M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_FILL", (int)v);
+                 M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_FILL", v);
              }
              catch (ValueConversionError)
              {
@@ -448,7 +448,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_PRIMAL_CRASH", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_PRIMAL_CRASH", v);
                      return;
                  }
              }
@@ -465,7 +465,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_SIM", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_SIM", v);
                      return;
                  }
              }
@@ -482,7 +482,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_SIM_MINOR", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_SIM_MINOR", v);
                      return;
                  }
              }
@@ -499,7 +499,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_SIM_FREQ", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_SIM_FREQ", v);
                      return;
                  }
              }
@@ -518,7 +518,7 @@ namespace evnerel.fusion
                  // rejected.
                  if (v >= 0 && v <= 100) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_PRIMAL_RESTRICT_SELECTION", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_PRIMAL_RESTRICT_SELECTION", v);
                      return;
                  }
              }
@@ -529,10 +529,10 @@ namespace evnerel.fusion
         }
    else if (name == "simPrimalSelection")
         {
-            int f = (int)String_to_simseltype_value(value);
+            int f = String_to_simseltype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simPrimalSelection)");
-            M.Task_put_param("MSK_IPAR_SIM_PRIMAL_SELECTION", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_PRIMAL_SELECTION", f);
         }
     else if (name == "simDualRestrictSelection")
         {
@@ -544,7 +544,7 @@ namespace evnerel.fusion
                  // above.
                  if (v >= 0 && v <= 100) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_DUAL_RESTRICT_SELECTION", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_DUAL_RESTRICT_SELECTION", v);
                      return;
                  }
              }
@@ -555,10 +555,10 @@ namespace evnerel.fusion
         }
     else if (name == "simDualSelection")
         {
-            int f = (int)String_to_simseltype_value(value);
+            int f = String_to_simseltype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simDualSelection)");
-            M.Task_put_param("MSK_IPAR_SIM_DUAL_SELECTION", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_DUAL_SELECTION", f);
         }
    else if (name == "simMaxIterations")
         {
@@ -568,7 +568,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_MAX_ITERATIONS", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_MAX_ITERATIONS", v);
                      return;
                  }
              }
@@ -579,10 +579,10 @@ namespace evnerel.fusion
         }
    else if (name == "simHotstartLu")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simHotstartLu)");
-            M.Task_put_param("MSK_IPAR_SIM_HOTSTART_LU", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_HOTSTART_LU", f);
         }
     else if (name == "simRefactorFreq")
         {
@@ -592,7 +592,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_REFACTOR_FREQ", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_REFACTOR_FREQ", v);
                      return;
                  }
              }
@@ -611,7 +611,7 @@ namespace evnerel.fusion
                  // below.
                  if (v >= 0 && v <= 32749) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_SEED", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_SEED", v);
                      return;
                  }
              }
@@ -622,10 +622,10 @@ namespace evnerel.fusion
         }
     else if (name == "mioMode")
         {
-            int f = (int)String_to_miomode_value(value);
+            int f = String_to_miomode_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioMode)");
-            M.Task_put_param("MSK_IPAR_MIO_MODE", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_MODE", f);
         }
     else if (name == "logMio")
         {
@@ -635,7 +635,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_MIO", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_MIO", v);
                      return;
                  }
              }
@@ -651,7 +651,7 @@ namespace evnerel.fusion
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer, including a negative one, is
                  // stored.
-                 M.Task_put_param("MSK_IPAR_LOG_MIO_FREQ", (int)v);
+                 M.Task_put_param("MSK_IPAR_LOG_MIO_FREQ", v);
              }
              catch (ValueConversionError)
              {
@@ -664,7 +664,7 @@ namespace evnerel.fusion
              {
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer is stored.
-                 M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_RELAXS", (int)v);
+                 M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_RELAXS", v);
              }
              catch (ValueConversionError)
              {
@@ -677,7 +677,7 @@ namespace evnerel.fusion
              {
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer is stored.
-                 M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_BRANCHES", (int)v);
+                 M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_BRANCHES", v);
              }
              catch (ValueConversionError)
              {
@@ -692,7 +692,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_ROOT_CUT_ROUNDS", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_ROOT_CUT_ROUNDS", v);
                      return;
                  }
              }
@@ -707,7 +707,7 @@ namespace evnerel.fusion
              {
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer is stored.
-                 M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_SOLUTIONS", (int)v);
+                 M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_SOLUTIONS", v);
              }
              catch (ValueConversionError)
              {
@@ -716,10 +716,10 @@ namespace evnerel.fusion
         }
     else if (name == "mioNodeSelection")
         {
-            int f = (int)String_to_mionodeseltype_value(value);
+            int f = String_to_mionodeseltype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioNodeSelection)");
-            M.Task_put_param("MSK_IPAR_MIO_NODE_SELECTION", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_NODE_SELECTION", f);
         }
    else if (name == "mioHeuristicLevel")
         {
@@ -727,7 +727,7 @@ namespace evnerel.fusion
              {
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer is stored.
-                 M.Task_put_param("MSK_IPAR_MIO_HEURISTIC_LEVEL", (int)v);
+                 M.Task_put_param("MSK_IPAR_MIO_HEURISTIC_LEVEL", v);
              }
              catch (ValueConversionError)
              {
@@ -743,7 +743,7 @@ namespace evnerel.fusion
                  // The inclusive range is -1 to 3, which allows five values: -1, 0, 1, 2 and 3.
                  if (v >= -1 && v <= 3) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_PROBING_LEVEL", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_PROBING_LEVEL", v);
                      return;
                  }
              }
@@ -761,7 +761,7 @@ namespace evnerel.fusion
                  // The inclusive range is -1 to 4.
                  if (v >= -1 && v <= 4) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_SYMMETRY_LEVEL", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_SYMMETRY_LEVEL", v);
                      return;
                  }
              }
@@ -772,10 +772,10 @@ namespace evnerel.fusion
         }
    else if (name == "mioPresolveAggregatorUse")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioPresolveAggregatorUse)");
-            M.Task_put_param("MSK_IPAR_MIO_PRESOLVE_AGGREGATOR_USE", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_PRESOLVE_AGGREGATOR_USE", f);
         }
     else if (name == "mioNumericalEmphasisLevel")
         {
@@ -786,7 +786,7 @@ namespace evnerel.fusion
                  // The inclusive range is 0 to 2.
                  if (v >= 0 && v <= 2) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_NUMERICAL_EMPHASIS_LEVEL", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_NUMERICAL_EMPHASIS_LEVEL", v);
                      return;
                  }
              }
@@ -804,7 +804,7 @@ namespace evnerel.fusion
                  // The inclusive range is 0 to 1, so only 0 and 1 pass.
                  if (v >= 0 && v <= 1) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_MEMORY_EMPHASIS_LEVEL", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_MEMORY_EMPHASIS_LEVEL", v);
                      return;
                  }
              }
@@ -822,7 +822,7 @@ namespace evnerel.fusion
                  // The inclusive range is -1 to 1, so only -1, 0 and 1 pass.
                  if (v >= -1 && v <= 1) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_CUT_SELECTION_LEVEL", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_CUT_SELECTION_LEVEL", v);
                      return;
                  }
              }
@@ -840,7 +840,7 @@ namespace evnerel.fusion
                  // The inclusive range is -1 to 2.
                  if (v >= -1 && v <= 2) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_VB_DETECTION_LEVEL", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_VB_DETECTION_LEVEL", v);
                      return;
                  }
              }
@@ -851,38 +851,38 @@ namespace evnerel.fusion
         }
    else if (name == "mioBranchDir")
         {
-            int f = (int)String_to_branchdir_value(value);
+            int f = String_to_branchdir_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioBranchDir)");
-            M.Task_put_param("MSK_IPAR_MIO_BRANCH_DIR", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_BRANCH_DIR", f);
         }
    else if (name == "mioRootOptimizer")
         {
-            int f = (int)String_to_optimizertype_value(value);
+            int f = String_to_optimizertype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioRootOptimizer)");
-            M.Task_put_param("MSK_IPAR_MIO_ROOT_OPTIMIZER", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_ROOT_OPTIMIZER", f);
         }
    else if (name == "mioNodeOptimizer")
         {
-            int f = (int)String_to_optimizertype_value(value);
+            int f = String_to_optimizertype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioNodeOptimizer)");
-            M.Task_put_param("MSK_IPAR_MIO_NODE_OPTIMIZER", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_NODE_OPTIMIZER", f);
         }
     else if (name == "mioPerspectiveReformulate")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioPerspectiveReformulate)");
-            M.Task_put_param("MSK_IPAR_MIO_PERSPECTIVE_REFORMULATE", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_PERSPECTIVE_REFORMULATE", f);
         }
    else if (name == "mioPropagateObjectiveConstraint")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioPropagateObjectiveConstraint)");
-            M.Task_put_param("MSK_IPAR_MIO_PROPAGATE_OBJECTIVE_CONSTRAINT", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_PROPAGATE_OBJECTIVE_CONSTRAINT", f);
         }
    else if (name == "mioSeed")
         {
@@ -892,7 +892,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_SEED", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_SEED", v);
                      return;
                  }
              }
@@ -903,24 +903,24 @@ namespace evnerel.fusion
         }
    else if (name == "mioConicOuterApproximation")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioConicOuterApproximation)");
-            M.Task_put_param("MSK_IPAR_MIO_CONIC_OUTER_APPROXIMATION", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_CONIC_OUTER_APPROXIMATION", f);
         }
     else if (name == "mioQcqoReformulationMethod")
         {
-            int f = (int)String_to_miqcqoreformmethod_value(value);
+            int f = String_to_miqcqoreformmethod_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioQcqoReformulationMethod)");
-            M.Task_put_param("MSK_IPAR_MIO_QCQO_REFORMULATION_METHOD", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_QCQO_REFORMULATION_METHOD", f);
         }
    else if (name == "mioDataPermutationMethod")
         {
-            int f = (int)String_to_miodatapermmethod_value(value);
+            int f = String_to_miodatapermmethod_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioDataPermutationMethod)");
-            M.Task_put_param("MSK_IPAR_MIO_DATA_PERMUTATION_METHOD", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_DATA_PERMUTATION_METHOD", f);
         }
    else if (name == "writeLpLineWidth")
         {
@@ -932,7 +932,7 @@ namespace evnerel.fusion
                  // is rejected and 40 is accepted.
                  if (v >= 40) 
                  { 
-                     M.Task_put_param("MSK_IPAR_WRITE_LP_LINE_WIDTH", (int)v);
+                     M.Task_put_param("MSK_IPAR_WRITE_LP_LINE_WIDTH", v);
                      return;
                  }
              }
@@ -943,24 +943,24 @@ namespace evnerel.fusion
         }
    else if (name == "writeLpFullObj")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (writeLpFullObj)");
-            M.Task_put_param("MSK_IPAR_WRITE_LP_FULL_OBJ", (int)f);
+            M.Task_put_param("MSK_IPAR_WRITE_LP_FULL_OBJ", f);
         }
    else if (name == "writeJsonIndentation")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (writeJsonIndentation)");
-            M.Task_put_param("MSK_IPAR_WRITE_JSON_INDENTATION", (int)f);
+            M.Task_put_param("MSK_IPAR_WRITE_JSON_INDENTATION", f);
         }
    else if (name == "infeasReportAuto")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (infeasReportAuto)");
-            M.Task_put_param("MSK_IPAR_INFEAS_REPORT_AUTO", (int)f);
+            M.Task_put_param("MSK_IPAR_INFEAS_REPORT_AUTO", f);
         }
    else if (name == "logInfeasAna")
         {
@@ -970,7 +970,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_INFEAS_ANA", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_INFEAS_ANA", v);
                      return;
                  }
              }
@@ -981,17 +981,17 @@ namespace evnerel.fusion
         }
    else if (name == "licenseWait")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (licenseWait)");
-            M.Task_put_param("MSK_IPAR_LICENSE_WAIT", (int)f);
+            M.Task_put_param("MSK_IPAR_LICENSE_WAIT", f);
         }
     else if (name == "licenseSuppressExpireWrns")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (licenseSuppressExpireWrns)");
-            M.Task_put_param("MSK_IPAR_LICENSE_SUPPRESS_EXPIRE_WRNS", (int)f);
+            M.Task_put_param("MSK_IPAR_LICENSE_SUPPRESS_EXPIRE_WRNS", f);
         }
    else if (name == "licensePauseTime")
         {
@@ -1002,7 +1002,7 @@ namespace evnerel.fusion
                  // The inclusive range is 0 to 1000000.
                  if (v >= 0 && v <= 1000000) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LICENSE_PAUSE_TIME", (int)v);
+                     M.Task_put_param("MSK_IPAR_LICENSE_PAUSE_TIME", v);
                      return;
                  }
              }
@@ -1013,10 +1013,10 @@ namespace evnerel.fusion
         }
    else if (name == "licenseDebug")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (licenseDebug)");
-            M.Task_put_param("MSK_IPAR_LICENSE_DEBUG", (int)f);
+            M.Task_put_param("MSK_IPAR_LICENSE_DEBUG", f);
         }
     else if (name == "log")
         {
@@ -1026,7 +1026,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG", v);
                      return;
                  }
              }
@@ -1043,7 +1043,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_EXPAND", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_EXPAND", v);
                      return;
                  }
              }
@@ -1060,7 +1060,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_FILE", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_FILE", v);
                      return;
                  }
              }
@@ -1077,7 +1077,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_LOG_ORDER", (int)v);
+                     M.Task_put_param("MSK_IPAR_LOG_ORDER", v);
                      return;
                  }
              }
@@ -1088,17 +1088,17 @@ namespace evnerel.fusion
         }
    else if (name == "simScaling")
         {
-            int f = (int)String_to_scalingtype_value(value);
+            int f = String_to_scalingtype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simScaling)");
-            M.Task_put_param("MSK_IPAR_SIM_SCALING", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_SCALING", f);
         }
     else if (name == "simScalingMethod")
         {
-            int f = (int)String_to_scalingmethod_value(value);
+            int f = String_to_scalingmethod_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simScalingMethod)");
-            M.Task_put_param("MSK_IPAR_SIM_SCALING_METHOD", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_SCALING_METHOD", f);
         }
     else if (name == "simPrimalPhaseoneMethod")
         {
@@ -1109,7 +1109,7 @@ namespace evnerel.fusion
                  // The inclusive range is 0 to 10.
                  if (v >= 0 && v <= 10) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_PRIMAL_PHASEONE_METHOD", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_PRIMAL_PHASEONE_METHOD", v);
                      return;
                  }
              }
@@ -1127,7 +1127,7 @@ namespace evnerel.fusion
                  // The inclusive range is 0 to 10, matching the primal phase-one check.
                  if (v >= 0 && v <= 10) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_DUAL_PHASEONE_METHOD", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_DUAL_PHASEONE_METHOD", v);
                      return;
                  }
              }
@@ -1144,7 +1144,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_MAX_NUM_SETBACKS", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_MAX_NUM_SETBACKS", v);
                      return;
                  }
              }
@@ -1155,52 +1155,52 @@ namespace evnerel.fusion
         }
     else if (name == "simHotstart")
         {
-            int f = (int)String_to_simhotstart_value(value);
+            int f = String_to_simhotstart_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simHotstart)");
-            M.Task_put_param("MSK_IPAR_SIM_HOTSTART", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_HOTSTART", f);
         }
     else if (name == "simBasisFactorUse")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simBasisFactorUse)");
-            M.Task_put_param("MSK_IPAR_SIM_BASIS_FACTOR_USE", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_BASIS_FACTOR_USE", f);
         }
    else if (name == "simDegen")
         {
-            int f = (int)String_to_simdegen_value(value);
+            int f = String_to_simdegen_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simDegen)");
-            M.Task_put_param("MSK_IPAR_SIM_DEGEN", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_DEGEN", f);
         }
     else if (name == "simReformulation")
         {
-            int f = (int)String_to_simreform_value(value);
+            int f = String_to_simreform_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simReformulation)");
-            M.Task_put_param("MSK_IPAR_SIM_REFORMULATION", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_REFORMULATION", f);
         }
     else if (name == "simExploitDupvec")
         {
-            int f = (int)String_to_simdupvec_value(value);
+            int f = String_to_simdupvec_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simExploitDupvec)");
-            M.Task_put_param("MSK_IPAR_SIM_EXPLOIT_DUPVEC", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_EXPLOIT_DUPVEC", f);
         }
     else if (name == "simSaveLu")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simSaveLu)");
-            M.Task_put_param("MSK_IPAR_SIM_SAVE_LU", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_SAVE_LU", f);
         }
    else if (name == "simNonSingular")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simNonSingular)");
-            M.Task_put_param("MSK_IPAR_SIM_NON_SINGULAR", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_NON_SINGULAR", f);
         }
    else if (name == "simDualCrash")
         {
@@ -1210,7 +1210,7 @@ namespace evnerel.fusion
 
                  if (v >= 0) 
                  { 
-                     M.Task_put_param("MSK_IPAR_SIM_DUAL_CRASH", (int)v);
+                     M.Task_put_param("MSK_IPAR_SIM_DUAL_CRASH", v);
                      return;
                  }
              }
@@ -1221,10 +1221,10 @@ namespace evnerel.fusion
         }
    else if (name == "infeasPreferPrimal")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (infeasPreferPrimal)");
-            M.Task_put_param("MSK_IPAR_INFEAS_PREFER_PRIMAL", (int)f);
+            M.Task_put_param("MSK_IPAR_INFEAS_PREFER_PRIMAL", f);
         }
    else if (name == "mioRootRepeatPresolveLevel")
         {
@@ -1235,7 +1235,7 @@ namespace evnerel.fusion
                  // The inclusive range is -1 to 1.
                  if (v >= -1 && v <= 1) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_ROOT_REPEAT_PRESOLVE_LEVEL", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_ROOT_REPEAT_PRESOLVE_LEVEL", v);
                      return;
                  }
              }
@@ -1246,52 +1246,52 @@ namespace evnerel.fusion
         }
    else if (name == "mioCutCmir")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioCutCmir)");
-            M.Task_put_param("MSK_IPAR_MIO_CUT_CMIR", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_CUT_CMIR", f);
         }
     else if (name == "mioCutClique")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioCutClique)");
-            M.Task_put_param("MSK_IPAR_MIO_CUT_CLIQUE", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_CUT_CLIQUE", f);
         }
    else if (name == "mioCutImpliedBound")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioCutImpliedBound)");
-            M.Task_put_param("MSK_IPAR_MIO_CUT_IMPLIED_BOUND", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_CUT_IMPLIED_BOUND", f);
         }
    else if (name == "mioCutKnapsackCover")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioCutKnapsackCover)");
-            M.Task_put_param("MSK_IPAR_MIO_CUT_KNAPSACK_COVER", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_CUT_KNAPSACK_COVER", f);
         }
    else if (name == "mioCutGmi")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioCutGmi)");
-            M.Task_put_param("MSK_IPAR_MIO_CUT_GMI", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_CUT_GMI", f);
         }
     else if (name == "mioCutLipro")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioCutLipro)");
-            M.Task_put_param("MSK_IPAR_MIO_CUT_LIPRO", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_CUT_LIPRO", f);
         }
    else if (name == "mioConstructSol")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (mioConstructSol)");
-            M.Task_put_param("MSK_IPAR_MIO_CONSTRUCT_SOL", (int)f);
+            M.Task_put_param("MSK_IPAR_MIO_CONSTRUCT_SOL", f);
         }
    else if (name == "presolveLindepRelWorkTrh")
         {
@@ -1299,7 +1299,7 @@ namespace evnerel.fusion
              {
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer is stored.
-                 M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_REL_WORK_TRH", (int)v);
+                 M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_REL_WORK_TRH", v);
              }
              catch (ValueConversionError)
              {
@@ -1312,7 +1312,7 @@ namespace evnerel.fusion
              {
                  int v = Tools.ToInt(value);
                  // There is no range check, so any parsable integer is stored.
-                 M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_ABS_WORK_TRH", (int)v);
+                 M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_ABS_WORK_TRH", v);
              }
              catch (ValueConversionError)
              {
@@ -1321,31 +1321,31 @@ namespace evnerel.fusion
         }
    else if (name == "cacheLicense")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (cacheLicense)");
-            M.Task_put_param("MSK_IPAR_CACHE_LICENSE", (int)f);
+            M.Task_put_param("MSK_IPAR_CACHE_LICENSE", f);
         }
     else if (name == "intpntRegularizationUse")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (intpntRegularizationUse)");
-            M.Task_put_param("MSK_IPAR_INTPNT_REGULARIZATION_USE", (int)f);
+            M.Task_put_param("MSK_IPAR_INTPNT_REGULARIZATION_USE", f);
         }
     else if (name == "simSolveForm")
         {
-            int f = (int)String_to_solveform_value(value);
+            int f = String_to_solveform_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simSolveForm)");
-            M.Task_put_param("MSK_IPAR_SIM_SOLVE_FORM", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_SOLVE_FORM", f);
         }
     else if (name == "simSwitchOptimizer")
         {
-            int f = (int)String_to_onoffkey_value(value);
+            int f = String_to_onoffkey_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (simSwitchOptimizer)");
-            M.Task_put_param("MSK_IPAR_SIM_SWITCH_OPTIMIZER", (int)f);
+            M.Task_put_param("MSK_IPAR_SIM_SWITCH_OPTIMIZER", f);
         }
     else if (name == "mioRinsMaxNodes")
         {
@@ -1356,7 +1356,7 @@ namespace evnerel.fusion
                  // The lower bound is -1, with no upper bound.
                  if (v >= -1) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_RINS_MAX_NODES", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_RINS_MAX_NODES", v);
                      return;
                  }
              }
@@ -1374,7 +1374,7 @@ namespace evnerel.fusion
                  // The inclusive range is -1 to 2.
                  if (v >= -1 && v <= 2) 
                  { 
-                     M.Task_put_param("MSK_IPAR_MIO_FEASPUMP_LEVEL", (int)v);
+                     M.Task_put_param("MSK_IPAR_MIO_FEASPUMP_LEVEL", v);
                      return;
                  }
              }
@@ -1385,10 +1385,10 @@ namespace evnerel.fusion
         }
    else if (name == "remoteUseCompression")
         {
-            int f = (int)String_to_compresstype_value(value);
+            int f = String_to_compresstype_value(value);
 
             if (f < 0) throw new ParameterError("Invalid value for parameter (remoteUseCompression)");
-            M.Task_put_param("MSK_IPAR_REMOTE_USE_COMPRESSION", (int)f);
+            M.Task_put_param("MSK_IPAR_REMOTE_USE_COMPRESSION", f);
         }
    else if (name == "optimizerMaxTime")
         {

@@ -117,7 +117,7 @@ namespace evnerel.fusion
       else if (nd == 1)
       {
         // A 1-d index is appended as a double value.
-        return sb.A((double) key).ToString();
+        return sb.A(key).ToString();
       }
       else
       {

@@ -101,7 +101,7 @@ namespace evnerel.fusion
             int s = 1;
             for (int i = 0; i < n; ++i)
                 s *= sh[i];
-            int nz = (int)v.NumInst();
+            int nz = v.NumInst();
             long[] cf = new long[n];
             cf[n - 1] = 1;
             // cf holds row-major strides of the permuted shape. Example: shape {2,3} with perm
@@ -163,7 +163,7 @@ namespace evnerel.fusion
                 for (int i = 0; i < nz; ++i) order[i] = i;
                 // The permuted sparse indexes are no longer ascending, so the entries are sorted
                 // by the new index and linnz is reordered the same way.
-                CommonTools.ArgQsort(order, naidx, (long[])null, 0L, (long)nz);
+                CommonTools.ArgQsort(order, naidx, null, 0L, nz);
 
                 long[] saidx = new long[nz];
                 long[] slinnz = new long[nz];
@@ -251,7 +251,7 @@ namespace evnerel.fusion
                 throw new DimensionError("Invalid stacking dimension");
 
             long vsize = Set.Size(vshape);
-            int vnnz = (int)v.NumInst();
+            int vnnz = v.NumInst();
             int newnnz = vnnz * n;
             // The shape is viewed as d_0 x d_1 x d_2 around dim. Example: shape {2,3,4} with dim 1
             // and n 2 gives d_0 2, d_1 6 and d_2 4.
