@@ -222,9 +222,7 @@ namespace evnerel
       // With globalenv set no native environment is created here, and native_env stays zero.
       if (!globalenv)
       {
-        MSK_XX_CString usrmemlog = dbgfile;
-        rescode res = MSK_XX_makeenv (out native_env, usrmemlog);
-        handle_res (res);
+        handle_res (MSK_XX_makeenv (out native_env, dbgfile));
       }
 
       // Must be allocated before the set_Stream call below, because set_Stream reads this handle's
@@ -368,9 +366,7 @@ namespace evnerel
 
       handle_res(MSK_XX_getbuildinfo(buildstate, builddate));
 
-      var buildstate_ = Utils.UTF8_to_String(buildstate);
-      var builddate_ = Utils.UTF8_to_String(builddate);
-      return (buildstate_,builddate_);
+      return (Utils.UTF8_to_String(buildstate),Utils.UTF8_to_String(builddate));
         
     }
 
@@ -402,9 +398,7 @@ namespace evnerel
 
       handle_res(MSK_XX_getcodedesc(code, symname, str));
 
-      var symname_ = Utils.UTF8_to_String(symname);
-      var str_ = Utils.UTF8_to_String(str);
-      return (symname_,str_);
+      return (Utils.UTF8_to_String(symname),Utils.UTF8_to_String(str));
         
     }
 

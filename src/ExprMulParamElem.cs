@@ -50,7 +50,6 @@ namespace evnerel
                 var prmsp = xs.I64;
 
                 // The result keeps E's shape and dimension count; only the sparsity can shrink.
-                var prnd = nd;
                 var prnzacc = 0;
                 var prnzdensity = 0;
                 var prnzdensityk = 0;
@@ -103,7 +102,7 @@ namespace evnerel
                     pref *= intV[shpb + i];
 
                 var denss = prnzdensity < pref;
-                rs.Alloc_expr(prnd, prnzdensity, prnzacc, denss, prnzdensityk);
+                rs.Alloc_expr(nd, prnzdensity, prnzacc, denss, prnzdensityk);
                 var prptrb = rs.Ptr_base;
                 var prsubjsb = rs.Nidxs_base;
                 var prspb = denss ? rs.Sp_base : rs.Alloci64(prnzdensity);

@@ -25,9 +25,8 @@ public sealed class ExprPermuteDims : BaseExpression
       int j=0; 
       int begin = 0; 
       int end = perm.Length; 
-      int[] tmp = new int[( (end > (begin)) ? end-(begin) : 0  )];
-      for (int i = begin;i < end; ++(j) ,++(i)) tmp[j] = 0; 
-      int[] indarr = tmp;
+      int[] indarr = new int[( (end > (begin)) ? end-(begin) : 0  )];
+      for (int i = begin;i < end; ++(j) ,++(i)) indarr[j] = 0; 
       foreach (int el in perm)
       {
         // Range check must come first, since el is used as an index into indarr.
@@ -119,9 +118,8 @@ public sealed class ExprPermuteDims : BaseExpression
           {
             int begin_ = 0;
             int end_ = nelem;
-            long[] tmp_ = new long[( (end_ > (begin_)) ? end_-(begin_) : 0  )];
-            for (int i_ = begin_; i_ < end_; ++i_) tmp_[i_-(begin_)] = i_;
-            tmp = tmp_;         
+            tmp = new long[( (end_ > (begin_)) ? end_-(begin_) : 0  )];
+            for (int i_ = begin_; i_ < end_; ++i_) tmp[i_-(begin_)] = i_;
           }
           // Permuting dimensions breaks the ascending order of sparse indexes, so tmp is sorted by
           // idr and elements are copied in that order, which keeps the output sparsity pattern
@@ -592,10 +590,9 @@ public sealed class ExprRepeat : BaseExpression
           int ip = i*dimshape*inshape;
           for (int k =0 ; k < dimshape*inshape ; ++k)
           {
-            int ig = ip;
             {
-              int _end = i32T[ptr_base+ig+1];
-              for (int _1 = i32T[ptr_base+ig] ; _1 < _end ; ++ _1)
+              int _end = i32T[ptr_base+ip+1];
+              for (int _1 = i32T[ptr_base+ip] ; _1 < _end ; ++ _1)
               {
                 i64TN[nidxs_baseN+nnzc] = i64T[nidxs_base+_1];
                 f64TN[cof_baseN+nnzc] = f64T[cof_base+_1];

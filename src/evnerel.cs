@@ -3195,8 +3195,7 @@ public class Tools {
     return new double[num]; 
   }
   public   static double[][] Zeros(int dimi,int dimj){
-    double[][] values=null;
-    return values;
+    return null;
   }
   public   static double[]   Ones(int num) { 
     // The same as Makevector(1.0, num).
@@ -3294,12 +3293,10 @@ public class Tools {
   }
 
   public   static String Stringvalue(int val) { 
-    int x= val;
-    return x.ToString();
+    return val.ToString();
   }
   public   static String Stringvalue(long val) {
-    long x= val;
-    return x.ToString();
+    return val.ToString();
   }
   /// <summary>
   /// vals must hold at least one element, because the first element is appended without a leading
@@ -3486,8 +3483,7 @@ public class Tools {
   /// </summary>
   public   static int RandInt(int max) { 
     System.Random rnd = new System.Random(12);
-    int randNum = rnd.Next(0, max); 
-    return randNum;
+    return rnd.Next(0, max);
   }
 
   /// <summary>

@@ -35,7 +35,6 @@ namespace evnerel.fusion
         int       incode  = rs.Ncodeatom;
         int wd = rs.Nd;
         bool  hassp = rs.Hassp;
-        Debug s =
         Debug.O().P("### ").P(ToString()).P(" ###").Lf()
           .P("  nelem     = ").P(nelem).Lf()
           .P("  nnz       = ").P(nnz).Lf()

@@ -632,7 +632,6 @@ namespace evnerel.fusion
         private void Report_task_solution(soltype st, int numvar, int numcon, int numbarelm, long numacc, long numaccelm)
         {
             evnerel.solsta msk_solsta; task.getsolsta(st, out msk_solsta);
-            evnerel.solsta msk_its_solsta = msk_solsta;
             evnerel.prosta msk_prosta; task.getprosta(st, out msk_prosta);
 
             fusion.SolutionStatus psolsta, dsolsta;
@@ -642,7 +641,7 @@ namespace evnerel.fusion
             // Each task status decides which side (primal, dual or both) is defined and sampled.
             // Any status not listed, including unknown, marks both sides Unknown but still samples
             // both.
-            switch (msk_its_solsta)
+            switch (msk_solsta)
             {
                 case solsta.optimal:
                     psolsta = fusion.SolutionStatus.Optimal;

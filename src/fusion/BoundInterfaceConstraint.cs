@@ -50,9 +50,7 @@ namespace evnerel.fusion
         {
             // Slicing and indexing go through From_, so the result keeps the lower/upper
             // selection. A result that is not a SliceConstraint becomes null.
-            Constraint tmp = base.Slice(firsta, lasta);
-
-            return From_(tmp);
+            return From_(base.Slice(firsta, lasta));
         }
 
 
@@ -65,8 +63,7 @@ namespace evnerel.fusion
         /// <returns>The new slice.</returns>
         public override Constraint Slice(int first, int last)
         {
-            Constraint tmp = base.Slice(first, last);
-            return From_(tmp);
+            return From_(base.Slice(first, last));
         }
 
 
@@ -78,8 +75,7 @@ namespace evnerel.fusion
         /// <returns>The new constraint.</returns>
         public override Constraint Index(int[] idxa)
         {
-            Constraint tmp = base.Index(idxa);
-            return From_(tmp);
+            return From_(base.Index(idxa));
         }
 
 
@@ -90,16 +86,14 @@ namespace evnerel.fusion
         /// <returns>The new constraint.</returns>
         public override Constraint Index(int idx)
         {
-            Constraint tmp = base.Index(idx);
-            return From_(tmp);
+            return From_(base.Index(idx));
         }
         
         private BoundInterfaceConstraint From_(Constraint c)
         {
-            Constraint tc = c;
-            if (tc is SliceConstraint)
+            if (c is SliceConstraint)
             {
-                var sc = (SliceConstraint)tc;
+                var sc = (SliceConstraint)c;
                 return new BoundInterfaceConstraint(sc, this.Islower);
             }
             else

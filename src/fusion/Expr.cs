@@ -139,12 +139,11 @@ namespace evnerel.fusion
         protected internal Expr(Expression e) : base(e.GetShape())
         {
 
-            Expression e_ = e;
             // An existing Expr shares its arrays with the new object rather than copying them. A
             // change to one would show in the other.
-            if (e_ is Expr)
+            if (e is Expr)
             {
-                Expr e2 = (Expr)e_;
+                Expr e2 = (Expr)e;
                 Shape = e2.Shape;
                 Ptrb = e2.Ptrb;
                 Subj = e2.Subj;
@@ -157,13 +156,12 @@ namespace evnerel.fusion
             {
                 // Any other expression is evaluated into fresh, private stacks, so nothing outside
                 // this constructor sees the intermediate state.
-                Expression e2 = e_;
                 // Three stacks are needed because Eval takes a result stack, a work stack and an
                 // auxiliary stack. Only rs is read afterwards.
                 WorkStack rs = new WorkStack();
                 WorkStack ws = new WorkStack();
                 WorkStack xs = new WorkStack();
-                e2.Eval(rs, ws, xs);
+                e.Eval(rs, ws, xs);
 
                 // The pops must follow the exact layout the subexpression's Eval leaves on the
                 // result stack. The shape length comes first, then the shape, the row count, the
@@ -944,11 +942,9 @@ namespace evnerel.fusion
                 mat = tt;
             }
 
-            Expression varexpr = v.AsExpr();
-
             // The triplets describe the whole dense array, in the layout the right-side diagonal
             // product expects.
-            return new ExprMulDiagRight(dimi, dimj, subi, subj, mat, varexpr);
+            return new ExprMulDiagRight(dimi, dimj, subi, subj, mat, v.AsExpr());
 
         }
 
@@ -1134,11 +1130,9 @@ namespace evnerel.fusion
                 mat = tt;
             }
 
-            Expression varexpr = v.AsExpr();
-
             // The left-side variant builds the same triplets and multiplies the variable from the
             // left.
-            return new ExprMulDiagLeft(dimi, dimj, subi, subj, mat, varexpr);
+            return new ExprMulDiagLeft(dimi, dimj, subi, subj, mat, v.AsExpr());
 
         }
 
@@ -1961,8 +1955,7 @@ namespace evnerel.fusion
                 {
                     throw new DimensionError("Mismatching operand shapes");
                 }
-                int[] eshp = new int[]{(int)e.GetSize()};
-                return new ExprInner(new ExprReshape(eshp, e), c1);
+                return new ExprInner(new ExprReshape(new int[]{(int)e.GetSize()}, e), c1);
             }
             else
             {
@@ -3659,12 +3652,11 @@ namespace evnerel.fusion
                     }
 
                     bool instok = true;
-                    long nidxsval = nidxs;
                     for (int i = 1,n = inst.Length; i < n; ++i)
                     {
                         instok = instok
                             && inst[i] >= 0
-                            && inst[i] < nidxsval
+                            && inst[i] < nidxs
                             && inst[i] > inst[i - 1];
                     }
 

@@ -49,8 +49,7 @@ namespace evnerel.fusion
         {
             // Stack space is sized by the whole code length, which is an upper bound on the number
             // of values any single expression can push.
-            int stack_p = xs.Allocf64(code.Length);
-            long stack_offset = stack_p;
+            long stack_offset = xs.Allocf64(code.Length);
             int stack_ptr = 0;
             double[] stack = xs.F64;
 

@@ -14,10 +14,8 @@ namespace evnerel.fusion
       {
         Expr.Eval(rs, ws, xs);
 
-        WorkStack s = rs;
-        s.Peek_expr();
-        bool  hassp  = s.Hassp;
-        if (hassp)
+        rs.Peek_expr();
+        if (rs.Hassp)
         {
           int e = rs.Popi32();
           rs.Popi32(e);

@@ -68,10 +68,7 @@ namespace evnerel.fusion
             // Folds the shape into five factors: before lo, size of lo, between lo and hi, size of
             // hi, after hi. A 2x3x4x3x5 shape with dims 1 and 3 gives {2,3,4,3,5}.
             int[] dims = new int[5];
-            int fillStart = 0;
-            int fillEnd = 5;
-            int fillOffset = 0;
-            for (int k = fillStart > fillOffset ? fillStart - fillOffset : 0; k < fillEnd; ++k)
+            for (int k = 0; k < 5; ++k)
                 dims[k] = 1;
             int k0 = 0;
             for (int end0 = lo; k0 < end0; ++k0)

@@ -189,7 +189,6 @@ namespace evnerel.fusion{
       long[] rlw = rs.I64;
       double[] rwf64 = rs.F64;
       int[] riw = rs.I32;
-      int[] iwork = xs.I32;
 
       int j = 0;
       int k = 0, nnz_pos = 0;
@@ -201,14 +200,14 @@ namespace evnerel.fusion{
       if (!hassp)
       {       
         for (int i = 0; i < mnnz;) {
-          int column = Msubj[iwork[msubsrt_base+i]];
+          int column = Msubj[iw[msubsrt_base+i]];
           int begin  = i;
           
-          while(i < mnnz && column == Msubj[iwork[msubsrt_base + i]])
+          while(i < mnnz && column == Msubj[iw[msubsrt_base + i]])
             ++i;
 
           for(int jj=begin; jj < i; ++jj){
-            int ii = iwork[msubsrt_base + jj];
+            int ii = iw[msubsrt_base + jj];
             int index = Msubj[ii] * dimj + Msubi[ii]; 
 
             for(int jjj = wi32[ptr_base + index]; jjj < wi32[ptr_base + index + 1]; ++jjj) {

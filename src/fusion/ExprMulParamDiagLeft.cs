@@ -62,11 +62,10 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
     int P_indexes_p = xs.Alloci32(P.GetNumNonzero());
     var P_indexes = xs.I32;
     P.GetAllIndexes(P_indexes,P_indexes_p);
-    bool Rhassp = _ws_hassp;
 
     // For sparse E, its elements are bucketed by column so each bucket can be matched against the
     // parameter row with the same number.
-    if (Rhassp)
+    if (_ws_hassp)
     {
       var rfch_ptr_p = xs.Alloci32(_ws_nelem);
       var rptr_p = xs.Alloci32(Adim2+1);

@@ -493,8 +493,7 @@ namespace evnerel.fusion {
                 nr *= n;
             }
             bool spr = nr < n * di;
-            int rs_nd = rk;
-            rs.Alloc_expr(rs_nd, nr, nz, spr);
+            rs.Alloc_expr(rk, nr, nz, spr);
             int rs_ptr = rs.Ptr_base;
             int rs_pshape = rs.Shape_base;
             int rs_pidxs = rs.Nidxs_base;

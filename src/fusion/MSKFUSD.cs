@@ -46,24 +46,21 @@ namespace evnerel.fusion
                 if (sub[i] < 0 || sub[i] >= n)
                     throw new LengthError("Invalid index in argument 'sub'");
 
-            int[] subiTmp = new int[sub.Length];
+            int[] xsubi = new int[sub.Length];
             for (int k = 0; k < sub.Length; ++k)
             {
-                subiTmp[k] = sub[k];
+                xsubi[k] = sub[k];
             }
-            int[] xsubi = subiTmp;
-            int[] subjTmp = new int[sub.Length];
+            int[] xsubj = new int[sub.Length];
             for (int k = 0; k < sub.Length; ++k)
             {
-                subjTmp[k] = 0;
+                xsubj[k] = 0;
             }
-            int[] xsubj = subjTmp;
-            double[] valTmp = new double[v.Length];
+            double[] x = new double[v.Length];
             for (int k = 0; k < v.Length; ++k)
             {
-                valTmp[k] = v[k];
+                x[k] = v[k];
             }
-            double[] x = valTmp;
 
             // U and V use the same arrays, and every entry has column index 0.
             return new SymmetricMatrix(n, 1, xsubi, xsubj, x, xsubi, xsubj, x, 1.0);
@@ -424,11 +421,9 @@ namespace evnerel.fusion
             this.Size = (long)m.NumRows() * m.NumColumns();
             this.Dims = new int[2] { i, j };
 
-            long[] instTmp = new long[nelm];
+            this.Inst = new long[nelm];
             for (long k = 0; k < nelm; ++k)
-                instTmp[k] = (long)subi[k] * j + subj[k];
-            long[] inst = instTmp;
-            this.Inst = inst;
+                this.Inst[k] = (long)subi[k] * j + subj[k];
             this.Cof = cof;
         }
         public static NDSparseArray Make(Matrix m)

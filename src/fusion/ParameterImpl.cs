@@ -303,8 +303,7 @@ namespace evnerel.fusion
                 int[] sliced = new int[(count > (0)) ? count : (0)];
                 for (int k = 0; k < count; ++k)
                 {
-                    var item = Nidxs[((start) + (k))];
-                    sliced[k] = item;
+                    sliced[k] = Nidxs[((start) + (k))];
                 }
                 nidxs_ = sliced;
             }

@@ -33,15 +33,14 @@ namespace evnerel.fusion
 				if (value == (int)value) {
 					// The value is still passed on as a double. Only its whole-number form was
 					// checked, and it is not converted to int before it is handed to the task.
-					double value_v = value;
 					// The lower bound is inclusive, so 0 is accepted. Negative zero (-0.0) also
 					// passes both this check and the whole-number check, because it compares equal
 					// to 0.
-					if (value_v >= 0) {
+					if (value >= 0) {
 						// The task receives the solver-side parameter name, not the name the
 						// caller used. The two are paired by hand in each branch, so renaming one
 						// side means editing that branch.
-						M.Task_put_param("MSK_IPAR_NUM_THREADS",value_v);
+						M.Task_put_param("MSK_IPAR_NUM_THREADS",value);
 						// Returning here is what stops the scan. Without it, control would fall
 						// through to the later tests and finally throw "Unknown parameter".
 						return;
@@ -59,12 +58,11 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mtSpincount") {
 				if (value == (int)value) {
-					double value_v = value;
 					// Both ends of this range are inclusive, from 0 up to 1000000000. That upper
 					// bound is well inside the int range, so the cast check above never limits it
 					// first.
-					if (0 <= value_v && value_v <= 1000000000) {
-						M.Task_put_param("MSK_IPAR_MT_SPINCOUNT",value_v);
+					if (0 <= value && value <= 1000000000) {
+						M.Task_put_param("MSK_IPAR_MT_SPINCOUNT",value);
 						return;
 					}
 					else {
@@ -81,9 +79,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "biMaxIterations") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_BI_MAX_ITERATIONS",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_BI_MAX_ITERATIONS",value);
 						return;
 					}
 					else {
@@ -97,9 +94,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "licenseTrhExpiryWrn") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LICENSE_TRH_EXPIRY_WRN",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LICENSE_TRH_EXPIRY_WRN",value);
 						return;
 					}
 					else {
@@ -113,9 +109,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logCutSecondOpt") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_CUT_SECOND_OPT",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_CUT_SECOND_OPT",value);
 						return;
 					}
 					else {
@@ -129,9 +124,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logResponse") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_RESPONSE",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_RESPONSE",value);
 						return;
 					}
 					else {
@@ -148,9 +142,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logBi") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_BI",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_BI",value);
 						return;
 					}
 					else {
@@ -164,9 +157,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logBiFreq") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_BI_FREQ",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_BI_FREQ",value);
 						return;
 					}
 					else {
@@ -195,9 +187,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logIntpnt") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_INTPNT",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_INTPNT",value);
 						return;
 					}
 					else {
@@ -211,9 +202,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "intpntMaxIterations") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_INTPNT_MAX_ITERATIONS",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_INTPNT_MAX_ITERATIONS",value);
 						return;
 					}
 					else {
@@ -227,9 +217,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "intpntOffColTrh") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_INTPNT_OFF_COL_TRH",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_INTPNT_OFF_COL_TRH",value);
 						return;
 					}
 					else {
@@ -246,9 +235,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "intpntOrderGpNumSeeds") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_INTPNT_ORDER_GP_NUM_SEEDS",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_INTPNT_ORDER_GP_NUM_SEEDS",value);
 						return;
 					}
 					else {
@@ -271,11 +259,10 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "intpntMaxNumCor") {
 				if (value == (int)value) {
-					double value_v = value;
 					// This lower bound is -1, not 0, so -1 is the smallest accepted value. -2 is
 					// rejected.
-					if (value_v >= -1) {
-						M.Task_put_param("MSK_IPAR_INTPNT_MAX_NUM_COR",value_v);
+					if (value >= -1) {
+						M.Task_put_param("MSK_IPAR_INTPNT_MAX_NUM_COR",value);
 						return;
 					}
 					else {
@@ -294,8 +281,7 @@ namespace evnerel.fusion
 				// This option has only the whole-number check and no range check. Any int-sized
 				// whole value, including a negative one, is passed to the task.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_PRESOLVE_LEVEL",value_v);
+					M.Task_put_param("MSK_IPAR_PRESOLVE_LEVEL",value);
 					return;
 				}
 				else {
@@ -305,9 +291,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logPresolve") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_PRESOLVE",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_PRESOLVE",value);
 						return;
 					}
 					else {
@@ -326,8 +311,7 @@ namespace evnerel.fusion
 				// Only the whole-number check applies here. Negative values are forwarded
 				// unchanged.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_PRESOLVE_MAX_NUM_PASS",value_v);
+					M.Task_put_param("MSK_IPAR_PRESOLVE_MAX_NUM_PASS",value);
 					return;
 				}
 				else {
@@ -339,8 +323,7 @@ namespace evnerel.fusion
 				// Only the whole-number check applies here. Negative values are forwarded
 				// unchanged.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_NUM_TRIES",value_v);
+					M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_NUM_TRIES",value);
 					return;
 				}
 				else {
@@ -352,8 +335,7 @@ namespace evnerel.fusion
 				// Only the whole-number check applies here. Negative values are forwarded
 				// unchanged.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_FILL",value_v);
+					M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_FILL",value);
 					return;
 				}
 				else {
@@ -363,9 +345,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simPrimalCrash") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_SIM_PRIMAL_CRASH",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_SIM_PRIMAL_CRASH",value);
 						return;
 					}
 					else {
@@ -379,9 +360,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logSim") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_SIM",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_SIM",value);
 						return;
 					}
 					else {
@@ -395,9 +375,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logSimMinor") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_SIM_MINOR",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_SIM_MINOR",value);
 						return;
 					}
 					else {
@@ -411,9 +390,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logSimFreq") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_SIM_FREQ",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_SIM_FREQ",value);
 						return;
 					}
 					else {
@@ -427,11 +405,10 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simPrimalRestrictSelection") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is 0 through 100 inclusive. 100 is accepted and 101 is
 					// rejected.
-					if (0 <= value_v && value_v <= 100) {
-						M.Task_put_param("MSK_IPAR_SIM_PRIMAL_RESTRICT_SELECTION",value_v);
+					if (0 <= value && value <= 100) {
+						M.Task_put_param("MSK_IPAR_SIM_PRIMAL_RESTRICT_SELECTION",value);
 						return;
 					}
 					else {
@@ -448,11 +425,10 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simDualRestrictSelection") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is 0 through 100 inclusive, the same as the primal
 					// counterpart above.
-					if (0 <= value_v && value_v <= 100) {
-						M.Task_put_param("MSK_IPAR_SIM_DUAL_RESTRICT_SELECTION",value_v);
+					if (0 <= value && value <= 100) {
+						M.Task_put_param("MSK_IPAR_SIM_DUAL_RESTRICT_SELECTION",value);
 						return;
 					}
 					else {
@@ -469,9 +445,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simMaxIterations") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_SIM_MAX_ITERATIONS",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_SIM_MAX_ITERATIONS",value);
 						return;
 					}
 					else {
@@ -488,9 +463,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simRefactorFreq") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_SIM_REFACTOR_FREQ",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_SIM_REFACTOR_FREQ",value);
 						return;
 					}
 					else {
@@ -504,11 +478,10 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simSeed") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is 0 through 32749 inclusive. 32750 is rejected even
 					// though it fits easily in an int.
-					if (0 <= value_v && value_v <= 32749) {
-						M.Task_put_param("MSK_IPAR_SIM_SEED",value_v);
+					if (0 <= value && value <= 32749) {
+						M.Task_put_param("MSK_IPAR_SIM_SEED",value);
 						return;
 					}
 					else {
@@ -525,9 +498,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logMio") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_MIO",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_MIO",value);
 						return;
 					}
 					else {
@@ -541,10 +513,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logMioFreq") {
 				if (value == (int)value) {
-					double value_v = value;
 					// Only the whole-number check applies here. Negative values are forwarded
 					// unchanged.
-					M.Task_put_param("MSK_IPAR_LOG_MIO_FREQ",value_v);
+					M.Task_put_param("MSK_IPAR_LOG_MIO_FREQ",value);
 					return;
 				}
 				else {
@@ -556,8 +527,7 @@ namespace evnerel.fusion
 				// Only the whole-number check applies here. Negative values are forwarded
 				// unchanged.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_RELAXS",value_v);
+					M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_RELAXS",value);
 					return;
 				}
 				else {
@@ -569,8 +539,7 @@ namespace evnerel.fusion
 				// Only the whole-number check applies here. Negative values are forwarded
 				// unchanged.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_BRANCHES",value_v);
+					M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_BRANCHES",value);
 					return;
 				}
 				else {
@@ -580,9 +549,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioMaxNumRootCutRounds") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_ROOT_CUT_ROUNDS",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_ROOT_CUT_ROUNDS",value);
 						return;
 					}
 					else {
@@ -598,8 +566,7 @@ namespace evnerel.fusion
 				// Only the whole-number check applies here. Negative values are forwarded
 				// unchanged.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_SOLUTIONS",value_v);
+					M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_SOLUTIONS",value);
 					return;
 				}
 				else {
@@ -614,8 +581,7 @@ namespace evnerel.fusion
 				// Only the whole-number check applies here. Negative values are forwarded
 				// unchanged.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_MIO_HEURISTIC_LEVEL",value_v);
+					M.Task_put_param("MSK_IPAR_MIO_HEURISTIC_LEVEL",value);
 					return;
 				}
 				else {
@@ -625,11 +591,10 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioProbingLevel") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is -1 through 3 inclusive, so exactly five values pass:
 					// -1, 0, 1, 2 and 3.
-					if (-1 <= value_v && value_v <= 3) {
-						M.Task_put_param("MSK_IPAR_MIO_PROBING_LEVEL",value_v);
+					if (-1 <= value && value <= 3) {
+						M.Task_put_param("MSK_IPAR_MIO_PROBING_LEVEL",value);
 						return;
 					}
 					else {
@@ -643,10 +608,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioSymmetryLevel") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is -1 through 4 inclusive, so exactly six values pass.
-					if (-1 <= value_v && value_v <= 4) {
-						M.Task_put_param("MSK_IPAR_MIO_SYMMETRY_LEVEL",value_v);
+					if (-1 <= value && value <= 4) {
+						M.Task_put_param("MSK_IPAR_MIO_SYMMETRY_LEVEL",value);
 						return;
 					}
 					else {
@@ -663,10 +627,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioNumericalEmphasisLevel") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is 0 through 2 inclusive.
-					if (0 <= value_v && value_v <= 2) {
-						M.Task_put_param("MSK_IPAR_MIO_NUMERICAL_EMPHASIS_LEVEL",value_v);
+					if (0 <= value && value <= 2) {
+						M.Task_put_param("MSK_IPAR_MIO_NUMERICAL_EMPHASIS_LEVEL",value);
 						return;
 					}
 					else {
@@ -680,10 +643,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioMemoryEmphasisLevel") {
 				if (value == (int)value) {
-					double value_v = value;
 					// Only 0 and 1 pass this check.
-					if (0 <= value_v && value_v <= 1) {
-						M.Task_put_param("MSK_IPAR_MIO_MEMORY_EMPHASIS_LEVEL",value_v);
+					if (0 <= value && value <= 1) {
+						M.Task_put_param("MSK_IPAR_MIO_MEMORY_EMPHASIS_LEVEL",value);
 						return;
 					}
 					else {
@@ -697,10 +659,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioCutSelectionLevel") {
 				if (value == (int)value) {
-					double value_v = value;
 					// Only -1, 0 and 1 pass this check.
-					if (-1 <= value_v && value_v <= 1) {
-						M.Task_put_param("MSK_IPAR_MIO_CUT_SELECTION_LEVEL",value_v);
+					if (-1 <= value && value <= 1) {
+						M.Task_put_param("MSK_IPAR_MIO_CUT_SELECTION_LEVEL",value);
 						return;
 					}
 					else {
@@ -714,10 +675,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioVbDetectionLevel") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is -1 through 2 inclusive.
-					if (-1 <= value_v && value_v <= 2) {
-						M.Task_put_param("MSK_IPAR_MIO_VB_DETECTION_LEVEL",value_v);
+					if (-1 <= value && value <= 2) {
+						M.Task_put_param("MSK_IPAR_MIO_VB_DETECTION_LEVEL",value);
 						return;
 					}
 					else {
@@ -746,9 +706,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioSeed") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_MIO_SEED",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_MIO_SEED",value);
 						return;
 					}
 					else {
@@ -771,11 +730,10 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "writeLpLineWidth") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The lower bound is 40, not 0. 39 is rejected, and any whole value of 40 or
 					// more up to the int limit is accepted.
-					if (value_v >= 40) {
-						M.Task_put_param("MSK_IPAR_WRITE_LP_LINE_WIDTH",value_v);
+					if (value >= 40) {
+						M.Task_put_param("MSK_IPAR_WRITE_LP_LINE_WIDTH",value);
 						return;
 					}
 					else {
@@ -798,9 +756,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logInfeasAna") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_INFEAS_ANA",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_INFEAS_ANA",value);
 						return;
 					}
 					else {
@@ -820,10 +777,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "licensePauseTime") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is 0 through 1000000 inclusive.
-					if (0 <= value_v && value_v <= 1000000) {
-						M.Task_put_param("MSK_IPAR_LICENSE_PAUSE_TIME",value_v);
+					if (0 <= value && value <= 1000000) {
+						M.Task_put_param("MSK_IPAR_LICENSE_PAUSE_TIME",value);
 						return;
 					}
 					else {
@@ -840,9 +796,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "log") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG",value);
 						return;
 					}
 					else {
@@ -856,9 +811,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logExpand") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_EXPAND",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_EXPAND",value);
 						return;
 					}
 					else {
@@ -872,9 +826,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logFile") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_FILE",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_FILE",value);
 						return;
 					}
 					else {
@@ -888,9 +841,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "logOrder") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_LOG_ORDER",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_LOG_ORDER",value);
 						return;
 					}
 					else {
@@ -910,10 +862,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simPrimalPhaseoneMethod") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is 0 through 10 inclusive.
-					if (0 <= value_v && value_v <= 10) {
-						M.Task_put_param("MSK_IPAR_SIM_PRIMAL_PHASEONE_METHOD",value_v);
+					if (0 <= value && value <= 10) {
+						M.Task_put_param("MSK_IPAR_SIM_PRIMAL_PHASEONE_METHOD",value);
 						return;
 					}
 					else {
@@ -927,11 +878,10 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simDualPhaseoneMethod") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is 0 through 10 inclusive, the same as the primal
 					// counterpart above.
-					if (0 <= value_v && value_v <= 10) {
-						M.Task_put_param("MSK_IPAR_SIM_DUAL_PHASEONE_METHOD",value_v);
+					if (0 <= value && value <= 10) {
+						M.Task_put_param("MSK_IPAR_SIM_DUAL_PHASEONE_METHOD",value);
 						return;
 					}
 					else {
@@ -945,9 +895,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simMaxNumSetbacks") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_SIM_MAX_NUM_SETBACKS",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_SIM_MAX_NUM_SETBACKS",value);
 						return;
 					}
 					else {
@@ -982,9 +931,8 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "simDualCrash") {
 				if (value == (int)value) {
-					double value_v = value;
-					if (value_v >= 0) {
-						M.Task_put_param("MSK_IPAR_SIM_DUAL_CRASH",value_v);
+					if (value >= 0) {
+						M.Task_put_param("MSK_IPAR_SIM_DUAL_CRASH",value);
 						return;
 					}
 					else {
@@ -1001,10 +949,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioRootRepeatPresolveLevel") {
 				if (value == (int)value) {
-					double value_v = value;
 					// Only -1, 0 and 1 pass this check.
-					if (-1 <= value_v && value_v <= 1) {
-						M.Task_put_param("MSK_IPAR_MIO_ROOT_REPEAT_PRESOLVE_LEVEL",value_v);
+					if (-1 <= value && value <= 1) {
+						M.Task_put_param("MSK_IPAR_MIO_ROOT_REPEAT_PRESOLVE_LEVEL",value);
 						return;
 					}
 					else {
@@ -1041,8 +988,7 @@ namespace evnerel.fusion
 				// Only the whole-number check applies here. Negative values are forwarded
 				// unchanged.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_REL_WORK_TRH",value_v);
+					M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_REL_WORK_TRH",value);
 					return;
 				}
 				else {
@@ -1054,8 +1000,7 @@ namespace evnerel.fusion
 				// Only the whole-number check applies here. Negative values are forwarded
 				// unchanged.
 				if (value == (int)value) {
-					double value_v = value;
-					M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_ABS_WORK_TRH",value_v);
+					M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_ABS_WORK_TRH",value);
 					return;
 				}
 				else {
@@ -1077,10 +1022,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioRinsMaxNodes") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The lower bound is -1, so -1 is accepted and -2 is rejected.
-					if (value_v >= -1) {
-						M.Task_put_param("MSK_IPAR_MIO_RINS_MAX_NODES",value_v);
+					if (value >= -1) {
+						M.Task_put_param("MSK_IPAR_MIO_RINS_MAX_NODES",value);
 						return;
 					}
 					else {
@@ -1094,10 +1038,9 @@ namespace evnerel.fusion
 			/* Is it a MSK_IPAR_x? */
 			if (name == "mioFeaspumpLevel") {
 				if (value == (int)value) {
-					double value_v = value;
 					// The accepted range is -1 through 2 inclusive.
-					if (-1 <= value_v && value_v <= 2) {
-						M.Task_put_param("MSK_IPAR_MIO_FEASPUMP_LEVEL",value_v);
+					if (-1 <= value && value <= 2) {
+						M.Task_put_param("MSK_IPAR_MIO_FEASPUMP_LEVEL",value);
 						return;
 					}
 					else {
@@ -1115,58 +1058,52 @@ namespace evnerel.fusion
 			if (name == "optimizerMaxTime") {
 				// From here on, options are real-valued, so there is no whole-number check and
 				// fractions such as 0.5 are accepted.
-				double value_v = value;
 				{
 					// No range check is applied to this option. Every double, including negative
 					// values, infinities and NaN, reaches the task unchanged.
-					M.Task_put_param("MSK_DPAR_OPTIMIZER_MAX_TIME",value_v);
+					M.Task_put_param("MSK_DPAR_OPTIMIZER_MAX_TIME",value);
 					return;
 				}
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "lowerObjCut") {
-				double value_v = value;
 				{
 					// No range check is applied. Any double is forwarded, so a lower cut above the
 					// upper cut is not detected here.
-					M.Task_put_param("MSK_DPAR_LOWER_OBJ_CUT",value_v);
+					M.Task_put_param("MSK_DPAR_LOWER_OBJ_CUT",value);
 					return;
 				}
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "upperObjCut") {
-				double value_v = value;
 				{
 					// No range check is applied. Any double, including an infinity, is forwarded.
-					M.Task_put_param("MSK_DPAR_UPPER_OBJ_CUT",value_v);
+					M.Task_put_param("MSK_DPAR_UPPER_OBJ_CUT",value);
 					return;
 				}
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "upperObjCutFiniteTrh") {
-				double value_v = value;
 				{
 					// No range check is applied. Any double is forwarded.
-					M.Task_put_param("MSK_DPAR_UPPER_OBJ_CUT_FINITE_TRH",value_v);
+					M.Task_put_param("MSK_DPAR_UPPER_OBJ_CUT_FINITE_TRH",value);
 					return;
 				}
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "lowerObjCutFiniteTrh") {
-				double value_v = value;
 				{
 					// No range check is applied. Any double is forwarded.
-					M.Task_put_param("MSK_DPAR_LOWER_OBJ_CUT_FINITE_TRH",value_v);
+					M.Task_put_param("MSK_DPAR_LOWER_OBJ_CUT_FINITE_TRH",value);
 					return;
 				}
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolRelGap") {
-				double value_v = value;
 				// The check only sets a lower bound of 1e-14, so +Infinity passes. NaN fails,
 				// because every comparison with NaN is false.
-				if (1e-14 <= value_v) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_REL_GAP",value_v);
+				if (1e-14 <= value) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_REL_GAP",value);
 					return;
 				}
 				else {
@@ -1175,11 +1112,10 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolStepSize") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive, so both 0 and 1 are accepted. NaN
 				// fails both comparisons and is rejected.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_STEP_SIZE",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_STEP_SIZE",value);
 					return;
 				}
 				else {
@@ -1188,11 +1124,10 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "simLuTolRelPiv") {
-				double value_v = value;
 				// Both ends of this range sit just inside 0 and 1. 1e-06 and 0.999999 themselves
 				// are accepted, while 0 and 1 are rejected.
-				if (1e-06 <= value_v && value_v <= 0.999999) {
-					M.Task_put_param("MSK_DPAR_SIM_LU_TOL_REL_PIV",value_v);
+				if (1e-06 <= value && value <= 0.999999) {
+					M.Task_put_param("MSK_DPAR_SIM_LU_TOL_REL_PIV",value);
 					return;
 				}
 				else {
@@ -1201,10 +1136,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolRelStep") {
-				double value_v = value;
 				// The accepted range runs from 0.0001 to 0.999999 inclusive, so 1.0 is rejected.
-				if (0.0001 <= value_v && value_v <= 0.999999) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_REL_STEP",value_v);
+				if (0.0001 <= value && value <= 0.999999) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_REL_STEP",value);
 					return;
 				}
 				else {
@@ -1213,10 +1147,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolPath") {
-				double value_v = value;
 				// The upper bound is 0.9999 rather than 1, so 0.99995 is rejected.
-				if (0 <= value_v && value_v <= 0.9999) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_PATH",value_v);
+				if (0 <= value && value <= 0.9999) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_PATH",value);
 					return;
 				}
 				else {
@@ -1225,10 +1158,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolPfeas") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive. NaN is rejected.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_PFEAS",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_PFEAS",value);
 					return;
 				}
 				else {
@@ -1237,10 +1169,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolDfeas") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_DFEAS",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_DFEAS",value);
 					return;
 				}
 				else {
@@ -1249,10 +1180,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolMuRed") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_MU_RED",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_MU_RED",value);
 					return;
 				}
 				else {
@@ -1261,10 +1191,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolInfeas") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_INFEAS",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_INFEAS",value);
 					return;
 				}
 				else {
@@ -1273,10 +1202,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntCoTolRelGap") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_REL_GAP",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_REL_GAP",value);
 					return;
 				}
 				else {
@@ -1285,10 +1213,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntCoTolPfeas") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_PFEAS",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_PFEAS",value);
 					return;
 				}
 				else {
@@ -1297,10 +1224,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntCoTolDfeas") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_DFEAS",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_DFEAS",value);
 					return;
 				}
 				else {
@@ -1309,10 +1235,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntCoTolMuRed") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_MU_RED",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_MU_RED",value);
 					return;
 				}
 				else {
@@ -1321,11 +1246,10 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntCoTolNearRel") {
-				double value_v = value;
 				// This option has a lower bound of 1 and no upper bound. 0.5 is rejected, and 1 or
 				// more, including +Infinity, is accepted.
-				if (1 <= value_v) {
-					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_NEAR_REL",value_v);
+				if (1 <= value) {
+					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_NEAR_REL",value);
 					return;
 				}
 				else {
@@ -1334,10 +1258,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntCoTolInfeas") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_INFEAS",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_INTPNT_CO_TOL_INFEAS",value);
 					return;
 				}
 				else {
@@ -1346,10 +1269,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolPsafe") {
-				double value_v = value;
 				// The only check is a lower bound of 0.0001. There is no upper bound.
-				if (0.0001 <= value_v) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_PSAFE",value_v);
+				if (0.0001 <= value) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_PSAFE",value);
 					return;
 				}
 				else {
@@ -1358,10 +1280,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "intpntTolDsafe") {
-				double value_v = value;
 				// The only check is a lower bound of 0.0001. There is no upper bound.
-				if (0.0001 <= value_v) {
-					M.Task_put_param("MSK_DPAR_INTPNT_TOL_DSAFE",value_v);
+				if (0.0001 <= value) {
+					M.Task_put_param("MSK_DPAR_INTPNT_TOL_DSAFE",value);
 					return;
 				}
 				else {
@@ -1370,20 +1291,18 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "mioMaxTime") {
-				double value_v = value;
 				{
 					// No range check is applied. Any double, including a negative value or NaN, is
 					// forwarded.
-					M.Task_put_param("MSK_DPAR_MIO_MAX_TIME",value_v);
+					M.Task_put_param("MSK_DPAR_MIO_MAX_TIME",value);
 					return;
 				}
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "mioRelGapConst") {
-				double value_v = value;
 				// The only check is a lower bound of 1e-15, so 0 is rejected.
-				if (1e-15 <= value_v) {
-					M.Task_put_param("MSK_DPAR_MIO_REL_GAP_CONST",value_v);
+				if (1e-15 <= value) {
+					M.Task_put_param("MSK_DPAR_MIO_REL_GAP_CONST",value);
 					return;
 				}
 				else {
@@ -1392,11 +1311,10 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "mioTolRelGap") {
-				double value_v = value;
 				// The lower bound is 0 and inclusive. Negative values and NaN are rejected, and
 				// +Infinity is accepted.
-				if (0 <= value_v) {
-					M.Task_put_param("MSK_DPAR_MIO_TOL_REL_GAP",value_v);
+				if (0 <= value) {
+					M.Task_put_param("MSK_DPAR_MIO_TOL_REL_GAP",value);
 					return;
 				}
 				else {
@@ -1405,10 +1323,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "mioTolAbsGap") {
-				double value_v = value;
 				// The lower bound is 0 and inclusive. +Infinity is accepted.
-				if (0 <= value_v) {
-					M.Task_put_param("MSK_DPAR_MIO_TOL_ABS_GAP",value_v);
+				if (0 <= value) {
+					M.Task_put_param("MSK_DPAR_MIO_TOL_ABS_GAP",value);
 					return;
 				}
 				else {
@@ -1417,11 +1334,10 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "mioTolAbsRelaxInt") {
-				double value_v = value;
 				// The only check is a lower bound of 1e-09, so smaller positive values such as
 				// 1e-10 are rejected.
-				if (1e-09 <= value_v) {
-					M.Task_put_param("MSK_DPAR_MIO_TOL_ABS_RELAX_INT",value_v);
+				if (1e-09 <= value) {
+					M.Task_put_param("MSK_DPAR_MIO_TOL_ABS_RELAX_INT",value);
 					return;
 				}
 				else {
@@ -1430,10 +1346,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "mioDjcMaxBigm") {
-				double value_v = value;
 				// The lower bound is 0 and inclusive. There is no upper bound.
-				if (0 <= value_v) {
-					M.Task_put_param("MSK_DPAR_MIO_DJC_MAX_BIGM",value_v);
+				if (0 <= value) {
+					M.Task_put_param("MSK_DPAR_MIO_DJC_MAX_BIGM",value);
 					return;
 				}
 				else {
@@ -1442,10 +1357,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "basisTolX") {
-				double value_v = value;
 				// The only check is a lower bound of 1e-09.
-				if (1e-09 <= value_v) {
-					M.Task_put_param("MSK_DPAR_BASIS_TOL_X",value_v);
+				if (1e-09 <= value) {
+					M.Task_put_param("MSK_DPAR_BASIS_TOL_X",value);
 					return;
 				}
 				else {
@@ -1454,10 +1368,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "basisTolS") {
-				double value_v = value;
 				// The only check is a lower bound of 1e-09.
-				if (1e-09 <= value_v) {
-					M.Task_put_param("MSK_DPAR_BASIS_TOL_S",value_v);
+				if (1e-09 <= value) {
+					M.Task_put_param("MSK_DPAR_BASIS_TOL_S",value);
 					return;
 				}
 				else {
@@ -1466,10 +1379,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "basisRelTolS") {
-				double value_v = value;
 				// The lower bound is 0 and inclusive.
-				if (0 <= value_v) {
-					M.Task_put_param("MSK_DPAR_BASIS_REL_TOL_S",value_v);
+				if (0 <= value) {
+					M.Task_put_param("MSK_DPAR_BASIS_REL_TOL_S",value);
 					return;
 				}
 				else {
@@ -1478,10 +1390,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "presolveTolX") {
-				double value_v = value;
 				// The lower bound is 0 and inclusive.
-				if (0 <= value_v) {
-					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_X",value_v);
+				if (0 <= value) {
+					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_X",value);
 					return;
 				}
 				else {
@@ -1490,10 +1401,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "presolveTolPrimalInfeasPerturbation") {
-				double value_v = value;
 				// The lower bound is 0 and inclusive.
-				if (0 <= value_v) {
-					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_PRIMAL_INFEAS_PERTURBATION",value_v);
+				if (0 <= value) {
+					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_PRIMAL_INFEAS_PERTURBATION",value);
 					return;
 				}
 				else {
@@ -1502,10 +1412,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "presolveTolS") {
-				double value_v = value;
 				// The lower bound is 0 and inclusive.
-				if (0 <= value_v) {
-					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_S",value_v);
+				if (0 <= value) {
+					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_S",value);
 					return;
 				}
 				else {
@@ -1514,10 +1423,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "presolveTolAij") {
-				double value_v = value;
 				// The only check is a lower bound of 1e-15, so 0 is rejected.
-				if (1e-15 <= value_v) {
-					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_AIJ",value_v);
+				if (1e-15 <= value) {
+					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_AIJ",value);
 					return;
 				}
 				else {
@@ -1526,10 +1434,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "presolveTolAbsLindep") {
-				double value_v = value;
 				// The lower bound is 0 and inclusive.
-				if (0 <= value_v) {
-					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_ABS_LINDEP",value_v);
+				if (0 <= value) {
+					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_ABS_LINDEP",value);
 					return;
 				}
 				else {
@@ -1538,10 +1445,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "presolveTolRelLindep") {
-				double value_v = value;
 				// The lower bound is 0 and inclusive.
-				if (0 <= value_v) {
-					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_REL_LINDEP",value_v);
+				if (0 <= value) {
+					M.Task_put_param("MSK_DPAR_PRESOLVE_TOL_REL_LINDEP",value);
 					return;
 				}
 				else {
@@ -1550,10 +1456,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "simplexAbsTolPiv") {
-				double value_v = value;
 				// The only check is a lower bound of 1e-12.
-				if (1e-12 <= value_v) {
-					M.Task_put_param("MSK_DPAR_SIMPLEX_ABS_TOL_PIV",value_v);
+				if (1e-12 <= value) {
+					M.Task_put_param("MSK_DPAR_SIMPLEX_ABS_TOL_PIV",value);
 					return;
 				}
 				else {
@@ -1562,11 +1467,10 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "mioTolFeas") {
-				double value_v = value;
 				// This is one of the few real-valued options bounded at both ends, from 1e-09 to
 				// 0.001 inclusive. 0.01 is rejected.
-				if (1e-09 <= value_v && value_v <= 0.001) {
-					M.Task_put_param("MSK_DPAR_MIO_TOL_FEAS",value_v);
+				if (1e-09 <= value && value <= 0.001) {
+					M.Task_put_param("MSK_DPAR_MIO_TOL_FEAS",value);
 					return;
 				}
 				else {
@@ -1575,10 +1479,9 @@ namespace evnerel.fusion
 			}
 			/* Is it a MSK_DPAR_x? */
 			if (name == "mioTolRelDualBoundImprovement") {
-				double value_v = value;
 				// The accepted range is 0 through 1 inclusive.
-				if (0 <= value_v && value_v <= 1) {
-					M.Task_put_param("MSK_DPAR_MIO_TOL_REL_DUAL_BOUND_IMPROVEMENT",value_v);
+				if (0 <= value && value <= 1) {
+					M.Task_put_param("MSK_DPAR_MIO_TOL_REL_DUAL_BOUND_IMPROVEMENT",value);
 					return;
 				}
 				else {

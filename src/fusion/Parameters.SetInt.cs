@@ -31,25 +31,23 @@ public partial class Parameters
         // set from a whole number.
         if (name == "numThreads")
         {
-          int val = value;
             
           // Zero is allowed; only negative thread counts are refused.
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (numThreads)");
           }
-          M.Task_put_param("MSK_IPAR_NUM_THREADS",val);
+          M.Task_put_param("MSK_IPAR_NUM_THREADS",value);
           }
         else if (name == "mtSpincount")
         {
-          int val = value;
             
           // Accepts 0 through 1000000000 inclusive; 1000000001 throws.
-          if (val < 0 || val > 1000000000)
+          if (value < 0 || value > 1000000000)
           {
             throw new ParameterError("Invalid value for parameter (mtSpincount)");
           }
-          M.Task_put_param("MSK_IPAR_MT_SPINCOUNT",val);
+          M.Task_put_param("MSK_IPAR_MT_SPINCOUNT",value);
           }
         else if (name == "optimizer")
         {
@@ -57,43 +55,39 @@ public partial class Parameters
           }
         else if (name == "biMaxIterations")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (biMaxIterations)");
           }
-          M.Task_put_param("MSK_IPAR_BI_MAX_ITERATIONS",val);
+          M.Task_put_param("MSK_IPAR_BI_MAX_ITERATIONS",value);
           }
         else if (name == "licenseTrhExpiryWrn")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (licenseTrhExpiryWrn)");
           }
-          M.Task_put_param("MSK_IPAR_LICENSE_TRH_EXPIRY_WRN",val);
+          M.Task_put_param("MSK_IPAR_LICENSE_TRH_EXPIRY_WRN",value);
           }
         else if (name == "logCutSecondOpt")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logCutSecondOpt)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_CUT_SECOND_OPT",val);
+          M.Task_put_param("MSK_IPAR_LOG_CUT_SECOND_OPT",value);
           }
         else if (name == "logResponse")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logResponse)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_RESPONSE",val);
+          M.Task_put_param("MSK_IPAR_LOG_RESPONSE",value);
           }
         else if (name == "logLocalInfo")
         {
@@ -101,23 +95,21 @@ public partial class Parameters
           }
         else if (name == "logBi")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logBi)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_BI",val);
+          M.Task_put_param("MSK_IPAR_LOG_BI",value);
           }
         else if (name == "logBiFreq")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logBiFreq)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_BI_FREQ",val);
+          M.Task_put_param("MSK_IPAR_LOG_BI_FREQ",value);
           }
         else if (name == "biCleanOptimizer")
         {
@@ -141,33 +133,30 @@ public partial class Parameters
           }
         else if (name == "logIntpnt")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logIntpnt)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_INTPNT",val);
+          M.Task_put_param("MSK_IPAR_LOG_INTPNT",value);
           }
         else if (name == "intpntMaxIterations")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (intpntMaxIterations)");
           }
-          M.Task_put_param("MSK_IPAR_INTPNT_MAX_ITERATIONS",val);
+          M.Task_put_param("MSK_IPAR_INTPNT_MAX_ITERATIONS",value);
           }
         else if (name == "intpntOffColTrh")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (intpntOffColTrh)");
           }
-          M.Task_put_param("MSK_IPAR_INTPNT_OFF_COL_TRH",val);
+          M.Task_put_param("MSK_IPAR_INTPNT_OFF_COL_TRH",value);
           }
         else if (name == "intpntOrderMethod")
         {
@@ -175,13 +164,12 @@ public partial class Parameters
           }
         else if (name == "intpntOrderGpNumSeeds")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (intpntOrderGpNumSeeds)");
           }
-          M.Task_put_param("MSK_IPAR_INTPNT_ORDER_GP_NUM_SEEDS",val);
+          M.Task_put_param("MSK_IPAR_INTPNT_ORDER_GP_NUM_SEEDS",value);
           }
         else if (name == "intpntBasis")
         {
@@ -197,14 +185,13 @@ public partial class Parameters
           }
         else if (name == "intpntMaxNumCor")
         {
-          int val = value;
             
           // -1 is accepted as a value in its own right; only -2 and lower throw.
-          if (val < -1)
+          if (value < -1)
           {
             throw new ParameterError("Invalid value for parameter (intpntMaxNumCor)");
           }
-          M.Task_put_param("MSK_IPAR_INTPNT_MAX_NUM_COR",val);
+          M.Task_put_param("MSK_IPAR_INTPNT_MAX_NUM_COR",value);
           }
         else if (name == "presolveUse")
         {
@@ -214,18 +201,16 @@ public partial class Parameters
         {
           // No range check here: any Int32, including negatives, is passed straight to the solver,
           // which then decides whether it is valid.
-          int val = value;
-          M.Task_put_param("MSK_IPAR_PRESOLVE_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_PRESOLVE_LEVEL",value);
           }
         else if (name == "logPresolve")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logPresolve)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_PRESOLVE",val);
+          M.Task_put_param("MSK_IPAR_LOG_PRESOLVE",value);
           }
         else if (name == "presolveLindepUse")
         {
@@ -233,69 +218,61 @@ public partial class Parameters
           }
         else if (name == "presolveMaxNumPass")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_PRESOLVE_MAX_NUM_PASS",val);
+          M.Task_put_param("MSK_IPAR_PRESOLVE_MAX_NUM_PASS",value);
           }
         else if (name == "presolveEliminatorMaxNumTries")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_NUM_TRIES",val);
+          M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_NUM_TRIES",value);
           }
         else if (name == "presolveEliminatorMaxFill")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_FILL",val);
+          M.Task_put_param("MSK_IPAR_PRESOLVE_ELIMINATOR_MAX_FILL",value);
           }
         else if (name == "simPrimalCrash")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (simPrimalCrash)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_PRIMAL_CRASH",val);
+          M.Task_put_param("MSK_IPAR_SIM_PRIMAL_CRASH",value);
           }
         else if (name == "logSim")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logSim)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_SIM",val);
+          M.Task_put_param("MSK_IPAR_LOG_SIM",value);
           }
         else if (name == "logSimMinor")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logSimMinor)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_SIM_MINOR",val);
+          M.Task_put_param("MSK_IPAR_LOG_SIM_MINOR",value);
           }
         else if (name == "logSimFreq")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logSimFreq)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_SIM_FREQ",val);
+          M.Task_put_param("MSK_IPAR_LOG_SIM_FREQ",value);
           }
         else if (name == "simPrimalRestrictSelection")
         {
-          int val = value;
             
           // Inclusive range 0 to 100; 101 throws.
-          if (val < 0 || val > 100)
+          if (value < 0 || value > 100)
           {
             throw new ParameterError("Invalid value for parameter (simPrimalRestrictSelection)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_PRIMAL_RESTRICT_SELECTION",val);
+          M.Task_put_param("MSK_IPAR_SIM_PRIMAL_RESTRICT_SELECTION",value);
           }
         else if (name == "simPrimalSelection")
         {
@@ -303,13 +280,12 @@ public partial class Parameters
           }
         else if (name == "simDualRestrictSelection")
         {
-          int val = value;
             
-          if (val < 0 || val > 100)
+          if (value < 0 || value > 100)
           {
             throw new ParameterError("Invalid value for parameter (simDualRestrictSelection)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_DUAL_RESTRICT_SELECTION",val);
+          M.Task_put_param("MSK_IPAR_SIM_DUAL_RESTRICT_SELECTION",value);
           }
         else if (name == "simDualSelection")
         {
@@ -317,13 +293,12 @@ public partial class Parameters
           }
         else if (name == "simMaxIterations")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (simMaxIterations)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_MAX_ITERATIONS",val);
+          M.Task_put_param("MSK_IPAR_SIM_MAX_ITERATIONS",value);
           }
         else if (name == "simHotstartLu")
         {
@@ -331,24 +306,22 @@ public partial class Parameters
           }
         else if (name == "simRefactorFreq")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (simRefactorFreq)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_REFACTOR_FREQ",val);
+          M.Task_put_param("MSK_IPAR_SIM_REFACTOR_FREQ",value);
           }
         else if (name == "simSeed")
         {
-          int val = value;
             
           // Inclusive range 0 to 32749; 32750 throws.
-          if (val < 0 || val > 32749)
+          if (value < 0 || value > 32749)
           {
             throw new ParameterError("Invalid value for parameter (simSeed)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_SEED",val);
+          M.Task_put_param("MSK_IPAR_SIM_SEED",value);
           }
         else if (name == "mioMode")
         {
@@ -356,43 +329,37 @@ public partial class Parameters
           }
         else if (name == "logMio")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logMio)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_MIO",val);
+          M.Task_put_param("MSK_IPAR_LOG_MIO",value);
           }
         else if (name == "logMioFreq")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_LOG_MIO_FREQ",val);
+          M.Task_put_param("MSK_IPAR_LOG_MIO_FREQ",value);
           }
         else if (name == "mioMaxNumRelaxs")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_RELAXS",val);
+          M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_RELAXS",value);
           }
         else if (name == "mioMaxNumBranches")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_BRANCHES",val);
+          M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_BRANCHES",value);
           }
         else if (name == "mioMaxNumRootCutRounds")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (mioMaxNumRootCutRounds)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_ROOT_CUT_ROUNDS",val);
+          M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_ROOT_CUT_ROUNDS",value);
           }
         else if (name == "mioMaxNumSolutions")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_SOLUTIONS",val);
+          M.Task_put_param("MSK_IPAR_MIO_MAX_NUM_SOLUTIONS",value);
           }
         else if (name == "mioNodeSelection")
         {
@@ -400,30 +367,27 @@ public partial class Parameters
           }
         else if (name == "mioHeuristicLevel")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_MIO_HEURISTIC_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_MIO_HEURISTIC_LEVEL",value);
           }
         else if (name == "mioProbingLevel")
         {
-          int val = value;
             
           // Inclusive range -1 to 3.
-          if (val < -1 || val > 3)
+          if (value < -1 || value > 3)
           {
             throw new ParameterError("Invalid value for parameter (mioProbingLevel)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_PROBING_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_MIO_PROBING_LEVEL",value);
           }
         else if (name == "mioSymmetryLevel")
         {
-          int val = value;
             
           // Inclusive range -1 to 4.
-          if (val < -1 || val > 4)
+          if (value < -1 || value > 4)
           {
             throw new ParameterError("Invalid value for parameter (mioSymmetryLevel)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_SYMMETRY_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_MIO_SYMMETRY_LEVEL",value);
           }
         else if (name == "mioPresolveAggregatorUse")
         {
@@ -431,47 +395,43 @@ public partial class Parameters
           }
         else if (name == "mioNumericalEmphasisLevel")
         {
-          int val = value;
             
           // Inclusive range 0 to 2.
-          if (val < 0 || val > 2)
+          if (value < 0 || value > 2)
           {
             throw new ParameterError("Invalid value for parameter (mioNumericalEmphasisLevel)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_NUMERICAL_EMPHASIS_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_MIO_NUMERICAL_EMPHASIS_LEVEL",value);
           }
         else if (name == "mioMemoryEmphasisLevel")
         {
-          int val = value;
             
           // Only 0 and 1 are accepted.
-          if (val < 0 || val > 1)
+          if (value < 0 || value > 1)
           {
             throw new ParameterError("Invalid value for parameter (mioMemoryEmphasisLevel)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_MEMORY_EMPHASIS_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_MIO_MEMORY_EMPHASIS_LEVEL",value);
           }
         else if (name == "mioCutSelectionLevel")
         {
-          int val = value;
             
           // Only -1, 0 and 1 are accepted.
-          if (val < -1 || val > 1)
+          if (value < -1 || value > 1)
           {
             throw new ParameterError("Invalid value for parameter (mioCutSelectionLevel)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_CUT_SELECTION_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_MIO_CUT_SELECTION_LEVEL",value);
           }
         else if (name == "mioVbDetectionLevel")
         {
-          int val = value;
             
           // Inclusive range -1 to 2.
-          if (val < -1 || val > 2)
+          if (value < -1 || value > 2)
           {
             throw new ParameterError("Invalid value for parameter (mioVbDetectionLevel)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_VB_DETECTION_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_MIO_VB_DETECTION_LEVEL",value);
           }
         else if (name == "mioBranchDir")
         {
@@ -495,13 +455,12 @@ public partial class Parameters
           }
         else if (name == "mioSeed")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (mioSeed)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_SEED",val);
+          M.Task_put_param("MSK_IPAR_MIO_SEED",value);
           }
         else if (name == "mioConicOuterApproximation")
         {
@@ -517,14 +476,13 @@ public partial class Parameters
           }
         else if (name == "writeLpLineWidth")
         {
-          int val = value;
             
           // The lower bound is 40, not 0; 39 throws while 40 is accepted.
-          if (val < 40)
+          if (value < 40)
           {
             throw new ParameterError("Invalid value for parameter (writeLpLineWidth)");
           }
-          M.Task_put_param("MSK_IPAR_WRITE_LP_LINE_WIDTH",val);
+          M.Task_put_param("MSK_IPAR_WRITE_LP_LINE_WIDTH",value);
           }
         else if (name == "writeLpFullObj")
         {
@@ -540,13 +498,12 @@ public partial class Parameters
           }
         else if (name == "logInfeasAna")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logInfeasAna)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_INFEAS_ANA",val);
+          M.Task_put_param("MSK_IPAR_LOG_INFEAS_ANA",value);
           }
         else if (name == "licenseWait")
         {
@@ -558,14 +515,13 @@ public partial class Parameters
           }
         else if (name == "licensePauseTime")
         {
-          int val = value;
             
           // Inclusive range 0 to 1000000.
-          if (val < 0 || val > 1000000)
+          if (value < 0 || value > 1000000)
           {
             throw new ParameterError("Invalid value for parameter (licensePauseTime)");
           }
-          M.Task_put_param("MSK_IPAR_LICENSE_PAUSE_TIME",val);
+          M.Task_put_param("MSK_IPAR_LICENSE_PAUSE_TIME",value);
           }
         else if (name == "licenseDebug")
         {
@@ -573,43 +529,39 @@ public partial class Parameters
           }
         else if (name == "log")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (log)");
           }
-          M.Task_put_param("MSK_IPAR_LOG",val);
+          M.Task_put_param("MSK_IPAR_LOG",value);
           }
         else if (name == "logExpand")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logExpand)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_EXPAND",val);
+          M.Task_put_param("MSK_IPAR_LOG_EXPAND",value);
           }
         else if (name == "logFile")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logFile)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_FILE",val);
+          M.Task_put_param("MSK_IPAR_LOG_FILE",value);
           }
         else if (name == "logOrder")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (logOrder)");
           }
-          M.Task_put_param("MSK_IPAR_LOG_ORDER",val);
+          M.Task_put_param("MSK_IPAR_LOG_ORDER",value);
           }
         else if (name == "simScaling")
         {
@@ -621,34 +573,31 @@ public partial class Parameters
           }
         else if (name == "simPrimalPhaseoneMethod")
         {
-          int val = value;
             
           // Inclusive range 0 to 10; the dual variant below uses the same bounds.
-          if (val < 0 || val > 10)
+          if (value < 0 || value > 10)
           {
             throw new ParameterError("Invalid value for parameter (simPrimalPhaseoneMethod)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_PRIMAL_PHASEONE_METHOD",val);
+          M.Task_put_param("MSK_IPAR_SIM_PRIMAL_PHASEONE_METHOD",value);
           }
         else if (name == "simDualPhaseoneMethod")
         {
-          int val = value;
             
-          if (val < 0 || val > 10)
+          if (value < 0 || value > 10)
           {
             throw new ParameterError("Invalid value for parameter (simDualPhaseoneMethod)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_DUAL_PHASEONE_METHOD",val);
+          M.Task_put_param("MSK_IPAR_SIM_DUAL_PHASEONE_METHOD",value);
           }
         else if (name == "simMaxNumSetbacks")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (simMaxNumSetbacks)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_MAX_NUM_SETBACKS",val);
+          M.Task_put_param("MSK_IPAR_SIM_MAX_NUM_SETBACKS",value);
           }
         else if (name == "simHotstart")
         {
@@ -680,13 +629,12 @@ public partial class Parameters
           }
         else if (name == "simDualCrash")
         {
-          int val = value;
             
-          if (val < 0)
+          if (value < 0)
           {
             throw new ParameterError("Invalid value for parameter (simDualCrash)");
           }
-          M.Task_put_param("MSK_IPAR_SIM_DUAL_CRASH",val);
+          M.Task_put_param("MSK_IPAR_SIM_DUAL_CRASH",value);
           }
         else if (name == "infeasPreferPrimal")
         {
@@ -694,14 +642,13 @@ public partial class Parameters
           }
         else if (name == "mioRootRepeatPresolveLevel")
         {
-          int val = value;
             
           // Only -1, 0 and 1 are accepted.
-          if (val < -1 || val > 1)
+          if (value < -1 || value > 1)
           {
             throw new ParameterError("Invalid value for parameter (mioRootRepeatPresolveLevel)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_ROOT_REPEAT_PRESOLVE_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_MIO_ROOT_REPEAT_PRESOLVE_LEVEL",value);
           }
         else if (name == "mioCutCmir")
         {
@@ -733,13 +680,11 @@ public partial class Parameters
           }
         else if (name == "presolveLindepRelWorkTrh")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_REL_WORK_TRH",val);
+          M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_REL_WORK_TRH",value);
           }
         else if (name == "presolveLindepAbsWorkTrh")
         {
-          int val = value;
-          M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_ABS_WORK_TRH",val);
+          M.Task_put_param("MSK_IPAR_PRESOLVE_LINDEP_ABS_WORK_TRH",value);
           }
         else if (name == "cacheLicense")
         {
@@ -759,25 +704,23 @@ public partial class Parameters
           }
         else if (name == "mioRinsMaxNodes")
         {
-          int val = value;
             
           // -1 is accepted; -2 and lower throw.
-          if (val < -1)
+          if (value < -1)
           {
             throw new ParameterError("Invalid value for parameter (mioRinsMaxNodes)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_RINS_MAX_NODES",val);
+          M.Task_put_param("MSK_IPAR_MIO_RINS_MAX_NODES",value);
           }
         else if (name == "mioFeaspumpLevel")
         {
-          int val = value;
             
           // Inclusive range -1 to 2.
-          if (val < -1 || val > 2)
+          if (value < -1 || value > 2)
           {
             throw new ParameterError("Invalid value for parameter (mioFeaspumpLevel)");
           }
-          M.Task_put_param("MSK_IPAR_MIO_FEASPUMP_LEVEL",val);
+          M.Task_put_param("MSK_IPAR_MIO_FEASPUMP_LEVEL",value);
           }
         else if (name == "remoteUseCompression")
         {

@@ -414,8 +414,7 @@ namespace evnerel.fusion
 
     public virtual int Allocate(int[] nativeidxs)
     {
-      int i = nativeidxs.Length;
-      int pos = Blocks.Alloc(i);
+      int pos = Blocks.Alloc(nativeidxs.Length);
       Blocks.Get(pos, nativeidxs, 0);
       // When the blocks grow, the pointer arrays grow with them. New rows start as 0..0, which
       // means not parameterized.

@@ -216,26 +216,22 @@ namespace evnerel.fusion
     
     public static int[] Make(int s1, int s2, int s3)
     {
-      int[] shape = new int[]{s1, s2, s3};
-      return shape;
+      return new int[]{s1, s2, s3};
     }
     
     public static int[] Make(int s1, int s2)
     {
-      int[] shape = new int[]{s1, s2};
-      return shape;
+      return new int[]{s1, s2};
     }
     
     public static int[] Make(int sz)
     {
-      int[] shape = new int[]{sz};
-      return shape;
+      return new int[]{sz};
     }
     
     public static int[] Scalar()
     {
-      int[] shape = new int[0];
-      return shape;
+      return new int[0];
     }
     
     /// <summary>
@@ -243,8 +239,7 @@ namespace evnerel.fusion
     /// </summary>
     public static int[] Make(string[] names)
     {
-      int[] shape = new int[]{names.Length};
-      return shape;
+      return new int[]{names.Length};
     }
   }
 }
