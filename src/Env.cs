@@ -40,7 +40,7 @@ namespace evnerel
     private static extern rescode MSK_XX_linkfunctoenvstream(IntPtr env, streamtype whichstream, IntPtr handle, StreamCBType func);
 
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_unlinkfuncfromenvstream", CharSet = CharSet.Unicode)]
-    private static extern int MSK_XX_unlinkfuncfromenvstream(IntPtr task, streamtype whichstream);
+    private static extern int MSK_XX_unlinkfuncfromenvstream(IntPtr env, streamtype whichstream);
 
     [DllImport("mosekxx10_0", EntryPoint = "MSK_XX_makeenv", CharSet = CharSet.Unicode)]
     private static extern rescode MSK_XX_makeenv(out IntPtr env, [MarshalAs(UnmanagedType.LPStr)] string usrmemlog);

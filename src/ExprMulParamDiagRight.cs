@@ -106,13 +106,13 @@ namespace evnerel
                     {
                         // E's sparsity is row-major over edims columns, so idx / edims is E's row,
                         // and it is compared with P's column.
-                        var ecol = longV[spb + ei] / edims;
+                        var erow = longV[spb + ei] / edims;
                         var pcol = prmsp[prmspv + eptrs[psp + pk]] % pdims;
-                        if (ecol < pcol)
+                        if (erow < pcol)
                         {
                             ++ei;
                         }
-                        else if (ecol > pcol)
+                        else if (erow > pcol)
                         {
                             ++pk;
                         }
@@ -120,19 +120,19 @@ namespace evnerel
                         {
                             var ei0 = ei++;
                             var pk0 = pk++;
-                            while (ei < nelem && longV[spb + ei] / edims == ecol) ++ei;
+                            while (ei < nelem && longV[spb + ei] / edims == erow) ++ei;
                             while (pk < numpnz && prmsp[prmspv + eptrs[psp + pk]] % pdims == pcol) ++pk;
 
                             var found = false;
                             for (int ej = ei0, pj = pk0; ej < ei && pj < pk;)
                             {
-                                var erow = longV[spb + ej] % edims;
+                                var ecol = longV[spb + ej] % edims;
                                 var prow = prmsp[prmspv + eptrs[psp + pj]] / pdims;
-                                if (erow < prow)
+                                if (ecol < prow)
                                 {
                                     ++ej;
                                 }
-                                else if (erow > prow)
+                                else if (ecol > prow)
                                 {
                                     ++pj;
                                 }
@@ -193,16 +193,16 @@ namespace evnerel
                         // counting pass visited; the checks after the loop enforce this.
                         while (i < nelem && k < numpnz)
                         {
-                            var ecol = longV[spb + i] / edims;
+                            var erow = longV[spb + i] / edims;
                             var pcol = prmsp[prmspv + eptrs[psp + k]] % pdims;
-                            if (ecol < pcol)
+                            if (erow < pcol)
                             {
-                                while (i < nelem && longV[spb + i] / edims == ecol)
+                                while (i < nelem && longV[spb + i] / edims == erow)
                                 {
                                     ++i;
                                 }
                             }
-                            else if (ecol > pcol)
+                            else if (erow > pcol)
                             {
                                 while (k < numpnz && prmsp[prmspv + eptrs[psp + k]] % pdims == pcol)
                                 {
@@ -213,20 +213,20 @@ namespace evnerel
                             {
                                 var bni = i++;
                                 var bnk = k++;
-                                while (i < nelem && longV[spb + i] / edims == ecol) ++i;
+                                while (i < nelem && longV[spb + i] / edims == erow) ++i;
                                 while (k < numpnz && prmsp[prmspv + eptrs[psp + k]] % pdims == pcol) ++k;
 
                                 var ncol = 0;
                                 for (int ej = bni, pj = bnk; ej < i && pj < k;)
                                 {
-                                    var erow = longV[spb + ej] % edims;
+                                    var ecol = longV[spb + ej] % edims;
                                     var prow = prmsp[prmspv + eptrs[psp + pj]] / pdims;
-                                    if (erow < prow)
+                                    if (ecol < prow)
                                     {
                                         ++ej;
                                         continue;
                                     }
-                                    if (erow > prow)
+                                    if (ecol > prow)
                                     {
                                         ++pj;
                                         continue;
@@ -271,7 +271,7 @@ namespace evnerel
 
                                 if (ncol > 0)
                                 {
-                                    prsp[prsps + li] = ecol;
+                                    prsp[prsps + li] = erow;
                                     pri[prtrs + li + 1] = nzzo;
                                     ++li;
                                 }

@@ -101,11 +101,11 @@ namespace evnerel
                 for (var i = 0; i < nd; ++i)
                     pref *= intV[shpb + i];
 
-                var denss = prnzdensity < pref;
-                rs.Alloc_expr(nd, prnzdensity, prnzacc, denss, prnzdensityk);
+                var issparse = prnzdensity < pref;
+                rs.Alloc_expr(nd, prnzdensity, prnzacc, issparse, prnzdensityk);
                 var prptrb = rs.Ptr_base;
                 var prsubjsb = rs.Nidxs_base;
-                var prspb = denss ? rs.Sp_base : rs.Alloci64(prnzdensity);
+                var prspb = issparse ? rs.Sp_base : rs.Alloci64(prnzdensity);
                 var prcofsb = rs.Cof_base;
                 var prhassp = rs.Hassp;
                 var prshpb = rs.Shape_base;

@@ -133,7 +133,7 @@ public sealed class ExprPermuteDims : BaseExpression
           if(numcodeatom>0) i32TN[codeptr_baseT] = 0 ;
 
           int newnnz = 0;
-          int newnelem = 0;
+          int newncodeatom = 0;
           for (int i = 0 ; i < nelem ; ++i)
           {
             long inznz = tmp[i];
@@ -148,13 +148,13 @@ public sealed class ExprPermuteDims : BaseExpression
                 /// Add code atoms
                 for (int k = i32T[codeptr_base+j],  ek = i32T[codeptr_base+j+1] ; k < ek ; ++k)
                 {
-                  i32TN[code_baseT+newnelem] = i32T[code_base+k];
-                  f64TN[cconst_baseT+newnelem] = f64T[cconst_base+k];
-                  ++newnelem;
+                  i32TN[code_baseT+newncodeatom] = i32T[code_base+k];
+                  f64TN[cconst_baseT+newncodeatom] = f64T[cconst_base+k];
+                  ++newncodeatom;
                 }
                 // codeptr is indexed per term, so it is advanced once for every copied term, even
                 // one with no atoms.
-                i32TN[codeptr_baseT+newnnz+1] = newnelem;
+                i32TN[codeptr_baseT+newnnz+1] = newncodeatom;
               }
 
               ++newnnz;
@@ -173,7 +173,7 @@ public sealed class ExprPermuteDims : BaseExpression
 
         {
           int newnnz = 0;
-          int newnelem = 0;
+          int newncodeatom = 0;
           for(int i = 0 ; i < nelem ; ++ i)
           {
             long idn = 0;
@@ -190,11 +190,11 @@ public sealed class ExprPermuteDims : BaseExpression
                 /// Add code atoms
                 for(int k = i32T[codeptr_base+j] ; k < i32T[codeptr_base+j+1] ;++k)
                 {
-                  i32TN[code_baseT+newnelem] = i32T[code_base+k];
-                  f64TN[cconst_baseT+newnelem] = f64T[cconst_base+k];
-                  ++newnelem;
+                  i32TN[code_baseT+newncodeatom] = i32T[code_base+k];
+                  f64TN[cconst_baseT+newncodeatom] = f64T[cconst_base+k];
+                  ++newncodeatom;
                 }
-                i32TN[codeptr_baseT+newnnz+1] = newnelem;
+                i32TN[codeptr_baseT+newnnz+1] = newncodeatom;
               }
 
               ++newnnz;
@@ -317,7 +317,7 @@ public sealed class ExprTranspose : BaseExpression
 
         i32TN[ptr_baseT] = 0;
 
-        int newnelem = 0;
+        int newncodeatom = 0;
         int newnnz   = 0;
         {
           int _end = nelem; for(int i = 0 ; i< _end ; ++ i)
@@ -338,12 +338,12 @@ public sealed class ExprTranspose : BaseExpression
                 int je = i32T[codeptr_base + k +1];
                 for (int j = jb ; j < je ; ++j)
                 {
-                  i32TN[code_baseT + newnelem] = i32T[code_base+j];
-                  f64TN[cconst_baseT + newnelem] = f64T[cconst_base+j];
+                  i32TN[code_baseT + newncodeatom] = i32T[code_base+j];
+                  f64TN[cconst_baseT + newncodeatom] = f64T[cconst_base+j];
                   
-                  ++newnelem;
+                  ++newncodeatom;
                 }
-                i32TN[codeptr_baseT+newnnz+1] = newnelem;
+                i32TN[codeptr_baseT+newnnz+1] = newncodeatom;
               }
 
               ++newnnz;
@@ -364,7 +364,7 @@ public sealed class ExprTranspose : BaseExpression
     {
       i32TN[ptr_baseT] = 0;
 
-      int newnelem = 0;
+      int newncodeatom = 0;
       int newnnz = 0;
       // In the dense case, looping column-major over the input visits the output in row-major
       // order, so output slot j*m+i is filled in sequence.
@@ -387,11 +387,11 @@ public sealed class ExprTranspose : BaseExpression
               int je = i32T[codeptr_base + k +1];
               for (int l = jb ; l < je ; ++l)
               {
-                i32TN[code_baseT + newnelem] = i32T[code_base+l];
-                f64TN[cconst_baseT + newnelem] = f64T[cconst_base+l];
-                ++newnelem;
+                i32TN[code_baseT + newncodeatom] = i32T[code_base+l];
+                f64TN[cconst_baseT + newncodeatom] = f64T[cconst_base+l];
+                ++newncodeatom;
               }
-              i32TN[codeptr_baseT+newnnz+1] = (numcodeatom > 0 ? newnelem : 0) ;
+              i32TN[codeptr_baseT+newnnz+1] = (numcodeatom > 0 ? newncodeatom : 0) ;
             }
 
             ++newnnz;
@@ -511,7 +511,7 @@ public sealed class ExprRepeat : BaseExpression
     if (hassp)
     {
       int nnzc = 0;
-      int nelemc = 0;
+      int ncodeatomc = 0;
 
       int n = 0;
       int jn = 0;
@@ -555,11 +555,11 @@ public sealed class ExprRepeat : BaseExpression
                   /// Add code atoms
                   for(int a = i32T[codeptr_base+i] ; a < i32T[codeptr_base+i+1 ] ;++a)
                   {
-                    i32TN[code_baseN+nelemc] = i32T[code_base+a];
-                    f64TN[cconst_baseN+nelemc] = f64T[cconst_base+a];
-                    ++nelemc;
+                    i32TN[code_baseN+ncodeatomc] = i32T[code_base+a];
+                    f64TN[cconst_baseN+ncodeatomc] = f64T[cconst_base+a];
+                    ++ncodeatomc;
                   }
-                  i32TN[codeptr_baseN+nnzc+1] = nelemc;
+                  i32TN[codeptr_baseN+nnzc+1] = ncodeatomc;
                 }
 
                 ++nnzc;
@@ -581,7 +581,7 @@ public sealed class ExprRepeat : BaseExpression
     else 
     {
       int nnzc = 0;
-      int nelemc = 0;
+      int ncodeatomc = 0;
       int jj = 0;
       for (int i = 0 ; i < preshape ; ++i)
       {
@@ -602,11 +602,11 @@ public sealed class ExprRepeat : BaseExpression
                   /// Add code atoms
                   for(int l = i32T[codeptr_base+_1] ; l < i32T[codeptr_base+_1 +1 ] ;++l)
                   {
-                    i32TN[code_baseN+nelemc] = i32T[code_base+l];
-                    f64TN[cconst_baseN+nelemc] = f64T[cconst_base+l];
-                    ++nelemc;
+                    i32TN[code_baseN+ncodeatomc] = i32T[code_base+l];
+                    f64TN[cconst_baseN+ncodeatomc] = f64T[cconst_base+l];
+                    ++ncodeatomc;
                   }
-                  i32TN[codeptr_baseN+nnzc+1] = nelemc;
+                  i32TN[codeptr_baseN+nnzc+1] = ncodeatomc;
                 }
                 ++nnzc;
 

@@ -65,17 +65,17 @@ public class LinkedInts {
        end = i;
     for (int j = 0, n = num - 1; j < n; ++j)
       end = Next[end];
-    int nm = Prev[start],
-       pnn = Next[end];
+    int before = Prev[start],
+       after = Next[end];
 
     // Non-corner stripe
-    if (nm >= 0)
-      Next[nm] = pnn;
+    if (before >= 0)
+      Next[before] = after;
     else
-      First_used = pnn;// if free'ing first used idx.
+      First_used = after;// if free'ing first used idx.
 
-    if (pnn >= 0)
-      Prev[pnn] = nm; // Not last used idx
+    if (after >= 0)
+      Prev[after] = before; // Not last used idx
     else {
     }
     Prev[start] = -1;
@@ -189,14 +189,14 @@ public class LinkedInts {
   /// </summary>
   public virtual bool Validate() {
 
-    bool[] isused = new bool[Next.Length];
+    bool[] seen = new bool[Next.Length];
 
     // from used to free
     int uidx = First_used;
     while (uidx >= 0) {
-      isused[uidx] = true;
+      seen[uidx] = true;
       uidx = Next[uidx];
-      if (uidx >= 0 && isused[uidx])
+      if (uidx >= 0 && seen[uidx])
         throw new UnexpectedError(
           "used list/next is inconsistent");
 
@@ -206,29 +206,29 @@ public class LinkedInts {
     int fidx = First_free;
     while (fidx >= 0) {
       ++numsofarf;
-      isused[fidx] = true;
+      seen[fidx] = true;
       fidx = Next[fidx];
-      if (fidx >= 0 && isused[fidx])
+      if (fidx >= 0 && seen[fidx])
         throw new UnexpectedError("free list/next is inconsistent");
     }
     if (numsofarf != Nfree)
       throw new UnexpectedError("free next list did not contain nfree elements");
 
-    for (int i = 0, n = isused.Length; i < n; ++i)
-      if (!isused[i])
+    for (int i = 0, n = seen.Length; i < n; ++i)
+      if (!seen[i])
         throw new UnexpectedError("elements missing from used+free list");
 
-    for (int i = 0, n = isused.Length;
+    for (int i = 0, n = seen.Length;
       i < n; ++i)
-      isused[i] = false;
+      seen[i] = false;
 
     fidx = Last_free;
     int numsofarg = 0;
     while (fidx >= 0) {
       ++numsofarg;
-      isused[fidx] = true;
+      seen[fidx] = true;
       fidx = Prev[fidx];
-      if (fidx >= 0 && isused[fidx])
+      if (fidx >= 0 && seen[fidx])
         throw new UnexpectedError("prev list is inconsistent");
     }
     if (numsofarg != Nfree)

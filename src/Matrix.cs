@@ -373,14 +373,14 @@ public abstract class Matrix {
   /// The scalar is repeated once for each index, using subi's length, or subj's if subi is null.
   /// </summary>
   public static Matrix Sparse(int nrow, int ncol, int[] subi, int[] subj, double val) {
-    int maxInd = 0;
+    int num = 0;
     if (subi != null)
-      maxInd = subi.Length;
+      num = subi.Length;
     else {
       if (subj != null)
-        maxInd = subj.Length;
+        num = subj.Length;
     }
-    return Sparse(nrow, ncol, subi, subj, Tools.Makevector(val, maxInd));
+    return Sparse(nrow, ncol, subi, subj, Tools.Makevector(val, num));
   }
   /// <summary>
   /// Dimensions are inferred as largest index + 1 over the shorter index array; empty arrays give a

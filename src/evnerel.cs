@@ -3398,7 +3398,7 @@ public class Tools {
   /// first, then vals2. Only idx is permuted; vals1 and vals2 are read through it. Returns the
   /// final position of the pivot.
   /// </summary>
-  static int qsortPartiotion(long[] idx, int[] vals1, int[] vals2,int first, int last,int pivotIndex) {
+  static int qsortPartition(long[] idx, int[] vals1, int[] vals2,int first, int last,int pivotIndex) {
     int pivvalue1 = vals1[idx[pivotIndex]];
     int pivvalue2 = vals2[idx[pivotIndex]];
 
@@ -3428,7 +3428,7 @@ public class Tools {
       // Takes the middle element as the pivot, which avoids the worst case on input that is
       // already sorted.
       int pivotIndex = first+(last-first)/2;
-      int posOfPivot = qsortPartiotion(idx,vals1,vals2,first,last,pivotIndex);
+      int posOfPivot = qsortPartition(idx,vals1,vals2,first,last,pivotIndex);
       arg_qsort(idx,vals1,vals2,first,posOfPivot);
       arg_qsort(idx,vals1,vals2,posOfPivot+1,last);
     }
@@ -3782,8 +3782,8 @@ public class  IntMap   {
     public long[]  Keys() { 
     var res = new long[map.Count];
     int p=0;
-    foreach(var val in map.Keys)
-      res[p++]=val;
+    foreach(var key in map.Keys)
+      res[p++]=key;
 
     return res; 
   }
@@ -3838,8 +3838,8 @@ public class  StringIntMap
     public string[] Keys() { 
     var res = new string[map.Count];
     int p=0;
-    foreach(var val in map.Keys)
-      res[p++]=val;
+    foreach(var key in map.Keys)
+      res[p++]=key;
 
     return res; 
   }
