@@ -515,10 +515,10 @@ namespace evnerel.fusion
         if (Sparsity == null)
         {
           int k = 0;
-          for (int line = 0; line < Shape[1]; ++line)
-            for (int col = 0; col < Shape[0]; ++col)
+          for (int col = 0; col < Shape[1]; ++col)
+            for (int row = 0; row < Shape[0]; ++row)
             {
-              basevar_nativeidxs_new[k] = Basevar_nativeidxs[col * Shape[1] + line];
+              basevar_nativeidxs_new[k] = Basevar_nativeidxs[row * Shape[1] + col];
               ++k;
             }
         }
@@ -614,22 +614,22 @@ namespace evnerel.fusion
 
       // All rows are checked before any work, so an out-of-range index in any row rejects the
       // whole pick.
-      bool isrange = false;
+      bool outofrange = false;
       for (int i = 0, ie = midxs.GetLength(0); i < ie; ++i)
         for (int j = 0,js = midxs.GetLength(1); j < js; ++j)
           if (midxs[i, j] < 0 || midxs[i, j] >= Shape[j])
-            isrange = true;
+            outofrange = true;
 
-      if (isrange)
+      if (outofrange)
         throw new IndexError("Invalid index");
 
       int n = Shape.Length;
-      long[] dim = new long[n];
-      // dim[j] is the row-major stride of dimension j; for shape (2,3,4) the strides are (12,4,1).
-      dim[n - 1] = 1;
+      long[] stride = new long[n];
+      // stride[j] is the row-major stride of dimension j; for shape (2,3,4) the strides are (12,4,1).
+      stride[n - 1] = 1;
 
       for (int j = 1, js = n; j < js; ++j)
-        dim[n - j - 1] = dim[n - j] * Shape[n - j];
+        stride[n - j - 1] = stride[n - j] * Shape[n - j];
 
       int[] shape = new int[] { midxs.GetLength(0) };
       long[] basevar_nativeidxs;
@@ -642,7 +642,7 @@ namespace evnerel.fusion
         {
           long acc = 0;
           for (int j = 0,js = n; j < js; ++j)
-            acc = acc + dim[j] * midxs[i, j];
+            acc = acc + stride[j] * midxs[i, j];
           basevar_nativeidxs[i] = Basevar_nativeidxs[(int)acc];
         }
         sp = null;
@@ -656,7 +656,7 @@ namespace evnerel.fusion
         {
           long acc = 0;
           for (int j = 0,js = n; j < js; ++j)
-            acc = acc + dim[j] * midxs[i, j];
+            acc = acc + stride[j] * midxs[i, j];
           // Sparsity is searched as a sorted array, so sparse storage is assumed to keep positions
           // ascending.
           if (0 <= CommonTools.BinarySearch(Sparsity, acc))
@@ -671,7 +671,7 @@ namespace evnerel.fusion
         {
           long acc = 0;
           for (int j = 0,js = n; j < js; ++j)
-            acc = acc + dim[j] * midxs[i, j];
+            acc = acc + stride[j] * midxs[i, j];
           int idx = CommonTools.BinarySearch(Sparsity, acc);
           if (idx >= 0)
           {
@@ -697,11 +697,11 @@ namespace evnerel.fusion
       if (Shape.Length != 1)
         throw new IndexError("Invalid index");
 
-      bool isrange = false;
+      bool outofrange = false;
       for (int i = 0, ie = idxs.Length; i < ie; ++i)
         if (idxs[i] < 0 || idxs[i] >= Shape[0])
-          isrange = true;
-      if (isrange)
+          outofrange = true;
+      if (outofrange)
         throw new IndexError("Invalid index");
 
       long[] basevar_nativeidxs;

@@ -64,14 +64,14 @@ namespace evnerel.fusion
         private static int[] RangeFill_(Model model, string name, ConeDomain dom, int[] shape, int conid, int[] nativeidxs,
             string[][] indexnames)
         {
-            int dummy_ = 0;
-            int[] dummyV = new int[nativeidxs.Length - 0];
+            int k = 0;
+            int[] negidxs = new int[nativeidxs.Length - 0];
 
-            for (int p = 0; p < nativeidxs.Length; ++p, ++dummy_)
+            for (int p = 0; p < nativeidxs.Length; ++p, ++k)
             {
-                dummyV[dummy_] = -1 - nativeidxs[p];
+                negidxs[k] = -1 - nativeidxs[p];
             }
-            return dummyV;
+            return negidxs;
         }
     }
 

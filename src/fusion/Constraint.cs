@@ -132,12 +132,12 @@ namespace evnerel.fusion
       }
       int n = x.NumInst();
       long[] numericvarIdxs;
-      // When x has fewer instantiated entries than its size, the overload with a value buffer is
+      // When x has fewer instantiated entries than its size, the overload with a sparsity buffer is
       // used; only the indexes are kept.
       if (n < x.GetSize())
       {
-        long[] wrkvalues = new long[n];
-        x.Inst(0, wrkvalues, 0, numericvarIdxs = new long[n]);
+        long[] wrksparsity = new long[n];
+        x.Inst(0, wrksparsity, 0, numericvarIdxs = new long[n]);
       }
       else
       {

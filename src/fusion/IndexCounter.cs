@@ -424,22 +424,22 @@ namespace evnerel.fusion
 	    // The counts are stored at subscript+2. After the prefix sums, slot k+1 is the start of
 	    // row k. The placement loop reads slot j+1 as the start of bucket j, and advancing it turns
 	    // it into the start of bucket j+1 on the next use. The val, subi and subj arrays are read
-	    // at positions taken from the cumcountj row ranges, so the input must already be grouped
+	    // at positions taken from the rowptr row ranges, so the input must already be grouped
 	    // by subi in ascending order.
-	    long[] cumcountj = new long[dimi + 2];
-	    long[] cumcounti = new long[dimj + 2];
+	    long[] rowptr = new long[dimi + 2];
+	    long[] colptr = new long[dimj + 2];
 
 	    for (long i = 0; i < nelm; i++)
 	    {
-	      cumcounti[subj[i] + 2]++;
-	      cumcountj[subi[i] + 2]++;
+	      colptr[subj[i] + 2]++;
+	      rowptr[subi[i] + 2]++;
 	    } // for
 
 	    for (int j = 1; j < dimi; j++)
-	      cumcountj[j + 1] += cumcountj[j];
+	      rowptr[j + 1] += rowptr[j];
 
 	    for (int j = 1; j < dimj; j++)
-	      cumcounti[j + 1] += cumcounti[j];
+	      colptr[j + 1] += colptr[j];
 
 	    long[] tsubi = new long[nelm];
 	    long[] tsubj = new long[nelm];
@@ -448,15 +448,15 @@ namespace evnerel.fusion
 	    int row = 0, lasti = dimi;
 	    for (; row < lasti; row++)
 	    {
-	      long count_p = cumcountj[row + 1], end = (row + 1 < lasti) ? cumcountj[row + 2] : nelm;
+	      long count_p = rowptr[row + 1], end = (row + 1 < lasti) ? rowptr[row + 2] : nelm;
 	      for (; count_p < end; count_p++)
 	      {
 	        int j = subj[count_p];
-	        long next = cumcounti[j + 1];
+	        long next = colptr[j + 1];
 	        tsubi[(int)next] = row;
 	        tsubj[(int)next] = j;
 	        tval[(int)next] = val[count_p];
-	        cumcounti[j + 1] = next + 1;
+	        colptr[j + 1] = next + 1;
 	      } // for
 	    } // for
 
@@ -504,20 +504,20 @@ namespace evnerel.fusion
     /// </param>
 	  public static void TransposeTriplets(int[] subi,int[] subj,double[] val,int[][] tsubi_,int[][] tsubj_,double[][] tval_,long nelm,int dimi,int dimj)
 	  {
-	    long[] cumcountj = new long[dimi + 2];
-	    long[] cumcounti = new long[dimj + 2];
+	    long[] rowptr = new long[dimi + 2];
+	    long[] colptr = new long[dimj + 2];
 
 	    for (long i = 0; i < nelm; i++)
 	    {
-	      cumcounti[subj[i] + 2]++;
-	      cumcountj[subi[i] + 2]++;
+	      colptr[subj[i] + 2]++;
+	      rowptr[subi[i] + 2]++;
 	    } // for
 
 	    for (int j = 1; j < dimi; j++)
-	      cumcountj[j + 1] += cumcountj[j];
+	      rowptr[j + 1] += rowptr[j];
 
 	    for (int j = 1; j < dimj; j++)
-	      cumcounti[j + 1] += cumcounti[j];
+	      colptr[j + 1] += colptr[j];
 
 	    int[] tsubi = new int[nelm];
 	    int[] tsubj = new int[nelm];
@@ -525,15 +525,15 @@ namespace evnerel.fusion
 
 	    for (int i = 0; i < dimi; i++)
 	    {
-	      long count_p = cumcountj[i + 1], end = (i + 1 < dimi) ? cumcountj[i + 2] : nelm;
+	      long count_p = rowptr[i + 1], end = (i + 1 < dimi) ? rowptr[i + 2] : nelm;
 	      for (; count_p < end; count_p++)
 	      {
 	        int j = subj[count_p];
-	        long next = cumcounti[j + 1];
+	        long next = colptr[j + 1];
 	        tsubi[(int)next] = i;
 	        tsubj[(int)next] = j;
 	        tval[(int)next] = val[count_p];
-	        cumcounti[j + 1] = next + 1;
+	        colptr[j + 1] = next + 1;
 	      } // for
 	    } // for
 
@@ -652,25 +652,25 @@ namespace evnerel.fusion
 	  public static void ArgMSort(int[] idx,int[] vals)
 	  {
 	    // This is a bottom-up merge with run widths 1, 2, 4, and so on. It ping-pongs between idx
-	    // and t1. src_src records which buffer was last written, and t1 is copied back only when
+	    // and t1. result_in_t1 records which buffer was last written, and t1 is copied back only when
 	    // it holds the final pass. On ties, MergeInto takes from the second run, so the result is
 	    // not stable.
 	    int[] t1 = new int[idx.Length];
-	    bool src_src = false;
+	    bool result_in_t1 = false;
 
 	    for (int i = 1; i < idx.Length; i *= 2)
 	    {
-	      src_src = !src_src;
+	      result_in_t1 = !result_in_t1;
 	      for (int j = 0, _end = idx.Length, _step = i * 2; j < _end; j += _step)
 	      {
-	        if (src_src)
+	        if (result_in_t1)
 	          MergeInto(idx,t1,vals,j,j + i,j + 2 * i);
 	        else
 	          MergeInto(t1,idx,vals,j,j + i,j + 2 * i);
 	      } // for
 	    } // for
 
-	    if (src_src)
+	    if (result_in_t1)
 	    {
 	      Tools.Arraycopy(t1,0,idx,0,idx.Length);
 	    } // if

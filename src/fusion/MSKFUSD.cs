@@ -127,63 +127,63 @@ namespace evnerel.fusion
             int nv2 = m.Vsubi.Length;
             int Vnnz = nv1 + nv2;
 
-            double[] subv = new double[Vnnz];
-            int[] subil = new int[Vnnz];
-            int[] subjl = new int[Vnnz];
+            double[] vval = new double[Vnnz];
+            int[] vsubi = new int[Vnnz];
+            int[] vsubj = new int[Vnnz];
 
-            double[] subu = new double[Unnz];
-            int[] subiu = new int[Unnz];
-            int[] subju = new int[Unnz];
+            double[] uval = new double[Unnz];
+            int[] usubi = new int[Unnz];
+            int[] usubj = new int[Unnz];
 
-            Tools.Arraycopy(Usubi, 0, subiu, 0, nu1);
-            Tools.Arraycopy(m.Usubi, 0, subiu, nu1, nu2);
+            Tools.Arraycopy(Usubi, 0, usubi, 0, nu1);
+            Tools.Arraycopy(m.Usubi, 0, usubi, nu1, nu2);
 
-            Tools.Arraycopy(Usubj, 0, subju, 0, nu1);
+            Tools.Arraycopy(Usubj, 0, usubj, 0, nu1);
             // The second matrix's factor columns are shifted by this.D1, so the two factors sit
             // side by side. The result has D1 + m.D1 columns and Scale 1.0.
-            for (int i = 0; i < nu2; ++i) subju[i + nu1] = m.Usubj[i] + this.D1;
+            for (int i = 0; i < nu2; ++i) usubj[i + nu1] = m.Usubj[i] + this.D1;
             if (!(this.Scale > 1.0 || this.Scale < 1.0))
             {
-                Tools.Arraycopy(Uval, 0, subu, 0, nu1);
+                Tools.Arraycopy(Uval, 0, uval, 0, nu1);
             }
             else
             {
-                for (int i = 0; i < nu1; ++i) subu[i] = this.Scale * Uval[i];
+                for (int i = 0; i < nu1; ++i) uval[i] = this.Scale * Uval[i];
             }
             if (!(m.Scale > 1.0 || m.Scale < 1.0))
             {
-                Tools.Arraycopy(m.Uval, 0, subu, nu1, nu2);
+                Tools.Arraycopy(m.Uval, 0, uval, nu1, nu2);
             }
             else
             {
-                for (int i = 0; i < nu2; ++i) subu[i + nu1] = m.Scale * m.Uval[i];
+                for (int i = 0; i < nu2; ++i) uval[i + nu1] = m.Scale * m.Uval[i];
             }
 
-            Tools.Arraycopy(Vsubi, 0, subil, 0, nv1);
-            Tools.Arraycopy(m.Vsubi, 0, subil, nv1, nv2);
-            Tools.Arraycopy(Vsubj, 0, subjl, 0, nv1);
-            for (int i = 0; i < nv2; ++i) subjl[i + nv1] = m.Vsubj[i] + this.D1;
+            Tools.Arraycopy(Vsubi, 0, vsubi, 0, nv1);
+            Tools.Arraycopy(m.Vsubi, 0, vsubi, nv1, nv2);
+            Tools.Arraycopy(Vsubj, 0, vsubj, 0, nv1);
+            for (int i = 0; i < nv2; ++i) vsubj[i + nv1] = m.Vsubj[i] + this.D1;
 
             if (!(this.Scale > 1.0 || this.Scale < 1.0))
             {
-                Tools.Arraycopy(Vval, 0, subv, 0, nv1);
+                Tools.Arraycopy(Vval, 0, vval, 0, nv1);
             }
             else
             {
-                for (int i = 0; i < nv1; ++i) subv[i] = this.Scale * Vval[i];
+                for (int i = 0; i < nv1; ++i) vval[i] = this.Scale * Vval[i];
             }
             if (!(m.Scale > 1.0 || m.Scale < 1.0))
             {
-                Tools.Arraycopy(m.Vval, 0, subv, nv1, nv2);
+                Tools.Arraycopy(m.Vval, 0, vval, nv1, nv2);
             }
             else
             {
-                for (int i = 0; i < nv2; ++i) subv[i + nv1] = m.Scale * m.Vval[i];
+                for (int i = 0; i < nv2; ++i) vval[i + nv1] = m.Scale * m.Vval[i];
             }
 
             return new SymmetricMatrix(D0, D1 + m.D1,
-                                      subiu, subju, subu,
-                                      subil, subjl, subv,
+                                      usubi, usubj, uval,
+                                      vsubi, vsubj, vval,
                                       1.0);
         }
 
@@ -411,19 +411,19 @@ namespace evnerel.fusion
         private NDSparseArray(Matrix m)
         {
             long nelm = m.NumNonzeros();
-            int j = m.NumColumns();
-            int i = m.NumRows();
+            int numcols = m.NumColumns();
+            int numrows = m.NumRows();
             double[] cof = new double[nelm];
             int[] subj = new int[nelm];
             int[] subi = new int[nelm];
             m.GetDataAsTriplets(subi, subj, cof);
             // Rows are cast to long before the multiply so that large shapes do not overflow int.
             this.Size = (long)m.NumRows() * m.NumColumns();
-            this.Dims = new int[2] { i, j };
+            this.Dims = new int[2] { numrows, numcols };
 
             this.Inst = new long[nelm];
             for (long k = 0; k < nelm; ++k)
-                this.Inst[k] = (long)subi[k] * j + subj[k];
+                this.Inst[k] = (long)subi[k] * numcols + subj[k];
             this.Cof = cof;
         }
         public static NDSparseArray Make(Matrix m)

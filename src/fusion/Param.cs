@@ -153,7 +153,7 @@ public class Param
     if (dim < 0)
       throw new IndexError("Invalid stacking dimension");
 
-    int     [] j   = new int [p.Length];
+    int     [] dimlen   = new int [p.Length];
     long    [] tsh = new long[p.Length];
     int[] shape;
 
@@ -199,7 +199,7 @@ public class Param
 
       if (dim < shapei.Length)
       {
-        j[i] = shapei[dim];
+        dimlen[i] = shapei[dim];
         tshdim += shapei[dim];
         for (int j_=shapei.Length;j_<maxdim;++j_)
           mismatch = mismatch || (j_!=dim && shape[j_]!=1);
@@ -207,7 +207,7 @@ public class Param
       else // stacking on a new dim
       {
         tshdim += 1;
-        j[i] = 1;
+        dimlen[i] = 1;
       }
     }
     if (mismatch) { throw new DimensionError("Mismatching dimensions for stacking"); }
@@ -216,17 +216,17 @@ public class Param
     shape[dim] = tshdim;
 
     // The number of non-zeros in each operand
-    int nz = p.Length;
-    int[] row_nz = new int[nz];
+    int numop = p.Length;
+    int[] op_nz = new int[numop];
     for (int i = 0; i < p.Length; ++i)
-      row_nz[i] = p[i].GetNumNonzero();
+      op_nz[i] = p[i].GetNumNonzero();
 
     long[] colsp;
     int nnz = 0;
-    for (int i = 0; i < nz; ++i)
-      nnz += row_nz[i];
+    for (int i = 0; i < numop; ++i)
+      nnz += op_nz[i];
 
-    long[] ptrb = new long[nnz];
+    long[] sp = new long[nnz];
     int[]  sub  = new int[nnz];
 
 
@@ -249,7 +249,7 @@ public class Param
     for (int ip = 0; ip < p.Length; ++ip)
     {
       int pnz = p[ip].GetNumNonzero();
-      p[ip].GetSp(ptrb,p_sub);
+      p[ip].GetSp(sp,p_sub);
       p[ip].GetAllIndexes(sub,p_sub);
 
       // With dim 0 the operands occupy consecutive blocks of the flat index, so shifting by the
@@ -258,7 +258,7 @@ public class Param
       {
         // special case for stacking in the first dim
         for (int i=p_sub;i<p_sub+pnz;++i)
-          ptrb[i] += tsh_offset;
+          sp[i] += tsh_offset;
         tsh_offset += tsh[ip];
       }
       else {
@@ -267,14 +267,14 @@ public class Param
         {
           // from: (x,j_,z) where 0<=j_<s=indims[ip]
           // to:   (x,a+j_,z) where 0<=a+j_<s'=outdim
-          long x=ptrb[i]/(j[ip]*zsz);
-          long j_=(ptrb[i]/zsz)%j[ip] + tsh_offset;
-          long z=ptrb[i]%zsz;
+          long x=sp[i]/(dimlen[ip]*zsz);
+          long j_=(sp[i]/zsz)%dimlen[ip] + tsh_offset;
+          long z=sp[i]%zsz;
 
           // new index = (x,a+j_,z)
-          ptrb[i] = x*(tshdim*zsz)+j_*zsz+z;
+          sp[i] = x*(tshdim*zsz)+j_*zsz+z;
         }
-        tsh_offset += j[ip];
+        tsh_offset += dimlen[ip];
       }
       p_sub += pnz;
     }
@@ -303,11 +303,11 @@ public class Param
       // initialize radix sort
       for (int i=0;i<=ptr_maxlen;++i) cntsort[i] = 0;
       // Counts are stored one slot ahead so the prefix sum gives each digit's starting position.
-      for (int i=0;i<nnz;++i) cntsort[(int)(1+ptrb[i]/jj[ii]%shape[ii])]++;
+      for (int i=0;i<nnz;++i) cntsort[(int)(1+sp[i]/jj[ii]%shape[ii])]++;
       for (int i=0;i<ptr_maxlen;++i) cntsort[i+1]+=cntsort[i];
       for (int i=0;i<nnz;++i)
       {
-        long j_ = ptrb[perm[i]]/jj[ii]%shape[ii];
+        long j_ = sp[perm[i]]/jj[ii]%shape[ii];
         tempp[cntsort[(int)j_]] = perm[i];
         cntsort[(int)j_]++;
       }
@@ -321,7 +321,7 @@ public class Param
     int[]  subtmp   = new int[nnz];
     // Positions and parameter indexes are permuted together so each position stays paired with its
     // own index.
-    for (int i=0;i<nnz;++i) colsptmp[i] = ptrb[perm[i]];
+    for (int i=0;i<nnz;++i) colsptmp[i] = sp[perm[i]];
     for (int i=0;i<nnz;++i) subtmp[i]   = sub[perm[i]];
     sub = subtmp; colsp = colsptmp;
 

@@ -301,7 +301,7 @@ namespace evnerel.fusion
     {
       // Sizing by Code_used assumes it equals the sum of the live code runs, which Clear_row_code
       // and Release keep by subtracting what they free.
-      int[]  target_code_ptr = new int[Code_used];
+      int[]  target_Code = new int[Code_used];
       double[] target_Cconst  = new double[Code_used];
       long[] target_Param_varidx = new long[First_free_entry];
       int[] target_Param_code_sizes = new int[First_free_entry];
@@ -316,7 +316,7 @@ namespace evnerel.fusion
         Tools.Arraycopy(Param_code_sizes, Row_param_ptrb[rowi], target_Param_code_sizes, newEntry, paramnz);
         for (int p = Row_param_ptrb[rowi], pe = Row_param_ptre[rowi]; p < pe; p++)
           codesize += Param_code_sizes[p];
-        Tools.Arraycopy(Code, Row_code_ptr[rowi], target_code_ptr, newCodeItem, codesize);
+        Tools.Arraycopy(Code, Row_code_ptr[rowi], target_Code, newCodeItem, codesize);
         Tools.Arraycopy(Cconst, Row_code_ptr[rowi], target_Cconst, newCodeItem, codesize);
 
         Row_param_ptrb[rowi] = newEntry;
@@ -328,7 +328,7 @@ namespace evnerel.fusion
       }
       Tools.Arraycopy(target_Param_varidx, 0, Param_varidx, 0, newEntry);
       Tools.Arraycopy(target_Param_code_sizes, 0, Param_code_sizes, 0, newEntry);
-      Tools.Arraycopy(target_code_ptr, 0, Code, 0, newCodeItem);
+      Tools.Arraycopy(target_Code, 0, Code, 0, newCodeItem);
       Tools.Arraycopy(target_Cconst, 0, Cconst, 0, newCodeItem);
 
       First_free_codeitem = newCodeItem;

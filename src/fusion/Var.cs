@@ -280,7 +280,7 @@ namespace evnerel.fusion
                 long[] naidx = new long[newnnz];
                 v.Inst(0, aidx, 0, linnz);
 
-                int old_row_block_size = d_2 * d_1;
+                int new_row_block_size = d_2 * d_1;
                 int row_block_size = d_2 * (d_1 / n);
 
                 int col_block_size = d_2;
@@ -335,7 +335,7 @@ namespace evnerel.fusion
 
                         for (int k = 0; k < n; ++k)
                         {
-                            naidx[j] = _d0 * old_row_block_size +
+                            naidx[j] = _d0 * new_row_block_size +
                                        (_d1 + (d_1 / n) * k) * d_2 +
                                        _d2;
                             nlinnz[j] = linnz[i];
@@ -419,13 +419,13 @@ namespace evnerel.fusion
         /// </summary>
         public static Variable Stack(Variable[][] vlist)
         {
-            int dummy_ = 0;
-            Variable[] dummyV = new Variable[vlist.Length - 0];
-            for (int i = 0; i < vlist.Length; ++i, ++dummy_)
+            int k = 0;
+            Variable[] rows = new Variable[vlist.Length - 0];
+            for (int i = 0; i < vlist.Length; ++i, ++k)
             {
-                dummyV[dummy_] = Var.Dstack(vlist[i], 1);
+                rows[k] = Var.Dstack(vlist[i], 1);
             }
-            Variable[] vl = dummyV;
+            Variable[] vl = rows;
             return Var.Dstack(vl, 0);
         }
         public static Variable Vstack(Variable v1, Variable v2, Variable v3) { return Var.Dstack(new Variable[] { v1, v2, v3 }, 0); }
@@ -607,14 +607,14 @@ namespace evnerel.fusion
                 int[] perm = new int[naidx.Length];
                 int[] pnew = new int[naidx.Length];
                 int[] cnnzs = new int[n];
-                int cnnzs_the_rest = 0;
-                int cnnzs_the_rest_e = n - 1;
-                while (cnnzs_the_rest < cnnzs_the_rest_e)
+                int kk = 0;
+                int kke = n - 1;
+                while (kk < kke)
                 {
                     // cnnzs[i] is the offset of input i along the stacked axis, which is the
                     // running sum of mylen.
-                    cnnzs[cnnzs_the_rest + 1] = cnnzs[cnnzs_the_rest] + mylen[cnnzs_the_rest];
-                    ++cnnzs_the_rest;
+                    cnnzs[kk + 1] = cnnzs[kk] + mylen[kk];
+                    ++kk;
                 }
 
                 for (int i = 0; i < naidx.Length; ++i) perm[i] = i;
