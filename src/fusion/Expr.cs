@@ -168,19 +168,19 @@ namespace evnerel.fusion
                 // term count and the index flag. Reordering them would read the wrong fields.
                 int shap = rs.Popi32();
                 int shpidx = rs.Popi32(shap);
-                int nnzidx = rs.Popi32();
-                int nidx = rs.Popi32();
+                int nrows = rs.Popi32();
+                int nnz = rs.Popi32();
                 // A nonzero flag means the expression is sparse and carries an index array. When
                 // it is zero the index block is absent, and nothing is popped for it.
                 bool idxpresent = rs.Popi32() != 0;
-                // Row pointers take nnzidx + 1 int32 entries, one more than the row count, so that
+                // Row pointers take nrows + 1 int32 entries, one more than the row count, so that
                 // the end of the last row is also recorded.
-                int ptr = rs.Popi32(nnzidx + 1);
-                int idx = idxpresent ? rs.Popi64(nnzidx) : 0;
-                int sp = rs.Popi64(nidx);
-                // This pops nnzidx doubles. The copy below reads nnzidx entries from that position.
-                int bfix = rs.Popf64(nnzidx);
-                int cof = rs.Popf64(nidx);
+                int ptr = rs.Popi32(nrows + 1);
+                int instpos = idxpresent ? rs.Popi64(nrows) : 0;
+                int subjpos = rs.Popi64(nnz);
+                // This pops nrows doubles. The copy below reads nrows entries from that position.
+                int bfix = rs.Popf64(nrows);
+                int cof = rs.Popf64(nnz);
 
                 // The pop calls return only offsets, and the data is read from these backing
                 // arrays. The arrays must therefore be read before anything else is pushed onto
@@ -196,38 +196,38 @@ namespace evnerel.fusion
                     Shape[i] = _Ri32[shpidx + i];
                 }
 
-                Ptrb = new long[nnzidx + 1];
-                for (int i = 0; i < nnzidx + 1; ++i)
+                Ptrb = new long[nrows + 1];
+                for (int i = 0; i < nrows + 1; ++i)
                 {
                     // Row pointers live as int32 on the stack and are widened to long to fit the
                     // Ptrb field type.
                     Ptrb[i] = _Ri32[ptr + i];
                 }
 
-                Subj = new long[nidx];
-                for (int i = 0; i < nidx; ++i)
+                Subj = new long[nnz];
+                for (int i = 0; i < nnz; ++i)
                 {
-                    Subj[i] = _Ri64[sp + i];
+                    Subj[i] = _Ri64[subjpos + i];
                 }
 
-                Cof_v = new double[nidx];
-                for (int i = 0; i < nidx; ++i)
+                Cof_v = new double[nnz];
+                for (int i = 0; i < nnz; ++i)
                 {
                     Cof_v[i] = _Rf64[cof + i];
                 }
 
-                Bfix = new double[nnzidx];
-                for (int i = 0; i < nnzidx; ++i)
+                Bfix = new double[nrows];
+                for (int i = 0; i < nrows; ++i)
                 {
                     Bfix[i] = _Rf64[bfix + i];
                 }
 
                 if (idxpresent)
                 {
-                    Inst = new long[nnzidx];
-                    for (int i = 0; i < nnzidx; ++i)
+                    Inst = new long[nrows];
+                    for (int i = 0; i < nrows; ++i)
                     {
-                        Inst[i] = _Ri64[idx + i];
+                        Inst[i] = _Ri64[instpos + i];
                     }
                 }
                 else
@@ -2988,14 +2988,14 @@ namespace evnerel.fusion
             }
 
             int nnztmp = 0;
-            int maxdimj = 0;
+            int maxninst = 0;
             for (int i = 0,n = vs.Length; i < n; ++i)
             {
                 int nnztmpi = vs[i].NumInst();
                 nnztmp += nnztmpi;
-                if (maxdimj < nnztmpi)
+                if (maxninst < nnztmpi)
                 {
-                    maxdimj = nnztmpi;
+                    maxninst = nnztmpi;
                 }
                 else
                 {
@@ -3013,8 +3013,8 @@ namespace evnerel.fusion
 
             // Both buffers are sized to the largest instance count of any single variable, so one
             // Inst call always fits.
-            long[] tmp = new long[maxdimj];
-            long[] tmpj = new long[maxdimj];
+            long[] tmp = new long[maxninst];
+            long[] tmpj = new long[maxninst];
 
             for (int j = 0,n = vs.Length; j < n; ++j)
             {

@@ -17,14 +17,14 @@ namespace evnerel.fusion
         rs.Peek_expr();
         if (rs.Hassp)
         {
-          int e = rs.Popi32();
-          rs.Popi32(e);
+          int nd = rs.Popi32();
+          rs.Popi32(nd);
           int nelem = rs.Popi32();
-          int nd    = rs.Popi32();
+          int nnz    = rs.Popi32();
           rs.Popi32();
           rs.Popi64(nelem);
           rs.Pushi32(0);
-          rs.Pushi32(nd);
+          rs.Pushi32(nnz);
           rs.Pushi32(nelem);
           rs.Pushi32(nelem);
           rs.Pushi32(1);

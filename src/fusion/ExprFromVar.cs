@@ -24,13 +24,13 @@ namespace evnerel.fusion
         int   rnidxs  = rs.Nidxs_base;
         int   rsp     = rs.Sp_base;
         int   rcof    = rs.Cof_base;
-        int   rasp    = rs.Shape_base;
+        int   rshape    = rs.Shape_base;
         int[]    ri = rs.I32;
         long[]   rl = rs.I64;
         double[] rd = rs.F64;
 
         for (int i = 0, t = shape.Length; i < t; ++i)
-          ri[rasp + i] = shape[i];
+          ri[rshape + i] = shape[i];
         for (int i = 0, t = ninst + 1; i < t; ++i)
           ri[rptr + i] = i;
         for (int i = 0, t = nnz; i < t; ++i)

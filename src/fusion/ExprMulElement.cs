@@ -83,10 +83,10 @@ namespace evnerel.fusion{
       }
       else {
         int _i=0, _j=0;
-        int i = Msp.Length, j = nelem;
+        int mlen = Msp.Length, elen = nelem;
         // Sorted merge of Msp with the operand's sorted sparsity indices. Only positions present
         // in both produce output.
-        while(_i < i && _j < j) {
+        while(_i < mlen && _j < elen) {
           if(Msp[_i] < lw[sp_base+_j]) ++_i;
           else if(Msp[_i] > lw[sp_base+_j]) ++_j;
           else  {
@@ -174,9 +174,9 @@ namespace evnerel.fusion{
         else {
           // Otherwise iterate jointly expression and matrix
           int _i = 0, _j = 0;
-          int i = Msp.Length, j = nelem;
+          int mlen = Msp.Length, elen = nelem;
 
-          while(_i < i && _j < j) {
+          while(_i < mlen && _j < elen) {
             if(Msp[_i] < lw[sp_base + _j]) ++_i;
             else if(Msp[_i] > lw[sp_base + _j]) ++_j;
             else{

@@ -67,8 +67,8 @@ namespace evnerel.fusion
 
       int
         nd = ws.Nd, nnz = ws.Nnz, nelem = ws.Nelem, natom = ws.Ncodeatom,
-        shapeptr = ws.Shape_base, ptrptr = ws.Ptr_base, spptr = ws.Sp_base, nptr = ws.Nidxs_base, Eptr = ws.Cof_base,
-        codeptrptr = ws.Codeptr_base, codeptr = ws.Code_base, Dptr = ws.Cconst_base;
+        shapeptr = ws.Shape_base, ptrptr = ws.Ptr_base, spptr = ws.Sp_base, nptr = ws.Nidxs_base, cofptr = ws.Cof_base,
+        codeptrptr = ws.Codeptr_base, codeptr = ws.Code_base, cconstptr = ws.Cconst_base;
       bool hassp = ws.Hassp;
       int[] i32space = ws.I32;
       long[] i64space = ws.I64;
@@ -88,8 +88,8 @@ namespace evnerel.fusion
        * so we can allocate the right amount of memory.
        */
       int
-        mRowCount = Msubi.Length,
-        dense = (mRowCount >= (long)Mdim0 * Mdim1) ? 1 : 0;
+        mnnz = Msubi.Length,
+        dense = (mnnz >= (long)Mdim0 * Mdim1) ? 1 : 0;
 
 
       int
@@ -143,12 +143,12 @@ namespace evnerel.fusion
            */
           if (dense == 0)
           {
-            for (int i = 0; i < mRowCount; )
+            for (int i = 0; i < mnnz; )
             {
               int rowsub = Msubi[i];
               int inext = i + 1;
 
-              while (inext < mRowCount && Msubi[inext] == Msubi[i])
+              while (inext < mnnz && Msubi[inext] == Msubi[i])
                 ++inext;
 
               for (int j = 0; j < rn1; ++j)
@@ -208,18 +208,18 @@ namespace evnerel.fusion
         /* Operand is dense */
         if (dense == 0)
         {
-          for (int i = 0; i < mRowCount; )
+          for (int i = 0; i < mnnz; )
           {
             int rowsub = Msubi[i];
-            int rowsub2 = i + 1;
+            int rowend = i + 1;
 
-            while (rowsub2 < mRowCount && Msubi[rowsub2] == Msubi[i])
-              ++rowsub2;
+            while (rowend < mnnz && Msubi[rowend] == Msubi[i])
+              ++rowend;
 
             for (int j = 0; j < rn1; ++j)
             {
               bool ex = false;
-              for (int i2 = i; i2 < rowsub2; ++i2)
+              for (int i2 = i; i2 < rowend; ++i2)
               {
                 // A dense operand has one element per position, addressed by the flat index
                 // row*rn1+col. For example, with rn1=5, row 2 and column 3 give 13.
@@ -236,7 +236,7 @@ namespace evnerel.fusion
               if (ex) ++NResultRows;
             }
 
-            i = rowsub2;
+            i = rowend;
           }
         }
         else
@@ -284,20 +284,20 @@ namespace evnerel.fusion
 
           /* Actual construction of the result
            */
-          for (int i = 0; i < mRowCount; )
+          for (int i = 0; i < mnnz; )
           {
             int rowsub = Msubi[i];
-            int rowsub2 = i + 1;
+            int rowend = i + 1;
 
-            while (rowsub2 < mRowCount && Msubi[rowsub2] == Msubi[i])
-              ++rowsub2;
+            while (rowend < mnnz && Msubi[rowend] == Msubi[i])
+              ++rowend;
 
-            /* Now `rowsub' is the current row, and `rowsub2' is the end of its entries */
+            /* Now `rowsub' is the current row, and `rowend' is the end of its entries */
 
             for (int j = 0; j < rn1; ++j)
             {
               bool ex = false;
-              int i_tmp = rowsub2, i_tmp2 = i;
+              int i_tmp = rowend, i_tmp2 = i;
               int col_encend = s1i_ic[hptrptr + j + 1];
               int col_enc = s1i_ic[hptrptr + j];
               while (i_tmp2 < i_tmp && col_enc < col_encend)
@@ -315,13 +315,13 @@ namespace evnerel.fusion
                   for (int qptr = i32space[ptrptr + qelem], qptr1 = i32space[ptrptr + (qelem + 1)]; qptr < qptr1; ++qptr)
                   {
                     rn_ic[rnptr + rnididx] = i64space[nptr+qptr];
-                    rf_ic[rcofptr + rnididx] = f64space[Eptr + qptr] * Mval[i_tmp2];
+                    rf_ic[rcofptr + rnididx] = f64space[cofptr + qptr] * Mval[i_tmp2];
                     if (NResult > 0)
                     {
                       for (int qi = i32space[codeptrptr + qptr], qi1 = i32space[codeptrptr + qptr + 1]; qi < qi1; ++qi)
                       {
                         ri_ic[rcodeptr + rcidx] = i32space[codeptr + qi];
-                        rf_ic[rcconstptr + rcidx] = f64space[Dptr + qi];
+                        rf_ic[rcconstptr + rcidx] = f64space[cconstptr + qi];
                         ++rcidx;
                       }
 
@@ -351,7 +351,7 @@ namespace evnerel.fusion
               }
             }
 
-            i = rowsub2;
+            i = rowend;
           }
         }
         else /* dense */
@@ -363,7 +363,7 @@ namespace evnerel.fusion
           /* Actual construction of the result
            */
 
-          for (int iAlloc = 0; iAlloc < Mdim0; ++iAlloc)
+          for (int mrow = 0; mrow < Mdim0; ++mrow)
           {
             for (int j = 0; j < rn1; ++j)
             {
@@ -372,21 +372,21 @@ namespace evnerel.fusion
               for (int col_enc = s1i_ic[hptrptr + j]; col_enc < col_encend; ++col_enc)
               {
                 int qelem = s1i_ic[iptrptr + col_enc];
-                // Flat index of entry (iAlloc, operand row) in the complete row-major matrix. For
+                // Flat index of entry (mrow, operand row) in the complete row-major matrix. For
                 // example, with Mdim1=3, row 1 and column 2 give 5.
-                long idxj = iAlloc * Mdim1 + i64space[spptr + qelem] / rn1;
+                long idxj = mrow * Mdim1 + i64space[spptr + qelem] / rn1;
 
                 /* Main loop */
                 for (int qptr = i32space[ptrptr + qelem], qptr1 = i32space[ptrptr + (qelem + 1)]; qptr < qptr1; ++qptr)
                 {
                   rn_ic[rnptr + rnididx] = i64space[nptr + qptr];
-                  rf_ic[rcofptr + rnididx] = f64space[Eptr + qptr] * Mval[(int)idxj];
+                  rf_ic[rcofptr + rnididx] = f64space[cofptr + qptr] * Mval[(int)idxj];
                   if (NResult > 0)
                   {
                     for (int qi = i32space[codeptrptr + qptr], qi1 = i32space[codeptrptr + qptr + 1]; qi < qi1; ++qi)
                     {
                       ri_ic[rcodeptr + rcidx] = i32space[codeptr + qi];
-                      rf_ic[rcconstptr + rcidx] = f64space[Dptr + qi];
+                      rf_ic[rcconstptr + rcidx] = f64space[cconstptr + qi];
                       ++rcidx;
                     }
 
@@ -421,31 +421,31 @@ namespace evnerel.fusion
             rcidx = 0, ptridx = 0, rnididx = 0;
 
           /* Actual construction of the result */
-          for (int i = 0; i < mRowCount; )
+          for (int i = 0; i < mnnz; )
           {
             int rowsub = Msubi[i];
-            int rowsub2 = i + 1;
+            int rowend = i + 1;
 
-            while (rowsub2 < mRowCount && Msubi[rowsub2] == Msubi[i])
-              ++rowsub2;
+            while (rowend < mnnz && Msubi[rowend] == Msubi[i])
+              ++rowend;
 
-            /* Now `rowsub' is the current row, and `rowsub2' is the end of its entries */
+            /* Now `rowsub' is the current row, and `rowend' is the end of its entries */
             for (int j = 0; j < rn1; ++j)
             {
               bool ex = false;
-              for (int i2 = i; i2 < rowsub2; ++i2)
+              for (int i2 = i; i2 < rowend; ++i2)
               {
                 int msubqsub = Msubj[i2] * rn1 + j;
                 for (int qptr = i32space[ptrptr + msubqsub], qptr1 = i32space[ptrptr + msubqsub + 1]; qptr < qptr1; ++qptr)
                 {
                   rn_ic[rnptr + rnididx] = i64space[nptr + qptr];
-                  rf_ic[rcofptr + rnididx] = f64space[Eptr + qptr] * Mval[i2];
+                  rf_ic[rcofptr + rnididx] = f64space[cofptr + qptr] * Mval[i2];
                   if (NResult > 0)
                   {
                     for (int qi = i32space[codeptrptr + qptr], qi1 = i32space[codeptrptr + qptr + 1]; qi < qi1; ++qi)
                     {
                       ri_ic[rcodeptr + rcidx] = i32space[codeptr + qi];
-                      rf_ic[rcconstptr + rcidx] = f64space[Dptr + qi];
+                      rf_ic[rcconstptr + rcidx] = f64space[cconstptr + qi];
                       ++rcidx;
                     }
 
@@ -469,7 +469,7 @@ namespace evnerel.fusion
                 ++ptridx;
               }
             }
-            i = rowsub2;
+            i = rowend;
           }
 
           // Same consistency check as above. It catches any drift between the counts and the data

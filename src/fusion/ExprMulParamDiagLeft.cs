@@ -299,10 +299,10 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
       while (P_i < P_nnz)
       {
         long Pi = P_sp[P_sp_p+P_i]/sdim2;
-        long Pj = (Pi+1)*sdim2;
+        long Prow_end = (Pi+1)*sdim2;
         bool foundnz = false;
 
-        while (P_i < P_nnz && P_sp[P_sp_p+P_i] < Pj)
+        while (P_i < P_nnz && P_sp[P_sp_p+P_i] < Prow_end)
         {
           long P_j  = P_sp[P_sp_p+P_i]%sdim2;
           long xidx = P_j*Adim2+Pi;
@@ -344,17 +344,17 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
       int  Rnnz    = 0;
       int  Rnelem  = 0;
       int  Rcode   = 0;
-      int  p_pos   = 0;
+      int  p_idx   = 0;
 
-      while (p_pos < P_nnz)
+      while (p_idx < P_nnz)
       {
-        long Pi = P_sp[P_sp_p+p_pos]/sdim2;
-        long Pj = (Pi+1)*sdim2;
+        long Pi = P_sp[P_sp_p+p_idx]/sdim2;
+        long Prow_end = (Pi+1)*sdim2;
         int  nzfound = 0;
 
-        for (;p_pos < P_nnz && P_sp[P_sp_p+p_pos] < Pj; ++p_pos)
+        for (;p_idx < P_nnz && P_sp[P_sp_p+p_idx] < Prow_end; ++p_idx)
         {
-          long P_j  = P_sp[P_sp_p+p_pos]%sdim2;
+          long P_j  = P_sp[P_sp_p+p_idx]%sdim2;
           long xidx = P_j*Adim2+Pi;
 
           for (int j = _ws_i32[(int)(_ws_Ptr_base+xidx)], jlim = _ws_i32[(int)(_ws_Ptr_base+xidx+1)]; j < jlim; ++j)
@@ -381,7 +381,7 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
             else {}
 
             _rs_i32[_rs_Code_base+Rcode] = (int)ExprOpCode.PARAMREF;
-            _rs_f64[_rs_Cconst_base+Rcode] = _xs_i32[P_indexes_p + p_pos];
+            _rs_f64[_rs_Cconst_base+Rcode] = _xs_i32[P_indexes_p + p_idx];
             Rcode+=1;
 
             _rs_i32[_rs_Code_base+Rcode] = ExprCode.MUL;

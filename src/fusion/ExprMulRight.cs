@@ -293,17 +293,17 @@ namespace evnerel.fusion
 
                         // Always false because nzrow equals d0*Mdim1, so the output is stored
                         // dense and the sparsity scratch taken from rs is popped at the end.
-                        bool dense = nzrow < d0 * Mdim1;
+                        bool sparse = nzrow < d0 * Mdim1;
 
                         // nzero is an int, so an overflow in the sum above would already have
                         // wrapped before this check.
                         if (nzero > Int32.MaxValue) throw new LengthError("Maximum number of nonzeros exceeded in multiplication");
-                        rs.Alloc_expr(2, nzrow, nzero, dense, maxnacodeatom);
+                        rs.Alloc_expr(2, nzrow, nzero, sparse, maxnacodeatom);
 
                         int rshapeb = rs.Shape_base;
                         int rptrb = rs.Ptr_base;
                         int ridxsb = rs.Nidxs_base;
-                        int rspb = dense ? rs.Sp_base : rs.Alloci64(nzrow);
+                        int rspb = sparse ? rs.Sp_base : rs.Alloci64(nzrow);
                         int rcofb = rs.Cof_base;
                         int rcodeb = rs.Code_base, rcodeptrb = rs.Codeptr_base, rcconstb = rs.Cconst_base;
 
@@ -372,7 +372,7 @@ namespace evnerel.fusion
                                 ++eltj;
                             }
                         }
-                        if (!dense) rs.Popi64(nzrow);
+                        if (!sparse) rs.Popi64(nzrow);
                     }
                 }
                 else
@@ -390,14 +390,14 @@ namespace evnerel.fusion
                     
                     int eltj = 0;
                     int nzj = 0;
-                    bool dense = false;
+                    bool sparse = false;
                     // Example: ncodeatom=4, Mdim1=3, maxnnz=6 gives 12+12=24 atoms.
                     int maxnacodeatom = ncodeatom * Mdim1 + (ncodeatom > 0 ? 2 * (int)maxnnz : 0);
 
                     if (maxnnz > Int32.MaxValue) throw new LengthError("Maximum number of nonzeros exceeded in multiplication");
                     // Always dense with d0*Mdim1 elements. Every output slot is written, because
                     // each M entry is treated as present even when it is zero.
-                    rs.Alloc_expr(2, ntok, (int)maxnnz, dense, maxnacodeatom);
+                    rs.Alloc_expr(2, ntok, (int)maxnnz, sparse, maxnacodeatom);
 
                     int rptrb = rs.Ptr_base, rshapeb = rs.Shape_base;
                     int ridxsb = rs.Nidxs_base;

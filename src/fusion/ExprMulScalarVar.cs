@@ -67,12 +67,12 @@ namespace evnerel.fusion {
                 X.Inst(0, memsrc);
                 long xraveled = memsrc[0];
 
-                int hthr = Msubi.Length;
-                int res_nnz = hthr;
-                int res_nidxs = hthr;
+                int mnnz = Msubi.Length;
+                int res_nnz = mnnz;
+                int res_nidxs = mnnz;
 
                 // condition for sparsity of result expresion
-                bool spr = hthr < (long)Mdimi * Mdimj;
+                bool spr = mnnz < (long)Mdimi * Mdimj;
                 rs.Alloc_expr(2, res_nidxs, res_nnz, spr);
                 // setup expr pointers
                 int rs_ptr = rs.Ptr_base;
@@ -90,10 +90,10 @@ namespace evnerel.fusion {
                 for (int i = 0,_b= res_nidxs; i < _b; ++i) rsl[rs_pidxs + i] = xraveled;
                 // assume sorted
                 if (spr) {
-                    for (int i = 0,_b= hthr; i < _b; ++i) rsl[rs_psp + i] = (long)Msubi[i] * Mdimj + Msubj[i];
+                    for (int i = 0,_b= mnnz; i < _b; ++i) rsl[rs_psp + i] = (long)Msubi[i] * Mdimj + Msubj[i];
                 }
-                // Each result entry holds exactly one term, so the pointers run 0, 1, ..., hthr.
-                for (int i = 0,_b= hthr + 1; i < _b; ++i) rsi[rs_ptr + i] = i;
+                // Each result entry holds exactly one term, so the pointers run 0, 1, ..., mnnz.
+                for (int i = 0,_b= mnnz + 1; i < _b; ++i) rsi[rs_ptr + i] = i;
             }
         }
         public override string ToString() {

@@ -67,9 +67,9 @@ namespace evnerel.fusion {
 
             int nvar_in = X.NumInst();
             int inst_in = ws.Alloci64(nvar_in);
-            int rowidx = ws.Alloci64(nvar_in);
-            int colidx = ws.Alloci32(nvar_in);
-            int rowcnt = ws.Alloci32(nvar_in);
+            int nidxs = ws.Alloci64(nvar_in);
+            int xrow = ws.Alloci32(nvar_in);
+            int xcol = ws.Alloci32(nvar_in);
 
             int[] xshape = X.GetShape();
             int xrank = xshape.Length;
@@ -78,7 +78,7 @@ namespace evnerel.fusion {
             int n2 = xshape[0];
             int x_row_ptr = ws.Alloci32(n2 + 1);
             // refs to M structures
-            int hthr = Msubi.Length;
+            int mnnz = Msubi.Length;
             int[] msubi = Msubi;
             int[] msubj = Msubj;
             double[] mcof = Mcof;
@@ -87,17 +87,17 @@ namespace evnerel.fusion {
             // True when the triplet count equals Mdimi*Mdimj, i.e. M has every entry stored; then
             // the dense path indexes mcof by colsrc*mdimj+j. Example: a 3x2 M with 6 triplets
             // gives 6/3 == 2.
-            bool diag = hthr / mdimi == mdimj;
-            int rows_sorted = ws.Alloci32(hthr);
+            bool mdense = mnnz / mdimi == mdimj;
+            int rows_sorted = ws.Alloci32(mnnz);
             int p = ws.Alloci32(Mdimj + 1);
             // refs to ws WorkStack
-            int[] rsi = ws.I32;
-            long[] rsl = ws.I64;
+            int[] wsi = ws.I32;
+            long[] wsl = ws.I64;
             int res_nnz = 0;
             int res_nidxs = 0;
             // invoke basis
-            X.Inst(inst_in, rsl, rowidx, rsl);
-            if (diag)
+            X.Inst(inst_in, wsl, nidxs, wsl);
+            if (mdense)
             {
                 int rs_cnt = 0;
                 // Counts distinct rows of X that hold at least one nonzero, relying on the linear
@@ -111,13 +111,13 @@ namespace evnerel.fusion {
                         if (n1 == 1)
                         {
                             for (int i = 1, _b = nvar_in; i < _b; ++i)
-                                if (rsl[inst_in + i] > rsl[inst_in + i - 1])
+                                if (wsl[inst_in + i] > wsl[inst_in + i - 1])
                                     ++rs_cnt;
                         }
                         else
                         {
                             for (int i = 1, _b = nvar_in; i < _b; ++i)
-                                if ((int)(rsl[inst_in + i] / n1) > (int)(rsl[inst_in + i - 1] / n1))
+                                if ((int)(wsl[inst_in + i] / n1) > (int)(wsl[inst_in + i - 1] / n1))
                                     ++rs_cnt;
                         }
                     }
@@ -149,15 +149,15 @@ namespace evnerel.fusion {
                 {
                     int k0 = k;
                     ++k;
-                    while (k < nvar_in && (int)(rsl[inst_in + k] / n1) == (int)(rsl[inst_in + k0] / n1))
+                    while (k < nvar_in && (int)(wsl[inst_in + k] / n1) == (int)(wsl[inst_in + k0] / n1))
                         ++k;
-                    long rowsrc = rsl[inst_in + k0] / n1;
+                    long rowsrc = wsl[inst_in + k0] / n1;
                     for (int j = 0; j < mdimj; ++j)
                     {
                         for (int t = k0; t < k; ++t)
                         {
-                            long colsrc = rsl[inst_in + t] % n1;
-                            ersl[rs_pidxs + rs_count] = rsl[rowidx + t];
+                            long colsrc = wsl[inst_in + t] % n1;
+                            ersl[rs_pidxs + rs_count] = wsl[nidxs + t];
                             ersd[rs_pcof + rs_count] = mcof[colsrc * mdimj + j];
                             ++rs_count;
                         }
@@ -174,48 +174,48 @@ namespace evnerel.fusion {
                 // If mdimj == 1
                 if (mdimj == 1)
                 {
-                    for (int i = 0; i < hthr; ++i)
-                        rsi[rows_sorted + i] = i;
-                    rsi[p + 0] = 0;
-                    rsi[p + 1] = hthr;
+                    for (int i = 0; i < mnnz; ++i)
+                        wsi[rows_sorted + i] = i;
+                    wsi[p + 0] = 0;
+                    wsi[p + 1] = mnnz;
                 }
                 else
                 {
                     // sorting rows and cols
-                    rsi[p + 0] = 0;
+                    wsi[p + 0] = 0;
                     for (int i = 0; i < mdimj + 1; ++i)
-                        rsi[p + i] = 0;
-                    for (int i = 0; i < hthr; ++i)
-                        ++rsi[p + msubj[i] + 1];
+                        wsi[p + i] = 0;
+                    for (int i = 0; i < mnnz; ++i)
+                        ++wsi[p + msubj[i] + 1];
                     for (int i = 0; i < mdimj; ++i)
-                        rsi[p + i + 1] += rsi[p + i];
-                    for (int i = 0; i < hthr; ++i)
+                        wsi[p + i + 1] += wsi[p + i];
+                    for (int i = 0; i < mnnz; ++i)
                     {
-                        rsi[rows_sorted + rsi[p + msubj[i]]] = i;
-                        ++rsi[p + msubj[i]];
+                        wsi[rows_sorted + wsi[p + msubj[i]]] = i;
+                        ++wsi[p + msubj[i]];
                     }
                     // The scatter pass advanced each p entry to the end of its column, so the
                     // array is shifted right by one to restore the start offsets.
                     for (int i = 0; i < mdimj; ++i)
-                        rsi[p + mdimj - i] = rsi[p + mdimj - i - 1];
-                    rsi[p + 0] = 0;
+                        wsi[p + mdimj - i] = wsi[p + mdimj - i - 1];
+                    wsi[p + 0] = 0;
                 }
                 // diag sparsity evaluation
                 int diag_cnt = 0;
                 // True only when X is fully dense (nvar_in == n2*n1), so any X entry can be looked
-                // up directly through rowidx + rowi*n1 + coli.
+                // up directly through nidxs + rowi*n1 + coli.
                 if (nvar_in / n2 == n1)
                 {
                     int k = 0;
-                    while (k < hthr)
+                    while (k < mnnz)
                     {
                         ++k;
-                        while (k < hthr && msubj[rsi[rows_sorted + k - 1]] == msubj[rsi[rows_sorted + k]])
+                        while (k < mnnz && msubj[wsi[rows_sorted + k - 1]] == msubj[wsi[rows_sorted + k]])
                             ++k;
                         ++diag_cnt;
                     }
                     res_nidxs = diag_cnt * n2;
-                    res_nnz = hthr * n2;
+                    res_nnz = mnnz * n2;
                     bool spr = diag_cnt < mdimj;
                     rs.Alloc_expr(2, res_nidxs, res_nnz, spr);
                     int rs_ptr = rs.Ptr_base;
@@ -236,17 +236,17 @@ namespace evnerel.fusion {
                     for (int rowi = 0; rowi < n2; ++rowi)
                     {
                         int nexti = 0;
-                        while (nexti < hthr)
+                        while (nexti < mnnz)
                         {
                             int ptri = nexti++;
-                            while (nexti < hthr && msubj[rsi[rows_sorted + ptri]] == msubj[rsi[rows_sorted + nexti]])
+                            while (nexti < mnnz && msubj[wsi[rows_sorted + ptri]] == msubj[wsi[rows_sorted + nexti]])
                                 ++nexti;
-                            int colp = msubj[rsi[rows_sorted + ptri]];
+                            int colp = msubj[wsi[rows_sorted + ptri]];
                             for (int t = ptri; t < nexti; ++t)
                             {
-                                int coli = msubi[rsi[rows_sorted + t]];
-                                ersl[rs_pidxs + nz] = rsl[rowidx + rowi * n1 + coli];
-                                ersd[rs_pcof + nz++] = mcof[rsi[rows_sorted + t]];
+                                int coli = msubi[wsi[rows_sorted + t]];
+                                ersl[rs_pidxs + nz] = wsl[nidxs + rowi * n1 + coli];
+                                ersd[rs_pcof + nz++] = mcof[wsi[rows_sorted + t]];
                             }
                             ersl[rs_psp + counter] = rowi * mdimj + colp;
                             ersi[rs_ptr + counter + 1] = nz;
@@ -260,30 +260,30 @@ namespace evnerel.fusion {
                 {
                     // gather/scatter expression construction -> sparsity of reduction
                     for (int i = 0; i < n2 + 1; ++i)
-                        rsi[x_row_ptr + i] = 0;
+                        wsi[x_row_ptr + i] = 0;
 
                     if (xrank == 1)
                     {
                         for (int i = 0; i < nvar_in; ++i)
-                            rsi[colidx + i] = 0;
+                            wsi[xrow + i] = 0;
                         for (int i = 0; i < nvar_in; ++i)
-                            rsi[rowcnt + i] = (int)rsl[inst_in + i];
-                        rsi[x_row_ptr + 0] = 0;
-                        rsi[x_row_ptr + 1] = nvar_in;
+                            wsi[xcol + i] = (int)wsl[inst_in + i];
+                        wsi[x_row_ptr + 0] = 0;
+                        wsi[x_row_ptr + 1] = nvar_in;
                     }
                     else
                     {
-                        // Splits each linear index into (row, column) of X; colidx holds the row
-                        // and rowcnt the column, despite what the names suggest.
+                        // Splits each linear index into (row, column) of X; xrow holds the row
+                        // and xcol the column.
                         for (int i = 0; i < nvar_in; ++i)
-                            rsi[colidx + i] = (int)(rsl[inst_in + i] / xshape[1]);
+                            wsi[xrow + i] = (int)(wsl[inst_in + i] / xshape[1]);
                         for (int i = 0; i < nvar_in; ++i)
-                            rsi[rowcnt + i] = (int)(rsl[inst_in + i] % xshape[1]);
-                        rsi[x_row_ptr + 0] = 0;
+                            wsi[xcol + i] = (int)(wsl[inst_in + i] % xshape[1]);
+                        wsi[x_row_ptr + 0] = 0;
                         for (int i = 0; i < nvar_in; ++i)
-                            ++rsi[x_row_ptr + rsi[colidx + i] + 1];
+                            ++wsi[x_row_ptr + wsi[xrow + i] + 1];
                         for (int i = 0; i < n2; ++i)
-                            rsi[x_row_ptr + i + 1] += rsi[x_row_ptr + i];
+                            wsi[x_row_ptr + i + 1] += wsi[x_row_ptr + i];
                     }
                     // Updating number of nonzeros in the gather matrix
                     for (int rowi = 0; rowi < n2; ++rowi)
@@ -291,17 +291,17 @@ namespace evnerel.fusion {
                         for (int i = 0; i < mdimj; ++i)
                         {
                             int nz = 0;
-                            int j1 = rsi[x_row_ptr + rowi + 1];
-                            int k1 = rsi[p + i + 1];
-                            int j = rsi[x_row_ptr + rowi];
-                            int k = rsi[p + i];
+                            int j1 = wsi[x_row_ptr + rowi + 1];
+                            int k1 = wsi[p + i + 1];
+                            int j = wsi[x_row_ptr + rowi];
+                            int k = wsi[p + i];
                             // Two-pointer intersection: both lists are ascending in the inner
                             // index, so the merge costs linear time per (row, column) pair.
                             while (k < k1 && j < j1)
                             {
-                                if (msubi[rsi[rows_sorted + k]] < rsi[rowcnt + j])
+                                if (msubi[wsi[rows_sorted + k]] < wsi[xcol + j])
                                     ++k;
-                                else if (msubi[rsi[rows_sorted + k]] > rsi[rowcnt + j])
+                                else if (msubi[wsi[rows_sorted + k]] > wsi[xcol + j])
                                     ++j;
                                 else
                                 {
@@ -344,24 +344,24 @@ namespace evnerel.fusion {
                         for (int i = 0; i < mdimj; ++i)
                         {
                             int nz = 0;
-                            int j1 = rsi[x_row_ptr + rowi + 1];
-                            int k1 = rsi[p + i + 1];
-                            int j = rsi[x_row_ptr + rowi];
-                            int k = rsi[p + i];
+                            int j1 = wsi[x_row_ptr + rowi + 1];
+                            int k1 = wsi[p + i + 1];
+                            int j = wsi[x_row_ptr + rowi];
+                            int k = wsi[p + i];
                             while (k < k1 && j < j1)
                             {
-                                if (msubi[rsi[rows_sorted + k]] < rsi[rowcnt + j])
+                                if (msubi[wsi[rows_sorted + k]] < wsi[xcol + j])
                                 {
                                     ++k;
                                 }
-                                else if (msubi[rsi[rows_sorted + k]] > rsi[rowcnt + j])
+                                else if (msubi[wsi[rows_sorted + k]] > wsi[xcol + j])
                                 {
                                     ++j;
                                 }
                                 else
                                 {
-                                    ersl[rs_pidxs + rs_count] = rsl[rowidx + j];
-                                    ersd[rs_pcof + rs_count] = mcof[rsi[rows_sorted + k]];
+                                    ersl[rs_pidxs + rs_count] = wsl[nidxs + j];
+                                    ersd[rs_pcof + rs_count] = mcof[wsi[rows_sorted + k]];
                                     ++nz;
                                     ++rs_count;
                                     ++k;

@@ -13,14 +13,14 @@ namespace evnerel.fusion {
 
         public override void Eval(WorkStack rs, WorkStack ws, WorkStack xs) {
             int numinst = this.X.NumInst();
-            int nnz = numinst;
+            int nelem = numinst;
             var shp = this.X.GetShape();
             int n_d = shp.Length;
             // Sparse when X stores fewer entries than its full size; Inst then also writes the
             // sparsity indexes straight into rs.
-            bool spr = Set.Size(shp) > nnz;
+            bool spr = Set.Size(shp) > nelem;
 
-            rs.Alloc_expr(n_d, nnz, numinst, spr);
+            rs.Alloc_expr(n_d, nelem, numinst, spr);
 
             var rs_ptr = rs.Ptr_base;
             var rs_nidxs = rs.Nidxs_base;
@@ -39,7 +39,7 @@ namespace evnerel.fusion {
 
 
             for (int i = 0; i < n_d; ++i) rsi[rs_shp + i] = shp[i];
-            for (int i = 0; i < nnz + 1; ++i) rsi[rs_ptr + i] = i;
+            for (int i = 0; i < nelem + 1; ++i) rsi[rs_ptr + i] = i;
             // Every coefficient is written as C.
             for (int i = 0; i < numinst; ++i) rsd[rs_cof + i] = C;
         }

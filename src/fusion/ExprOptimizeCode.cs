@@ -41,9 +41,9 @@ namespace evnerel.fusion
       int[] I = xsi;
       double[] F = xsf;
       int[] I3 = xsi;
-      int Pi3 = xs.Pi32;
-      int Pi6 = xs.Pi64;
-      int Pf8 = xs.Pf64;
+      int saved_pi32 = xs.Pi32;
+      int saved_pi64 = xs.Pi64;
+      int saved_pf64 = xs.Pf64;
       // Offsets start at zero; entry i ends at target_ptr[i+1], which is written only on success.
       I3[target_ptr_base] = 0;
       int j = 0;
@@ -604,9 +604,9 @@ namespace evnerel.fusion
 
       // Restoring the saved stack pointers frees all scratch taken above. This happens before the
       // throw, so a failure also leaves xs balanced.
-      xs.Pi32 = Pi3;
-      xs.Pi64 = Pi6;
-      xs.Pf64 = Pf8;
+      xs.Pi32 = saved_pi32;
+      xs.Pi64 = saved_pi64;
+      xs.Pf64 = saved_pf64;
       if (!(failpos < 0))
       {
         throw new UnexpectedError("Internal error: Invalid parameterization code list");
@@ -636,9 +636,9 @@ namespace evnerel.fusion
       int code_base = ws.Code_base;
       int codeptr_base = ws.Codeptr_base;
       int cconst_base = ws.Cconst_base;
-      int[] xsi = ws.I32;
-      long[] xsl = ws.I64;
-      double[] xsf = ws.F64;
+      int[] wsi = ws.I32;
+      long[] wsl = ws.I64;
+      double[] wsf = ws.F64;
       // With no code atoms there is nothing to optimise, and the expression is copied through
       // unchanged.
       if (nops == 0)
@@ -654,29 +654,29 @@ namespace evnerel.fusion
         double[] rsf = rs.F64;
         for (int i = 0, e = nelem + 1; i < e; ++i)
         {
-          rsi[rptr_base + i] = xsi[ptr_base + i];
+          rsi[rptr_base + i] = wsi[ptr_base + i];
         }
 
         for (int k = 0, e = nd; k < e; ++k)
         {
-          rsi[rshape_base + k] = xsi[shape_base + k];
+          rsi[rshape_base + k] = wsi[shape_base + k];
         }
 
         for (int i = 0, e = nnz; i < e; ++i)
         {
-          rsl[ridxs_base + i] = xsl[nidxs_base + i];
+          rsl[ridxs_base + i] = wsl[nidxs_base + i];
         }
 
         for (int i = 0, e = nnz; i < e; ++i)
         {
-          rsf[rcof_base + i] = xsf[cof_base + i];
+          rsf[rcof_base + i] = wsf[cof_base + i];
         }
 
         if (hassp)
         {
           for (int i = 0, e = nelem; i < e; ++i)
           {
-            rsl[rsp_base + i] = xsl[sp_base + i];
+            rsl[rsp_base + i] = wsl[sp_base + i];
           }
         }
 
@@ -688,10 +688,10 @@ namespace evnerel.fusion
         // + 2*nnz.
         int work = xs.Alloci32(nops + 2 * (nnz + 0));
         int workptr = xs.Alloci32(nnz + 1);
-        int worksize = xs.Allocf64(nops + 2 * (nnz + 0));
-        // The coefficient array is passed as fixterm, so xsf coefficients are changed in place.
+        int workconst = xs.Allocf64(nops + 2 * (nnz + 0));
+        // The coefficient array is passed as fixterm, so wsf coefficients are changed in place.
         // The counting below must run after this call.
-        Compress_code(xs, nnz, xsi, code_base, xsi, codeptr_base, xsf, cof_base, xsf, cconst_base, work, worksize, workptr);
+        Compress_code(xs, nnz, wsi, code_base, wsi, codeptr_base, wsf, cof_base, wsf, cconst_base, work, workconst, workptr);
         int[] xi = xs.I32;
         double[] xf = xs.F64;
         int nops1 = 0;
@@ -702,11 +702,11 @@ namespace evnerel.fusion
         for (int i = 0, e = nelem; i < e; ++i)
         {
           int nzci = 0;
-          for (int k = xsi[ptr_base + i], e1 = xsi[ptr_base + i + 1]; k < e1; ++k)
+          for (int k = wsi[ptr_base + i], e1 = wsi[ptr_base + i + 1]; k < e1; ++k)
           {
             // A nonzero coefficient can only remain when the code folded to a constant. That code
             // is then the single PUSH_E atom, so one atom is counted.
-            if (xsf[cof_base + k] < 0e0 || 0e0 < xsf[cof_base + k])
+            if (wsf[cof_base + k] < 0e0 || 0e0 < wsf[cof_base + k])
             {
               ++nnz1;
               ++nzci;
@@ -757,7 +757,7 @@ namespace evnerel.fusion
         long prod = 1L;
         for (int i = 0, e = nd; i < e; ++i)
         {
-          prod *= xsi[shape_base + i];
+          prod *= wsi[shape_base + i];
         }
 
         // The result is stored sparse when fewer elements remain than the shape product. The
@@ -777,7 +777,7 @@ namespace evnerel.fusion
         double[] rsf = rs.F64;
         for (int i = 0, e = nd; i < e; ++i)
         {
-          rsi[rshape_base + i] = xsi[shape_base + i];
+          rsi[rshape_base + i] = wsi[shape_base + i];
         }
 
         {
@@ -793,16 +793,16 @@ namespace evnerel.fusion
           for (int i = 0, e = nelem; i < e; ++i)
           {
             int nzci = 0;
-            for (int k = xsi[ptr_base + i], e1 = xsi[ptr_base + i + 1]; k < e1; ++k)
+            for (int k = wsi[ptr_base + i], e1 = wsi[ptr_base + i + 1]; k < e1; ++k)
             {
-              if (xsf[cof_base + k] < 0e0 || 0e0 < xsf[cof_base + k])
+              if (wsf[cof_base + k] < 0e0 || 0e0 < wsf[cof_base + k])
               {
-                rsl[ridxs_base + nnzi] = xsl[nidxs_base + k];
-                rsf[rcof_base + nnzi] = xsf[cof_base + k];
+                rsl[ridxs_base + nnzi] = wsl[nidxs_base + k];
+                rsf[rcof_base + nnzi] = wsf[cof_base + k];
                 // Copies only the first atom, which the counting pass established is the lone
                 // PUSH_E for a kept nonzero coefficient.
                 rsi[rcode_base + nopi] = xi[work+(xi[workptr+k])];
-                rsf[rcconst_base + nopi] = xf[worksize+(xi[workptr+k])];
+                rsf[rcconst_base + nopi] = xf[workconst+(xi[workptr+k])];
                 ++nopi;
                 rsi[rcodeptr_base + nnzi + 1] = nopi;
                 ++nnzi;
@@ -815,12 +815,12 @@ namespace evnerel.fusion
                 // checks below.
                 if (xi[workptr + k + 1] - xi[workptr + k + 0] > 1 || !(xi[work+(xi[workptr+k])] == (int)OpCode.PUSH_E))
                 {
-                  rsl[ridxs_base + nnzi] = xsl[nidxs_base + k];
+                  rsl[ridxs_base + nnzi] = wsl[nidxs_base + k];
                   rsf[rcof_base + nnzi] = 0e0;
                   for (int idx = xi[workptr + k], to = xi[workptr + k + 1]; idx < to; ++idx)
                   {
                     rsi[rcode_base + nopi] = xi[work+(idx)];
-                    rsf[rcconst_base + nopi] = xf[worksize+(idx)];
+                    rsf[rcconst_base + nopi] = xf[workconst+(idx)];
                     ++nopi;
                   }
 
@@ -840,7 +840,7 @@ namespace evnerel.fusion
               rsi[rptr_base + nelemi + 1] = nnzi;
               if (dosp)
               {
-                rsl[rsp_base + nelemi] = hassp ? xsl[sp_base + i] : i;
+                rsl[rsp_base + nelemi] = hassp ? wsl[sp_base + i] : i;
               }
 
               ++nelemi;

@@ -31,19 +31,19 @@ namespace evnerel.fusion
       if (outofbounds)
         throw new IndexError("Pick index out of bounds");
 
-      // build max index
-      long[] max = new long[nd];
+      // build strides
+      long[] strides = new long[nd];
       // Row-major strides: for shape {2,3,4}, the strides are {12,4,1}, so the index (1,2,3) maps
       // to the flat index 23.
-      max[nd - 1] = 1;
+      strides[nd - 1] = 1;
       for (int i = 1; i < nd; ++i)
-        max[nd - i - 1] = max[nd - i] * es[nd - i];
+        strides[nd - i - 1] = strides[nd - i] * es[nd - i];
       // calculate flat indexes
       for (int i = 0; i < idxs.GetLength(0); ++i)
       {
         long flat_idx = 0;
         for (int j = 0; j < nd; ++j)
-          flat_idx += max[j] * idxs[i, j];
+          flat_idx += strides[j] * idxs[i, j];
         Idxs[i] = flat_idx;
       }
     }

@@ -132,7 +132,7 @@ namespace evnerel.fusion
                 // i counts nonzeros in storage order. It matches the codeptr index because
                 // elements are visited in order and their nonzeros are contiguous.
                 int i = 0;
-                int i_nnz = 0;
+                int i_code = 0;
 
                 zI32[new_codeptr_base] = 0;
                 if (!hassp)
@@ -154,20 +154,20 @@ namespace evnerel.fusion
                                                       jk_aop < jk_aop1;
                                                       ++jk_aop)
                                                 {
-                                                    zI32[new_code_base + i_nnz] = wI32[code_base + jk_aop];
-                                                    zF64[new_const_base + i_nnz] = wF64[const_base + jk_aop];
-                                                    ++i_nnz;
+                                                    zI32[new_code_base + i_code] = wI32[code_base + jk_aop];
+                                                    zF64[new_const_base + i_code] = wF64[const_base + jk_aop];
+                                                    ++i_code;
                                                 }
                                                 // add the additional scaling
-                                                zI32[new_code_base + i_nnz] = ExprCode.CONST;
-                                                zF64[new_const_base + i_nnz] = fac;
+                                                zI32[new_code_base + i_code] = ExprCode.CONST;
+                                                zF64[new_const_base + i_code] = fac;
                                                 // add the atom end code
-                                                ++i_nnz;
-                                                zI32[new_code_base + i_nnz] = ExprCode.MUL;
+                                                ++i_code;
+                                                zI32[new_code_base + i_code] = ExprCode.MUL;
 
                                                 // update
-                                                ++i_nnz;
-                                                zI32[new_codeptr_base + i + 1] = i_nnz;
+                                                ++i_code;
+                                                zI32[new_codeptr_base + i + 1] = i_code;
                                                 ++i;
                                             }
 
@@ -199,20 +199,20 @@ namespace evnerel.fusion
                                       jk_aop < jk_aop1;
                                       ++jk_aop)
                             {
-                                zI32[new_code_base + i_nnz] = wI32[code_base + jk_aop];
-                                zF64[new_const_base + i_nnz] = wF64[const_base + jk_aop];
-                                ++i_nnz;
+                                zI32[new_code_base + i_code] = wI32[code_base + jk_aop];
+                                zF64[new_const_base + i_code] = wF64[const_base + jk_aop];
+                                ++i_code;
                             }
                             // add the additional scaling
-                            zI32[new_code_base + i_nnz] = ExprCode.CONST;
-                            zF64[new_const_base + i_nnz] = fac;
+                            zI32[new_code_base + i_code] = ExprCode.CONST;
+                            zF64[new_const_base + i_code] = fac;
                             // add the atom end
-                            ++i_nnz;
-                            zI32[new_code_base + i_nnz] = ExprCode.MUL;
+                            ++i_code;
+                            zI32[new_code_base + i_code] = ExprCode.MUL;
                             
                             // update
-                            ++i_nnz;
-                            zI32[new_codeptr_base + i + 1] = i_nnz;
+                            ++i_code;
+                            zI32[new_codeptr_base + i + 1] = i_code;
                             ++i;
                         }
                     }

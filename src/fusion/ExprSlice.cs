@@ -124,8 +124,8 @@ namespace evnerel.fusion
         shp_slicemap2[nd - d - 1] = shp_slicemap2[nd - d] * shape_slice[nd - d];
 
       int ptr_i = 0;
-      int ptr_new = 0;
-      int nelem_new = 0;
+      int code_new = 0;
+      int nnz_new = 0;
 
       if (hassp)
       {
@@ -144,26 +144,26 @@ namespace evnerel.fusion
             int ptr_to = ws_i32[ptr_base + i + 1];
             for (; ptr_from < ptr_to; ++ptr_from)
             {
-              rs_i64[rs_nidxs_base + nelem_new] = ws_i64[nidxs_base + ptr_from];
-              rs_f64[rs_cof_base + nelem_new] = ws_f64[cof_base + ptr_from];
+              rs_i64[rs_nidxs_base + nnz_new] = ws_i64[nidxs_base + ptr_from];
+              rs_f64[rs_cof_base + nnz_new] = ws_f64[cof_base + ptr_from];
               if (ncodeatom > 0)
               {
                 for (int codeptr_i = ws_i32[codeptr_base + ptr_from], codeptr_to = ws_i32[codeptr_base + ptr_from + 1];
                   codeptr_i < codeptr_to;
                   ++codeptr_i)
                 {
-                  rs_i32[rs_code_base + ptr_new] = ws_i32[code_base + codeptr_i];
-                  rs_f64[rs_cconst_base + ptr_new] = ws_f64[cconst_base + codeptr_i];
-                  ++ptr_new;
+                  rs_i32[rs_code_base + code_new] = ws_i32[code_base + codeptr_i];
+                  rs_f64[rs_cconst_base + code_new] = ws_f64[cconst_base + codeptr_i];
+                  ++code_new;
                 }
-                rs_i32[rs_codeptr_base + nelem_new + 1] = ptr_new;
+                rs_i32[rs_codeptr_base + nnz_new + 1] = code_new;
               }
-              ++nelem_new;
+              ++nnz_new;
             }
             long sp_val = 0;
             for (int d = 0; d < nd; ++d) sp_val += shp_slicemap2[d] * (pidxsv[d] - First[d]);
             rs_i64[rs_sp_base + ptr_i] = sp_val;
-            rs_i32[rs_ptr_base + ptr_i + 1] = nelem_new;
+            rs_i32[rs_ptr_base + ptr_i + 1] = nnz_new;
             ++ptr_i;
           }
         }
@@ -183,23 +183,23 @@ namespace evnerel.fusion
             int ptr_to = ws_i32[ptr_base + i + 1];
             for (; ptr_from < ptr_to; ++ptr_from)
             {
-              rs_i64[rs_nidxs_base + nelem_new] = ws_i64[nidxs_base + ptr_from];
-              rs_f64[rs_cof_base + nelem_new] = ws_f64[cof_base + ptr_from];
+              rs_i64[rs_nidxs_base + nnz_new] = ws_i64[nidxs_base + ptr_from];
+              rs_f64[rs_cof_base + nnz_new] = ws_f64[cof_base + ptr_from];
               if (ncodeatom > 0)
               {
                 for (int codeptr_i = ws_i32[codeptr_base + ptr_from], codeptr_to = ws_i32[codeptr_base + ptr_from + 1];
                   codeptr_i < codeptr_to;
                   ++codeptr_i)
                 {
-                  rs_i32[rs_code_base + ptr_new] = ws_i32[code_base + codeptr_i];
-                  rs_f64[rs_cconst_base + ptr_new] = ws_f64[cconst_base + codeptr_i];
-                  ++ptr_new;
+                  rs_i32[rs_code_base + code_new] = ws_i32[code_base + codeptr_i];
+                  rs_f64[rs_cconst_base + code_new] = ws_f64[cconst_base + codeptr_i];
+                  ++code_new;
                 }
-                rs_i32[rs_codeptr_base + nelem_new + 1] = ptr_new;
+                rs_i32[rs_codeptr_base + nnz_new + 1] = code_new;
               }
-              ++nelem_new;
+              ++nnz_new;
             }
-            rs_i32[rs_ptr_base + ptr_i + 1] = nelem_new;
+            rs_i32[rs_ptr_base + ptr_i + 1] = nnz_new;
             ++ptr_i;
           }
         }

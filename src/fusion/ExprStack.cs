@@ -43,7 +43,7 @@ public sealed class ExprStack : BaseExpression {
             double[] F64 = ws.F64;
             int nd = numd[0];
             int shapebase = shpbase[0];
-            bool samesizes = hassp[0] == 0;
+            bool alldense = hassp[0] == 0;
             bool mismatch = false;
             { int _4 = 1; int _3 = n; for (; _4 < _3; ++_4) { mismatch = mismatch || (Dim != _4 && numd[_4] != nd);
             if (!mismatch) {{
@@ -53,7 +53,7 @@ public sealed class ExprStack : BaseExpression {
                         { int _8 = Dim + 1; int _7 = nd; for (; _8 < _7; ++_8) { mismatch = mismatch || I32[shapebase + _8] != I32[shpbase[_4] + _8]; } }
                       }}
             // The dense fast path applies only when no operand carries a sparsity pattern.
-            samesizes = samesizes && hassp[_4] == 0; } }
+            alldense = alldense && hassp[_4] == 0; } }
             if (mismatch) {{
                             throw new DimensionError("Mismatching expression dimensions");
                           }}
@@ -96,7 +96,7 @@ public sealed class ExprStack : BaseExpression {
             { int _26 = Dim + 1; int _25 = nd; for (; _26 < _25; ++_26) { sizeafterins *= I32[shapebase + _26]; } }
             // All operands are dense, so the output can be written directly in row-major order:
             // outer slice, then operand, then that operand's rows along Dim. No sort is needed.
-            if (samesizes) {{
+            if (alldense) {{
                             rs.Alloc_expr(rnd,nelem,numxnz,false,codelength);
                             int ptr_base_out = rs.Ptr_base;
                             int shp_base_out = rs.Shape_base;
@@ -109,7 +109,7 @@ public sealed class ExprStack : BaseExpression {
                             long[] I64_out = rs.I64;
                             double[] F64_out = rs.F64;
                             int indxs = codelength > 0 ? xs.Alloci32(nelem + 1) : -9999;
-                            int[] rI32 = xs.I32;
+                            int[] xI32 = xs.I32;
                             { int _28 = 0; int _27 = nd; for (; _28 < _27; ++_28) { I32_out[shp_base_out + _28] = I32[shapebase + _28]; } }
                             I32_out[shp_base_out + Dim] = sz;
                             int _cnt = 0;
@@ -248,8 +248,8 @@ public sealed class ExprStack : BaseExpression {
                         int ixbase3 = xs.Alloci32(nelem);
                         int ixbase4 = xs.Alloci32(nelem);
                         int cntbase = xs.Alloci32(maxdim + 1);
-                        int[] rI32 = xs.I32;
-                        long[] rI64 = xs.I64;
+                        int[] xI32 = xs.I32;
+                        long[] xI64 = xs.I64;
                         int cnt = 0;
                         { int _58 = 0; int _57 = n; for (; _58 < _57; ++_58) {
                             int d = concatdim[_58];
@@ -266,9 +266,9 @@ public sealed class ExprStack : BaseExpression {
                               long iins = (spptr / nextdimsize) % d;
                               long iafterins = spptr % sizeafterins;
                               long ixorder = ((ibeforeins * totalconcatsize + iins + concatoffs[_58]) * sizeafterins + iafterins);
-                              rI64[ixbase0+cnt] = ixorder;
-                              rI32[ixbase1+cnt] = _58;
-                              rI32[ixbase2+cnt] = _60;
+                              xI64[ixbase0+cnt] = ixorder;
+                              xI32[ixbase1+cnt] = _58;
+                              xI32[ixbase2+cnt] = _60;
                               cnt++;
                             } }
                             }} else {{
@@ -277,42 +277,42 @@ public sealed class ExprStack : BaseExpression {
                               long iins = ((long) _62 / nextdimsize) % d;
                               long iafterins = (long) _62 % sizeafterins;
                               long ixorder = ((ibeforeins * totalconcatsize + iins + concatoffs[_58]) * sizeafterins + iafterins);
-                              rI64[ixbase0+cnt] = ixorder;
-                              rI32[ixbase1+cnt] = _58;
-                              rI32[ixbase2+cnt] = _62;
+                              xI64[ixbase0+cnt] = ixorder;
+                              xI32[ixbase1+cnt] = _58;
+                              xI32[ixbase2+cnt] = _62;
                               cnt++;
                             } }
                             }}
                       } }
                         // Row-major strides of the output. For example, shape (2,3,4) gives
                         // [12,4,1].
-                        long[] diminvict = new long[rnd];
-                        diminvict[rnd - 1] = 1;
+                        long[] ostrides = new long[rnd];
+                        ostrides[rnd - 1] = 1;
                         { int _64 = 1; int _63 = rnd; for (; _64 < _63; ++_64) {
-                            diminvict[rnd - _64 - 1] = diminvict[rnd - _64] * I32_out[shp_base_out + rnd - _64];
+                            ostrides[rnd - _64 - 1] = ostrides[rnd - _64] * I32_out[shp_base_out + rnd - _64];
                       } }
-                        { int _66 = 0; int _65 = nelem; for (; _66 < _65; ++_66) { rI32[ixbase3 + _66] = _66; } }
+                        { int _66 = 0; int _65 = nelem; for (; _66 < _65; ++_66) { xI32[ixbase3 + _66] = _66; } }
                         { int _68 = 0; int _67 = rnd; for (; _68 < _67; ++_68) {
                             int r = rnd - _68 - 1;
                             int dim = I32_out[shp_base_out + r];
                             { int _70 = 0; int _69 = dim + 1; for (; _70 < _69; ++_70) {
-                                rI32[cntbase + _70] = 0;
+                                xI32[cntbase + _70] = 0;
                             } }
                             { int _72 = 0; int _71 = nelem; for (; _72 < _71; ++_72) {
-                              int elem = rI32[ixbase3 + _72];
-                              long ediv = (rI64[ixbase0 + elem] / diminvict[r]) % dim;
-                              rI32[((int)(cntbase + ediv + 1))] = rI32[((int)(cntbase + ediv + 1))] + 1;
+                              int elem = xI32[ixbase3 + _72];
+                              long ediv = (xI64[ixbase0 + elem] / ostrides[r]) % dim;
+                              xI32[((int)(cntbase + ediv + 1))] = xI32[((int)(cntbase + ediv + 1))] + 1;
                             } }
                             { int _74 = 0; int _73 = dim; for (; _74 < _73; ++_74) {
-                              rI32[cntbase + _74 + 1] += rI32[cntbase + _74];
+                              xI32[cntbase + _74 + 1] += xI32[cntbase + _74];
                             } }
                             { int _76 = 0; int _75 = nelem; for (; _76 < _75; ++_76) {
-                              int elem = rI32[ixbase3 + _76];
-                              long ediv = (rI64[ixbase0 + elem] / diminvict[r]) % dim;
+                              int elem = xI32[ixbase3 + _76];
+                              long ediv = (xI64[ixbase0 + elem] / ostrides[r]) % dim;
                               // Scatter in current order. Stability of this step is what makes the
                               // earlier passes hold.
-                              rI32[((ixbase4 + rI32[((int)(cntbase + ediv))]))] = elem;
-                              rI32[((int)(cntbase + ediv))] = rI32[((int)(cntbase + ediv))] + 1;
+                              xI32[((ixbase4 + xI32[((int)(cntbase + ediv))]))] = elem;
+                              xI32[((int)(cntbase + ediv))] = xI32[((int)(cntbase + ediv))] + 1;
                             } }
                             int temp = ixbase3;
                             ixbase3 = ixbase4;
@@ -328,9 +328,9 @@ public sealed class ExprStack : BaseExpression {
                             // Walk the elements in sorted order, copying each element's nonzeros
                             // from its source operand. Its target index becomes the output
                             // sparsity entry.
-                            int elem = rI32[ixbase3 + _78];
-                            int nex = rI32[ixbase1 + elem];
-                            int nexi = rI32[ixbase2 + elem];
+                            int elem = xI32[ixbase3 + _78];
+                            int nex = xI32[ixbase1 + elem];
+                            int nexi = xI32[ixbase2 + elem];
                             { int _80 = I32[ptrbase[nex] + nexi]; int _79 = I32[ptrbase[nex] + nexi + 1]; for (; _80 < _79; ++_80) {
                               I64_out[nidxs_base_out + nidxptr] = I64[nidxbase[nex] + _80];
                               F64_out[cof_base_out + nidxptr] = F64[cofbase[nex] + _80];
@@ -352,10 +352,10 @@ public sealed class ExprStack : BaseExpression {
                               nidxptr++;
                             } }
                             I32_out[ptr_base_out + _78 + 1] = nidxptr;
-                            I64_out[sp_base_out + _78] = rI64[ixbase0 + elem];
+                            I64_out[sp_base_out + _78] = xI64[ixbase0 + elem];
                       } }
                       }}
-                      // Release the scratch sparsity block taken at 155 when the result is dense.
+                      // Release the scratch sparsity block taken for sp_base_out when the result is dense.
                       if (!sortneeded) {{
                         rs.Popi64(nelem);
                       }}

@@ -198,7 +198,7 @@ namespace evnerel.fusion
                 if (naoffs > 0)
                     zI32[A_codeptrbase] = 0;
 
-                int cnti = 0, cnti2 = 0, last_j = 0;
+                int ncode_out = 0, nelem_out = 0, nnz_out = 0;
                 int k;
 
                 for (k = 0; k < nelm; )
@@ -218,8 +218,8 @@ namespace evnerel.fusion
                         int Ri = xI32[vi_base + j];
                         for (int jk = wI32[ptr_base + Ri], jk1 = wI32[ptr_base + Ri + 1]; jk < jk1; ++jk)
                         {
-                            zI64[A_idxsbase + last_j] = wI64[idxs_base + jk];
-                            zF64[A_cofbase + last_j] = wF64[cof_base + jk];
+                            zI64[A_idxsbase + nnz_out] = wI64[idxs_base + jk];
+                            zF64[A_cofbase + nnz_out] = wF64[cof_base + jk];
                             
                             if (naoffs > 0)
                             {
@@ -227,22 +227,22 @@ namespace evnerel.fusion
                                     jk_aop < jk_aop1;
                                     ++jk_aop)
                                 {
-                                    zI32[A_codebase + cnti] = wI32[code_base + jk_aop];
-                                    zF64[A_constbase + cnti] = wF64[const_base + jk_aop];
-                                    ++cnti;
+                                    zI32[A_codebase + ncode_out] = wI32[code_base + jk_aop];
+                                    zF64[A_constbase + ncode_out] = wF64[const_base + jk_aop];
+                                    ++ncode_out;
                                 }
 
-                                zI32[A_codeptrbase + last_j+1] = cnti;
+                                zI32[A_codeptrbase + nnz_out+1] = ncode_out;
                             }
                             
-                            ++last_j;
+                            ++nnz_out;
                         }
                     }
                     
                     // Row-major index in the reduced shape: the example above maps to 1*4 + 3 = 7.
-                    zI64[A_spbase + cnti2] = idxi*stride + idxi2;
-                    zI32[A_ptrbase + cnti2 + 1] = last_j;
-                    ++cnti2;
+                    zI64[A_spbase + nelem_out] = idxi*stride + idxi2;
+                    zI32[A_ptrbase + nelem_out + 1] = nnz_out;
+                    ++nelem_out;
                 }
 
                 if (!A_hassp)

@@ -85,20 +85,20 @@ namespace evnerel.fusion
 
             // One dense operand makes the result dense, since that operand has an entry for every
             // element.
-            bool hassize = false;
+            bool anydense = false;
             for (int i = 0; i < n; ++i)
-                if (hassp[i] == false) { hassize = true; }
+                if (hassp[i] == false) { anydense = true; }
 
             // If any operand carries code atoms, every nonzero of the result needs a code entry,
             // including nonzeros from operands without code.
-            bool has0 = false;
+            bool anycode = false;
             for (int i = 0; i < n; ++i)
-                if (naoffs[i] > 0) { has0 = true; }
+                if (naoffs[i] > 0) { anycode = true; }
 
             int nao = 0;
             int nnz = 0;
             int nelm = 0;
-            if (hassize)
+            if (anydense)
             {
                 // The dense result covers the whole shape. Its nnz is the plain sum of the
                 // operands' nnz: entries landing in the same element are concatenated in operand
@@ -111,7 +111,7 @@ namespace evnerel.fusion
                     // (CONST carrying W[i], then MUL). An operand without code contributes a
                     // single CONST with constant 0. For example, 3 nonzeros with 4 atoms give 4 +
                     // 6 = 10.
-                    if (has0)
+                    if (anycode)
                         nao += naoffs[i] > 0 ? (naoffs[i] + 2 * nnzs[i]) : nnzs[i];
                 }
             }
@@ -122,27 +122,27 @@ namespace evnerel.fusion
                 for (int i = 0; i < n; ++i)
                 {
                     nnz += nnzs[i];
-                    if (has0)
+                    if (anycode)
                         nao += naoffs[i] > 0 ? (naoffs[i] + 2 * nnzs[i]) : nnzs[i];
                 }
 
                 // Each round takes the smallest pending value over all operands and advances every
                 // operand whose current value equals it, so a value shared by several operands
-                // counts once. maxidx stays -1 only when every operand is exhausted.
+                // counts once. minidx stays -1 only when every operand is exhausted.
                 while (!isdone)
                 {
-                    long maxidx = -1;
+                    long minidx = -1;
                     for (int j = 0; j < n; ++j)
-                        if (idxs[j] < nelms[j] && (maxidx < 0 || wI64[spbase[j] + idxs[j]] < maxidx))
-                            maxidx = wI64[spbase[j] + idxs[j]];
+                        if (idxs[j] < nelms[j] && (minidx < 0 || wI64[spbase[j] + idxs[j]] < minidx))
+                            minidx = wI64[spbase[j] + idxs[j]];
 
-                    if (maxidx < 0)
+                    if (minidx < 0)
                         // all done
                         isdone = true;
                     else
                     {
                         for (int j = 0; j < n; ++ j)
-                            if (idxs[j] < nelms[j] && maxidx == wI64[spbase[j]+idxs[j]])
+                            if (idxs[j] < nelms[j] && minidx == wI64[spbase[j]+idxs[j]])
                                 ++idxs[j];
 
                         ++nelm;
@@ -151,7 +151,7 @@ namespace evnerel.fusion
             }
 
             //result
-            rs.Alloc_expr(nds[0], nelm, nnz, !hassize, nao);
+            rs.Alloc_expr(nds[0], nelm, nnz, !anydense, nao);
             int ptr_base = rs.Ptr_base;
             int idxs_base = rs.Nidxs_base;
             int sp_base = rs.Sp_base;
@@ -173,18 +173,18 @@ namespace evnerel.fusion
             for (int i = 0; i <= nelm; ++i)
                 rI32[ptr_base + i] = 0;
 
-            if (hassize)
+            if (anydense)
             {
-                // -9999 marks ea_base as unallocated. It is only read when has0 holds, which
+                // -9999 marks ea_base as unallocated. It is only read when anycode holds, which
                 // implies nao > 0.
                 int ea_base = -9999;
                 if (nao > 0)
                     ea_base = xs.Alloci32(nelm + 1);
-                int[] wI32_p = xs.I32;
+                int[] xI32 = xs.I32;
 
                 if (nao > 0)
                     for (int i = 0; i <= nelm; ++i)
-                        wI32_p[ea_base + i] = 0;
+                        xI32[ea_base + i] = 0;
 
                 // First pass counts, per result element, the nonzeros (ptr slot x+1) and code
                 // atoms (ea slot x+1) each operand adds. Sparse operands map element k to its
@@ -200,15 +200,15 @@ namespace evnerel.fusion
                         if (naoffs[i] > 0)
                         {
                             for (int k = 0; k < nelms[i]; ++k)
-                                wI32_p[ea_base + (int)wI64[spbase[i] + k] + 1] += 
+                                xI32[ea_base + (int)wI64[spbase[i] + k] + 1] += 
                                     (wI32[ptrcodebase[i]+wI32[ptrbase[i]+k+1]] - wI32[ptrcodebase[i]+wI32[ptrbase[i]+k]])
                                     +
                                     2*(wI32[ptrbase[i]+k+1] - wI32[ptrbase[i]+k]);
                         }
-                        else if (has0) 
+                        else if (anycode) 
                         {
                             for (int k = 0; k < nelms[i]; ++k)
-                                wI32_p[ea_base + (int)wI64[spbase[i] + k] + 1] += 
+                                xI32[ea_base + (int)wI64[spbase[i] + k] + 1] += 
                                     (wI32[ptrbase[i] + k + 1] - wI32[ptrbase[i] + k]);
                         }
                     }
@@ -221,15 +221,15 @@ namespace evnerel.fusion
                         if (naoffs[i] > 0)
                         {
                             for (int k = 0; k < nelms[i]; ++k)
-                                wI32_p[ea_base + k + 1] += 
+                                xI32[ea_base + k + 1] += 
                                     (wI32[ptrcodebase[i]+wI32[ptrbase[i] + k + 1]] - wI32[ptrcodebase[i]+wI32[ptrbase[i] + k]])
                                     +
                                     2*(wI32[ptrbase[i] + k + 1] - wI32[ptrbase[i] + k]);
                         }
-                        else if (has0)
+                        else if (anycode)
                         {
                             for (int k = 0; k < nelms[i]; ++k)
-                                wI32_p[ea_base + k + 1] += 
+                                xI32[ea_base + k + 1] += 
                                     (wI32[ptrbase[i] + k + 1] - wI32[ptrbase[i] + k]);
                         }
                     }
@@ -243,7 +243,7 @@ namespace evnerel.fusion
                 if (nao > 0)
                 {
                     for (int i = 0; i < nelm; ++i)
-                        wI32_p[ea_base + i + 1] += wI32_p[ea_base + i];
+                        xI32[ea_base + i + 1] += xI32[ea_base + i];
                 }
 
                 // Second pass writes the entries. ptr[x] and ea[x] act as write cursors for
@@ -260,48 +260,48 @@ namespace evnerel.fusion
                             long xidx = wI64[spbase[i] + k];
 
                             int bi = rI32[ptr_base + (int)xidx];
-                            // -10000 is a placeholder, since nnzi is only used when has0 holds.
-                            int nnzi = has0 ? wI32_p[ea_base + (int)xidx] : -10000;
+                            // -10000 is a placeholder, since codepos is only used when anycode holds.
+                            int codepos = anycode ? xI32[ea_base + (int)xidx] : -10000;
 
                             for (int j = k0; j < k1; ++j)
                             {
                                 rI64[idxs_base + bi] = wI64[idxsbase[i] + j];
                                 rF64[cof_base + bi] = W[i] * wF64[cofbase[i] + j];
 
-                                if (has0)
+                                if (anycode)
                                 {
                                     if (naoffs[i] > 0)
                                     {
                                         for (int jp = wI32[ptrcodebase[i]+j], jp1 = wI32[ptrcodebase[i]+j+1]; jp < jp1; ++jp)
                                         {
-                                            rI32[code_base + nnzi] = wI32[codebase[i] + jp];
-                                            rF64[const_base + nnzi] = wF64[cconstbase[i] + jp];
-                                            ++nnzi;
+                                            rI32[code_base + codepos] = wI32[codebase[i] + jp];
+                                            rF64[const_base + codepos] = wF64[cconstbase[i] + jp];
+                                            ++codepos;
                                         }
 
-                                        rI32[code_base + nnzi] = ExprCode.CONST;
-                                        rF64[const_base + nnzi] = W[i];
-                                        ++nnzi;
-                                        rI32[code_base + nnzi] = ExprCode.MUL;
-                                        ++nnzi;
+                                        rI32[code_base + codepos] = ExprCode.CONST;
+                                        rF64[const_base + codepos] = W[i];
+                                        ++codepos;
+                                        rI32[code_base + codepos] = ExprCode.MUL;
+                                        ++codepos;
                                     }
                                     else
                                     {
-                                        rI32[code_base + nnzi] = ExprCode.CONST;
-                                        rF64[const_base + nnzi] = 0;
-                                        ++nnzi;
+                                        rI32[code_base + codepos] = ExprCode.CONST;
+                                        rF64[const_base + codepos] = 0;
+                                        ++codepos;
                                     }
                                     
                                     // codeptr holds, per result nonzero, the end of its code run.
                                     // codeptr[0] was set to 0 above.
-                                    rI32[codeptr_base + bi + 1] = nnzi;
+                                    rI32[codeptr_base + bi + 1] = codepos;
                                 }
 
                                 ++ bi;
                             }
 
-                            if (has0)
-                                wI32_p[ea_base + (int)xidx] = nnzi;
+                            if (anycode)
+                                xI32[ea_base + (int)xidx] = codepos;
 
                             rI32[ptr_base + (int)xidx] += k1 - k0;
                         }
@@ -315,47 +315,47 @@ namespace evnerel.fusion
                             int xidx = k;
 
                             int bi = rI32[ptr_base + xidx];
-                            int nnzi = has0 ? wI32_p[ea_base + xidx] : -10000;
+                            int codepos = anycode ? xI32[ea_base + xidx] : -10000;
 
                             for (int j = k0; j < k1; ++j)
                             {
                                 rI64[idxs_base + bi] = wI64[idxsbase[i] + j];
                                 rF64[cof_base + bi] = W[i] * wF64[cofbase[i] + j];
 
-                                if (has0)
+                                if (anycode)
                                 {
                                     if (naoffs[i] > 0)
                                     {
                                         for (int jp = wI32[ptrcodebase[i]+j], jp1 = wI32[ptrcodebase[i]+j+1]; jp < jp1; ++jp)
                                         {
-                                            rI32[code_base + nnzi] = wI32[codebase[i] + jp];
-                                            rF64[const_base + nnzi] = wF64[cconstbase[i] + jp];
-                                            ++nnzi;
+                                            rI32[code_base + codepos] = wI32[codebase[i] + jp];
+                                            rF64[const_base + codepos] = wF64[cconstbase[i] + jp];
+                                            ++codepos;
                                         }
 
-                                        rI32[code_base + nnzi] = ExprCode.CONST;
-                                        rF64[const_base + nnzi] = W[i];
-                                        ++nnzi;
-                                        rI32[code_base + nnzi] = ExprCode.MUL;
-                                        ++nnzi;
+                                        rI32[code_base + codepos] = ExprCode.CONST;
+                                        rF64[const_base + codepos] = W[i];
+                                        ++codepos;
+                                        rI32[code_base + codepos] = ExprCode.MUL;
+                                        ++codepos;
                                         
-                                        rI32[codeptr_base + bi + 1] = nnzi;
+                                        rI32[codeptr_base + bi + 1] = codepos;
                                     }
                                     else
                                     {
-                                        rI32[code_base + nnzi] = ExprCode.CONST;
-                                        rF64[const_base + nnzi] = 0;
-                                        ++nnzi;
+                                        rI32[code_base + codepos] = ExprCode.CONST;
+                                        rF64[const_base + codepos] = 0;
+                                        ++codepos;
                                     }
                                     
-                                    rI32[codeptr_base + bi + 1] = nnzi;
+                                    rI32[codeptr_base + bi + 1] = codepos;
                                 }
                                 
                                 ++ bi;
                             }
 
-                            if (has0)
-                                wI32_p[ea_base + xidx] = nnzi;
+                            if (anycode)
+                                xI32[ea_base + xidx] = codepos;
 
                             rI32[ptr_base + xidx] += k1 - k0;
                         }
@@ -380,27 +380,27 @@ namespace evnerel.fusion
 
                 while (!isdone)
                 {
-                    long maxidx = -1;
+                    long minidx = -1;
 
                     for (int j = 0; j < n; ++j)
-                        if (idxs[j] < nelms[j] && (maxidx < 0 || wI64[spbase[j] + idxs[j]] < maxidx))
-                            maxidx = wI64[spbase[j] + idxs[j]];
+                        if (idxs[j] < nelms[j] && (minidx < 0 || wI64[spbase[j] + idxs[j]] < minidx))
+                            minidx = wI64[spbase[j] + idxs[j]];
 
-                    if (maxidx < 0)
+                    if (minidx < 0)
                         // all done
                         isdone = true;
                     else
                     {
                         for (int j = 0; j < n; ++j)
                         {
-                            if (idxs[j] < nelms[j] && maxidx == wI64[spbase[j] + idxs[j]])
+                            if (idxs[j] < nelms[j] && minidx == wI64[spbase[j] + idxs[j]])
                             {
                                 for (int k = wI32[ptrbase[j] + idxs[j]], k1 = wI32[ptrbase[j] + idxs[j] + 1]; k < k1; ++k)
                                 {
                                     rI64[idxs_base + i_nnz] = wI64[idxsbase[j] + k];
                                     rF64[cof_base + i_nnz] = W[j] * wF64[cofbase[j] + k];
 
-                                    if (has0)
+                                    if (anycode)
                                     {
                                         if (naoffs[j] > 0)
                                         {
@@ -435,7 +435,7 @@ namespace evnerel.fusion
                         }
 
                         rI32[ptr_base + ei + 1] = i_nnz;
-                        rI64[sp_base + ei] = maxidx;
+                        rI64[sp_base + ei] = minidx;
                     }
 
                     ++ ei;
