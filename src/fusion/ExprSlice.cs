@@ -113,7 +113,7 @@ namespace evnerel.fusion
       // initialize output
       for (int i = 0; i < nd; ++i) rs_i32[rs_shape_base + i] = shape_slice[i];
       rs_i32[rs_ptr_base + 0] = 0;
-      if (ncodeatom > 0) rs_i32[rs_codeptr_base + 0] = 0;
+      if (cur_ncodeatom > 0) rs_i32[rs_codeptr_base + 0] = 0;
 
       // Create a "shape slicing" index
       long[] shp_slicemap2 = new long[nd];

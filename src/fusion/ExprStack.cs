@@ -482,8 +482,9 @@ public sealed class ExprInner : BaseExpression {
     long[] I64 = ws.I64;
     double[] F64 = ws.F64;
     int nz = 0;
-    // First pass counts the nonzeros of the selected elements, so the result can be allocated with
-    // its exact size.
+    int nc = 0;
+    // First pass counts the nonzeros and code atoms of the selected elements, so the result can be
+    // allocated with its exact size.
     if (hassp) {{
                     int _a = 0;
                     int _b = 0;
@@ -496,6 +497,7 @@ public sealed class ExprInner : BaseExpression {
                         _b++;
                       } else {
                         nz += I32[ptridx + _a + 1] - I32[ptridx + _a];
+                        if (ncode > 0) nc += I32[cptridx + I32[ptridx + _a + 1]] - I32[cptridx + I32[ptridx + _a]];
                         _b++;
                         _a++;
                       }
@@ -505,9 +507,10 @@ public sealed class ExprInner : BaseExpression {
                         // A dense operand is indexed directly by subscript, since the range was
                         // checked in the constructor.
                         nz += I32[((int)(ptridx + Vsub[_102] + 1))] - I32[((int)(ptridx + Vsub[_102]))];
+                        if (ncode > 0) nc += I32[cptridx + I32[(int)(ptridx + Vsub[_102] + 1)]] - I32[cptridx + I32[(int)(ptridx + Vsub[_102])]];
                   }}
                   }}
-    int codelength = ncode > 0 ? ncode + 2 * numnz : 0;
+    int codelength = ncode > 0 ? nc + 2 * nz : 0;
     // The result is one element (0 dimensions) holding all nz selected terms, and has no sparsity
     // pattern.
     rs.Alloc_expr(0,1,nz,false,codelength);

@@ -140,7 +140,8 @@ namespace evnerel.fusion
 
             Tools.Arraycopy(Usubj, 0, usubj, 0, nu1);
             // The second matrix's factor columns are shifted by this.D1, so the two factors sit
-            // side by side. The result has D1 + m.D1 columns and Scale 1.0.
+            // side by side. The result has D1 + m.D1 columns and Scale 1.0, so each operand's
+            // Scale goes into its U values only and V is copied as it is.
             for (int i = 0; i < nu2; ++i) usubj[i + nu1] = m.Usubj[i] + this.D1;
             if (!(this.Scale > 1.0 || this.Scale < 1.0))
             {
@@ -163,23 +164,8 @@ namespace evnerel.fusion
             Tools.Arraycopy(m.Vsubi, 0, vsubi, nv1, nv2);
             Tools.Arraycopy(Vsubj, 0, vsubj, 0, nv1);
             for (int i = 0; i < nv2; ++i) vsubj[i + nv1] = m.Vsubj[i] + this.D1;
-
-            if (!(this.Scale > 1.0 || this.Scale < 1.0))
-            {
-                Tools.Arraycopy(Vval, 0, vval, 0, nv1);
-            }
-            else
-            {
-                for (int i = 0; i < nv1; ++i) vval[i] = this.Scale * Vval[i];
-            }
-            if (!(m.Scale > 1.0 || m.Scale < 1.0))
-            {
-                Tools.Arraycopy(m.Vval, 0, vval, nv1, nv2);
-            }
-            else
-            {
-                for (int i = 0; i < nv2; ++i) vval[i + nv1] = m.Scale * m.Vval[i];
-            }
+            Tools.Arraycopy(Vval, 0, vval, 0, nv1);
+            Tools.Arraycopy(m.Vval, 0, vval, nv1, nv2);
 
             return new SymmetricMatrix(D0, D1 + m.D1,
                                       usubi, usubj, uval,

@@ -117,7 +117,9 @@ namespace evnerel.fusion
         public LinearVariable Variable(string name, int n, SymmetricLinearDomain sdom)
         {
             Check_name(name);
-            LinearDomain dom = sdom.Dom.Finalize_and_validate(new int[] { n, n });
+            // Bounds given per pattern entry are checked against the pattern; a full n x n array as it is.
+            bool perentry = sdom.Sparsity != null && (sdom.Dom.Bnd == null || sdom.Dom.Bnd.Length != n * n);
+            LinearDomain dom = (perentry ? new LinearDomain(sdom.Dom).Sparse(sdom.Sparsity) : sdom.Dom).Finalize_and_validate(new int[] { n, n });
             int[] cols = Alloc_symmetric(n, sdom.Sparsity, dom.Bnd == null ? 0 : dom.Bnd.Length, out int key, out long[] sp, out int[] nidxs, out int[] bnd_of_col);
             Put_var_bounds(cols, dom.Key, Bounds(dom.Bnd, bnd_of_col, cols.Length));
             return (LinearVariable)New_var(name, key, nidxs, dom.Shape, sp, dom.Indexnames, sdom.Cardinal_flag,
@@ -172,6 +174,8 @@ namespace evnerel.fusion
         public RangedVariable Variable(string name, int[] shape, RangeDomain dom0)
         {
             Check_name(name);
+            // Integral() and Sparse() of a symmetric range domain return it typed as RangeDomain.
+            if (dom0 is SymmetricRangeDomain sdom) return Variable(name, shape == null ? sdom.Dim : shape[0], sdom);
             RangeDomain dom = dom0.Finalize_and_validate(shape);
             int[] perm;
             long[] sp = Sparsity(dom.Sparsity, dom.Shape, dom.Empty, out perm);
@@ -706,7 +710,7 @@ namespace evnerel.fusion
         {
             SolutionStruct s = Dual_sol();
             for (int i = 0; i < nidxs.Length; ++i)
-                target[offset + i] = nidxs[i] > 0 ? (lower ? s.Slx : s.Sux)[nidxs[i]] : 0.0;
+                target[offset + i] = nidxs[i] > 0 ? (lower ? s.Slx[nidxs[i]] : -s.Sux[nidxs[i]]) : 0.0;
         }
 
         protected internal void GetConstraintValues(bool primal, int[] nidxs, double[] target, int offset)
@@ -729,7 +733,7 @@ namespace evnerel.fusion
         {
             SolutionStruct s = Dual_sol();
             for (int i = 0; i < nidxs.Length; ++i)
-                target[offset + i] = nidxs[i] >= 0 ? (lower ? s.Slc : s.Suc)[nidxs[i]] : 0.0;
+                target[offset + i] = nidxs[i] >= 0 ? (lower ? s.Slc[nidxs[i]] : -s.Suc[nidxs[i]]) : 0.0;
         }
 
         // ------------------------------------------------------------------

@@ -94,6 +94,37 @@ namespace evnerel.Tests
             }
         }
 
+        /// <summary>A symmetric range domain made integral or sparse is typed as a plain range domain.</summary>
+        [Fact]
+        public void IntegralOrSparseSymmetricRangeDomainStaysSymmetric()
+        {
+            using (Model M = new Model())
+            {
+                Variable X = M.Variable("X", Domain.Symmetric(Domain.InRange(0.0, 3.0).WithShape(2, 2)).Integral());
+                Variable Y = M.Variable("Y", Domain.Symmetric(Domain.InRange(0.0, 3.0).WithShape(2, 2)).Sparse(new int[,] { { 1, 0 }, { 1, 1 } }));
+                M.Constraint(X.Index(new int[] { 0, 1 }), Domain.LessThan(1.5));
+                M.Constraint(Y.Index(new int[] { 0, 1 }), Domain.LessThan(1.5));
+                M.Objective(ObjectiveSense.Maximize, Expr.Add(Expr.Sum(X), Expr.Sum(Y)));
+                M.Solve();
+                Near(new double[] { 3, 1, 1, 3 }, X.Level());
+                Near(new double[] { 0, 1.5, 1.5, 3 }, Y.Level());
+            }
+        }
+
+        [Fact]
+        public void SymmetricPatternTakesOneBoundPerEntryOrAFullArray()
+        {
+            using (Model M = new Model())
+            {
+                Variable X = M.Variable("X", 3, Domain.Symmetric(Domain.LessThan(new double[] { 1, 2 }, new int[] { 3, 3 })).Sparse(new int[,] { { 2, 0 }, { 1, 1 } }));
+                Variable Y = M.Variable("Y", 2, Domain.Symmetric(Domain.LessThan(new double[] { 1, 2, 3, 4 }, new int[] { 2, 2 })).Sparse(new int[,] { { 1, 0 } }));
+                M.Objective(ObjectiveSense.Maximize, Expr.Add(Expr.Sum(X), Expr.Sum(Y)));
+                M.Solve();
+                Near(new double[] { 0, 0, 1, 0, 2, 0, 1, 0, 0 }, X.Level());
+                Near(new double[] { 0, 3, 3, 0 }, Y.Level());
+            }
+        }
+
         [Fact]
         public void RangedItemsGiveBoundDuals()
         {
@@ -109,6 +140,23 @@ namespace evnerel.Tests
                 Near(new double[] { 0.5 }, x.LowerBoundVar().Slice(0, 1).Dual());
                 Near(new double[] { 0.5 }, c.LowerBoundCon().Dual());
                 Near(new double[] { 0 }, c.UpperBoundCon().Dual());
+            }
+        }
+
+        /// <summary>Upper bounds seen as constraints of their own are less-than ones: lower + upper = Dual().</summary>
+        [Fact]
+        public void UpperBoundDualsAreThoseOfALessThanBound()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2, Domain.Unbounded());
+                RangedConstraint r = M.Constraint("r", x.Index(0), Domain.InRange(-5.0, 3.0));
+                Constraint l = M.Constraint("l", x.Index(1), Domain.LessThan(3.0));
+                RangedVariable y = M.Variable("y", 1, Domain.InRange(0.0, 1.0));
+                M.Objective(ObjectiveSense.Minimize, Expr.Sub(Expr.Neg(Expr.Sum(x)), Expr.Mul(3.0, y)));
+                M.Solve();
+                Near(new double[] { -1, -1, 0, -1 }, new double[] { l.Dual()[0], r.Dual()[0], r.LowerBoundCon().Dual()[0], r.UpperBoundCon().Dual()[0] });
+                Near(new double[] { -3, 0, -3 }, new double[] { y.Dual()[0], y.LowerBoundVar().Dual()[0], y.UpperBoundVar().Dual()[0] });
             }
         }
 

@@ -85,6 +85,31 @@ namespace evnerel.Tests
             }
         }
 
+        /// <summary>Scale * U * V' of a symmetric matrix, read from its private factors.</summary>
+        static double[] Dense(SymmetricMatrix m)
+        {
+            Func<string, object> f = name => typeof(SymmetricMatrix).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m);
+            int n = (int)f("D0"), w = (int)f("D1");
+            double[,] U = new double[n, w], V = new double[n, w];
+            int[] ui = (int[])f("Usubi"), uj = (int[])f("Usubj"), vi = (int[])f("Vsubi"), vj = (int[])f("Vsubj");
+            double[] uv = (double[])f("Uval"), vv = (double[])f("Vval");
+            for (int k = 0; k < ui.Length; ++k) U[ui[k], uj[k]] += uv[k];
+            for (int k = 0; k < vi.Length; ++k) V[vi[k], vj[k]] += vv[k];
+            double[] r = new double[n * n];
+            for (int i = 0; i < n; ++i)
+                for (int j = 0; j < n; ++j)
+                    for (int k = 0; k < w; ++k) r[i * n + j] += (double)f("Scale") * U[i, k] * V[j, k];
+            return r;
+        }
+
+        [Fact]
+        public void SymmetricMatrixSumsTakeEachScaleOnce()
+        {
+            SymmetricMatrix A = SymmetricMatrix.RankOne(new double[] { 1, -2, 3 }), B = SymmetricMatrix.Diag(new double[] { 2, 5, -1 });
+            Near(new double[9], Dense(A.Sub(A)));
+            Near(new double[] { 4, -4, 6, -4, 13, -12, 6, -12, 17 }, Dense(A.Mul(2).Add(B)));
+        }
+
         [Fact]
         public void NonSquareDomainIsDimensionError()
         {

@@ -136,6 +136,38 @@ namespace evnerel.Tests
             }
         }
 
+        /// <summary>A slice of parameterized terms where the box holds no term, or some.</summary>
+        [Fact]
+        public void SliceOfParameterizedTermsWithAnEmptyBox()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", new int[] { 3, 4 }, Domain.EqualsTo(new double[] { 2, 12 }, new int[] { 3, 4 }).Sparse(new int[,] { { 0, 1 }, { 2, 3 } }));
+                ParameterImpl p = M.Parameter("p", new int[] { 3, 4 });
+                p.SetValue(new double[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 });
+                Constraint a = M.Constraint(Expr.MulElm(p, x).Slice(new int[] { 1, 0 }, new int[] { 2, 4 }), Domain.Unbounded());
+                Constraint b = M.Constraint(Expr.MulElm(p, x).Slice(new int[] { 2, 0 }, new int[] { 3, 4 }), Domain.Unbounded());
+                M.Solve();
+                Near(new double[] { 0, 0, 0, 0 }, a.Level());
+                Near(new double[] { 0, 0, 0, 144 }, b.Level());
+            }
+        }
+
+        /// <summary>A dot product with sparse coefficients selects some parameterized terms only.</summary>
+        [Fact]
+        public void DotOfParameterizedTermsWithSparseCoefficients()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", new int[] { 2, 3 }, Domain.EqualsTo(new double[,] { { 1.1, 2.3, 3.7 }, { 4.1, 5.9, 6.2 } }));
+                ParameterImpl p = M.Parameter("p", new int[] { 2, 3 });
+                p.SetValue(new double[] { 0.5, 1.5, 2.5, -1.0, 0.25, 3.0 });
+                Constraint c = M.Constraint(Expr.Dot(Expr.MulElm(p, x), Matrix.Sparse(2, 3, new int[] { 1, 0 }, new int[] { 2, 0 }, new double[] { 3.7, -1.9 })), Domain.Unbounded());
+                M.Solve();
+                Near(new double[] { 67.775 }, c.Level());
+            }
+        }
+
         [Fact]
         public void RemovedVariableTakesItsParameterizedTermsAlong()
         {
