@@ -467,7 +467,6 @@ public sealed class ExprInner : BaseExpression {
     ws.Pop_expr();
     int nd = ws.Nd;
     int numelem = ws.Nelem;
-    int numnz = ws.Nnz;
     int ncode = ws.Ncodeatom;
     bool hassp = ws.Hassp;
     int shpidx = ws.Shape_base;

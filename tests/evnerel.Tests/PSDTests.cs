@@ -90,6 +90,7 @@ namespace evnerel.Tests
         {
             Func<string, object> f = name => typeof(SymmetricMatrix).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m);
             int n = (int)f("D0"), w = (int)f("D1");
+            double scale = (double)f("Scale");
             double[,] U = new double[n, w], V = new double[n, w];
             int[] ui = (int[])f("Usubi"), uj = (int[])f("Usubj"), vi = (int[])f("Vsubi"), vj = (int[])f("Vsubj");
             double[] uv = (double[])f("Uval"), vv = (double[])f("Vval");
@@ -98,7 +99,7 @@ namespace evnerel.Tests
             double[] r = new double[n * n];
             for (int i = 0; i < n; ++i)
                 for (int j = 0; j < n; ++j)
-                    for (int k = 0; k < w; ++k) r[i * n + j] += (double)f("Scale") * U[i, k] * V[j, k];
+                    for (int k = 0; k < w; ++k) r[i * n + j] += scale * U[i, k] * V[j, k];
             return r;
         }
 
