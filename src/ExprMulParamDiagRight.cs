@@ -175,15 +175,15 @@ namespace evnerel
                     var prcof = rs.F64;
                     var pri = rs.I32;
 
+                    pri[prtrs] = 0;
+                    pri[prshp] = edimf;
                     if (nel > 0)
                     {
-                        pri[prtrs] = 0;
                         if (nze > 0)
                         {
                             pri[prcodeptrs] = 0;
                         }
 
-                        pri[prshp] = edimf;
                         var nzo = 0;
                         var li = 0;
                         var nzzo = 0;

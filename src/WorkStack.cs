@@ -77,7 +77,7 @@ namespace evnerel
             public virtual bool Peek_hassp() { return Peeki32(3+Peek_nd())!=0; }
             public virtual int Peek_nnz()    { return Peeki32(2+Peek_nd()); }
             public virtual int Peek_nelem()  { return Peeki32(1+Peek_nd()); }
-            public virtual int Peek_dim(int i) { return Peeki32(i+1); }
+            public virtual int Peek_dim(int i) { return Peeki32(Peek_nd()-i); }
             public virtual int Peek_nd()     { return Peeki32(); }
 
             public virtual void Alloc_expr(int nd, int nelem,int nnz, bool hassp) 
@@ -158,10 +158,10 @@ namespace evnerel
             /// </summary>
             public virtual void Ensure_sparsity() {
                 int nd = I32[Pi32-1];
-                if (I32[Pi32-nd-3] == 0) { int swp
-                    = Alloci64(I32[Pi32-nd-1]);
-                    for(int i = 0, _n = I32[Pi32-nd-1]; i < _n; ++i) I64[swp++] = i;
-                    I32[Pi32-nd-3] = 1;
+                if (I32[Pi32-nd-4] == 0) { int swp
+                    = Alloci64(I32[Pi32-nd-2]);
+                    for(int i = 0, _n = I32[Pi32-nd-2]; i < _n; ++i) I64[swp++] = i;
+                    I32[Pi32-nd-4] = 1;
                 }
             }
 

@@ -95,7 +95,7 @@ namespace evnerel.fusion{
 
         // copy the data
         stk_wi[stk_ptr_base] = 0;
-        if (ncodeatom > 0) 
+        if (en_codenum > 0) 
           stk_wi[stk_codeptr_base] = 0;
         stk_wi[stk_shape_base] = Mdim0;
 
@@ -238,7 +238,7 @@ namespace evnerel.fusion{
         int[] stk_wi = rs.I32;
 
         stk_wi[stk_ptr_base] = 0;
-        if (ncodeatom > 0) 
+        if (en_codenum > 0) 
           stk_wi[stk_codeptr_base] = 0;
         stk_wi[rs.Shape_base] = Mdim0;
         
@@ -289,10 +289,10 @@ namespace evnerel.fusion{
                     stk_wi[stk_codeptr_base + nnz_pos + 1] = k;
                   }
                   nnz_pos++;
-                  // nmatches is counted per copied nonzero here, not per pair. Only its being
-                  // positive is used, and that still marks the element as present.
-                  ++nmatches;
                 }
+                // Counted per matched pair, as in the sizing pass, so an element whose operand
+                // entry has no nonzeros is still written.
+                ++nmatches;
                 iii++;++jji;
               }
             }

@@ -170,14 +170,12 @@ public sealed class ExprMulParamDiagLeft: BaseExpression
       var  _rs_Code_base  = rs.Code_base;
       var  _rs_Cconst_base  = rs.Cconst_base;
 
+      _rs_i32[_rs_Ptr_base] = 0;
+      _rs_i32[_rs_Shape_base] = sdim1;
       if (Rnelems > 0)
       {
-        _rs_i32[_rs_Ptr_base] = 0;
-
         if (Rnnzs > 0)
           _rs_i32[_rs_Codeptr_base] = 0;
-
-        _rs_i32[_rs_Shape_base] = sdim1;
 
         int  Rnnz    = 0;
         int  Rnelem  = 0;

@@ -362,8 +362,10 @@ namespace evnerel.fusion
                                   // single operand through unchanged.
                                   if (n1 == 1)
                                   {
+                                    int index0b = xsi[stackptr + stacktop - 1]; --stacktop;
                                     I[codei + codeptr] = (int)OpCode.NOP;
-                                    xsi[opargs + codeptr + 1] = xsi[opargs + codeptr + 0];
+                                    xsi[opargs + codeptr + 1] = xsi[opargs + codeptr + 0] + 1;
+                                    xsi[opptr + xsi[opargs + codeptr + 0]] = index0b;
                                     xsi[stackptr + stacktop] = codeptr;
                                     ++stacktop;
                                     ++codeptr;

@@ -191,7 +191,9 @@ namespace evnerel.Tests
                     Expr.Add(new Expression[] { Expr.ConstTerm(new int[] { 3 }, new int[,] { { 2 }, { 0 } }, new double[] { 5, 7 }),
                                                 Expr.ConstTerm(new int[] { 3 }, new int[,] { { 1 } }, new double[] { 4 }) }), // [7, 4, 5]
                     Expr.Flatten(new ExprPermuteDims(new int[] { 1, 0 }, Expr.Reshape(y.Slice(0, 6), 2, 3))),  // [0, 3, 1, 4, 2, 5]
-                    new ExprMulVarScalarConst(x, 3.0) });                                  // [3, 6, 9]
+                    new ExprMulVarScalarConst(x, 3.0),                                     // [3, 6, 9]
+                    // The sparse operand's (0,0) is stored with no terms: [0, 5].
+                    Expr.MulDiag(Matrix.Dense(new double[,] { { 1, 0 }, { 0, 1 } }), Expr.ConstTerm(new int[] { 2, 2 }, new int[,] { { 0, 0 }, { 1, 1 } }, new double[] { 0, 5 })) });
                 Constraint c = M.Constraint("c", e, Domain.Unbounded());
                 // A sparse expression from native indexes: rows 0 and 2 stored, 2*x1 + 1 and 5.
                 long[] nat = new long[3];
@@ -199,7 +201,7 @@ namespace evnerel.Tests
                 Constraint s = M.Constraint("s", new Expr(new long[] { 0, 1, 1 }, new long[] { nat[1] }, new double[] { 2.0 }, new double[] { 1.0, 5.0 }, new int[] { 3 }, new long[] { 0, 2 }), Domain.Unbounded());
                 M.Objective(ObjectiveSense.Minimize, Expr.Sum(x));
                 M.Solve();
-                Near(new double[] { 22, 11, 2, 3, 1, 2, 2, 15, 7, 4, 5, 0, 3, 1, 4, 2, 5, 3, 6, 9 }, c.Level());
+                Near(new double[] { 22, 11, 2, 3, 1, 2, 2, 15, 7, 4, 5, 0, 3, 1, 4, 2, 5, 3, 6, 9, 0, 5 }, c.Level());
                 Near(new double[] { 5, 0, 5 }, s.Level());
             }
         }

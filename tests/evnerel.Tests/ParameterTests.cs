@@ -187,6 +187,50 @@ namespace evnerel.Tests
         }
 
         [Fact]
+        public void DiagonalProductsWithNoMatchingTermsAreEmpty()
+        {
+            using (Model M = new Model())
+            {
+                Variable x = M.Variable("x", 2, Domain.GreaterThan(0.0));
+                ParameterImpl p = M.Parameter("p", new int[] { 2, 2 }, new int[,] { { 0, 1 } });
+                p.SetValue(new double[,] { { 0, 2 }, { 0, 0 } });
+                // F's (0,1) meets p's (1,0) on either side, and that is not stored.
+                Expression F = Expr.ConstTerm(new int[] { 2, 2 }, new int[,] { { 0, 1 } }, new double[] { 3 });
+                M.Constraint(Expr.Add(Expr.Add(x, Expr.MulDiag(F, p)), Expr.MulDiag(p, F)), Domain.LessThan(4.0));
+                // The matrix meets only the operand's (0,0), which has no terms while its other row has code.
+                Expression E = Expr.Vstack(Expr.ConstTerm(new double[,] { { 0, 0 } }), Expr.Reshape(Expr.Mul(p, x), 1, 2));
+                M.Constraint(Expr.Add(x, Expr.MulDiag(Matrix.Sparse(2, 2, new int[] { 0 }, new int[] { 0 }, 1.0), E)), Domain.LessThan(4.0));
+                M.Objective(ObjectiveSense.Maximize, Expr.Sum(x));
+                Optimal(M, 8);
+            }
+        }
+
+        /// <summary>A one-term parameter program whose SUM takes a single operand.</summary>
+        sealed class SumOfOne : BaseExpression
+        {
+            public SumOfOne() : base(new int[] { 1 }) { }
+            public override void Eval(WorkStack rs, WorkStack ws, WorkStack xs)
+            {
+                rs.Alloc_expr(1, 1, 1, false, 2);
+                rs.I32[rs.Shape_base] = 1;
+                rs.I32[rs.Ptr_base] = 0; rs.I32[rs.Ptr_base + 1] = 1;
+                rs.I64[rs.Nidxs_base] = 1; rs.F64[rs.Cof_base] = 0.0;
+                rs.I32[rs.Codeptr_base] = 0; rs.I32[rs.Codeptr_base + 1] = 2;
+                rs.I32[rs.Code_base] = (int)ExprOpCode.PARAMREF; rs.F64[rs.Cconst_base] = 0;
+                rs.I32[rs.Code_base + 1] = (int)ExprOpCode.SUM; rs.F64[rs.Cconst_base + 1] = 1;
+            }
+        }
+
+        [Fact]
+        public void SumOfOneOperandPassesItThrough()
+        {
+            WorkStack rs = new WorkStack();
+            new ExprOptimizeCode(new SumOfOne()).Eval(rs, new WorkStack(), new WorkStack());
+            rs.Pop_expr();
+            Assert.Equal(new int[] { (int)ExprOpCode.PARAMREF, (int)ExprOpCode.NOP }, rs.I32[rs.Code_base..(rs.Code_base + rs.Ncodeatom)]);
+        }
+
+        [Fact]
         public void SetValueChecksTheNumberOfValues()
         {
             using (Model M = new Model())
